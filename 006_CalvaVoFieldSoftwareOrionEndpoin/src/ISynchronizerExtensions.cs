@@ -1,0 +1,25 @@
+using System;
+using System.Threading;
+
+namespace CalvaVo.FieldSoftware.OrionEndpointUtility
+{
+    public static class ISynchronizerExtensions
+    {
+        /// <summary>
+        /// Blocks the caller until the action has run through the synchronizer. If the action
+        /// throws, Set is never reached and the wait never ends.
+        /// </summary>
+        public static void InvokeSynchronous(this ISynchronizer synchronizer, Action action) 
+        {
+            var waitHandle = new ManualResetEvent(false);
+            synchronizer.Invoke(new Action(() => 
+            {
+                action();
+                waitHandle.Set();
+            })); 
+            // Calling this from the thread the synchronizer dispatches to can deadlock if Invoke
+            // queues the action instead of running it inline.
+            waitHandle.WaitOne();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
+{
+    /// <summary>
+    /// Status of one startup task as shown to the user.
+    /// </summary>
+    public enum StartupTaskState
+    {
+        Pending,
+        Active,
+        Failure,
+        Complete
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+
+namespace CalvaVo.FieldSoftware.RepeaterProgrammer
+{
+    /// <summary>
+    /// Base type for listen-session packets, stamped with local time when built.
+    /// </summary>
+    public abstract class OrionRepeaterPacket
+    {
+        public OrionRepeaterPacket()
+        {
+            dateTime = DateTime.Now;
+        }
+        public DateTime dateTime
+        {
+            get;
+            protected set;
+        }
+    }
+
+    public class OrionRepeaterPacketListen : OrionRepeaterPacket
+    {
+        public OrionRepeaterPacketListen(byte[] bytes)
+        {
+            Value = new Orion.OrionSerialRepeaterListenPacket(bytes);
+        }
+        public OrionRepeaterPacketListen(Stream stream)
+        {
+            byte[] bytes = new byte[16];
+            // A single Read may return fewer than 16 bytes.
+            stream.Read(bytes, 0, bytes.Length);
+            Value = new Orion.OrionSerialRepeaterListenPacket(bytes);
+        }
+
+        public Orion.OrionSerialRepeaterListenPacket Value
+        {
+            get;
+            private set;
+        }
+    }
+
+    public class OrionRepeaterPacketListenTime : OrionRepeaterPacket
+    {
+        public OrionRepeaterPacketListenTime(System.IO.Stream stream)
+        {
+            byte[] bytes = new byte[2];
+            stream.Read(bytes, 0, bytes.Length);
+            Value = new Orion.OrionSerialRepeaterListenKeepAlivePacket(bytes);
+        }
+
+        public OrionRepeaterPacketListenTime(byte[] bytes)
+        {
+            Value = new Orion.OrionSerialRepeaterListenKeepAlivePacket(bytes);
+        }
+
+        public Orion.OrionSerialRepeaterListenKeepAlivePacket Value { get; set; }
+    }
+
+    public class OrionRepeaterPacketListenComplete : OrionRepeaterPacket
+    {
+        public OrionRepeaterPacketListenComplete(byte[] bytes)
+        {
+            Value = new Orion.OrionSerialRepeaterListenCompleteResponsePacket(bytes);
+        }
+
+        public OrionRepeaterPacketListenComplete(System.IO.Stream stream)
+        {
+            // The stream is not read; the complete packet carries no data.
+            Value = new Orion.OrionSerialRepeaterListenCompleteResponsePacket(null);
+        }
+
+        public Orion.OrionSerialRepeaterListenCompleteResponsePacket Value { get; private set; }
+    }
+}
