@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Threading;
-using System.ComponentModel;
 
 namespace StartCommMode
 {
