@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO.Ports;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Files;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Communications;
@@ -16,7 +14,6 @@ using CalvaVo.FieldSoftware.Shell.View;
 using CalvaVo.FieldSoftware.ESeriesProgrammer.Properties;
 using CalvaVo.FieldSoftware.Orion.TransceiverCommands;
 using System.Reflection;
-using CalvaVo.FieldSoftware.Views;
 
 namespace CalvaVo.FieldSoftware.ESeriesProgrammer
 {
@@ -27,7 +24,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
         {
             // Registered before the application runs, so defaults can be applied when settings are
             // first built.
-            Model.Settings.DefaultAssignments.Add("Hardware Setting", AssignDefaultDeviceSettings);
+            FieldSoftware.Model.Settings.DefaultAssignments.Add("Hardware Setting", AssignDefaultDeviceSettings);
             new ModuleApplication("E-Series Ultrasonic Splash")
                 .Configure(configExp =>
                 {
@@ -65,7 +62,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
         }
 
     
-        private static void AssignDefaultDeviceSettings(Model.Settings settings)
+        private static void AssignDefaultDeviceSettings(FieldSoftware.Model.Settings settings)
         {
             settings.DeviceSettings.Add(CreateDeviceSetting("IR Head", "COM1"));
             // Only a Ranger3 gets a GPS entry on COM2; the IR head on COM1 is always added.
@@ -127,7 +124,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
 
         public void Connect(IContainer container)
         {
-            Model.Settings settings = container.GetInstance<Model.Settings>();
+            FieldSoftware.Model.Settings settings = container.GetInstance<FieldSoftware.Model.Settings>();
 
             // Assign defaults if not already assigned
             if (!settings["DeviceDefaultsAssigned"].ToBoolean().GetValueOrDefault())

@@ -19,19 +19,10 @@ namespace CalvaVo.FieldSoftware.IocContainer
         private readonly ConfigurationExpression configuration = new ConfigurationExpression();
         private readonly object locker = new object();
 
-        public Container()
-        {
-        }
-
         public Container(Action<ConfigurationExpression> configure)
         {
+            configuration.Family(typeof(IContainer)).Default = new Instance { IsSingleton = true, SingletonValue = this };
             configure(configuration);
-        }
-
-        public void Configure(Action<ConfigurationExpression> configure)
-        {
-            lock (locker)
-                configure(configuration);
         }
 
         public IContainerModel Model

@@ -88,3 +88,24 @@ int SetWindowLong(intptr_t hwnd, int index, int value)
     }
     return 0;
 }
+
+/* SystemParametersInfo(SPI_GETOEMINFO): the device model, a setting of this stand-in: the
+   environment variable COREDLL_OEMINFO (default "Trimble Ranger 3"). The text is UTF-16, as on CE;
+   uiParam is the buffer size in characters. */
+#define SPI_GETOEMINFO 258
+int SystemParametersInfo(unsigned int action, unsigned int param, uint16_t *buffer, unsigned int winIni)
+{
+    const char *model = getenv("COREDLL_OEMINFO");
+    size_t i;
+    if (action != SPI_GETOEMINFO || buffer == NULL) {
+        errno = 87; /* ERROR_INVALID_PARAMETER */
+        return 0;
+    }
+    if (model == NULL)
+        model = "Trimble Ranger 3";
+    for (i = 0; model[i] && i + 1 < param; i++)
+        buffer[i] = (unsigned char)model[i];
+    buffer[i] = 0;
+    errno = 0;
+    return 1;
+}

@@ -10,13 +10,9 @@ using CalvaVo.FieldSoftware.ESeriesProgrammer.View;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Orion.MeRFCommands;
 using CalvaVo.FieldSoftware.Presenter;
-using CalvaVo.FieldSoftware.Security;
 using CalvaVo.FieldSoftware.ESeriesProgrammer.Properties;
 using CalvaVo.FieldSoftware.Shell.Presenter;
 using CalvaVo.FieldSoftware.View;
-using CalvaVo.FieldSoftware.Orion.Collections;
-using CalvaVo.FieldSoftware.Orion.Patterns.Elements;
-using CalvaVo.FieldSoftware.Orion.Patterns.Elements.Fields;
 
 namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
 {
@@ -327,7 +323,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
                     }).ReadByte();
                     irComs.GetMeResponse(0x1B).ReadByte();
                     model.Status = "Storage Mode";
-                    model.OperatingMode = irComs.GetMeResponse(0x1B).ReadByte();
+                    model.OperatingMode = (uint)irComs.GetMeResponse(0x1B).ReadByte();
                     RefreshMenu();
                 }));
             }
@@ -359,7 +355,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
                     var packed = irComs.GetMeResponse(0x13).ReadLittleEndianUInt16();
                     model.AssignStatus(packed, null);
 
-                    model.OperatingMode = irComs.GetMeResponse(0x1B).ReadByte();
+                    model.OperatingMode = (uint)irComs.GetMeResponse(0x1B).ReadByte();
                     RefreshMenu();
                 }));
             }

@@ -155,7 +155,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
 
             if (container.Model.ContainsEntry(typeof(System.Security.Principal.IIdentity)) && container.GetInstance<System.Security.Principal.IIdentity>() != null)
             {
-                mediator.Publish(new Shell.Messages.ChangePage("EndpointUtilityMain", false));
+                mediator.Publish(new Shell.Messages.ChangePage("E-Series Ultrasonic", false));
                 return;
             }
 

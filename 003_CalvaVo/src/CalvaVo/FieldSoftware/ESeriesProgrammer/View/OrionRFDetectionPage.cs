@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using CalvaVo.FieldSoftware.Model.Implementation;
 using CalvaVo.FieldSoftware.View;
 
 namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.Presenter;
+using CalvaVo.FieldSoftware.Shell.Messages;
+using CalvaVo.FieldSoftware.Shell.Model;
+using CalvaVo.FieldSoftware.Shell.View;
+using CalvaVo.FieldSoftware.View;
+
+namespace CalvaVo.FieldSoftware.Shell.Presenter
+{
+    /// <summary>
+    /// A page of menu entries: each opens the page of its name or runs its action. The left key
+    /// chooses the selected entry, the right key goes back (or exits, after ExitOnRight).
+    /// </summary>
+    public class MenuSelectionPagePresenter : BasePresenter, IPagePresenter
+    {
+        protected readonly IMenuSelectionPage view;
+        protected readonly IMediator mediator;
+        protected readonly ISelectionDialogDisplayer selectionDialogDisplayer;
+        protected readonly ITextDialogDisplayer textDialogDisplayer;
+        protected readonly Settings settings;
+        private readonly List<DetailedMenuModel> items = new List<DetailedMenuModel>();
+        private readonly List<Action<IMenuHost>> hostActions = new List<Action<IMenuHost>>();
+        private bool exitOnRight;
+
+        public MenuSelectionPagePresenter(IMenuSelectionPage view, IMediator mediator, ISelectionDialogDisplayer selectionDialogDisplayer, ITextDialogDisplayer textDialogDisplayer, Settings settings)
+        {
+            this.view = view;
+            this.mediator = mediator;
+            this.selectionDialogDisplayer = selectionDialogDisplayer;
+            this.textDialogDisplayer = textDialogDisplayer;
+            this.settings = settings;
+            view.ItemSelected += OnItemSelected;
+            mediator.Subscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
+            mediator.Subscribe<RightSoftKeyPressed>(OnRightSoftKeyPressed);
+        }
+
+        protected IList<DetailedMenuModel> Items
+        {
+            get { return items; }
+        }
+
+        public MenuSelectionPagePresenter AddMenu(string name, string description)
+        {
+            return AddMenu(name, description, () => mediator.Publish(new ChangePage(name)));
+        }
+
+        public MenuSelectionPagePresenter AddMenu(string name, string description, Action action)
+        {
+            items.Add(new DetailedMenuModel(action, name, description));
+            return this;
+        }
+
+        public MenuSelectionPagePresenter ExitOnRight()
+        {
+            exitOnRight = true;
+            return this;
+        }
+
+        public MenuSelectionPagePresenter ConfigureMenuHost(Action<IMenuHost> action)
+        {
+            hostActions.Add(action);
+            return this;
+        }
+
+        public virtual void Attach(IMenuHost host)
+        {
+            host.LeftText = "Select";
+            host.RightText = exitOnRight ? "Exit" : "Back";
+            host.LeftEnabled = host.RightEnabled = true;
+            foreach (var action in hostActions)
+                action(host);
+            view.MenuDataSource = items;
+            host.Attach(view);
+        }
+
+        private void OnItemSelected(object sender, EventArgs<int> e)
+        {
+            Choose(e.Value);
+        }
+
+        /// <summary>
+        /// Runs the entry at the index, when it is enabled.
+        /// </summary>
+        public void Choose(int index)
+        {
+            if (index >= 0 && index < items.Count && items[index].ActionEnabled && items[index].Action != null)
+                items[index].Action();
+        }
+
+        private void OnLeftSoftKeyPressed(LeftSoftKeyPressed message)
+        {
+            message.Cancel = true;
+            Choose(view.SelectedMenuIndex);
+        }
+
+        private void OnRightSoftKeyPressed(RightSoftKeyPressed message)
+        {
+            if (!exitOnRight)
+                return;
+            message.Cancel = true;
+            mediator.Publish(new ExitApplication());
+        }
+
+        protected override void DisposeManaged()
+        {
+            view.ItemSelected -= OnItemSelected;
+            mediator.Unsubscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
+            mediator.Unsubscribe<RightSoftKeyPressed>(OnRightSoftKeyPressed);
+            view.Remove();
+            view.SafeDispose();
+        }
+    }
+}

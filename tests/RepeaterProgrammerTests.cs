@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Threading;
+using CalvaVo.FieldSoftware.Communications;
+using Xunit;
+#if REPEATER_PROGRAMMER
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.RepeaterProgrammer;
+#endif
+
+namespace CalvaVo.FieldSoftware.Tests
+{
+    public class CommandExecutorTests
+    {
+        private class Command
+        {
+            public object Received;
+
+            public void Execute(string text)
+            {
+                throw new InvalidOperationException(text);
+            }
+
+            public void Execute(Stream stream)
+            {
+                Received = stream;
+            }
+        }
+
+        [Fact]
+        public void ExecuteCommand_CallsTheExecuteThatTakesTheDevice_AndPassesItsErrorOn()
+        {
+            var command = new Command();
+            var stream = new MemoryStream();
+
+            new CommandExecutor().ExecuteCommand(command, new KeyValuePair<Type, object>(typeof(MemoryStream), stream));
+
+            Assert.Same(stream, command.Received);
+            Assert.Throws<InvalidOperationException>(() => new CommandExecutor().ExecuteCommand(command, new KeyValuePair<Type, object>(typeof(string), "no")));
+        }
+    }
+
+#if REPEATER_PROGRAMMER
+    /// <summary>
+    /// OrionRepeater against the repeater stand-in (stubs/devices/repeater.py) on a pty. SerialPort on a
+    /// pty needs stubs/ptyserial/libptyserial.so in LD_PRELOAD of the test process.
+    /// </summary>
+    public class OrionRepeaterTests
+    {
+        private const string Endpoints = "\"in_range\": [{\"serial\": 70001234, \"every\": 1}, {\"serial\": 70105555, \"every\": 1}]";
+
+        private static List<uint> Serials(RepeaterDataModel data)
+        {
+            return data.Transmitters.Select(item => item.Transmitter.SerialNumber).ToList();
+        }
+
+        [Fact]
+        public void R4_ProgramThenRead_ShowsTheProgrammedListAndMode()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"C\", \"slots\": [{\"serial\": 70001234, \"hours\": 3}]"))
+            {
+                using (var coms = repeater.Open())
+                    Assert.True(coms.SetState(new List<uint> { 70000001, 70000002, 70000003 }, false));
+
+                RepeaterDataModel data;
+                using (var coms = repeater.Open())
+                    data = coms.ReadState();
+
+                Assert.Equal(new List<uint> { 70000001, 70000002, 70000003 }, Serials(data));
+                Assert.False(data.IsFrequencyHopping);
+                Assert.Equal("41000123", data.RepeaterSerialNumber);
+                Assert.Equal("1.0.3", data.RepeaterFirmwareVersion);
+            }
+        }
+
+        [Fact]
+        public void SetState_SendsTwelveSlotsAtMost_AndPadsAShorterListSoOldEntriesGo()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\""))
+            {
+                var fourteen = Enumerable.Range(1, 14).Select(i => (uint)(70000000 + i)).ToList();
+                using (var coms = repeater.Open())
+                    coms.SetState(fourteen, true);
+                using (var coms = repeater.Open())
+                    Assert.Equal(fourteen.Take(12).ToList(), Serials(coms.ReadState()));
+
+                using (var coms = repeater.Open())
+                    coms.SetState(new List<uint> { 70000020, 70000021 }, true);
+                using (var coms = repeater.Open())
+                {
+                    var data = coms.ReadState();
+                    Assert.Equal(new List<uint> { 70000020, 70000021 }, Serials(data));
+                    Assert.True(data.IsFrequencyHopping);
+                }
+            }
+        }
+
+        [Fact]
+        public void R5_Listen_ReportsHeardEndpointsAndTimeLeft_UntilStopped()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", " + Endpoints))
+            using (var coms = repeater.Open())
+            {
+                var packets = new List<OrionRepeaterPacket>();
+                var stopper = new Timer(e => coms.ListenStop(), null, 3000, Timeout.Infinite);
+                coms.Listen(packets.Add, 12);
+                stopper.Dispose();
+
+                var heard = packets.OfType<OrionRepeaterPacketListen>().Select(p => p.Value.TransmitterInfo.SerialNumber).Distinct().OrderBy(s => s);
+                Assert.Equal(new uint[] { 70001234, 70105555 }, heard);
+                Assert.Equal(12, packets.OfType<OrionRepeaterPacketListenTime>().First().Value.TimeLeft);
+                Assert.IsType<OrionRepeaterPacketListenComplete>(packets.Last());
+            }
+        }
+
+        [Fact]
+        public void Listen_OnABadByte_TakesTheLastByteOfTheBrokenPacketAsTheNextMarker()
+        {
+            var bytes = new List<byte> { (byte)'L', (byte)'1', (byte)'0', (byte)'3', 0xBB, 0x9C, 0x71, 0x02, 0x0D, 0x0A };
+            bytes.Add(0x02);
+            bytes.AddRange(System.Text.Encoding.ASCII.GetBytes("042C2252\0\0\0\0\0\0\0"));
+            bytes.AddRange(new byte[] { 0x01, 0x07, 0x00 });
+            bytes.Add(0x02);
+            bytes.AddRange(System.Text.Encoding.ASCII.GetBytes("042DB9D300000C41"));
+            bytes.Add(0x04);
+            var packets = new List<OrionRepeaterPacket>();
+
+            new OrionRepeater(new ScriptedCommunications(bytes)).Listen(packets.Add, 0);
+
+            Assert.Equal(new[] { typeof(OrionRepeaterPacketListenTime), typeof(OrionRepeaterPacketListen), typeof(OrionRepeaterPacketListenComplete) }, packets.Select(p => p.GetType()));
+            Assert.Equal(7, ((OrionRepeaterPacketListenTime)packets[0]).Value.TimeLeft);
+            Assert.Equal(70105555u, ((OrionRepeaterPacketListen)packets[1]).Value.TransmitterInfo.SerialNumber);
+        }
+
+        [Fact]
+        public void R6_Transmit_StartsTheEndpointInTheGivenSlot()
+        {
+            using (var repeater = new RepeaterStandIn("\"slots\": [{\"serial\": 70001234}, {\"serial\": 70004321}]"))
+            {
+                using (var coms = repeater.Open())
+                    coms.Transmit(0, 5, 0x20, 1);
+
+                Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 32", File.ReadAllText(repeater.DataFile));
+            }
+        }
+
+        /// <summary>
+        /// Hands out the given bytes, then times out as a quiet port does.
+        /// </summary>
+        private class ScriptedCommunications : IRawCommunications
+        {
+            private readonly Queue<byte> bytes;
+
+            public ScriptedCommunications(IEnumerable<byte> bytes)
+            {
+                this.bytes = new Queue<byte>(bytes);
+            }
+
+            public void Write(byte[] data)
+            {
+            }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                if (bytes.Count == 0)
+                    throw new TimeoutException();
+                int read = 0;
+                for (; read < count && bytes.Count > 0; read++)
+                    buffer[offset + read] = bytes.Dequeue();
+                return read;
+            }
+
+            public int ReadByte()
+            {
+                var buffer = new byte[1];
+                Read(buffer, 0, 1);
+                return buffer[0];
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs stubs/devices/repeater.py (serial 41000123, firmware 1.0.3) on a pty linked as COM8 in a
+    /// fresh directory.
+    /// </summary>
+    internal class RepeaterStandIn : IDisposable
+    {
+        private readonly Process process;
+        private readonly string port;
+
+        public RepeaterStandIn(string data)
+        {
+            var directory = TestDirectory.Create();
+            DataFile = Path.Combine(directory, "repeater.json");
+            File.WriteAllText(DataFile, "{\"serial\": 41000123, \"firmware\": \"1.0.3\", " + data + "}");
+            port = Path.Combine(directory, "COM8");
+            var script = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(script, "stubs/devices/repeater.py")))
+                script = Path.GetDirectoryName(script.TrimEnd('/'));
+            process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(script, "stubs/devices/repeater.py") + "\" \"" + DataFile + "\" --link \"" + port + "\"") { UseShellExecute = false });
+            for (int i = 0; i < 50 && !File.Exists(port); i++)
+                Thread.Sleep(100);
+        }
+
+        public string DataFile { get; private set; }
+
+        /// <summary>
+        /// The port as RepeaterProgrammerConfiguration opens it.
+        /// </summary>
+        public OrionRepeater Open()
+        {
+            var serialPort = new SerialPort(port, 57600) { DataBits = 8, Parity = Parity.Even, StopBits = StopBits.One, ReadTimeout = 1500, WriteTimeout = 1500 };
+            return new OrionRepeater(new SerialPortRawCommunications(serialPort));
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            process.Dispose();
+        }
+    }
+#endif
+}
