@@ -89,7 +89,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
         public bool ContainsEntry(Type type)
         {
             var family = FindFamily(type);
-            return family != null && family.All.Count > 0;
+            return family != null && (family.Default != null || family.All.Count > 0);
         }
 
         public object Get(Type type)

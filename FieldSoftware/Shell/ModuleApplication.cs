@@ -53,7 +53,7 @@ namespace CalvaVo.FieldSoftware.Shell
             try
             {
                 Application.EnableVisualStyles();
-                var container = BuildContainer(assembly);
+                var container = BuildContainer(FindAssemblies(assembly));
                 var pages = ApplyCommandLine(args, container.GetInstance<Settings>());
                 var shell = (ShellForm)container.GetInstance<IApplicationShell>();
                 setup(shell);
@@ -83,11 +83,16 @@ namespace CalvaVo.FieldSoftware.Shell
         /// The container of the program: the framework's registrations, then each configuration
         /// found in the program's assemblies, then the program's own Configure action.
         /// </summary>
-        public IContainer BuildContainer(Assembly assembly)
+        public IContainer BuildContainer(IEnumerable<Assembly> assemblies)
         {
+            var framework = typeof(ModuleApplication).Assembly;
+            var configurations = assemblies.Concat(new[] { framework }).Distinct().SelectMany(item => item.GetTypes())
+                .Where(type => typeof(ConfigurationExpression).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ConfigurationExpression)
+                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                .OrderBy(type => type.Assembly == framework ? 0 : 1);
             var container = new Container(configExp =>
             {
-                foreach (var type in FindConfigurations(assembly))
+                foreach (var type in configurations)
                     configExp.Include((ConfigurationExpression)Activator.CreateInstance(type, true));
                 configure(configExp);
             });
@@ -95,7 +100,11 @@ namespace CalvaVo.FieldSoftware.Shell
             return container;
         }
 
-        private static IEnumerable<Type> FindConfigurations(Assembly assembly)
+        /// <summary>
+        /// The program's assemblies: the framework, the program and every assembly beside it that
+        /// is built on the framework.
+        /// </summary>
+        private static IEnumerable<Assembly> FindAssemblies(Assembly assembly)
         {
             var framework = typeof(ModuleApplication).Assembly;
             var assemblies = new List<Assembly> { framework };
@@ -114,11 +123,7 @@ namespace CalvaVo.FieldSoftware.Shell
             }
             if (!assemblies.Contains(assembly))
                 assemblies.Add(assembly);
-
-            return assemblies.SelectMany(item => item.GetTypes())
-                .Where(type => typeof(ConfigurationExpression).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ConfigurationExpression)
-                    && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                .OrderBy(type => type.Assembly == framework ? 0 : 1);
+            return assemblies;
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace System.Reflection
             return GetProductVersion(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly());
         }
 
-        public static string GetProductVersion(Assembly assembly)
+        public static string GetProductVersion(this Assembly assembly)
         {
             return assembly.GetName().Version.ToString();
         }

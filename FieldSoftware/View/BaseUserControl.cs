@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace CalvaVo.FieldSoftware.View
@@ -36,10 +37,67 @@ namespace CalvaVo.FieldSoftware.View
     public class BaseUserControl : UserControl, IChildView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
+        private readonly List<Action> bindingFollowers = new List<Action>();
 
         public BaseUserControl()
         {
             Dock = DockStyle.Fill;
+        }
+
+        /// <summary>
+        /// Mono's simple bindings do not follow INotifyPropertyChanged: while the page is placed,
+        /// each BindingSource field hands a changed property on to the bindings that show it.
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            foreach (var unfollow in bindingFollowers)
+                unfollow();
+            bindingFollowers.Clear();
+            if (Parent == null)
+                return;
+            for (var type = GetType(); type != typeof(BaseUserControl); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var source = field.GetValue(this) as BindingSource;
+                    if (source != null)
+                        bindingFollowers.Add(Follow(source));
+                }
+            }
+        }
+
+        private Action Follow(BindingSource source)
+        {
+            INotifyPropertyChanged current = null;
+            PropertyChangedEventHandler changed = (sender, e) => InvokeIfRequired(() => ReadValues(this, source, e.PropertyName));
+            EventHandler attach = (sender, e) =>
+            {
+                if (current != null)
+                    current.PropertyChanged -= changed;
+                current = source.DataSource as INotifyPropertyChanged;
+                if (current != null)
+                    current.PropertyChanged += changed;
+            };
+            source.DataSourceChanged += attach;
+            attach(source, EventArgs.Empty);
+            return () =>
+            {
+                source.DataSourceChanged -= attach;
+                if (current != null)
+                    current.PropertyChanged -= changed;
+            };
+        }
+
+        private static void ReadValues(Control control, BindingSource source, string propertyName)
+        {
+            foreach (Binding binding in control.DataBindings)
+            {
+                if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName))
+                    binding.ReadValue();
+            }
+            foreach (Control child in control.Controls)
+                ReadValues(child, source, propertyName);
         }
 
         public bool ActionsEnabled

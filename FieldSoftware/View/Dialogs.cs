@@ -45,6 +45,17 @@ namespace CalvaVo.FieldSoftware.View
         T Select<T>(ISynchronizer owner, string caption, IEnumerable<T> items, T selected);
     }
 
+    public static class SelectionDialogDisplayerExtensions
+    {
+        /// <summary>
+        /// Select shown over the main window.
+        /// </summary>
+        public static T Select<T>(this ISelectionDialogDisplayer displayer, string caption, IEnumerable<T> items, T selected)
+        {
+            return displayer.Select(Container.Instance.GetInstance<IView>(), caption, items, selected);
+        }
+    }
+
     public static class TextDialog
     {
         public static void ShowOn(IView owner, string text, string caption)

@@ -52,6 +52,35 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             return this;
         }
 
+        /// <summary>
+        /// An entry showing the setting's value; choosing it picks one of the options, which is
+        /// stored under the key and saved.
+        /// </summary>
+        public MenuSelectionPagePresenter AddSelectionSetting(string key, string title, string description, Func<List<string>> options)
+        {
+            DetailedMenuModel item = null;
+            item = new DetailedMenuModel(() =>
+            {
+                var selected = selectionDialogDisplayer.Select(view, description, options(), settings[key]);
+                if (selected == null)
+                    return;
+                settings[key] = selected;
+                settings.Save();
+                item.Description = selected;
+                view.Invalidate();
+            }, title, settings[key]);
+            items.Add(item);
+            return this;
+        }
+
+        /// <summary>
+        /// A True/False setting stored under the key, chosen as a selection setting.
+        /// </summary>
+        public MenuSelectionPagePresenter AddBooleanSetting(string key, string title, string description)
+        {
+            return AddSelectionSetting(key, title, description, () => new List<string> { bool.TrueString, bool.FalseString });
+        }
+
         public MenuSelectionPagePresenter ExitOnRight()
         {
             exitOnRight = true;
