@@ -203,7 +203,7 @@ namespace CalvaVo.FieldSoftware.Shell
             ClearMenus();
             content.Controls.Clear();
             Title = LeftText = RightText = string.Empty;
-            LeftEnabled = RightEnabled = false;
+            LeftEnabled = RightEnabled = true;
             CurrentPage = name;
             currentPresenter = container.GetInstance<IPagePresenter>(name);
             currentPresenter.Attach(this);
