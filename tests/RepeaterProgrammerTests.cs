@@ -8,8 +8,13 @@ using System.Threading;
 using CalvaVo.FieldSoftware.Communications;
 using Xunit;
 #if REPEATER_PROGRAMMER
+using Button = System.Windows.Forms.Button;
+using ListBox = System.Windows.Forms.ListBox;
+using TextBox = System.Windows.Forms.TextBox;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.RepeaterProgrammer;
+using CalvaVo.FieldSoftware.RepeaterProgrammer.Model;
+using CalvaVo.FieldSoftware.Shell.Presenter;
 #endif
 
 namespace CalvaVo.FieldSoftware.Tests
@@ -143,6 +148,8 @@ namespace CalvaVo.FieldSoftware.Tests
             {
                 using (var coms = repeater.Open())
                     coms.Transmit(0, 5, 0x20, 1);
+                for (int i = 0; i < 20 && !File.ReadAllText(repeater.DataFile).Contains("last_transmit"); i++)
+                    Thread.Sleep(100);
 
                 Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 32", File.ReadAllText(repeater.DataFile));
             }
@@ -188,6 +195,111 @@ namespace CalvaVo.FieldSoftware.Tests
     }
 
     /// <summary>
+    /// RepeaterProgrammer's pages in the shell, on the repeater stand-in.
+    /// </summary>
+    [Collection("Shell")]
+    public class RepeaterProgrammerShellTests
+    {
+        private static ShellHarness Start(RepeaterStandIn repeater)
+        {
+            var app = new ShellHarness(configExp => configExp.For<IPagePresenter>().Add<TimeVerificationPagePresenter>().Named("Time Verification")
+                .OnCreation((context, instance) => instance.NextPage("ORION Serial Repeater Splash Screen")), "CalvaVo.FieldSoftware.RepeaterProgrammer", "CalvaVo.FieldSoftware.RepeaterProgrammer.WinForms");
+            if (repeater != null)
+                app.Settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "ORION CE Repeater" }, { "Port", repeater.Port } });
+            return app;
+        }
+
+        private static void WaitFor(ShellHarness app, string page)
+        {
+            for (int i = 0; i < 100 && app.Shell.CurrentPage != page; i++)
+            {
+                Thread.Sleep(100);
+                app.Pump();
+            }
+            Assert.Equal(page, app.Shell.CurrentPage);
+        }
+
+        [Fact]
+        public void R1_TimeCheckThenSplashPinThenMainMenu()
+        {
+            using (var app = Start(null))
+            {
+                app.Shell.Navigate("Time Verification", false);
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal("ORION Serial Repeater Splash Screen", app.Shell.CurrentPage);
+                app.Find<TextBox>(box => true).Text = "12345678";
+                Assert.False(app.Shell.LeftEnabled);
+                app.Find<TextBox>(box => true).Text = "1234";
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal("Repeater Programmer Main", app.Shell.CurrentPage);
+                Assert.Equal("1234", app.Container.GetInstance<SplashScreenModel>().Name);
+            }
+        }
+
+        [Fact]
+        public void R2_R3_R4_ReadAddOnlyValidSerialsProgramAndLog()
+        {
+            var directory = Environment.CurrentDirectory;
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234, \"hours\": 3}]"))
+            using (var app = Start(repeater))
+            {
+                Environment.CurrentDirectory = Path.GetDirectoryName(repeater.DataFile);
+                try
+                {
+                    app.Container.Inject(new SplashScreenModel { PIN = "4321" });
+                    app.Shell.Navigate("Read/Program", false);
+                    app.Shell.PressLeft();
+                    WaitFor(app, "Step2");
+                    Assert.Equal(1, app.Find<ListBox>(box => true).Items.Count);
+
+                    app.Find<Button>(button => button.Text == "Add").PerformClick();
+                    app.Pump();
+                    var serial = app.Find<TextBox>(box => true);
+                    foreach (var refused in new[] { "69999999", "70001234", "x" })
+                    {
+                        serial.Text = refused;
+                        Assert.False(app.Shell.LeftEnabled);
+                    }
+                    serial.Text = "70009999";
+                    Assert.True(app.Shell.LeftEnabled);
+                    app.Shell.PressLeft();
+                    WaitFor(app, "Step2");
+                    Assert.Equal(2, app.Find<ListBox>(box => true).Items.Count);
+
+                    app.Shell.PressLeft();
+                    WaitFor(app, "Repeater Programmer Main");
+                    Assert.Contains("\"serial\": 70009999", File.ReadAllText(repeater.DataFile));
+                    var log = File.ReadAllText("\\ORIONSerialRepeaterProgrammer.txt");
+                    Assert.Matches(@"^\d{8} \d\d:\d\d:\d\d 41000123 4321     Narrow Band 70001234      70009999      ", log);
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = directory;
+                }
+            }
+        }
+
+        [Fact]
+        public void R3_AThirteenthEndpointIsRefused()
+        {
+            using (var app = Start(null))
+            {
+                var setup = new RepeaterSetupViewModel();
+                for (uint i = 0; i < 12; i++)
+                    setup.AddTransmitter(70000000 + i);
+                app.Container.Inject(setup);
+                app.Shell.Navigate("Step2", false);
+                app.Find<Button>(button => button.Text == "Add").PerformClick();
+                app.Pump();
+                Assert.Equal("Step2", app.Shell.CurrentPage);
+                Assert.Equal(new[] { "List is full" }, app.Dialogs.Captions);
+            }
+        }
+    }
+
+    /// <summary>
     /// Runs stubs/devices/repeater.py (serial 41000123, firmware 1.0.3) on a pty linked as COM8 in a
     /// fresh directory.
     /// </summary>
@@ -211,6 +323,11 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         public string DataFile { get; private set; }
+
+        public string Port
+        {
+            get { return port; }
+        }
 
         /// <summary>
         /// The port as RepeaterProgrammerConfiguration opens it.

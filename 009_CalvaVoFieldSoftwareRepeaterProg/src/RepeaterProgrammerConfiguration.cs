@@ -156,6 +156,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
                 });
 
             For<IDeviceManager>().Add<OrionRepeaterDeviceManager>().Named("OrionRepeater");
+            For<IDeviceManager>().Add<OrionRepeaterDeviceManager>().Named("ORION CE Repeater");
             
         }
 

@@ -33,6 +33,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         }
     }
 
+#if ORION_ME_RF
     /// <summary>
     /// Class to allow for the decoupling of a command
     /// from the actual Orion Me Transceiver itself.
@@ -53,4 +54,5 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         { }
         
     }
+#endif
 }

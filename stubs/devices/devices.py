@@ -15,6 +15,7 @@ import argparse
 import json
 import os
 import struct
+import sys
 import threading
 import time
 
@@ -78,6 +79,11 @@ class State:
             valve['target'] = target
             valve['move_started'] = time.time()
             self.save()
+
+
+def log(text):
+    """What the program sent, for whoever reads WORKDIR/.devices/devices.log."""
+    print('%.3f %s' % (time.time(), text), file=sys.stderr, flush=True)
 
 
 def u16(value):
@@ -145,6 +151,7 @@ class IRHead:
                 if time.time() > self.awake_until:
                     return  # asleep: only the wake-up run reaches it
                 self.awake_until = time.time() + SLEEP_AFTER
+            log('IR %s 0x%02X %s' % (device, message_type, bytes(payload).hex()))
             handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint}.get(device)
             reply = handler(data, message_type, payload) if handler else None
         if reply is None:
@@ -255,6 +262,7 @@ class Transceiver:
         with self.state.lock:
             model = self.model()
             transceiver = self.state.data.get('transceiver', {})
+        log('radio %s %s' % (model, bytes(body).hex()))
         if model not in ('ME', 'CE') or not body:
             return
         if body[0] == ord('V'):

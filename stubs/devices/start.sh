@@ -22,7 +22,7 @@ fi
 : > "$run/pids"
 for port in COM1 COM7; do
     rm -f "$work/$port" "$run/$port"
-    socat pty,raw,echo=0,link="$work/$port" pty,raw,echo=0,link="$run/$port" 2>"$run/socat-$port.log" &
+    socat pty,raw,echo=0,link="$work/$port" pty,raw,echo=0,link="$run/$port" >/dev/null 2>"$run/socat-$port.log" &
     echo $! >> "$run/pids"
 done
 for i in $(seq 50); do
@@ -32,8 +32,14 @@ done
 
 rm -f "$run/ready"
 python3 "$here/devices.py" --state "$work/devices.json" --ir "$run/COM1" --radio "$run/COM7" \
-    --ready "$run/ready" 2>"$run/devices.log" &
+    --ready "$run/ready" >/dev/null 2>"$run/devices.log" &
 echo $! >> "$run/pids"
 for i in $(seq 50); do [ -f "$run/ready" ] && break; sleep 0.1; done
 [ -f "$run/ready" ] || { echo "device stand-ins did not start, see $run/devices.log" >&2; exit 1; }
+
+# The ORION CE serial repeater makes its own pty, linked as WORKDIR/COM8 (data WORKDIR/repeater.json).
+if [ ! -f "$work/repeater.json" ]; then cp "$here/repeater.json" "$work/repeater.json"; fi
+python3 "$here/repeater.py" "$work/repeater.json" --link "$work/COM8" >/dev/null 2>"$run/repeater.log" &
+echo $! >> "$run/pids"
+for i in $(seq 50); do [ -e "$work/COM8" ] && break; sleep 0.1; done
 echo "export LD_PRELOAD=$(cd "$(dirname "$shim")" && pwd)/libptyserial.so"

@@ -557,7 +557,8 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
                 model.Synchronizer = NullSynchronizer.Instance;
             if (host != null)
             {
-                host.UnconfigureMenu("Storage Mode");
+                host.UnconfigureMenu("Storage Mode On");
+                host.UnconfigureMenu("Storage Mode Off");
                 host.ClearMenus();
                 host = null;
             }

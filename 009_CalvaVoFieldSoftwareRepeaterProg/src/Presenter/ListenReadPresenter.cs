@@ -44,7 +44,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
             this.repeater = factory("OrionRepeater");
             // The setting must match "Freq.Hopping" exactly; any other value, including a
             // different case, counts as narrow band.
-            model.FrequencyHoppingRead = settings["Freq.Hopping or Narrow Band"].Equals("Freq.Hopping");
+            model.FrequencyHoppingRead = "Freq.Hopping".Equals(settings["Freq.Hopping or Narrow Band"]);
             this.mediator = mediator;
             // Subscribed for the presenter's lifetime; DisposeManaged removes this handler so a
             // disposed page does not react to later key presses.

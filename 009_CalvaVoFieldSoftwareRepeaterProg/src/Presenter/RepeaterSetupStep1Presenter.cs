@@ -54,7 +54,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
 
             // The settings value "Freq.Hopping" turns on frequency hopping, which later sets the
             // listen length and the channel selector's visibility.
-            this.model.FrequencyHoppingRead = settings["Freq.Hopping or Narrow Band"].Equals("Freq.Hopping");
+            this.model.FrequencyHoppingRead = "Freq.Hopping".Equals(settings["Freq.Hopping or Narrow Band"]);
             
             this.mediator.Subscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
         }

@@ -5,17 +5,12 @@ using System.Text;
 using System.Threading;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Orion.TransceiverCommands;
-using CalvaVo.FieldSoftware.Orion.Utility;
 using CalvaVo.FieldSoftware.RepeaterProgrammer.Model;
 using CalvaVo.FieldSoftware.RepeaterProgrammer.View;
 using CalvaVo.FieldSoftware.View;
 using CalvaVo.FieldSoftware.Shell;
-using CalvaVo.FieldSoftware.Shell.Events;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.Shell.Presenter;
-using CalvaVo.FieldSoftware.Orion.TransceiverCommands.Message;
-using CalvaVo.FieldSoftware.View.Properties;
-using CalvaVo.FieldSoftware.Orion.TransceiverCommands.Exceptions;
 using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Shell.Messages;
@@ -139,7 +134,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                 
                 // The setting counts as enabled when its lowercased text contains "tr", for
                 // example "True". Any other value returns to the main menu.
-                if (settings["Auto Listen"].ToLower().Contains("tr"))
+                if ((settings["Auto Listen"] ?? string.Empty).ToLower().Contains("tr"))
                 {
                     var listenModel = new ListenViewModel();
                     listenModel.AutoStart = true;

@@ -53,6 +53,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                 // The model is registered as IIdentity, so the PIN it holds becomes the identity's
                 // Name for later pages.
                 container.Inject<IIdentity>(model);
+                container.Inject(model);
                 mediator.Publish(new ChangePage("Repeater Programmer Main", false));
             }
         }

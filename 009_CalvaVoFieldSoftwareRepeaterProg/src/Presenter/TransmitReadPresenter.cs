@@ -43,7 +43,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
             this.repeater = factory("OrionRepeater");
             // The setting must match "Freq.Hopping" exactly; any other value counts as narrow
             // band.
-            model.FrequencyHoppingRead = settings["Freq.Hopping or Narrow Band"].Equals("Freq.Hopping");
+            model.FrequencyHoppingRead = "Freq.Hopping".Equals(settings["Freq.Hopping or Narrow Band"]);
             this.mediator = mediator;
             this.mediator.Subscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
             this.view = view;

@@ -62,6 +62,8 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.View
         public object DataContext {
             set {
                 dataContext.DataSource = value;
+                // Mono's BindingSource does not follow the DataMember chain to the list.
+                lbList.DataSource = ((Model.ListenViewModel)value).Transmitters;
             }
         }
 
