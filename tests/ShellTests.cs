@@ -156,8 +156,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 var list = app.Find<ListBox>(box => true);
                 Assert.Equal(new[] { "IR Detection", "RF Detection", "Hardware Settings", "Exit" }, list.Items.Cast<object>().Select(item => item.ToString()));
 
-                list.SelectedIndex = 2;
-                app.Shell.PressLeft();
+                InvokeItem(list, 2);
                 app.Pump();
                 Assert.Equal("Hardware Settings", app.Shell.CurrentPage);
                 Assert.Contains("IR Valve Actuation", app.Shell.MenuTexts);
@@ -166,8 +165,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Pump();
                 Assert.Equal("E-Series Ultrasonic", app.Shell.CurrentPage);
 
-                app.Find<ListBox>(box => true).SelectedIndex = 3;
-                app.Shell.PressLeft();
+                InvokeItem(app.Find<ListBox>(box => true), 3);
                 app.Pump();
                 Assert.False(app.Shell.Visible);
             }

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace CalvaVo.FieldSoftware.View
@@ -32,16 +33,45 @@ namespace CalvaVo.FieldSoftware.View
     }
 
     /// <summary>
+    /// The thread a view was made on: actions from other threads are sent to it, and dropped
+    /// once the view is disposed.
+    /// </summary>
+    internal class UiThread
+    {
+        [ThreadStatic]
+        private static SynchronizationContext threadContext;
+        private readonly Thread thread = Thread.CurrentThread;
+        private readonly SynchronizationContext context = threadContext ?? (threadContext = new WindowsFormsSynchronizationContext());
+
+        public void Run(Action action, Func<bool> disposed)
+        {
+            if (Thread.CurrentThread == thread)
+                action();
+            else if (!disposed())
+                context.Send(state =>
+                {
+                    if (!disposed())
+                        action();
+                }, null);
+        }
+    }
+
+    /// <summary>
     /// The base of every page: a UserControl that the shell places in its content area.
     /// </summary>
     public class BaseUserControl : UserControl, IChildView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
+        private readonly UiThread uiThread;
         private readonly List<Action> bindingFollowers = new List<Action>();
 
         public BaseUserControl()
         {
             Dock = DockStyle.Fill;
+            uiThread = new UiThread();
+            // Pages are built on the UI thread; with a handle from the start, their Invoke knows
+            // that thread even before the page is placed.
+            CreateHandle();
         }
 
         /// <summary>
@@ -81,6 +111,7 @@ namespace CalvaVo.FieldSoftware.View
             };
             source.DataSourceChanged += attach;
             attach(source, EventArgs.Empty);
+            ReadValues(this, source, null);
             return () =>
             {
                 source.DataSourceChanged -= attach;
@@ -154,10 +185,7 @@ namespace CalvaVo.FieldSoftware.View
 
         public void InvokeIfRequired(Action action)
         {
-            if (InvokeRequired && IsHandleCreated)
-                base.Invoke(action);
-            else
-                action();
+            uiThread.Run(action, () => IsDisposed);
         }
     }
 
@@ -167,10 +195,12 @@ namespace CalvaVo.FieldSoftware.View
     public class BaseForm : Form, IView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
+        private readonly UiThread uiThread;
 
         public BaseForm()
         {
             KeyPreview = true;
+            uiThread = new UiThread();
         }
 
         public void Remove()
@@ -210,10 +240,7 @@ namespace CalvaVo.FieldSoftware.View
 
         public void InvokeIfRequired(Action action)
         {
-            if (InvokeRequired && IsHandleCreated)
-                base.Invoke(action);
-            else
-                action();
+            uiThread.Run(action, () => IsDisposed);
         }
     }
 }

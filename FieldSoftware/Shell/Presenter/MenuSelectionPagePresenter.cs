@@ -10,8 +10,9 @@ using CalvaVo.FieldSoftware.View;
 namespace CalvaVo.FieldSoftware.Shell.Presenter
 {
     /// <summary>
-    /// A page of menu entries: each opens the page of its name or runs its action. The left key
-    /// chooses the selected entry, the right key goes back (or exits, after ExitOnRight).
+    /// A page of menu entries: each opens the page of its name or runs its action when it is
+    /// chosen (tap or Enter). The left key opens the host's menu, the right key goes back (or
+    /// exits, after ExitOnRight).
     /// </summary>
     public class MenuSelectionPagePresenter : BasePresenter, IPagePresenter
     {
@@ -32,7 +33,6 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             this.textDialogDisplayer = textDialogDisplayer;
             this.settings = settings;
             view.ItemSelected += OnItemSelected;
-            mediator.Subscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
             mediator.Subscribe<RightSoftKeyPressed>(OnRightSoftKeyPressed);
         }
 
@@ -95,7 +95,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
 
         public virtual void Attach(IMenuHost host)
         {
-            host.LeftText = "Select";
+            host.LeftText = "Menu";
             host.RightText = exitOnRight ? "Exit" : "Back";
             host.LeftEnabled = host.RightEnabled = true;
             foreach (var action in hostActions)
@@ -112,16 +112,10 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
         /// <summary>
         /// Runs the entry at the index, when it is enabled.
         /// </summary>
-        public void Choose(int index)
+        private void Choose(int index)
         {
             if (index >= 0 && index < items.Count && items[index].ActionEnabled && items[index].Action != null)
                 items[index].Action();
-        }
-
-        private void OnLeftSoftKeyPressed(LeftSoftKeyPressed message)
-        {
-            message.Cancel = true;
-            Choose(view.SelectedMenuIndex);
         }
 
         private void OnRightSoftKeyPressed(RightSoftKeyPressed message)
@@ -135,7 +129,6 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
         protected override void DisposeManaged()
         {
             view.ItemSelected -= OnItemSelected;
-            mediator.Unsubscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);
             mediator.Unsubscribe<RightSoftKeyPressed>(OnRightSoftKeyPressed);
             view.Remove();
             view.SafeDispose();

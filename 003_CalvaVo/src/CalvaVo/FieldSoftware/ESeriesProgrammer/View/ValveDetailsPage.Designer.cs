@@ -109,7 +109,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
             // 
             // labelValveMoveTimeValue
             // 
-            this.labelValveMoveTimeValue.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext,"LastMovementTime", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged, "g"));
+            this.labelValveMoveTimeValue.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext,"LastMovementTime", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged, null, "g"));
             this.labelValveMoveTimeValue.Location = new System.Drawing.Point(146, 95);
             this.labelValveMoveTimeValue.Name = "labelValveMoveTimeValue";
             this.labelValveMoveTimeValue.Size = new System.Drawing.Size(171, 19);

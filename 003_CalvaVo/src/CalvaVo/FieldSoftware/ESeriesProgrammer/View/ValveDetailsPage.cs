@@ -37,6 +37,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
 
         public bool LastMovementTimeVisible 
         { 
+            get { return labelValveMoveTime.Visible; }
             set
             {
                 labelValveMoveTime.Visible = labelValveMoveTimeValue.Visible = value;  
@@ -49,6 +50,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
         /// </summary>
         public int BatteryTextColor
         {
+            get { return progressBar1.Value; }
             set 
             {
                 if (value > 75)
