@@ -22,7 +22,8 @@ namespace CalvaVo.FieldSoftware.Shell
         private readonly Panel content = new Panel { Dock = DockStyle.Fill };
         private readonly Button left = new Button { Dock = DockStyle.Left, Width = 120 };
         private readonly Button right = new Button { Dock = DockStyle.Right, Width = 120 };
-        private readonly ContextMenu menu = new ContextMenu();
+        private readonly ListBox menu = new ListBox { Visible = false, Width = 180, IntegralHeight = true };
+        private readonly List<string> menuNames = new List<string>();
         private readonly Dictionary<string, Action> configuredMenus = new Dictionary<string, Action>();
         private readonly List<string> history = new List<string>();
         private IPagePresenter currentPresenter;
@@ -39,6 +40,15 @@ namespace CalvaVo.FieldSoftware.Shell
             Controls.Add(content);
             Controls.Add(title);
             Controls.Add(keys);
+            Controls.Add(menu);
+            menu.Click += (sender, e) => ChooseMenu();
+            menu.KeyDown += (sender, e) =>
+            {
+                if (e.KeyCode == Keys.Enter)
+                    ChooseMenu();
+                else if (e.KeyCode == Keys.Escape)
+                    menu.Visible = false;
+            };
             left.Click += (sender, e) => PressLeft();
             right.Click += (sender, e) => PressRight();
             KeyDown += OnShellKeyDown;
@@ -103,13 +113,21 @@ namespace CalvaVo.FieldSoftware.Shell
 
         public IMenuHost AddMenu(string name, string text)
         {
-            InvokeIfRequired(() => menu.MenuItems.Add(new MenuItem(text, (sender, e) => RunMenu(name))));
+            InvokeIfRequired(() =>
+            {
+                menuNames.Add(name);
+                menu.Items.Add(text);
+            });
             return this;
         }
 
         public IMenuHost AddMenuSeperator()
         {
-            InvokeIfRequired(() => menu.MenuItems.Add("-"));
+            InvokeIfRequired(() =>
+            {
+                menuNames.Add(null);
+                menu.Items.Add("--------");
+            });
             return this;
         }
 
@@ -125,12 +143,17 @@ namespace CalvaVo.FieldSoftware.Shell
 
         public void ClearMenus()
         {
-            InvokeIfRequired(() => menu.MenuItems.Clear());
+            InvokeIfRequired(() =>
+            {
+                menuNames.Clear();
+                menu.Items.Clear();
+                menu.Visible = false;
+            });
         }
 
         public IEnumerable<string> MenuTexts
         {
-            get { return menu.MenuItems.Cast<MenuItem>().Select(item => item.Text); }
+            get { return menu.Items.Cast<string>(); }
         }
 
         /// <summary>
@@ -167,8 +190,28 @@ namespace CalvaVo.FieldSoftware.Shell
         {
             var message = new LeftSoftKeyPressed();
             mediator.Publish(message);
-            if (!message.Cancel && menu.MenuItems.Count > 0)
-                menu.Show(left, new Point(0, 0));
+            if (message.Cancel || menuNames.Count == 0)
+                return;
+            menu.Visible = !menu.Visible;
+            if (menu.Visible)
+            {
+                menu.Height = menu.ItemHeight * menu.Items.Count + 4;
+                menu.Location = new Point(0, ClientSize.Height - left.Height - menu.Height);
+                menu.BringToFront();
+                menu.SelectedIndex = 0;
+                menu.Focus();
+            }
+        }
+
+        /// <summary>
+        /// Closes the soft-key menu and runs its selected entry.
+        /// </summary>
+        private void ChooseMenu()
+        {
+            var index = menu.SelectedIndex;
+            menu.Visible = false;
+            if (index >= 0 && menuNames[index] != null)
+                RunMenu(menuNames[index]);
         }
 
         public void PressRight()
