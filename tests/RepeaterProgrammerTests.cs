@@ -297,6 +297,59 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal(new[] { "List is full" }, app.Dialogs.Captions);
             }
         }
+
+        private static void PumpFor(ShellHarness app, int milliseconds)
+        {
+            for (int i = 0; i < milliseconds / 100; i++)
+            {
+                Thread.Sleep(100);
+                app.Pump();
+            }
+        }
+
+        [Fact]
+        public void R5_ListenFromStep2_ListsHeardSerials_StopEndsIt_AndOneIsAdded()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"C\", \"slots\": [{\"serial\": 70001234}], \"in_range\": [{\"serial\": 70001234, \"every\": 1}, {\"serial\": 70105555, \"every\": 1}]"))
+            using (var app = Start(repeater))
+            {
+                app.Shell.Navigate("Read/Program", false);
+                app.Shell.PressLeft();
+                WaitFor(app, "Step2");
+                app.Find<Button>(button => button.Text == "Listen").PerformClick();
+                PumpFor(app, 3000);
+                Assert.Equal("Stop", app.Shell.LeftText);
+                app.Shell.PressLeft();
+                PumpFor(app, 2500);
+                Assert.Equal("Start", app.Shell.LeftText);
+                Assert.Contains("listen stopped by the host", repeater.Log);
+
+                var heard = app.Find<ListBox>(box => true);
+                Assert.Equal(2, heard.Items.Count);
+                heard.SelectedIndex = heard.Items.Cast<OrionSerialRepeaterTransmitterListDataModel>().ToList().FindIndex(item => item.SerialNumber == 70105555);
+                app.Find<Button>(button => button.Text == "Add").PerformClick();
+                Assert.Equal(new uint[] { 70001234, 70105555 }, app.Container.GetInstance<RepeaterSetupViewModel>().TransmitterList.Select(item => item.SerialNumber));
+            }
+        }
+
+        [Fact]
+        public void R6_TransmitFromTheMenuPage_StartsTheChosenEndpointOnTheRepeater()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234}, {\"serial\": 70004321}]"))
+            using (var app = Start(repeater))
+            {
+                app.Shell.Navigate("ORION CE Repeater Transmit", false);
+                app.Shell.PressLeft();
+                WaitFor(app, "Transmit");
+                app.Dialogs.Selections.Enqueue("70004321");
+                app.Find<Button>(button => button.Name == "btnSerialNumber").PerformClick();
+                app.Shell.PressLeft();
+                for (int i = 0; i < 30 && app.Shell.LeftText != "Stop"; i++)
+                    PumpFor(app, 100);
+
+                Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 12,\n    \"delay\": 0,\n    \"time\": 30", File.ReadAllText(repeater.DataFile));
+            }
+        }
     }
 
     /// <summary>
@@ -307,6 +360,7 @@ namespace CalvaVo.FieldSoftware.Tests
     {
         private readonly Process process;
         private readonly string port;
+        private readonly System.Text.StringBuilder log = new System.Text.StringBuilder();
 
         public RepeaterStandIn(string data)
         {
@@ -317,12 +371,22 @@ namespace CalvaVo.FieldSoftware.Tests
             var script = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(script, "stubs/devices/repeater.py")))
                 script = Path.GetDirectoryName(script.TrimEnd('/'));
-            process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(script, "stubs/devices/repeater.py") + "\" \"" + DataFile + "\" --link \"" + port + "\"") { UseShellExecute = false });
+            process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(script, "stubs/devices/repeater.py") + "\" \"" + DataFile + "\" --link \"" + port + "\"") { UseShellExecute = false, RedirectStandardError = true });
+            process.ErrorDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
+            process.BeginErrorReadLine();
             for (int i = 0; i < 50 && !File.Exists(port); i++)
                 Thread.Sleep(100);
         }
 
         public string DataFile { get; private set; }
+
+        /// <summary>
+        /// What the stand-in has logged so far.
+        /// </summary>
+        public string Log
+        {
+            get { lock (log) return log.ToString(); }
+        }
 
         public string Port
         {

@@ -25,7 +25,8 @@ serial number (4 bytes little-endian), CR, LF. Then:
      with '+', CR, LF; only then is the list kept.
   L  host sends 'L', channel, CR, LF; the repeater listens 113 s (frequency hopping) or 12 s (narrow
      band): every second 0x01 + seconds left (2 bytes LE), for each endpoint heard 0x02 + 16 ASCII hex
-     digits (8 of serial number, 8 of message), at the end 0x04. A 0x18 from the host stops it early.
+     digits (8 of serial number, 8 of message), at the end 0x04. A 0x18 from the host stops it early;
+     a new wake-up ends it without 0x04 and is answered.
   T  host sends 'T', slot, channel, time (2 bytes LE), delay (2 bytes LE), CR, LF; answer 8 bytes: the
      7 parameter bytes, then 0x06 (started) or 0x15 (no endpoint in that slot). The repeater then
      waits out the delay and transmits for the time, counting down.
@@ -72,6 +73,7 @@ class Repeater:
         self.data.setdefault("mode", "C")
         self.data.setdefault("in_range", [])
         self.transmit_id = 0
+        self.port_closed = False
 
     def log(self, text):
         sys.stderr.write("repeater: %s\n" % text)
@@ -84,6 +86,10 @@ class Repeater:
         os.replace(temp, self.data_path)
 
     def send(self, data):
+        # While no one has the port open what the repeater sends is lost, as on a cable with no
+        # one at the other end; a program opening the port later must not find it queued.
+        if self.port_closed:
+            return
         with self.write_lock:
             os.write(self.fd, bytes(data))
 
@@ -111,9 +117,13 @@ class Repeater:
             try:
                 chunk = os.read(self.fd, 256)
             except OSError:
-                # No one has the port open: wait and try again.
+                # No one has the port open (the program closed it, or was killed mid-command): reset
+                # it for the next open, wait and try again.
+                self.port_closed = True
+                self.reset_port()
                 time.sleep(0.2)
                 raise Timeout()
+            self.port_closed = False
             self.buffer.extend(chunk)
         return self.buffer.pop(0)
 
@@ -137,9 +147,12 @@ class Repeater:
         self.send(bytes([ord(letter), ord(major[0]), ord(minor[0]), ord(build[0])]) + le32(self.data["serial"]) + bytes([CR, LF]))
         self.reset_port()
         try:
-            {"G": self.get, "P": self.put, "L": self.listen, "T": self.transmit}[letter]()
+            wake_up = {"G": self.get, "P": self.put, "L": self.listen, "T": self.transmit}[letter]()
         except Timeout:
             self.log("%s: the host stopped answering" % letter)
+            return
+        if wake_up:
+            self.command(wake_up)
 
     def slot_bytes(self, slot):
         if slot is None:
@@ -188,6 +201,7 @@ class Repeater:
         next_heard = dict((e["serial"], start + e.get("every", 2)) for e in self.data["in_range"])
         last_second = None
         heard = set()
+        wake_up = None
         while True:
             now = time.time()
             left = seconds - int(now - start)
@@ -203,12 +217,19 @@ class Repeater:
                     self.send(bytes([0x02]) + text.encode("ascii"))
                     heard.add(endpoint["serial"])
             try:
-                if self.getb(0.1) == 0x18:
+                c = self.getb(0.1)
+                if c == 0x18:
                     self.log("listen stopped by the host")
+                    break
+                # A new wake-up (say from a program started again) ends the listen and is answered.
+                if chr(c) in "GPLT" and self.getb(0.1) == CR and self.getb(0.1) == LF:
+                    wake_up = chr(c)
+                    self.log("listen ended by a new %s wake-up" % wake_up)
                     break
             except Timeout:
                 pass
-        self.send(bytes([0x04]))
+        if not wake_up:
+            self.send(bytes([0x04]))
         changed = False
         for slot in self.data["slots"]:
             if slot and slot["serial"] in heard and slot.get("hours", 0) != 0:
@@ -217,6 +238,7 @@ class Repeater:
         if changed:
             self.save()
         self.log("listen complete, heard %s" % sorted(heard))
+        return wake_up
 
     def transmit(self):
         command = self.read(9)

@@ -73,8 +73,8 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
         private void OnUseIR(object sender, EventArgs e)
         {
             var result = deviceManager.Execute(this);
-            // Errors are shown only when more than one result comes back.
-            if (result.Count > 1)
+            // Any error is shown; a failed IR read comes back as one.
+            if (result.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
                 foreach (var error in result)

@@ -98,7 +98,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                 model.TransmitterList = repeaterData.Transmitters.Select(item => item.Transmitter).ToList();
 
                 listenModel = new ListenViewModel();
-                listenModel.ChannelVisible = repeaterData.IsFrequencyHopping;
+                listenModel.FrequencyHoppingRead = listenModel.ChannelVisible = repeaterData.IsFrequencyHopping;
 
                 // The new listen model is placed in the container before the page change, so the
                 // page built for "Repeater Listen" can receive it.
