@@ -32,7 +32,7 @@ namespace CalvaVo.FieldSoftware.Shell
         {
             this.container = container;
             this.mediator = mediator;
-            Size = new Size(320, 400);
+            ClientSize = new Size(320, 372);
             StartPosition = FormStartPosition.CenterScreen;
             var keys = new Panel { Dock = DockStyle.Bottom, Height = 30 };
             keys.Controls.Add(left);
