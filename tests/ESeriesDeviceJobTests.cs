@@ -67,6 +67,10 @@ namespace CalvaVo.FieldSoftware.Tests
                 WaitFor(app, () => model.OperatingMode == 0);
                 Assert.Equal("0", devices.Get("valve.operating_mode"));
                 Assert.Contains("Storage Mode Off", app.Shell.MenuTexts);
+
+                app.Shell.RunMenu("Storage Mode Off");
+                WaitFor(app, () => model.OperatingMode != 0);
+                Assert.Equal("6", devices.Get("valve.operating_mode"));
             }
         }
 
