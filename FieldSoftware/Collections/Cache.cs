@@ -45,15 +45,6 @@ namespace CalvaVo.FieldSoftware.Collections
             }
         }
 
-        public IEnumerable<TValue> Values
-        {
-            get
-            {
-                lock (items)
-                    return items.Values.ToArray();
-            }
-        }
-
         public T Get<T>(TKey key, Func<T> create) where T : TValue
         {
             lock (items)

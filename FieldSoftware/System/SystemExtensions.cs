@@ -7,11 +7,7 @@ namespace System.Reflection
     {
         public static string GetCompany()
         {
-            return GetCompany(Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly());
-        }
-
-        public static string GetCompany(Assembly assembly)
-        {
+            var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
             var attribute = assembly.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false).OfType<AssemblyCompanyAttribute>().FirstOrDefault();
             return attribute != null ? attribute.Company : string.Empty;
         }
