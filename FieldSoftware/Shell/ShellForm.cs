@@ -52,6 +52,7 @@ namespace CalvaVo.FieldSoftware.Shell
             left.Click += (sender, e) => PressLeft();
             right.Click += (sender, e) => PressRight();
             KeyDown += OnShellKeyDown;
+            Application.Idle += OnIdle;
             CreateHandle();
 
             ConfigureMenu("Exit", () => mediator.Publish(new ExitApplication()));
@@ -181,6 +182,17 @@ namespace CalvaVo.FieldSoftware.Shell
             });
         }
 
+        /// <summary>
+        /// Mono sends keys only to the control it holds as focused; one left on a removed page or
+        /// on a closed dialog takes F1 and F2 with it, and Mono does not focus a form itself, so
+        /// the page gets the focus once no other form shows.
+        /// </summary>
+        private void OnIdle(object sender, EventArgs e)
+        {
+            if (Enabled && !ContainsFocus && content.Controls.Count > 0 && Application.OpenForms.Cast<Form>().All(form => form == this || !form.Visible))
+                content.Controls[0].Focus();
+        }
+
         public void Change(string cursor)
         {
             InvokeIfRequired(() => Cursor.Current = cursor == "WaitCursor" ? Cursors.WaitCursor : Cursors.Default);
@@ -280,6 +292,7 @@ namespace CalvaVo.FieldSoftware.Shell
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            Application.Idle -= OnIdle;
             if (currentPresenter != null)
                 currentPresenter.Dispose();
             currentPresenter = null;

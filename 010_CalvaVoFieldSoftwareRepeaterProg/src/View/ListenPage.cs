@@ -12,6 +12,10 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.View
             // The designer binds only the selection; the list items come from the transmitters
             // source set here.
             lbList.DataSource = transmittersBindingSource;
+            // Mono cannot write an empty selection back and then cancels the list's validation,
+            // which stops every click on the page; the presenter takes the selection from
+            // SelectedIndexChanged.
+            lbList.DataBindings["SelectedItem"].DataSourceUpdateMode = DataSourceUpdateMode.Never;
             lbList.Focus();
             // These bindings only push view-model values into the control, never back.
             // TimerVisible also sets channel visibility and Add enablement, so whichever of these
