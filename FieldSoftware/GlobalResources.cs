@@ -95,12 +95,13 @@ namespace CalvaVo.FieldSoftware
     public static class ResourceManagerExtensions
     {
         /// <summary>
-        /// The text of an enum value: the resource "Type_Member", else the member's name.
+        /// The text of an enum value: the resource "Namespace_Type_Member" (the type's full name
+        /// with '_' for '.'), else the member's name.
         /// </summary>
         public static string GetEnumString(this ResourceManager resourceManager, Enum value, CultureInfo culture)
         {
             var name = value.ToString();
-            return resourceManager.GetString(value.GetType().Name + "_" + name, culture) ?? name;
+            return resourceManager.GetString(value.GetType().FullName.Replace('.', '_') + "_" + name, culture) ?? name;
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Error;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Properties;
 using CalvaVo.FieldSoftware.Shell;
 using CalvaVo.FieldSoftware.View;

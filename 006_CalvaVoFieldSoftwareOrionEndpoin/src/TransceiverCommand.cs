@@ -1,8 +1,6 @@
 using System;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Serial;
-using CalvaVo.FieldSoftware.Transceiver;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 {

@@ -33,7 +33,6 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         }
     }
 
-#if ORION_ME_RF
     /// <summary>
     /// Class to allow for the decoupling of a command
     /// from the actual Orion Me Transceiver itself.
@@ -54,5 +53,4 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         { }
         
     }
-#endif
 }

@@ -15,7 +15,8 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   to the transceiver    'V' firmware version, 'R' RF firmware version,
     ///                         'T' dest(uint32) endpoint message... (sent over the air)
     ///   from the transceiver  'V'/'R' major(ASCII letter) minor, 'M' source(uint32) (an endpoint's
-    ///                         mobile message), 'E' source(uint32) endpoint message... (a reply)
+    ///                         mobile message), 'E' source(uint32) endpoint message... (a reply),
+    ///                         'D' source(uint32) (an endpoint in discovery mode is ready)
     /// Endpoint messages start with a class byte ('V' = valve, see ValveRequestCommand).
     /// </summary>
     public interface ITransceiverProtocol : IDisposable
@@ -190,6 +191,8 @@ namespace CalvaVo.FieldSoftware.Orion
                     return body.Length >= 3 ? new TransceiverFirmwareVersionReceivedPacket(body) : null;
                 case 'M':
                     return body.Length >= 5 ? new MobileMessageReceivedPacket(body) : null;
+                case 'D':
+                    return body.Length >= 5 ? new DiscoveryModeReadyToStartReceivedPacket(body) : null;
                 case 'E':
                     if (body.Length < 6)
                         return null;
@@ -203,12 +206,40 @@ namespace CalvaVo.FieldSoftware.Orion
     }
 
     /// <summary>
-    /// An endpoint's unsolicited message: it is in range and listens for a moment.
+    /// An endpoint in discovery mode is ready for its gateway ping: 'D' source(uint32).
+    /// </summary>
+    public class DiscoveryModeReadyToStartReceivedPacket : ParsedTransceiverReceivedPacket
+    {
+        public DiscoveryModeReadyToStartReceivedPacket(byte[] body) : base(body[0], BitConverter.ToUInt32(body, 1), body)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An endpoint's unsolicited message: it is in range and listens for a moment. After the
+    /// source: reading(uint32), midnight reading(uint32, 0xFFFFFFFF none), RSSI, endpoint type,
+    /// kind (0 ORION ME, 1 ORION CE), status bytes (see Status and CeStatus).
     /// </summary>
     public class MobileMessageReceivedPacket : ParsedTransceiverReceivedPacket
     {
         public MobileMessageReceivedPacket(byte[] body) : base(body[0], BitConverter.ToUInt32(body, 1), body)
         {
+            PacketReceived = DateTime.Now;
+            if (body.Length < 17)
+                return;
+            CurrentReading = BitConverter.ToUInt32(body, 5);
+            var midnight = BitConverter.ToUInt32(body, 9);
+            MidnightReading = midnight == uint.MaxValue ? (uint?)null : midnight;
+            RSSI = body[13];
+            var status = new byte[body.Length - 16];
+            Array.Copy(body, 16, status, 0, status.Length);
+            Status = body[15] == 1 ? CeStatus.Create((EndpointType)body[14], status) : Status.Create((EndpointType)body[14], status);
         }
+
+        public Status Status { get; private set; }
+        public uint CurrentReading { get; private set; }
+        public uint? MidnightReading { get; private set; }
+        public int? RSSI { get; private set; }
+        public DateTime PacketReceived { get; private set; }
     }
 }

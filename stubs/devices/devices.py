@@ -1,8 +1,10 @@
 #!/usr/bin/env python3
 """Stand-in for the devices on the handheld's serial ports (see README, "Stand-ins"):
 the IR head with what sits in front of it (an E-Series valve, an ORION ME endpoint with that valve
-behind it, or an ORION CE endpoint), and the ORION ME / CE radio transceiver with the ME endpoint in
-range (its valve answers force-update, get-status and set-position over the air).
+behind it, or an ORION CE endpoint: the ME and CE answer each request written at the top of
+FieldSoftware/Orion/OrionMeIRCommunications.cs and OrionCeIRCommunications.cs, the ME also the
+OrionEndpointUtility's auto-sensing wake-up), and the ORION ME / CE radio transceiver with the ME
+endpoint in range (its valve answers force-update, get-status and set-position over the air).
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
@@ -12,6 +14,7 @@ The framing is the project's plain framing, written here from its description, n
   checksums make the sum of the frame's bytes (radio: from len on) 0 mod 256.
 """
 import argparse
+import collections
 import json
 import os
 import struct
@@ -21,6 +24,12 @@ import time
 
 EPOCH_2000 = 946684800  # 2000-01-01 UTC, the ORION ME time origin
 SLEEP_AFTER = 3.0        # an ME endpoint or valve falls asleep after this many idle seconds
+GAS_TYPES = (3, 6, 10, 18, 22, 33, 34, 39, 41, 44)  # the EndpointType values of gas meters
+GAS_KEYS = ('drive_circle', 'rollover', 'numerator', 'denominator', 'direction')  # their status's extra fields
+UNKNOWN = 0x7FFFFFFF     # an ORION ME coordinate that is not known
+PAGE = 16                # interval history / profile reads in one answer
+ME_WRITES = (0x45, 0x47, 0x48, 0x4A, 0x4C, 0x4D, 0x4E, 0x50, 0x56, 0x58, 0x5C, 0x5D)
+CE_MODES = {0x16: 1, 0x17: 0, 0x18: 2}  # start / stop / pause radio: Normal / Inactive / Standby
 
 
 class State:
@@ -132,6 +141,8 @@ class IRHead:
                 if buffer[0] != 0x5A:
                     if buffer[0] == 0x55:
                         self.awake_until = time.time() + SLEEP_AFTER
+                    elif buffer[0] == 0x95:
+                        self.auto_sense()
                     del buffer[0]
                     continue
                 if len(buffer) < 3 or len(buffer) < buffer[2] + 4:
@@ -153,15 +164,35 @@ class IRHead:
                 self.awake_until = time.time() + SLEEP_AFTER
             log('IR %s 0x%02X %s' % (device, message_type, bytes(payload).hex()))
             handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint}.get(device)
-            reply = handler(data, message_type, payload) if handler else None
+            try:
+                reply = handler(data, message_type, payload) if handler else None
+            except (IndexError, KeyError, struct.error) as error:
+                log('IR no answer: %r' % error)  # a short request or a key missing from the data file
+                reply = None
         if reply is None:
             return
         frame = bytearray([0xA5, message_type, len(reply)]) + reply
         frame.append(checksum(frame))
+        self.send(head, frame)
+
+    def send(self, head, frame):
         if head.get('corrupt_checksum'):
             frame[-1] ^= 0xFF
         time.sleep(0.02)
         self.port.write(frame)
+
+    def auto_sense(self):
+        """The auto-sensing wake-up (zeros, then 0x95): an ORION ME wakes and answers
+        0x4B len [0x01 (ME), 0x00, cs], cs the sum of the bytes before it; nothing else answers."""
+        with self.state.lock:
+            head = self.state.load().get('ir_head', {})
+        if head.get('device') != 'me_endpoint':
+            return
+        log('IR me_endpoint auto-sensing wake-up')
+        self.awake_until = time.time() + SLEEP_AFTER
+        frame = bytearray([0x4B, 3, 0x01, 0x00])
+        frame.append(sum(frame) & 0xFF)
+        self.send(head, frame)
 
     def valve(self, data, message_type, payload):
         valve = data['valve']
@@ -190,6 +221,8 @@ class IRHead:
         return None
 
     def me_endpoint(self, data, message_type, payload):
+        if 0x40 <= message_type <= 0x5D:
+            return self.orion_me(data['me_endpoint'], message_type, payload)
         endpoint, valve = data['me_endpoint'], data['valve']
         if message_type == 0x01:
             return bytes([1, 0, 0x00, 0])
@@ -203,13 +236,152 @@ class IRHead:
             return valve_record(valve)
         return self.valve_motion(valve, message_type, payload)
 
-    def ce_endpoint(self, data, message_type, payload):
-        endpoint = data['ce_endpoint']
-        if message_type == 0x10:
-            return bytes([endpoint['endpoint_type']] + list(endpoint.get('status', [0, 0, 0, 0])))
-        if message_type == 0x11 and len(payload) >= 1 and payload[0] == endpoint['endpoint_type']:
-            return u32(endpoint['serial'])
+    def orion_me(self, endpoint, message_type, payload):
+        """ORION ME requests 0x40-0x5D; a [unit] of 1 is the second unit: unit_b, whose keys fall back
+        to the first unit's (a single endpoint without unit_b answers with its one unit)."""
+        second = payload[:1] == b'\x01' and 'unit_b' in endpoint
+        unit = collections.ChainMap(endpoint['unit_b'], endpoint) if second else endpoint
+        if message_type in ME_WRITES:
+            if message_type in refused(endpoint):
+                return bytes([1])
+            self.me_write(endpoint, unit, message_type, payload)
+            self.state.save()
+            return bytes([0])
+        if message_type == 0x40:
+            firmware = endpoint['firmware']
+            return bytes([firmware['type'], firmware['major'], firmware['minor']])
+        values = {0x41: 'serial', 0x42: 'reading', 0x43: 'midnight_reading'}
+        if message_type in values:
+            return u32(unit[values[message_type]])
+        if message_type == 0x44:
+            return bytes([endpoint['operating_mode']])
+        if message_type == 0x46:
+            return me_status(unit['status'])
+        if message_type == 0x49:
+            location = endpoint.get('location') or {}
+            return struct.pack('<ii', coordinate(location.get('latitude')), coordinate(location.get('longitude')))
+        if message_type == 0x4B:
+            return u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000)
+        if message_type == 0x4F:
+            return bytes([endpoint['battery']])
+        if message_type == 0x51:
+            study = endpoint.get('flow_rate_study', {})
+            rates = study.get('rates', []) if study.get('started') else []
+            return bytes([len(rates)]) + b''.join(u16(rate) for rate in rates)
+        if message_type == 0x57:
+            return bytes([endpoint['profile_interval']])
+        if message_type == 0x59:
+            return bytes([1 if endpoint.get('data_profile_mode') else 0])
+        if message_type == 0x5B:
+            first = struct.unpack('<H', payload[1:3])[0] * PAGE
+            reads = interval_reads(unit.get('interval_history', []), endpoint['profile_interval'], first,
+                                   endpoint.get('time_offset', 0))
+            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + u32(read[1]) for at, read in reads)
         return None
+
+    def me_write(self, endpoint, unit, message_type, payload):
+        """Force meter read (0x4D), discovery mode (0x4E) and the bootloader (0x5C, 0x5D) change nothing here."""
+        if message_type == 0x45:
+            endpoint['operating_mode'] = payload[0]
+        elif message_type == 0x47:
+            unit['status'] = read_me_status(payload[1], payload[2:])
+        elif message_type == 0x48:
+            unit['reading'] = struct.unpack('<I', payload[1:5])[0]
+        elif message_type == 0x4A:
+            latitude, longitude = [None if value == UNKNOWN else value / 1000000.0
+                                   for value in struct.unpack('<ii', payload[:8])]
+            endpoint['location'] = (None if latitude is None and longitude is None
+                                    else {'latitude': latitude, 'longitude': longitude})
+        elif message_type == 0x4C:
+            endpoint['time_offset'] = struct.unpack('<I', payload[:4])[0] + EPOCH_2000 - int(time.time())
+        elif message_type == 0x50:
+            endpoint.setdefault('flow_rate_study', {})['started'] = True
+        elif message_type == 0x56:
+            endpoint['profile_interval'] = payload[0]
+        elif message_type == 0x58:
+            unit['interval_history'] = []
+
+    def ce_endpoint(self, data, message_type, payload):
+        """ORION CE requests 0x10-0x20; reads that name the endpoint type (and serial) answer only its own."""
+        endpoint = data['ce_endpoint']
+        kind = endpoint['endpoint_type']
+        if message_type == 0x10:
+            status = list(endpoint.get('status', [0, 0, 0, 0]))
+            if kind in GAS_TYPES:
+                status = status[:1] + list(u32(endpoint.get('rollover', 0)) + u16(endpoint.get('numerator', 0))
+                                           + u16(endpoint.get('denominator', 0)))
+            return bytes([kind] + status)
+        if message_type in (0x11, 0x12) and payload[:1] == bytes([kind]):
+            return u32(endpoint['serial' if message_type == 0x11 else 'reading'])
+        if message_type == 0x13 and payload[:5] == bytes([kind]) + u32(endpoint['serial']):
+            return bytes([endpoint.get('operating_mode', 1)])
+        if 0x14 <= message_type <= 0x1D:
+            if message_type in refused(endpoint):
+                return bytes([1])
+            self.ce_write(endpoint, message_type, payload)
+            self.state.save()
+            return bytes([0])
+        if message_type == 0x1E:
+            return u16(endpoint.get('profile_interval', 60))
+        if message_type == 0x1F:
+            return bytes([1 if endpoint.get('profiling') else 0])
+        if message_type == 0x20:
+            reads = interval_reads(endpoint.get('profile_reads', []), endpoint.get('profile_interval', 60),
+                                   struct.unpack('<H', payload[:2])[0])
+            return bytes([len(reads)]) + b''.join(u32(at) + u32(read) for at, read in reads)
+        return None
+
+    def ce_write(self, endpoint, message_type, payload):
+        if message_type == 0x14:
+            endpoint['status'] = [payload[0]] + list(endpoint.get('status', [0, 0, 0, 0]))[1:]
+        elif message_type == 0x15:
+            endpoint['reading'] = struct.unpack('<I', payload[:4])[0]
+        elif message_type in CE_MODES:
+            endpoint['operating_mode'] = CE_MODES[message_type]
+        elif message_type == 0x19:
+            endpoint['high_power_minutes'] = payload[0]
+        else:
+            key, layout = {0x1A: ('numerator', '<H'), 0x1B: ('denominator', '<H'), 0x1C: ('rollover', '<I'),
+                           0x1D: ('profile_interval', '<H')}[message_type]
+            endpoint[key] = struct.unpack(layout, payload[:struct.calcsize(layout)])[0]
+
+
+def refused(endpoint):
+    """The message types of the writes the endpoint refuses (data-file key refuse: numbers or "0x45")."""
+    return [int(str(value), 0) for value in endpoint.get('refuse', [])]
+
+
+def coordinate(degrees):
+    return UNKNOWN if degrees is None else int(round(degrees * 1000000))
+
+
+def me_status(status):
+    """[endpoint type][indicator bits uint64][dials][flags: bit 0 dual], for gas types then [drive circle
+    index][rollover uint32][numerator uint16][denominator uint16][direction]."""
+    data = bytes([status['endpoint_type']]) + struct.pack('<QBB', status.get('indicators', 0), status.get('dials', 0),
+                                                          1 if status.get('dual') else 0)
+    if status['endpoint_type'] in GAS_TYPES:
+        data += struct.pack('<BIHHB', *[status.get(key, 0) for key in GAS_KEYS])
+    return data
+
+
+def read_me_status(endpoint_type, data):
+    """The status the program writes, as me_status reads it."""
+    data = bytes(data).ljust(20, b'\0')
+    indicators, dials, flags = struct.unpack_from('<QBB', data)
+    status = {'endpoint_type': endpoint_type, 'indicators': indicators, 'dials': dials, 'dual': bool(flags & 1)}
+    if endpoint_type in GAS_TYPES:
+        status.update(zip(GAS_KEYS, struct.unpack_from('<BIHHB', data, 10)))
+    return status
+
+
+def interval_reads(reads, minutes, first, offset=0):
+    """Up to PAGE reads from first on (newest first), each with its OrionMeTime: one every minutes back
+    from the endpoint clock's (now + offset) last whole interval."""
+    step = max(1, minutes) * 60
+    newest = (int(time.time()) + offset) // step * step
+    return [(newest - index * step - EPOCH_2000, reads[index])
+            for index in range(first, min(first + PAGE, len(reads)))]
 
 
 def valve_record(valve):

@@ -5,7 +5,6 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
     using System.Globalization;
     using System.Linq;
     using System.Net;
-    using Services;
     using CalvaVo.FieldSoftware.View;
     using CalvaVo.FieldSoftware.Model;
 

@@ -1,7 +1,6 @@
 using System.IO;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Shell;
-using CalvaVo.FieldSoftware.Location;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System;

@@ -8,6 +8,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
         Pending,
         Active,
         Failure,
-        Complete
+        Complete,
+        NotStarted = Pending,
+        Running = Active,
+        Error = Failure,
+        Success = Complete
     }
 }

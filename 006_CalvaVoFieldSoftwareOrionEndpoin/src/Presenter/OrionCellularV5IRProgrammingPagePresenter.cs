@@ -60,7 +60,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.advancedPresneter = advancedPresneter;
             this.view.ChangeCulture(Resources.Culture);
             // Switches the shared read manager's default endpoint type while this page is alive.
-            readManager.ChangeDefault(EndpointType.OrionCellularV5);
+            readManager.ChangeDefault(1);
             model.Synchronizer = view;
             view.DataContext = model;
             view.ViewExtendedStatus += new EventHandler(OnViewExtendedStatus);

@@ -91,7 +91,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.model.ReadEnable = false;
             this.host.RightEnabled = false;
             this.host.LeftEnabled = false;
-            this.deviceManager.Execute(this.textDialogDisplayer, this.view, new OrionMEEnsureSerialNumberIRCommand(this.model.Get<uint>("SerialNumber", 0u), this.model.Unit, this.textDialogDisplayer, this.view, action), onError);
+            this.deviceManager.Execute(this.textDialogDisplayer, this.view, new OrionMEEnsureSerialNumberIRCommand(this.model.Get<uint>("SerialNumber"), this.model.Unit, this.textDialogDisplayer, this.view, action), onError);
             // Re-enabling happens after Execute returns whether it succeeded or not, so the page
             // is never left locked after a failed command.
             this.model.ActionsEnabled = true;
@@ -114,7 +114,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 // Starts the dialog from the circle already on the model, or the settings default
                 // when none is set, along with the current pressure factor and meter direction.
-                GasDriveCircleSelectionDialogViewModel gasDriveCircle = presenter.Display(this.model.Get<GasDriveCircle>("GasDriveCircle", null) ?? this.settings.DefaultGasDriveCircle, new float?(this.model.PressureFactor), new MeterDirection?(this.model.Get<MeterDirection>("MeterDirection", 0)));
+                GasDriveCircleSelectionDialogViewModel gasDriveCircle = presenter.Display(this.model.Get<GasDriveCircle>("GasDriveCircle") ?? this.settings.DefaultGasDriveCircle, new float?(this.model.PressureFactor), new MeterDirection?(this.model.Get<MeterDirection>("MeterDirection")));
                 // A null result means the dialog was cancelled, and the model is left unchanged.
                 if (gasDriveCircle != null)
                 {
@@ -135,7 +135,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.quickReadSingleModel.ShouldStartCommunications = true;
             this.quickReadSingleModel.ClearReadings();
             this.quickReadSingleModel.ZeroOutCounts();
-            this.quickReadSingleModel.SerialNumber = new uint?(this.model.Get<uint>("SerialNumber", 0u));
+            this.quickReadSingleModel.SerialNumber = new uint?(this.model.Get<uint>("SerialNumber"));
             this.mediator.Publish<ChangePage>(new ChangePage("ORION Quick Read-Single"));
         }
 
@@ -167,7 +167,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         {
             this.model.Title = Resources.ORION_ME_IR_Programming_In_Progress;
             this.ExecuteIRCommand(delegate (IOrionMeIRCommunications coms) {
-                coms.SetCurrentReading(this.model.Unit, this.model.Reading ?? 0f);
+                coms.SetCurrentReading(this.model.Unit, this.model.Reading ?? 0);
                 Status extendedStatus = coms.GetExtendedStatus(this.model.Unit);
                 // The status is cleared before the gas fields are filled in, so only the values
                 // set below are written back.
@@ -177,14 +177,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     GasExtendedStatus status2 = extendedStatus as GasExtendedStatus;
                     // Assumes a drive circle has been chosen for gas endpoints; unlike
                     // OnViewExtendedStatus, a null is not checked here.
-                    GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle", null);
+                    GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle");
                     status2.DriveCircleIndex = (byte) circle.ID;
                     // The stored rollover is the circle's rollover divided by the pressure factor
                     // and truncated: a rollover of 10000 with a factor of 2.0 stores 5000.
                     status2.Rollover = (uint) (circle.Rollover / this.model.PressureFactor);
                     status2.CounterNumerator = circle.IndexIncrementCounts;
                     status2.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
-                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection", 0);
+                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
                 }
                 // These endpoint types take a forced meter read rather than an extended status
                 // write. The wait gives the endpoint time to finish before the read-back: 10 s for
@@ -280,11 +280,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 // Before opening the editor, the gas fields of the stored status are overlaid with
                 // the current circle and direction, so the editor shows what a Program would
                 // write. The stored object itself is changed in place.
-                Status status = this.model.Get<Status>("ExtendedStatus", null);
+                Status status = this.model.Get<Status>("ExtendedStatus");
                 if (status.EndpointType.IsGas())
                 {
                     GasExtendedStatus status2 = status as GasExtendedStatus;
-                    GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle", null);
+                    GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle");
                     if (circle != null)
                     {
                         status2.DriveCircleIndex = (byte) circle.ID;
@@ -292,9 +292,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         status2.CounterNumerator = circle.IndexIncrementCounts;
                         status2.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
                     }
-                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection", 0);
+                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
                 }
-                pres.Editor(this.model.Get<uint>("SerialNumber", 0u), this.model.Get<Status>("ExtendedStatus", null), delegate (ISpecificExtendedStatusDisplay state) {
+                pres.Editor(this.model.Get<uint>("SerialNumber"), this.model.Get<Status>("ExtendedStatus"), delegate (ISpecificExtendedStatusDisplay state) {
                     bool success = false;
                     // Applies the edits to a freshly read status rather than the cached one, so
                     // fields outside the editor keep the endpoint's current values.

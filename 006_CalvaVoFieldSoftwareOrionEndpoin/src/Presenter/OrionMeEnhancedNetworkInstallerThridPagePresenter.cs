@@ -11,7 +11,6 @@ using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Properties;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.Run.Model;
 using CalvaVo.FieldSoftware.Shell;
 using CalvaVo.FieldSoftware.Shell.Messages;
 using CalvaVo.FieldSoftware.Shell.Presenter;

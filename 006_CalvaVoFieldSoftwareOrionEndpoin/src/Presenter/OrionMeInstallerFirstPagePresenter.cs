@@ -1,4 +1,3 @@
-using CalvaVo.FieldSoftware.Deviceless;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.Shell.Presenter;

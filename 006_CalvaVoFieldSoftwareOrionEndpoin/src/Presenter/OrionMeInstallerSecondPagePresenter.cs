@@ -11,7 +11,6 @@ using CalvaVo.FieldSoftware.View;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
 using CalvaVo.FieldSoftware.Orion.Presenter;
-using CalvaVo.FieldSoftware.Events;
 using CalvaVo.FieldSoftware.Shell.Messages;
 using CalvaVo.FieldSoftware.Shell.Presenter;
 

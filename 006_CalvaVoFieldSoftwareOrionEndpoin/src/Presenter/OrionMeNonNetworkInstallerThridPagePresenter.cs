@@ -26,7 +26,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         public OrionMeNonNetworkInstallerThridPagePresenter(IOrionQuickReadSinglePage view, OrionQuickReadSinglePageViewModel model,
                         Func<string, IDeviceManager> deviceManagerFactory, Model.EndpointUtilitySettings settings, ITextDialogDisplayer textDialogDisplayer,
-                        Func<GasDriveCircleSelectionDialogPresenter> gasDriveCircleSelectionFactory, IEnumerable<Model.GasDriveCircle> gasDriveCircles,
+                        Func<GasDriveCircleSelectionDialogPresenter> gasDriveCircleSelectionFactory, IEnumerable<FieldSoftware.Model.GasDriveCircle> gasDriveCircles,
 						Func<OrionMERFAdvancedDialogPresenter> advancedDialogFactory,
                         OrionMeInstallerViewModel installerModel, IMediator mediator, IIdentity identidy, ICursorChanger cursorChanger)
             : base(view, model, deviceManagerFactory, settings, textDialogDisplayer, gasDriveCircleSelectionFactory, gasDriveCircles, advancedDialogFactory)

@@ -2,13 +2,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 {
     using CalvaVo.FieldSoftware.Messages;
     using CalvaVo.FieldSoftware.Model;
-    using CalvaVo.FieldSoftware.Mvvm;
     using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
     using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
     using CalvaVo.FieldSoftware.Orion;
     using CalvaVo.FieldSoftware.OrionEndpointUtility.Properties;
     using CalvaVo.FieldSoftware.Presenter;
-    using CalvaVo.FieldSoftware.Services;
     using CalvaVo.FieldSoftware.Shell.Messages;
     using CalvaVo.FieldSoftware.Shell.Presenter;
     using CalvaVo.FieldSoftware.View;

@@ -28,11 +28,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
     private EndpointUtilitySettings settings;
     private ITextDialogDisplayer textDialogDisplayer;
     private ISelectionDialogDisplayer selectionDialogDisplayer;
-    private IContainer container;
+    private IocContainer.IContainer container;
     private IMenuHost host;
 
     public SplashPagePresenter(ISplashPage view, IMediator mediator, SplashPageViewModel model, Func<LicensePresenter> licensePresFactory, CultureHelper cultureHelper,
-      EndpointUtilitySettings settings, ITextDialogDisplayer textDialogDisplayer, ISelectionDialogDisplayer selectionDialogDisplayer, IContainer container)
+      EndpointUtilitySettings settings, ITextDialogDisplayer textDialogDisplayer, ISelectionDialogDisplayer selectionDialogDisplayer, IocContainer.IContainer container)
     {
       this.view = view;
       this.mediator = mediator;

@@ -1,0 +1,16 @@
+namespace CalvaVo.FieldSoftware.Messages
+{
+    /// <summary>
+    /// A device of the named type is open; Device is its communications.
+    /// </summary>
+    public class DeviceConnected
+    {
+        public string Type { get; set; }
+        public object Device { get; set; }
+    }
+
+    public class DeviceDisconnected
+    {
+        public string Type { get; set; }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CalvaVo.FieldSoftware.View;
+
+namespace CalvaVo.FieldSoftware.Orion
+{
+    public class MobileConfiguration
+    {
+        public DateTime? EndpointPreviousDateTime { get; set; }
+        public byte Interval { get; set; }
+    }
+
+    /// <summary>
+    /// A gateway's answer to an endpoint's ping.
+    /// </summary>
+    public class NetworkPingDetail
+    {
+        public NetworkPingDetail(uint gatewaySerialNumber, DateTime packetReceived)
+        {
+            GatewaySerialNumber = gatewaySerialNumber;
+            PacketReceived = packetReceived;
+        }
+
+        public bool IsBroadcast { get; set; }
+        public uint GatewaySerialNumber { get; private set; }
+        public byte GatewayRSSI { get; set; }
+        public byte GatewayChannel { get; set; }
+        public byte UnusedByte1 { get; set; }
+        public byte UnusedByte2 { get; set; }
+        public byte EndpointRSSI { get; set; }
+        public DateTime PacketReceived { get; private set; }
+    }
+
+    public interface IOrionMeRFCommunications
+    {
+        MobileConfiguration GetMobileConfiguration(uint serialNumber);
+        SetResponse SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration);
+        Status GetExtendedStatus(uint serialNumber);
+        FirmwareVersion GetVersion(uint serialNumber);
+        FlowRateResults GetFlowRateStudyResults(uint serialNumber);
+        GPSCoordinates GetGPSCoordinates(uint serialNumber);
+        AcknowledgementResponse? StartFlowRateStudy(uint serialNumber);
+        IList<HistoryBlock> GetIntervalHistory(uint serialNumber, int days, ushort interval, IProgressReporter reporter);
+        IEnumerable<uint> Ping(uint serialNumber);
+        IEnumerable<uint> TargetedPing(uint serialNumber, uint gatewaySerialNumber, int count, bool broadcast);
+    }
+
+    /// <summary>
+    /// Requests to an ORION ME endpoint over the radio transceiver: 'T' dest(uint32) 'O' request
+    /// [payload]; the endpoint answers 'E' source(uint32) 'O' request [payload] while it listens
+    /// (right after its mobile message). Requests use the ME IR message types and payloads (see
+    /// OrionMeIRCommunications); 0x80 ping → [count] count × uint32 gateway. No answer in 5 s
+    /// gives null.
+    /// </summary>
+    public class OrionMeRFCommunications : IOrionMeRFCommunications
+    {
+        public const byte OrionClass = (byte)'O';
+        private readonly ITransceiverProtocol protocol;
+
+        public OrionMeRFCommunications(ITransceiverProtocol protocol)
+        {
+            this.protocol = protocol;
+        }
+
+        public MobileConfiguration GetMobileConfiguration(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x81, 5);
+            if (data == null)
+                return null;
+            var seconds = BitConverter.ToUInt32(data, 0);
+            return new MobileConfiguration { EndpointPreviousDateTime = seconds == 0 ? (DateTime?)null : OrionMeTime.ToOrionMeTime(seconds), Interval = data[4] };
+        }
+
+        public SetResponse SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration)
+        {
+            var data = Request(serialNumber, 0x56, 1, configuration.Interval);
+            return data == null ? (SetResponse)0xFF : (SetResponse)data[0];
+        }
+
+        public Status GetExtendedStatus(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x46, 1, (byte)Unit.A);
+            return data == null ? null : Status.Create((EndpointType)data[0], data.Skip(1).ToArray());
+        }
+
+        public FirmwareVersion GetVersion(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x40, 3);
+            return data == null ? null : new FirmwareVersion((FirmwareType)data[0], data[1], data[2]);
+        }
+
+        public FlowRateResults GetFlowRateStudyResults(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x51, 1, (byte)Unit.A);
+            if (data == null)
+                return null;
+            var results = new FlowRateResults { SerialNumber = serialNumber, Captured = DateTime.UtcNow };
+            for (var i = 0; i < data[0] && 3 + i * 2 <= data.Length; i++)
+                results.Rates.Add(BitConverter.ToUInt16(data, 1 + i * 2));
+            return results;
+        }
+
+        public GPSCoordinates GetGPSCoordinates(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x49, 8);
+            if (data == null)
+                return null;
+            int latitude = BitConverter.ToInt32(data, 0), longitude = BitConverter.ToInt32(data, 4);
+            return new GPSCoordinates(latitude == 0x7FFFFFFF ? (double?)null : latitude / 1000000.0, longitude == 0x7FFFFFFF ? (double?)null : longitude / 1000000.0);
+        }
+
+        public AcknowledgementResponse? StartFlowRateStudy(uint serialNumber)
+        {
+            var data = Request(serialNumber, 0x50, 1);
+            return data == null ? (AcknowledgementResponse?)null : (AcknowledgementResponse)data[0];
+        }
+
+        public IList<HistoryBlock> GetIntervalHistory(uint serialNumber, int days, ushort interval, IProgressReporter reporter)
+        {
+            var blocks = new List<HistoryBlock>();
+            var oldest = DateTime.UtcNow.AddDays(-days);
+            for (ushort index = 0; !reporter.Canceled; index++)
+            {
+                var data = Request(serialNumber, 0x5B, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
+                if (data == null || data[0] == 0)
+                    break;
+                var block = new HistoryBlock(interval);
+                for (var i = 0; i < data[0] && 13 + i * 12 <= data.Length; i++)
+                    block.Add(OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 12)), BitConverter.ToUInt32(data, 5 + i * 12), (StatusIndicator)BitConverter.ToUInt32(data, 9 + i * 12));
+                blocks.Add(block);
+                reporter.Progress = blocks.Count;
+                if (block.Oldest < oldest)
+                    break;
+            }
+            return blocks;
+        }
+
+        public IEnumerable<uint> Ping(uint serialNumber)
+        {
+            return TargetedPing(serialNumber, uint.MaxValue, 1, true);
+        }
+
+        public IEnumerable<uint> TargetedPing(uint serialNumber, uint gatewaySerialNumber, int count, bool broadcast)
+        {
+            var data = Request(serialNumber, 0x80, 1, BitConverter.GetBytes(gatewaySerialNumber).Concat(new[] { (byte)count, (byte)(broadcast ? 1 : 0) }).ToArray());
+            if (data == null)
+                return null;
+            var gateways = new List<uint>();
+            for (var i = 0; i < data[0] && 5 + i * 4 <= data.Length; i++)
+                gateways.Add(BitConverter.ToUInt32(data, 1 + i * 4));
+            return gateways;
+        }
+
+        private byte[] Request(uint serialNumber, byte request, int minimumLength, params byte[] payload)
+        {
+            byte[] reply = null;
+            using (var answered = new ManualResetEvent(false))
+            {
+                var callback = protocol.RegisterCallback(packet =>
+                {
+                    var body = packet.Body;
+                    if (packet.PacketType == (byte)'E' && packet.Source == serialNumber && body.Length >= 7 && body[5] == OrionClass && body[6] == request)
+                    {
+                        reply = body.Skip(7).ToArray();
+                        answered.Set();
+                    }
+                });
+                try
+                {
+                    var message = new MemoryStream();
+                    message.WriteByte((byte)'T');
+                    message.Write(BitConverter.GetBytes(serialNumber), 0, 4);
+                    message.WriteByte(OrionClass);
+                    message.WriteByte(request);
+                    message.Write(payload, 0, payload.Length);
+                    protocol.Send(message.ToArray());
+                    answered.WaitOne(5000);
+                }
+                finally
+                {
+                    protocol.RemoveCallback(callback);
+                }
+            }
+            return reply != null && reply.Length >= minimumLength ? reply : null;
+        }
+    }
+}

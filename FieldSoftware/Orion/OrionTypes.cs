@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace CalvaVo.FieldSoftware.Orion
+{
+    /// <summary>
+    /// An ORION ME endpoint's firmware: its family and version.
+    /// </summary>
+    public class FirmwareVersion
+    {
+        public FirmwareVersion(FirmwareType type, byte major, byte minor)
+        {
+            Type = type;
+            Major = major;
+            Minor = minor;
+        }
+
+        public FirmwareType Type { get; private set; }
+        public byte Major { get; private set; }
+        public byte Minor { get; private set; }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}.{1}", Major, Minor);
+        }
+    }
+
+    /// <summary>
+    /// A position in degrees; either part may be unknown.
+    /// </summary>
+    public class GPSCoordinates
+    {
+        public GPSCoordinates(double? latitude, double? longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double? Latitude { get; private set; }
+        public double? Longitude { get; private set; }
+
+        public bool IsValid
+        {
+            get { return Latitude.HasValue && Longitude.HasValue; }
+        }
+
+        public override string ToString()
+        {
+            return IsValid ? string.Format(CultureInfo.InvariantCulture, "{0:0.000000}, {1:0.000000}", Latitude, Longitude) : string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// The flow rates an endpoint measured in a flow-rate study, one a minute.
+    /// </summary>
+    public class FlowRateResults
+    {
+        public FlowRateResults()
+        {
+            Rates = new List<ushort>();
+        }
+
+        public uint SerialNumber { get; set; }
+        public DateTime Captured { get; set; }
+        public List<ushort> Rates { get; set; }
+
+        public bool IsEmpty
+        {
+            get { return Rates.Count == 0; }
+        }
+
+        public override string ToString()
+        {
+            return IsEmpty ? string.Empty : string.Format(CultureInfo.InvariantCulture, "{0} rates, max {1}, min {2}", Rates.Count, Rates.Max(), Rates.Min());
+        }
+    }
+
+    /// <summary>
+    /// One interval read of an endpoint's profile.
+    /// </summary>
+    public class OrionProfileRead
+    {
+        public OrionProfileRead()
+        {
+            Statuses = new List<StatusIndicator>();
+        }
+
+        public bool Valid { get; set; }
+        public DateTime? ReadingDate { get; set; }
+        public List<StatusIndicator> Statuses { get; set; }
+        public uint? Consumption { get; set; }
+        public uint? FullReading { get; set; }
+
+        /// <summary>
+        /// The reads with each one's consumption since the read before it (reads newest first).
+        /// </summary>
+        internal static IList<OrionProfileRead> WithConsumption(IList<OrionProfileRead> reads, uint rollover)
+        {
+            for (var i = 0; i + 1 < reads.Count; i++)
+                reads[i].Consumption = reads[i + 1].FullReading.Value.CalculateConsumption(reads[i].FullReading.Value, rollover);
+            return reads;
+        }
+    }
+
+    public static class ConsumptionExtensions
+    {
+        /// <summary>
+        /// The usage from this reading to a later one, through the register's rollover.
+        /// </summary>
+        public static uint CalculateConsumption(this uint previous, uint current, uint rollover)
+        {
+            return current >= previous ? current - previous : rollover - previous + current;
+        }
+    }
+}
