@@ -13,5 +13,10 @@ namespace CalvaVo.FieldSoftware
             foreach (var item in items)
                 action(item);
         }
+
+        public static string DelimitStrings(this IEnumerable<string> items, string delimiter)
+        {
+            return string.Join(delimiter, items);
+        }
     }
 }

@@ -102,6 +102,14 @@ namespace CalvaVo.FieldSoftware
             var name = value.ToString();
             return resourceManager.GetString(value.GetType().Name + "_" + name, culture) ?? name;
         }
+
+        /// <summary>
+        /// The text as a resource key: each character that is not a letter or digit becomes '_'.
+        /// </summary>
+        public static string SanitizeResourceKey(this string key)
+        {
+            return new string(key.Select(c => char.IsLetterOrDigit(c) ? c : '_').ToArray());
+        }
     }
 }
 

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 
 namespace CalvaVo.FieldSoftware
 {
@@ -29,11 +26,9 @@ namespace CalvaVo.FieldSoftware
     /// <summary>
     /// A model whose property changes are announced through its Synchronizer (the view's thread).
     /// </summary>
-    public class SynchronizedBaseEntity : INotifyPropertyChanged
+    public class SynchronizedBaseEntity : BaseEntity
     {
         private ISynchronizer synchronizer = NullSynchronizer.Instance;
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public ISynchronizer Synchronizer
         {
@@ -41,20 +36,9 @@ namespace CalvaVo.FieldSoftware
             set { synchronizer = value ?? NullSynchronizer.Instance; }
         }
 
-        protected bool Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        protected override void Announce(Action announce)
         {
-            if (EqualityComparer<T>.Default.Equals(field, value))
-                return false;
-            field = value;
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        protected virtual void OnPropertyChanged(string propertyName)
-        {
-            var handler = PropertyChanged;
-            if (handler != null)
-                synchronizer.Invoke(() => handler(this, new PropertyChangedEventArgs(propertyName)));
+            synchronizer.Invoke(announce);
         }
     }
 }

@@ -56,6 +56,14 @@ namespace CalvaVo.FieldSoftware.Collections
             }
         }
 
+        /// <summary>
+        /// Get, for a value made as a T and kept as the cache's TBase (its value type).
+        /// </summary>
+        public T Get<T, TBase>(TKey key, Func<T> create) where T : TBase
+        {
+            return (T)(object)Get(key, () => (TValue)(object)create());
+        }
+
         public bool ContainsKey(TKey key)
         {
             lock (items)

@@ -21,7 +21,7 @@ namespace CalvaVo.FieldSoftware.Model
         public Settings(string fileName)
         {
             this.fileName = fileName;
-            DeviceSettings = new List<IDictionary<string, string>>();
+            DeviceSettings = new SettingsDictionaryList();
 
             if (File.Exists(fileName))
             {
@@ -46,7 +46,7 @@ namespace CalvaVo.FieldSoftware.Model
         /// <summary>
         /// One row a device: "Type" names the device, "Port" the port it is on.
         /// </summary>
-        public IList<IDictionary<string, string>> DeviceSettings { get; private set; }
+        public SettingsDictionaryList DeviceSettings { get; private set; }
 
         /// <summary>
         /// The value of a key, or null when it is not set.

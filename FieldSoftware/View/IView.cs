@@ -86,7 +86,6 @@ namespace CalvaVo.FieldSoftware
     /// </summary>
     public interface IProgressReporter
     {
-        string Title { get; set; }
         string ProgressText { get; set; }
         ProgressStyle Style { get; set; }
         int MaxProgress { get; set; }

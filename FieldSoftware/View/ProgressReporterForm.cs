@@ -31,6 +31,7 @@ namespace CalvaVo.FieldSoftware.View
     /// </summary>
     public interface IProgressReporterForm : IProgressReporter, IEnumerable<Error>
     {
+        string Title { get; set; }
         bool ProgressDisplayVisible { get; set; }
         void Display();
         void Add(Error error);
