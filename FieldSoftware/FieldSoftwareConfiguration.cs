@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.IocContainer;
@@ -8,7 +9,7 @@ namespace CalvaVo.FieldSoftware
 {
     /// <summary>
     /// The framework's own registrations, which every program takes in: the settings kept in
-    /// Settings.xml in the working directory, and the shared object cache.
+    /// Settings.xml in the working directory, the shared object cache and the drive and test circles.
     /// </summary>
     public class FieldSoftwareConfiguration : ConfigurationExpression
     {
@@ -16,6 +17,10 @@ namespace CalvaVo.FieldSoftware
         {
             For<Settings>().Use(() => new Settings(Path.Combine(Environment.CurrentDirectory, "Settings.xml"))).Singleton();
             For<Cache<CacheKey, object>>().Use(() => new Cache<CacheKey, object>()).Singleton();
+            For<GasDriveCircleLoader>().Use<GasDriveCircleLoader>().Singleton();
+            For<IEnumerable<GasDriveCircle>>().Use(context => context.GetInstance<GasDriveCircleLoader>());
+            For<TestCircleLoader>().Use<TestCircleLoader>().Singleton();
+            For<IEnumerable<TestCircle>>().Use(context => context.GetInstance<TestCircleLoader>());
         }
     }
 }
