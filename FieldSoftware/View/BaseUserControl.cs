@@ -16,6 +16,20 @@ namespace CalvaVo.FieldSoftware.View
     internal class KeyHandlers
     {
         private readonly List<KeyValuePair<char[], Action>> handlers = new List<KeyValuePair<char[], Action>>();
+        private readonly List<KeyValuePair<char[], Func<bool>>> keyDownHandlers = new List<KeyValuePair<char[], Func<bool>>>();
+
+        /// <summary>
+        /// A handler of pressed keys, given by key code ((char)Keys.Up); it returns whether it used the key.
+        /// </summary>
+        public void Add(Func<bool> handler, char[] keys)
+        {
+            keyDownHandlers.Add(new KeyValuePair<char[], Func<bool>>(keys, handler));
+        }
+
+        public bool HandleKeyDown(Keys key)
+        {
+            return keyDownHandlers.Where(item => item.Key.Contains((char)key)).ToArray().Any(item => item.Value());
+        }
 
         public void Add(Action action, char[] keys)
         {
@@ -173,9 +187,19 @@ namespace CalvaVo.FieldSoftware.View
             keyHandlers.Add(action, keys);
         }
 
+        public void AddKeyHandler(KeyHandlerType type, Func<bool> handler, params char[] keys)
+        {
+            keyHandlers.Add(handler, keys);
+        }
+
         protected override bool ProcessDialogChar(char charCode)
         {
             return keyHandlers.Handle(charCode) || base.ProcessDialogChar(charCode);
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            return keyHandlers.HandleKeyDown(keyData & Keys.KeyCode) || base.ProcessCmdKey(ref msg, keyData);
         }
 
         public void Invoke(Action action)
