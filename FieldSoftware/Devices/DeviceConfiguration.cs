@@ -14,6 +14,7 @@ namespace CalvaVo.FieldSoftware.Devices
             For<IDeviceManager>().Add(context => new IRHeadDeviceManager(context.GetInstance<Settings>(), "IR Head")).Named("IR Head").Singleton();
             For<IDeviceManager>().Add(context => new TransceiverDeviceManager(context.GetInstance<Settings>(), "ORION ME")).Named("ORION ME").Singleton();
             For<IDeviceManager>().Add(context => new TransceiverDeviceManager(context.GetInstance<Settings>(), "ORION CE")).Named("ORION CE").Singleton();
+            For<IDeviceManager>().Add(context => new GpsDeviceManager(context.GetInstance<Settings>(), "GPS")).Named("GPS").Singleton();
         }
     }
 }

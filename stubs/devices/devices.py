@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
 """Stand-in for the devices on the handheld's serial ports (see README, "Stand-ins"):
 the IR head with what sits in front of it (an E-Series valve, an ORION ME endpoint with that valve
-behind it, or an ORION CE endpoint), and the ORION ME / CE radio transceiver with the ME endpoint in
-range (its valve answers force-update, get-status and set-position over the air).
+behind it, or an ORION CE endpoint), the ORION ME / CE radio transceiver with the ME endpoint in
+range (its valve answers force-update, get-status and set-position over the air), and the GPS.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
@@ -302,11 +302,51 @@ class Transceiver:
                 self.send(bytearray(b'M') + u32(endpoint['serial']))
 
 
+class Gps:
+    """The GPS receiver: NMEA 0183 $GPGGA and $GPRMC sentences once a second with the position of
+    the data file's "gps" {"latitude", "longitude"} (degrees, north and east positive); without
+    it, sentences that have no fix."""
+
+    def __init__(self, port, state):
+        self.port = port
+        self.state = state
+
+    def run(self):
+        while True:
+            with self.state.lock:
+                gps = self.state.load().get('gps')
+            now = time.gmtime()
+            clock = time.strftime('%H%M%S.00', now)
+            if gps:
+                lat = nmea_degrees(gps['latitude'], 2, 'NS')
+                lon = nmea_degrees(gps['longitude'], 3, 'EW')
+                gga = 'GPGGA,%s,%s,%s,1,08,0.9,100.0,M,0.0,M,,' % (clock, lat, lon)
+                rmc = 'GPRMC,%s,A,%s,%s,0.0,0.0,%s,,,A' % (clock, lat, lon, time.strftime('%d%m%y', now))
+            else:
+                gga = 'GPGGA,%s,,,,,0,00,,,M,,M,,' % clock
+                rmc = 'GPRMC,%s,V,,,,,,,%s,,,N' % (clock, time.strftime('%d%m%y', now))
+            for sentence in (gga, rmc):
+                body = sentence.encode('ascii')
+                sum_ = 0
+                for byte in body:
+                    sum_ ^= byte
+                self.port.write(b'$' + body + b'*%02X\r\n' % sum_)
+            time.sleep(1.0)
+
+
+def nmea_degrees(value, digits, hemispheres):
+    """Degrees as NMEA's degrees and minutes with its hemisphere: 48.1173 -> '4807.0380,N'."""
+    whole = int(abs(value))
+    minutes = (abs(value) - whole) * 60
+    return '%0*d%07.4f,%s' % (digits, whole, minutes, hemispheres[0] if value >= 0 else hemispheres[1])
+
+
 def main():
     parser = argparse.ArgumentParser(description=__doc__.splitlines()[0])
     parser.add_argument('--state', required=True, help='the JSON data file')
     parser.add_argument('--ir', help='device side of the IR head port')
     parser.add_argument('--radio', help='device side of the transceiver port')
+    parser.add_argument('--gps', help='device side of the GPS port')
     parser.add_argument('--hold', action='append', default=[],
                         help='program side of a port, kept open so the pty lives on when the program closes it')
     parser.add_argument('--ready', help='file written once the stand-ins listen')
@@ -319,6 +359,8 @@ def main():
         threads.append(threading.Thread(target=IRHead(Port(args.ir), state).run, daemon=True))
     if args.radio:
         threads.append(threading.Thread(target=Transceiver(Port(args.radio), state).run, daemon=True))
+    if args.gps:
+        threads.append(threading.Thread(target=Gps(Port(args.gps), state).run, daemon=True))
     for thread in threads:
         thread.start()
     if args.ready:
