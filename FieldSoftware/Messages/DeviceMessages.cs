@@ -1,12 +1,12 @@
 namespace CalvaVo.FieldSoftware.Messages
 {
     /// <summary>
-    /// A device of the named type is open; Device is its communications.
+    /// A device of the named type is open; Device is its manager.
     /// </summary>
     public class DeviceConnected
     {
         public string Type { get; set; }
-        public object Device { get; set; }
+        public IDeviceManager Device { get; set; }
     }
 
     public class DeviceDisconnected

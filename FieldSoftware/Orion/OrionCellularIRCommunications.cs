@@ -46,7 +46,7 @@ namespace CalvaVo.FieldSoftware.Orion
         SetResponse Reset();
         uint GetProductCode();
         void Bootload(BootloaderFile file, IProgressReporter reporter, IList<Error> errors);
-        IStatusStringReceiver ForceNetworkTransmit();
+        StringStatusReceiver ForceNetworkTransmit();
         IEnumerable<OrionCellularProfileRead> GetIntervalHistory(Unit unit, int days, ushort interval, IProgressReporter reporter);
         SetResponse ClearIntervalHistory(Unit unit);
         SetResponse SetProfileTimings(ProfileTimings timings);
@@ -173,14 +173,19 @@ namespace CalvaVo.FieldSoftware.Orion
             return properties;
         }
 
-        public IStatusStringReceiver ForceNetworkTransmit()
+        public StringStatusReceiver ForceNetworkTransmit()
         {
-            return Set(0x67) == SetResponse.Success ? new StatusStringReceiver(this) : null;
+            return Set(0x67) == SetResponse.Success ? new StringStatusReceiver(this) : null;
+        }
+
+        IStatusStringReceiver IOrionCellularV5IRCommunications.ForceNetworkTransmit()
+        {
+            return ForceNetworkTransmit();
         }
 
         public IStatusStringReceiver GetNetworkTestListener()
         {
-            return Set(0x68) == SetResponse.Success ? new StatusStringReceiver(this) : null;
+            return Set(0x68) == SetResponse.Success ? new StringStatusReceiver(this) : null;
         }
 
         public IEnumerable<OrionCellularProfileRead> GetIntervalHistory(Unit unit, int days, ushort interval, IProgressReporter reporter)
@@ -266,27 +271,27 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             return (SetResponse)OrionIRExchange.Request(communications, messageType, 1, payload)[0];
         }
+    }
 
-        /// <summary>
-        /// The status lines of a network test, asked for one at a time, for 5 s at most each.
-        /// </summary>
-        private class StatusStringReceiver : IStatusStringReceiver
+    /// <summary>
+    /// The status lines of a network test, asked for one at a time, for 5 s at most each.
+    /// </summary>
+    public class StringStatusReceiver : IStatusStringReceiver
+    {
+        private readonly OrionCellularIRCommunications communications;
+
+        internal StringStatusReceiver(OrionCellularIRCommunications communications)
         {
-            private readonly OrionCellularIRCommunications communications;
+            this.communications = communications;
+        }
 
-            public StatusStringReceiver(OrionCellularIRCommunications communications)
-            {
-                this.communications = communications;
-            }
-
-            public string Receive()
-            {
-                var started = DateTime.UtcNow;
-                string line;
-                while ((line = communications.NextStatusLine()) == null && (DateTime.UtcNow - started).TotalSeconds < 5)
-                    System.Threading.Thread.Sleep(250);
-                return line;
-            }
+        public string Receive()
+        {
+            var started = DateTime.UtcNow;
+            string line;
+            while ((line = communications.NextStatusLine()) == null && (DateTime.UtcNow - started).TotalSeconds < 5)
+                System.Threading.Thread.Sleep(250);
+            return line;
         }
     }
 

@@ -104,6 +104,17 @@ namespace CalvaVo.FieldSoftware.Orion
         }
     }
 
+    /// <summary>
+    /// ORION cellular times: seconds since 2000-01-01 00:00:00 UTC, as ORION ME times.
+    /// </summary>
+    public static class OrionCellularTime
+    {
+        public static uint FormatOrionCellularTime(DateTime time)
+        {
+            return (uint)(time.ToUniversalTime() - OrionMeTime.Epoch).TotalSeconds;
+        }
+    }
+
     public static class ConsumptionExtensions
     {
         /// <summary>

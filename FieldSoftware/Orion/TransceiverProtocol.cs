@@ -180,6 +180,14 @@ namespace CalvaVo.FieldSoftware.Orion
         public uint Source { get; private set; }
         public byte[] Body { get; private set; }
 
+        /// <summary>
+        /// The packet as the transceiver framed it: its body.
+        /// </summary>
+        public RawTransceiverPacket RawPacket
+        {
+            get { return new RawTransceiverPacket(Body); }
+        }
+
         internal static ParsedTransceiverReceivedPacket Parse(byte[] body)
         {
             if (body.Length == 0)
@@ -202,6 +210,21 @@ namespace CalvaVo.FieldSoftware.Orion
                 default:
                     return new ParsedTransceiverReceivedPacket(body[0], 0, body);
             }
+        }
+    }
+
+    public class RawTransceiverPacket
+    {
+        private readonly byte[] data;
+
+        public RawTransceiverPacket(byte[] data)
+        {
+            this.data = data;
+        }
+
+        public System.IO.Stream RawData
+        {
+            get { return new System.IO.MemoryStream(data, false); }
         }
     }
 

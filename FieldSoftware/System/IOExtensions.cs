@@ -1,8 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 
-namespace System.IO
+namespace CalvaVo.FieldSoftware
 {
     /// <summary>
     /// Paths given as parts are from the root, as on Windows CE (which has no working folder):

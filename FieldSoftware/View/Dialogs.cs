@@ -42,7 +42,7 @@ namespace CalvaVo.FieldSoftware.View
     /// </summary>
     public interface ISelectionDialogDisplayer
     {
-        T Select<T>(ISynchronizer owner, string caption, IEnumerable<T> items, T selected);
+        T Select<T>(ISynchronizer owner, string caption, IEnumerable<T> items, T selected = default(T));
     }
 
     public static class SelectionDialogDisplayerExtensions

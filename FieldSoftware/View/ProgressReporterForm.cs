@@ -29,12 +29,11 @@ namespace CalvaVo.FieldSoftware.View
     /// <summary>
     /// A window that shows a job's progress and the errors it meets, with menu entries below.
     /// </summary>
-    public interface IProgressReporterForm : IProgressReporter, IEnumerable<Error>
+    public interface IProgressReporterForm : IProgressReporter, IList<Error>
     {
         string Title { get; set; }
         bool ProgressDisplayVisible { get; set; }
         void Display();
-        void Add(Error error);
         DialogMenuViewModel AddMenu(string text, Action action);
         void Close();
     }
@@ -145,6 +144,62 @@ namespace CalvaVo.FieldSoftware.View
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
+        }
+
+        public int Count
+        {
+            get { lock (errors) return errors.Count; }
+        }
+
+        public bool IsReadOnly
+        {
+            get { return false; }
+        }
+
+        public Error this[int index]
+        {
+            get { lock (errors) return errors[index]; }
+            set { throw new NotSupportedException(); }
+        }
+
+        public int IndexOf(Error item)
+        {
+            lock (errors)
+                return errors.IndexOf(item);
+        }
+
+        public bool Contains(Error item)
+        {
+            return IndexOf(item) >= 0;
+        }
+
+        public void CopyTo(Error[] array, int arrayIndex)
+        {
+            lock (errors)
+                errors.CopyTo(array, arrayIndex);
+        }
+
+        /// <summary>
+        /// The errors shown stay: only Add changes the list.
+        /// </summary>
+        public void Insert(int index, Error item)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void RemoveAt(int index)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool Remove(Error item)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Clear()
+        {
+            throw new NotSupportedException();
         }
     }
 }

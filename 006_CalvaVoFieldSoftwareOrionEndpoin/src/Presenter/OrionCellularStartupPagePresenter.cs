@@ -201,7 +201,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 						Thread.Sleep(2000); // This is so the modem saves these statuses
 						try
 						{
-							readManager.ReadCellularV5(coms, commit: false);
+							readManager.ReadCellularV5(coms, changePage: false);
 							model.RefreshingData = StartupTaskState.Complete;
 						}
 						catch

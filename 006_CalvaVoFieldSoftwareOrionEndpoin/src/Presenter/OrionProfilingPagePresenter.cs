@@ -1180,7 +1180,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         // shows another endpoint's status.
         if (this.model.SerialNumber == packet.Source)
         {
-          this.model.EndpointType = "ME " + Orion.StatusExtensions.ToShortName(packet.Status, packet.Source);
+          this.model.EndpointType = "ME " + StatusExtensions.ToShortName(packet.Status, packet.Source);
           this.model.Status = packet.Status;
           this.capturingExtStatus = false;
           this.model.ProgressTextVisible = false;
@@ -1296,7 +1296,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         this.presenter.model.Status = coms.GetStatus();
         this.presenter.model.SerialNumber = coms.GetSerialNumber(this.presenter.model.Status.EndpointType);
-        this.presenter.model.EndpointType = "CE " + Orion.StatusExtensions.ToShortName(this.presenter.model.Status, this.presenter.model.SerialNumber.Value);
+        this.presenter.model.EndpointType = "CE " + StatusExtensions.ToShortName(this.presenter.model.Status, this.presenter.model.SerialNumber.Value);
         this.presenter.model.Interval = coms.GetProfileInterval();
         this.presenter.model.CommunicationMode = ProfileExtractionMode.OrionCEIR;
         // This replaces the short name set above with the endpoint's full type string.
@@ -1327,7 +1327,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         this.presenter.model.ProgressText = CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Waiting_for_Extended_Status;
         this.presenter.model.Status = coms.GetExtendedStatus(unit);
-        this.presenter.model.EndpointType = (firmware.Type == FirmwareType.ME ? "ME " : "CE ") + Orion.StatusExtensions.ToShortName(this.presenter.model.Status, this.presenter.model.SerialNumber.Value);
+        this.presenter.model.EndpointType = (firmware.Type == FirmwareType.ME ? "ME " : "CE ") + StatusExtensions.ToShortName(this.presenter.model.Status, this.presenter.model.SerialNumber.Value);
         this.presenter.model.Interval = coms.GetProfileInterval();
         this.presenter.model.CommunicationMode = ProfileExtractionMode.OrionMEIR;
         this.presenter.SetInitialReadingResolution();

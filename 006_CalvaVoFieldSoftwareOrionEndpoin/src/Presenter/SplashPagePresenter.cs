@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
 using System.Security.Principal;
 using CalvaVo.FieldSoftware.IocContainer;

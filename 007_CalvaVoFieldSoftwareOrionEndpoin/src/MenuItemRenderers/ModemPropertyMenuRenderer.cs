@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Res = CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources;
-using CalvaVo.FieldSoftware.ExtensionMethods;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.View;
 

@@ -81,6 +81,27 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             return AddSelectionSetting(key, title, description, () => new List<string> { bool.TrueString, bool.FalseString });
         }
 
+        /// <summary>
+        /// A setting chosen from items: the setting holds format(item); parse gives the item back.
+        /// </summary>
+        public MenuSelectionPagePresenter AddSelectionSetting<T>(string key, string title, string description, Func<IEnumerable<T>> options, Func<string, T> parse, Func<T, string> format) where T : class
+        {
+            DetailedMenuModel item = null;
+            var current = parse(settings[key]);
+            item = new DetailedMenuModel(() =>
+            {
+                var selected = selectionDialogDisplayer.Select(view, description, options(), parse(settings[key]));
+                if (selected == null)
+                    return;
+                settings[key] = format(selected);
+                settings.Save();
+                item.Description = selected.ToString();
+                view.Invalidate();
+            }, title, current == null ? string.Empty : current.ToString());
+            items.Add(item);
+            return this;
+        }
+
         public MenuSelectionPagePresenter ExitOnRight()
         {
             exitOnRight = true;
