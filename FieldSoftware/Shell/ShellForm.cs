@@ -177,6 +177,7 @@ namespace CalvaVo.FieldSoftware.Shell
                 if (control != null)
                 {
                     content.Controls.Clear();
+                    control.Dock = DockStyle.Fill;
                     control.Add(content.Controls);
                 }
             });

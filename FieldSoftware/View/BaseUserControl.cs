@@ -81,7 +81,6 @@ namespace CalvaVo.FieldSoftware.View
 
         public BaseUserControl()
         {
-            Dock = DockStyle.Fill;
             uiThread = new UiThread();
             // Pages are built on the UI thread; with a handle from the start, their Invoke knows
             // that thread even before the page is placed.
