@@ -99,49 +99,7 @@ namespace CalvaVo.FieldSoftware.View
             bindingFollowers.Clear();
             if (Parent == null)
                 return;
-            for (var type = GetType(); type != typeof(BaseUserControl); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    var source = field.GetValue(this) as BindingSource;
-                    if (source != null)
-                        bindingFollowers.Add(Follow(source));
-                }
-            }
-        }
-
-        private Action Follow(BindingSource source)
-        {
-            INotifyPropertyChanged current = null;
-            PropertyChangedEventHandler changed = (sender, e) => InvokeIfRequired(() => ReadValues(this, source, e.PropertyName));
-            EventHandler attach = (sender, e) =>
-            {
-                if (current != null)
-                    current.PropertyChanged -= changed;
-                current = source.DataSource as INotifyPropertyChanged;
-                if (current != null)
-                    current.PropertyChanged += changed;
-            };
-            source.DataSourceChanged += attach;
-            attach(source, EventArgs.Empty);
-            ReadValues(this, source, null);
-            return () =>
-            {
-                source.DataSourceChanged -= attach;
-                if (current != null)
-                    current.PropertyChanged -= changed;
-            };
-        }
-
-        private static void ReadValues(Control control, BindingSource source, string propertyName)
-        {
-            foreach (Binding binding in control.DataBindings)
-            {
-                if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName))
-                    binding.ReadValue();
-            }
-            foreach (Control child in control.Controls)
-                ReadValues(child, source, propertyName);
+            bindingFollowers.AddRange(BindingFollower.Follow(this, typeof(BaseUserControl), InvokeIfRequired));
         }
 
         public bool ActionsEnabled
@@ -213,17 +171,95 @@ namespace CalvaVo.FieldSoftware.View
     }
 
     /// <summary>
+    /// Mono's simple bindings do not follow INotifyPropertyChanged: each BindingSource field of a
+    /// view hands a changed property on to the bindings that show it.
+    /// </summary>
+    internal static class BindingFollower
+    {
+        /// <summary>
+        /// Follows the BindingSource fields the view's own classes (below baseType) declare; each
+        /// action returned stops one.
+        /// </summary>
+        public static IEnumerable<Action> Follow(Control view, Type baseType, Action<Action> invoke)
+        {
+            var followers = new List<Action>();
+            for (var type = view.GetType(); type != baseType; type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var source = field.GetValue(view) as BindingSource;
+                    if (source != null)
+                        followers.Add(Follow(view, source, invoke));
+                }
+            }
+            return followers;
+        }
+
+        private static Action Follow(Control view, BindingSource source, Action<Action> invoke)
+        {
+            INotifyPropertyChanged current = null;
+            PropertyChangedEventHandler changed = (sender, e) => invoke(() => ReadValues(view, source, e.PropertyName));
+            EventHandler attach = (sender, e) =>
+            {
+                if (current != null)
+                    current.PropertyChanged -= changed;
+                current = source.DataSource as INotifyPropertyChanged;
+                if (current != null)
+                    current.PropertyChanged += changed;
+            };
+            source.DataSourceChanged += attach;
+            attach(source, EventArgs.Empty);
+            ReadValues(view, source, null);
+            return () =>
+            {
+                source.DataSourceChanged -= attach;
+                if (current != null)
+                    current.PropertyChanged -= changed;
+            };
+        }
+
+        private static void ReadValues(Control control, BindingSource source, string propertyName)
+        {
+            foreach (Binding binding in control.DataBindings)
+            {
+                if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName))
+                    binding.ReadValue();
+            }
+            foreach (Control child in control.Controls)
+                ReadValues(child, source, propertyName);
+        }
+    }
+
+    /// <summary>
     /// The base of the programs' dialogs.
     /// </summary>
     public class BaseForm : Form, IView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
         private readonly UiThread uiThread;
+        private readonly List<Action> bindingFollowers = new List<Action>();
 
         public BaseForm()
         {
             KeyPreview = true;
             uiThread = new UiThread();
+        }
+
+        /// <summary>
+        /// While the dialog shows, its bindings follow their view models (see BindingFollower).
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            bindingFollowers.AddRange(BindingFollower.Follow(this, typeof(BaseForm), InvokeIfRequired));
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            foreach (var unfollow in bindingFollowers)
+                unfollow();
+            bindingFollowers.Clear();
+            base.OnFormClosed(e);
         }
 
         public void Remove()
