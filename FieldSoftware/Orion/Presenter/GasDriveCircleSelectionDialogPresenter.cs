@@ -39,13 +39,13 @@ namespace CalvaVo.FieldSoftware.Orion.Presenter
             GasDriveCircleSelectionDialogViewModel result = null;
             synchronizer.Invoke(() =>
             {
-                using (var form = new Form { Text = "Gas Drive Circle", Size = new Size(240, 300), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen })
+                using (var form = new Form { Text = "Gas Drive Circle", Size = new Size(260, 300), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen })
                 {
                     var values = circles.ToList();
                     var list = new ListBox { Dock = DockStyle.Fill, DisplayMember = "Description" };
                     list.Items.AddRange(values.Cast<object>().ToArray());
                     list.SelectedIndex = values.FindIndex(item => circle != null && item.ID == circle.ID);
-                    var fields = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 64 };
+                    var fields = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 72 };
                     var pressure = new TextBox { Text = (pressureFactor ?? 1f).ToString(CultureInfo.CurrentCulture), Enabled = editPressureFactor, Width = 60 };
                     var direction = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Visible = meterDirection.HasValue, Width = 120 };
                     direction.Items.AddRange(Enum.GetNames(typeof(MeterDirection)).Distinct().Cast<object>().ToArray());
