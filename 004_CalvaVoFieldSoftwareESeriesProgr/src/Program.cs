@@ -135,6 +135,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
 
             GlobalResources.Culture = System.Globalization.CultureInfo.CurrentUICulture;
             GlobalResources.RegisterResourceStreams(Assembly.GetExecutingAssembly(), "GenericError.png", "Information.png", "Warning.png");
+            GlobalResources.RegisterResourceStrings(Resources.ResourceManager, "License_Text");
 
         }
 

@@ -74,10 +74,28 @@ namespace CalvaVo.FieldSoftware.View
             return Show(text, caption, TextDialogButtons.OK);
         }
 
+        /// <summary>
+        /// The caption is drawn at the top of the dialog, as the shell draws its title: a window
+        /// manager's title bar may not be there to show it.
+        /// </summary>
         public TextDialogResult Show(string text, string caption, TextDialogButtons buttons)
         {
-            var result = MessageBox.Show(text, caption, (buttons & TextDialogButtons.YesNo) == TextDialogButtons.YesNo ? MessageBoxButtons.YesNo : MessageBoxButtons.OK);
-            return result == DialogResult.Yes ? TextDialogResult.Yes : result == DialogResult.No ? TextDialogResult.No : TextDialogResult.OK;
+            var answers = (buttons & TextDialogButtons.YesNo) == TextDialogButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No } : new[] { DialogResult.OK };
+            using (var form = new Form { Text = caption, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, ControlBox = false, BackColor = Color.Navy, Padding = new Padding(2) })
+            {
+                var message = new Label { Text = text, Dock = DockStyle.Fill, Padding = new Padding(4), BackColor = SystemColors.Control };
+                var keys = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 32, BackColor = SystemColors.Control };
+                foreach (var answer in answers)
+                    keys.Controls.Add(new Button { Text = answer.ToString(), DialogResult = answer });
+                form.Controls.Add(message);
+                form.Controls.Add(new Label { Text = caption, Dock = DockStyle.Top, Height = 24, BackColor = Color.Navy, ForeColor = Color.White, TextAlign = ContentAlignment.MiddleLeft, Font = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold) });
+                form.Controls.Add(keys);
+                form.AcceptButton = (IButtonControl)keys.Controls[0];
+                form.CancelButton = (IButtonControl)keys.Controls[answers.Length - 1];
+                form.ClientSize = new Size(300, TextRenderer.MeasureText(text, message.Font, new Size(292, 0), TextFormatFlags.WordBreak).Height + 76);
+                var result = form.ShowDialog();
+                return result == DialogResult.Yes ? TextDialogResult.Yes : result == DialogResult.No ? TextDialogResult.No : TextDialogResult.OK;
+            }
         }
 
         public TextDialogResult ShowOn(ISynchronizer owner, string text, string caption)

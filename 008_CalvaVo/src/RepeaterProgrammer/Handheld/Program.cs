@@ -117,6 +117,7 @@ namespace RepeaterProgrammer.Handheld
                 AssignDefaultDeviceSettings(settings);
                 settings.Save();
             }
+            GlobalResources.RegisterResourceStrings(Resources.ResourceManager, "License_Text");
         }
 
         public void Disconnect() {

@@ -162,6 +162,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
             // 
             // btnMore
             // 
+            this.btnMore.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.btnMore.Location = new System.Drawing.Point(273, 76);
             this.btnMore.Name = "btnMore";
             this.btnMore.Size = new System.Drawing.Size(44, 19);
@@ -171,6 +172,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
             // 
             // btnBack
             // 
+            this.btnBack.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.btnBack.Location = new System.Drawing.Point(3, 158);
             this.btnBack.Name = "btnBack";
             this.btnBack.Size = new System.Drawing.Size(44, 20);
@@ -215,7 +217,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
             this.labelBatteryPercentage.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.labelBatteryPercentage.Location = new System.Drawing.Point(191, 79);
             this.labelBatteryPercentage.Name = "labelBatteryPercentage";
-            this.labelBatteryPercentage.Size = new System.Drawing.Size(35, 12);
+            this.labelBatteryPercentage.Size = new System.Drawing.Size(35, 13);
             this.labelBatteryPercentage.Text = "N/A";
             // 
             // labelEndpointSN
