@@ -124,6 +124,10 @@ namespace CalvaVo.FieldSoftware.View
         {
             foreach (Binding binding in control.DataBindings)
             {
+                // A modal dialog disables the window, and with it what every control reports as
+                // Enabled: that is not the model's to keep, so an Enabled binding is only read.
+                if (binding.PropertyName == "Enabled")
+                    binding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
                 if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName))
                     binding.ReadValue();
             }
