@@ -8,6 +8,7 @@ namespace CalvaVo.FieldSoftware.Orion
     /// One ORION ME IR request and its reply. Framing (both ways, payload little-endian):
     ///   request  0x5A, message type, payload length, payload..., checksum
     ///   reply    0xA5, message type, payload length, payload..., checksum
+    ///   wake-up  a run of 0x55, answered by one byte (see OrionMeWakeUpSender)
     /// The checksum makes the sum of every byte of the frame 0 (mod 256). Bytes before the reply's
     /// 0xA5 are skipped. A reply of another type or with a wrong checksum throws
     /// ApplicationException; no reply within the link's read timeout throws TimeoutException.
@@ -108,7 +109,9 @@ namespace CalvaVo.FieldSoftware.Orion
     }
 
     /// <summary>
-    /// Wakes an ORION ME (and what answers like one) in front of the IR head: a run of 0x55 bytes.
+    /// Wakes an ORION ME (and what answers like one) in front of the IR head: a run of 0x55 bytes,
+    /// which the woken device answers with one byte before any request. False when no byte comes
+    /// within the link's read timeout.
     /// </summary>
     public class OrionMeWakeUpSender : IWakupSender
     {
@@ -118,7 +121,14 @@ namespace CalvaVo.FieldSoftware.Orion
             for (var i = 0; i < preamble.Length; i++)
                 preamble[i] = 0x55;
             communications.Write(preamble);
-            return true;
+            try
+            {
+                return communications.ReadByte() != -1;
+            }
+            catch (TimeoutException)
+            {
+                return false;
+            }
         }
     }
 

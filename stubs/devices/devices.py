@@ -8,6 +8,7 @@ State lives in a JSON data file (devices.json): it is read again whenever it cha
 written back whenever the program changes something (valve position, operating mode...).
 The framing is the project's plain framing, written here from its description, not from its code:
   IR request  0x5A type len payload cs     IR reply  0xA5 type len payload cs
+  IR wake-up  a run of 0x55, which an ME endpoint or valve answers with one 0x55
   radio       0x7E len body cs (both ways)
   checksums make the sum of the frame's bytes (radio: from len on) 0 mod 256.
 """
@@ -123,6 +124,7 @@ class IRHead:
 
     def run(self):
         buffer = bytearray()
+        waking = False
         while True:
             data = self.port.read()
             if not data:
@@ -132,8 +134,12 @@ class IRHead:
                 if buffer[0] != 0x5A:
                     if buffer[0] == 0x55:
                         self.awake_until = time.time() + SLEEP_AFTER
+                        if not waking and self.state.load().get('ir_head', {}).get('device') in ('valve', 'me_endpoint'):
+                            self.port.write([0x55])  # the sign that it woke, once a run
+                        waking = True
                     del buffer[0]
                     continue
+                waking = False
                 if len(buffer) < 3 or len(buffer) < buffer[2] + 4:
                     break
                 frame = bytes(buffer[:buffer[2] + 4])

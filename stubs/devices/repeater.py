@@ -19,10 +19,10 @@ wake-up: the command letter, CR, LF; the answer is 10 bytes: letter, major, mino
 serial number (4 bytes little-endian), CR, LF. Then:
   G  host sends 'G'; answer 123 bytes: 'G', mode, 12, then 12 slots of 10 bytes (serial LE or
      FF FF FF FF, hours not heard LE 2 bytes, 0, 0, CR, LF).
-  P  host sends 'P', mode, slot count (12), CR, LF; answer: mode, 12, CR, LF. Then 12 serial numbers of
-     4 bytes LE (FF FF FF FF = unused); after each but the last the answer is 'P' and the next slot
-     number in 2 hex digits. Then a 48-byte summary (the 12 numbers as stored), and the host confirms
-     with '+', CR, LF; only then is the list kept.
+  P  host sends 'P', mode, slot count, CR, LF; answer: mode, the count it takes (the count sent, 12 at
+     most), CR, LF. Then that many serial numbers of 4 bytes LE (FF FF FF FF = unused); after each but
+     the last the answer is 'P' and the next slot number in 2 hex digits. Then a summary (the numbers
+     as stored, 4 bytes each), and the host confirms with '+', CR, LF; only then is the list kept.
   L  host sends 'L', channel, CR, LF; the repeater listens 113 s (frequency hopping) or 12 s (narrow
      band): every second 0x01 + seconds left (2 bytes LE), for each endpoint heard 0x02 + 16 ASCII hex
      digits (8 of serial number, 8 of message), at the end 0x04. A 0x18 from the host stops it early;
@@ -174,12 +174,13 @@ class Repeater:
             self.log("program: bad command %s" % command.hex())
             return
         mode = chr(command[1])
-        self.send(bytes([command[1], SLOTS, CR, LF]))
+        count = min(command[2], SLOTS)
+        self.send(bytes([command[1], count, CR, LF]))
         numbers = []
-        for i in range(SLOTS):
+        for i in range(count):
             raw = self.read(4)
             numbers.append(raw[0] | raw[1] << 8 | raw[2] << 16 | raw[3] << 24)
-            if i < SLOTS - 1:
+            if i < count - 1:
                 self.send(b"P%02X" % (i + 1))
         self.send(b"".join(le32(n) for n in numbers))
         if self.read(3) != b"+\r\n":
@@ -187,7 +188,7 @@ class Repeater:
             return
         hours = dict((s["serial"], s.get("hours", 0)) for s in self.data["slots"] if s)
         self.data["mode"] = mode
-        self.data["slots"] = [None if n == EMPTY else {"serial": n, "hours": hours.get(n, 0)} for n in numbers]
+        self.data["slots"] = [None if n == EMPTY else {"serial": n, "hours": hours.get(n, 0)} for n in numbers] + [None] * (SLOTS - count)
         self.save()
         self.log("programmed: mode %s, %s" % (mode, [n for n in numbers if n != EMPTY]))
 
