@@ -125,7 +125,8 @@ namespace CalvaVo.FieldSoftware.Collections
 
         public static T Get<T>(this Cache<CacheKey, object> cache, string name)
         {
-            return cache.Get(new CacheKey(typeof(T), name), () => (object)Container.Instance.GetInstance<T>()) is T value ? value : default(T);
+            var value = cache.Get(new CacheKey(typeof(T), name), () => (object)Container.Instance.GetInstance<T>());
+            return value is T ? (T)value : default(T);
         }
 
         public static void Set<T>(this Cache<CacheKey, object> cache, T value)

@@ -12,9 +12,10 @@ namespace CalvaVo.FieldSoftware.Devices
     /// <summary>
     /// A device on a serial port: Connect opens the port of the device settings row whose Type is
     /// the device's type; Execute runs the command's Execute(X) with the device's communications X
-    /// (connecting first when needed) and hands back what went wrong as errors.
+    /// (connecting first when needed) and hands back what went wrong as errors. The port closes
+    /// when the program's container is disposed.
     /// </summary>
-    public abstract class SerialDeviceManager : IDeviceManager
+    public abstract class SerialDeviceManager : IDeviceManager, IDisposable
     {
         private readonly Settings settings;
         private readonly object sync = new object();
@@ -75,6 +76,11 @@ namespace CalvaVo.FieldSoftware.Devices
                 communications = null;
                 raw = null;
             }
+        }
+
+        public void Dispose()
+        {
+            Disconnect();
         }
 
         public IList<Error> Execute(object command)

@@ -81,15 +81,17 @@ namespace CalvaVo.FieldSoftware.Shell
 
         /// <summary>
         /// The container of the program: the framework's registrations, then each configuration
-        /// found in the program's assemblies, then the program's own Configure action.
+        /// found in the program's assemblies, then the program's own Configure action. A
+        /// configuration that another one derives from runs as that one's base only.
         /// </summary>
         public IContainer BuildContainer(IEnumerable<Assembly> assemblies)
         {
             var framework = typeof(ModuleApplication).Assembly;
-            var configurations = assemblies.Concat(new[] { framework }).Distinct().SelectMany(item => item.GetTypes())
+            var found = assemblies.Concat(new[] { framework }).Distinct().SelectMany(item => item.GetTypes())
                 .Where(type => typeof(ConfigurationExpression).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ConfigurationExpression)
                     && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                .OrderBy(type => type.Assembly == framework ? 0 : 1);
+                .ToList();
+            var configurations = found.Where(type => !found.Any(other => other.IsSubclassOf(type))).OrderBy(type => type.Assembly == framework ? 0 : 1);
             var container = new Container(configExp =>
             {
                 foreach (var type in configurations)
