@@ -71,6 +71,17 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Throws<InvalidOperationException>(() => container.GetInstance<IPage>("C"));
             Assert.Throws<InvalidOperationException>(() => container.GetInstance<IDisposable>());
         }
+
+        public class Counted : ConfigurationExpression { public static int Runs; public Counted() { Runs++; } }
+        public class Derived : Counted { }
+
+        [Fact]
+        public void AProgramsConfigurationThatAnotherDerivesFromRunsOnce()
+        {
+            Counted.Runs = 0;
+            new Shell.ModuleApplication("test-" + Guid.NewGuid()).BuildContainer(new[] { typeof(Counted).Assembly }).Dispose();
+            Assert.Equal(1, Counted.Runs);
+        }
     }
 
     public class SettingsTests

@@ -96,23 +96,4 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(new[] { "goto:Data Synchronization" }, received.ToArray());
         }
     }
-
-    internal static class TestDirectory
-    {
-        public static string Create()
-        {
-            var directory = Path.Combine(Path.GetTempPath(), "fieldsoftware-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(directory);
-            return directory;
-        }
-
-        public static int FreePort()
-        {
-            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-    }
 }

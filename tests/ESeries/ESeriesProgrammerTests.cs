@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
+using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Devices;
 using CalvaVo.FieldSoftware.ESeriesProgrammer;
+using CalvaVo.FieldSoftware.ESeriesProgrammer.Model;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.Orion.MeRFCommands;
 using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests
@@ -54,8 +52,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private void Script(string name)
         {
-            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
-            Run("sh", "\"" + Path.Combine(root, "stubs", "devices", name) + "\" \"" + Directory + "\"");
+            Run("sh", "\"" + Path.Combine(TestDirectory.Repository(), "stubs", "devices", name) + "\" \"" + Directory + "\"");
         }
 
         private static string Run(string file, string arguments)
@@ -80,63 +77,98 @@ namespace CalvaVo.FieldSoftware.Tests
     {
     }
 
+    /// <summary>
+    /// ESeriesProgrammer started by its Main in the stand-ins' directory: COM1 is the IR head,
+    /// COM7 the ORION ME radio.
+    /// </summary>
     [Collection("Devices")]
-    public class DeviceTests
+    public class ESeriesProgrammerTests
     {
-        private const uint EndpointSerialNumber = 70001234;
+        private static readonly string[] Devices = { "IR Head@COM1", "ORION ME@COM7" };
         private readonly DeviceStandIns devices;
 
-        public DeviceTests(DeviceStandIns devices)
+        public ESeriesProgrammerTests(DeviceStandIns devices)
         {
             this.devices = devices;
             devices.Set("ir_head", "{\"device\": \"valve\", \"corrupt_checksum\": false}");
             devices.Set("transceiver.model", "\"ME\"");
             devices.Set("transceiver.corrupt_checksum", "false");
             devices.Set("valve.position", "0");
+            devices.Set("valve.operating_mode", "6");
         }
 
-        private Settings DeviceSettings(string type, string port)
+        private void Run(IEnumerable<string> rows, Action<ProgramRun> steps, params string[] args)
         {
-            var settings = new Settings(Path.Combine(devices.Directory, Guid.NewGuid().ToString("N") + ".xml"));
-            settings.DeviceSettings.Clear();
-            settings.DeviceSettings.Add(new LazyDictionary<string, string>(key => string.Empty) { { "Type", type }, { "Port", devices.Port(port) } });
-            return settings;
+            ProgramRun.Start("ESeriesProgrammer.exe", devices.Directory, rows, steps, args);
         }
 
-        private string[] AssignDefaults()
+        private string[] SavedRows()
         {
-            var settings = new Settings(Path.Combine(devices.Directory, Guid.NewGuid().ToString("N") + ".xml"));
-            settings.DeviceSettings.Clear();
-            var current = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = devices.Directory;
-            try
-            {
-                Type.GetType("CalvaVo.FieldSoftware.ESeriesProgrammer.Program, ESeriesProgrammer")
-                    .GetMethod("AssignDefaultDeviceSettings", BindingFlags.NonPublic | BindingFlags.Static)
-                    .Invoke(null, new object[] { settings });
-            }
-            finally
-            {
-                Environment.CurrentDirectory = current;
-            }
-            Assert.Equal("True", settings["DeviceDefaultsAssigned"]);
-            return settings.DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]).ToArray();
+            return new Settings(devices.Port("Settings.xml")).DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]).ToArray();
         }
 
         [Fact]
-        public void E2_FirstRunDefaults_ProbeTheTransceiverOnCom7()
+        public void E1_TimeCheckThenSplashWithPinLicenseAndTrademarks()
         {
-            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" }, AssignDefaults());
-            devices.Set("transceiver.model", "\"CE\"");
-            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION CE@COM7" }, AssignDefaults());
-            devices.Set("transceiver.model", "\"none\"");
-            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION CE@COM7" }, AssignDefaults());
+            Run(Devices, app =>
+            {
+                Assert.Equal("Time Verification", app.Shell.CurrentPage);
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal("E-Series Ultrasonic Splash", app.Shell.CurrentPage);
+                Assert.Empty(app.Shell.History);
+
+                var pin = app.Find<TextBox>(box => true);
+                pin.Text = "12";
+                Assert.False(app.Shell.LeftEnabled);
+                pin.Text = "123";
+                Assert.True(app.Shell.LeftEnabled);
+
+                app.Answers.Enqueue("OK");
+                app.Answers.Enqueue("OK");
+                app.Find<Button>(button => button.Text == "View License").PerformClick();
+                app.Find<Button>(button => button.Text == "View Trademarks").PerformClick();
+                Assert.Equal(new[] { "License|License Text", "Trademarks|Trademark Text" }, app.Dialogs);
+
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal("E-Series Ultrasonic", app.Shell.CurrentPage);
+
+                app.Shell.Navigate("E-Series Ultrasonic Splash", false);
+                app.Pump();
+                Assert.Equal("E-Series Ultrasonic", app.Shell.CurrentPage);
+            });
+        }
+
+        [Fact]
+        public void E1_RightKeyOnTheSplashExits()
+        {
+            Run(Devices, app =>
+            {
+                app.Shell.PressRight();
+                Assert.True(app.Exited);
+            }, "-page", "E-Series Ultrasonic Splash");
+        }
+
+        [Fact]
+        public void E2_FirstRunProbesTheRadioOnCom7()
+        {
+            Run(null, app => { });
+            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" }, SavedRows());
+
+            // A version reply that fails its checksum is no version.
+            devices.Set("transceiver.corrupt_checksum", "true");
+            Run(null, app => { });
+            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION CE@COM7" }, SavedRows());
 
             // Not a Ranger 3 (a setting of the coredll stand-in): no GPS row.
+            devices.Set("transceiver.model", "\"CE\"");
+            devices.Set("transceiver.corrupt_checksum", "false");
             Environment.SetEnvironmentVariable("COREDLL_OEMINFO", "Other Handheld");
             try
             {
-                Assert.Equal(new[] { "IR Head@COM1", "ORION CE@COM7" }, AssignDefaults());
+                Run(null, app => { });
+                Assert.Equal(new[] { "IR Head@COM1", "ORION CE@COM7" }, SavedRows());
             }
             finally
             {
@@ -145,70 +177,126 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         [Fact]
-        public void TransceiverChecksumError_GivesNoVersion_SoTheRadioDefaultsToOrionCe()
+        public void E3_MainMenuReachesEachPageAndExits()
         {
-            devices.Set("transceiver.corrupt_checksum", "true");
-            Assert.Equal("ORION CE@COM7", AssignDefaults().Last());
+            Run(Devices, app =>
+            {
+                var list = app.Find<ListBox>(box => true);
+                Assert.Equal(new[] { "IR Detection", "RF Detection", "Hardware Settings", "Exit" }, list.Items.Cast<object>().Select(item => item.ToString()));
+
+                app.Open(list, 2);
+                app.Pump();
+                Assert.Equal("Hardware Settings", app.Shell.CurrentPage);
+                Assert.Contains("IR Valve Actuation", app.Shell.MenuTexts);
+
+                app.Shell.PressRight();
+                app.Pump();
+                Assert.Equal("E-Series Ultrasonic", app.Shell.CurrentPage);
+
+                app.Open(app.Find<ListBox>(box => true), 3);
+                Assert.True(app.Exited);
+            }, "-page", "E-Series Ultrasonic");
         }
 
         [Fact]
-        public void E4_E6_IRValve_ReadMoveAndReRead()
+        public void E4_E6_E7_ReadTheValveOverIRCloseItAndPutItInStorage()
         {
-            var manager = new IRHeadDeviceManager(DeviceSettings("IR Head", "COM1"), "IR Head");
-            int firmwareType = -1, before = -1, after = -1;
-            uint serialNumber = 0;
-            var errors = manager.Execute(new IRCommand(coms =>
+            Run(Devices, app =>
             {
-                coms.WakeupSender = new OrionMeWakeUpSender();
-                coms.WakeupDelay = 500;
-                firmwareType = new LittleEndianStream(coms.GetMeResponse(0x01)).Seek(2).ReadByte();
-                serialNumber = new LittleEndianStream(coms.GetMeResponse(0x05)).ReadUInt32();
-                before = coms.GetMeResponse(0x1F).ReadByte();
-                coms.GetMeResponse(0x20, request => request.WriteByte(0x00).WriteByte(78)).ReadByte();
-                var stopwatch = Stopwatch.StartNew();
-                while ((after = coms.GetMeResponse(0x1F).ReadByte()) != 78 && stopwatch.ElapsedMilliseconds < 10000)
-                    Thread.Sleep(500);
-            }));
-            manager.Disconnect();
+                var model = app.Container.GetInstance<ValveDetailsViewModel>();
+                app.Find<Button>(button => button.Text == "Initial IR Read Button Text").PerformClick();
+                app.WaitFor(() => app.Shell.CurrentPage == "Valve Details");
+                Assert.Equal("50012345", model.SerialNumber);
+                Assert.Equal("Valve IR Valve Actuation", app.Shell.Title);
 
-            Assert.Empty(errors);
-            Assert.Equal(4, firmwareType);
-            Assert.Equal(50012345u, serialNumber);
-            Assert.Equal(0, before);
-            Assert.Equal(78, after);
-            Assert.Equal("78", devices.Get("valve.position"));
+                app.Find<Button>(button => button.Text == "Close").PerformClick();
+                app.WaitFor(() => model.PositionValue == 78 && model.ButtonOpenEnabled);
+                Assert.Equal("78", devices.Get("valve.position"));
+
+                app.Answers.Enqueue("Yes");
+                app.Shell.RunMenu("Storage Mode On");
+                app.WaitFor(() => model.OperatingMode == 0);
+                Assert.Equal("0", devices.Get("valve.operating_mode"));
+                Assert.Contains("Storage Mode Off", app.Shell.MenuTexts);
+                // Open and Close follow the closed valve, as after the Close.
+                Assert.Equal(new[] { true, false }, new[] { "Open", "Close" }.Select(text => app.Find<Button>(button => button.Text == text).Enabled));
+
+                app.Answers.Enqueue("Yes");
+                app.Shell.RunMenu("Storage Mode Off");
+                app.WaitFor(() => model.OperatingMode != 0);
+                Assert.Equal("6", devices.Get("valve.operating_mode"));
+            }, "-page", "IR Detection");
         }
 
         [Fact]
-        public void E4_IRValveThroughOrionMeEndpoint_ReadsTheValveRecord()
+        public void E5_E6_FindTheEndpointByRadioAndOpenTheValve()
         {
-            devices.Set("ir_head.device", "\"me_endpoint\"");
-            devices.Set("valve.position", "72");
-            var manager = new IRHeadDeviceManager(DeviceSettings("IR Head", "COM1"), "IR Head");
-            int firmwareType = -1, go = -1, position = -1;
-            uint endpoint = 0;
-            var errors = manager.Execute(new IRCommand(coms =>
+            devices.Set("valve.position", "78");
+            Run(Devices, app =>
             {
-                coms.WakeupSender = new OrionMeWakeUpSender();
-                coms.WakeupDelay = 500;
-                firmwareType = new LittleEndianStream(coms.GetMeResponse(0x01)).Seek(2).ReadByte();
-                go = coms.GetMeResponse(0x61).ReadByte();
-                position = new LittleEndianStream(coms.GetMeResponse(0x39)).Seek(5, SeekOrigin.Begin).ReadByte();
-                endpoint = new LittleEndianStream(coms.GetMeResponse(0x05)).ReadUInt32() - 1;
-            }));
-            manager.Disconnect();
+                var model = app.Container.GetInstance<ValveDetailsViewModel>();
+                app.Find<TextBox>(box => true).Text = "70001234";
+                app.WaitFor(() => app.Shell.CurrentPage == "Valve Details");
+                Assert.Equal(ActuationMethod.EndpointRF, model.ActuationMethod);
+                Assert.Equal(78, model.PositionValue);
 
-            Assert.Empty(errors);
-            Assert.Equal(new[] { 0, 0, 72 }, new[] { firmwareType, go, position });
-            Assert.Equal(EndpointSerialNumber, endpoint);
+                app.Find<Button>(button => button.Text == "Open").PerformClick();
+                app.WaitFor(() => devices.Get("valve.position") == "0" && model.PositionValue == 0);
+            }, "-page", "RF Detection");
         }
 
+        [Fact]
+        public void E8_HardwareSettingsAddsEditsAndRemovesDeviceRows()
+        {
+            Run(new string[0], app =>
+            {
+                app.Shell.RunMenu("Add Device");
+                app.Pump();
+                Assert.Equal("Add Device", app.Shell.CurrentPage);
+                app.Selections.Enqueue("IR Head");
+                app.Selections.Enqueue("COM3");
+                var fields = app.Find<ListBox>(box => true);
+                app.Open(fields, 0);
+                app.Open(fields, 1);
+                app.Pump();
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal("Hardware Settings", app.Shell.CurrentPage);
+                Assert.Equal("IR Head (COM3)", app.Find<ListBox>(box => true).Items[0].ToString());
+
+                app.Find<ListBox>(box => true).SelectedIndex = 0;
+                app.Shell.RunMenu("Edit Device");
+                app.Pump();
+                app.Selections.Enqueue("COM4");
+                app.Open(app.Find<ListBox>(box => true), 1);
+                app.Pump();
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.Equal(new[] { "IR Head@COM4" }, SavedRows());
+
+                app.Find<ListBox>(box => true).SelectedIndex = 0;
+                app.Answers.Enqueue("Yes");
+                app.Shell.RunMenu("Remove Device");
+                Assert.Equal("Hardware Settings|Remove IR Head (COM4)?", app.Dialogs.Single());
+                Assert.Empty(SavedRows());
+            }, "-page", "Hardware Settings");
+        }
+
+        /// <summary>
+        /// The IR framing through the framework's classes: a device that wakes answers the wake-up
+        /// run, a reply with a wrong checksum and a device that stays silent are failures.
+        /// </summary>
         [Fact]
         public void IRFramingErrors_ComeBackAsFailures()
         {
-            var manager = new IRHeadDeviceManager(DeviceSettings("IR Head", "COM1"), "IR Head");
+            var settings = new Settings(devices.Port(Guid.NewGuid().ToString("N") + ".xml"));
+            settings.DeviceSettings.Clear();
+            settings.DeviceSettings.Add(new LazyDictionary<string, string>(key => string.Empty) { { "Type", "IR Head" }, { "Port", devices.Port("COM1") } });
+            var manager = new IRHeadDeviceManager(settings, "IR Head");
+            var woke = new List<bool>();
             var read = new IRCommand(coms =>
             {
+                woke.Add(new OrionMeWakeUpSender().Wakeup(coms));
                 coms.WakeupSender = new OrionMeWakeUpSender();
                 coms.WakeupDelay = 500;
                 coms.GetMeResponse(0x1F).ReadByte();
@@ -220,61 +308,10 @@ namespace CalvaVo.FieldSoftware.Tests
             var silent = manager.Execute(read);
             manager.Disconnect();
 
+            Assert.Equal(new[] { true, false }, woke);
             Assert.Equal(ErrorType.Failure, checksum.Single().Type);
             Assert.Contains("checksum", checksum.Single().Message);
             Assert.Equal(ErrorType.Failure, silent.Single().Type);
-        }
-
-        [Fact]
-        public void E5_E6_RadioValve_StatusAndPositionChange()
-        {
-            var manager = new TransceiverDeviceManager(DeviceSettings("ORION ME", "COM7"), "ORION ME");
-            var replies = new List<ValveReplyResponsePacket>();
-            var received = new AutoResetEvent(false);
-            ITransceiverProtocol protocol = null;
-            Assert.Empty(manager.Connect());
-            Assert.Empty(manager.Execute(new TransceiverCommand(p =>
-            {
-                protocol = p;
-                p.RegisterCallback(packet =>
-                {
-                    lock (replies)
-                    {
-                        if (packet is ValveReplyResponsePacket && packet.Source == EndpointSerialNumber)
-                            replies.Add((ValveReplyResponsePacket)packet);
-                        if (packet is MobileMessageReceivedPacket || packet is ValveReplyResponsePacket)
-                            received.Set();
-                    }
-                });
-            })));
-            Func<ValveReplyResponsePacket> status = () =>
-            {
-                lock (replies)
-                    replies.Clear();
-                new ValveRequestCommand(protocol).GetStatusAsync(EndpointSerialNumber);
-                for (var i = 0; i < 20 && replies.Count == 0; i++)
-                    received.WaitOne(500);
-                lock (replies)
-                    return replies.FirstOrDefault();
-            };
-
-            var first = status();
-            Assert.Equal(ValveMessageType.ValveStatus, first.ResponseId);
-            Assert.Equal(ValveMessageType.COMM, first.ResponseId);
-            Assert.Equal(0, first.ValvePosition);
-
-            new ValveRequestCommand(protocol).SetPositionAsync(EndpointSerialNumber, first.ValveSerialNumber, 72);
-            var stopwatch = Stopwatch.StartNew();
-            var position = -1;
-            while (position != 72 && stopwatch.ElapsedMilliseconds < 10000)
-            {
-                Thread.Sleep(500);
-                position = status().ValvePosition;
-            }
-            manager.Disconnect();
-
-            Assert.Equal(72, position);
-            Assert.Equal("72", devices.Get("valve.position"));
         }
     }
 }

@@ -2,126 +2,154 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Communications;
-using Xunit;
-#if REPEATER_PROGRAMMER
-using Button = System.Windows.Forms.Button;
-using ListBox = System.Windows.Forms.ListBox;
-using TextBox = System.Windows.Forms.TextBox;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.RepeaterProgrammer;
 using CalvaVo.FieldSoftware.RepeaterProgrammer.Model;
-using CalvaVo.FieldSoftware.Shell.Presenter;
-#endif
+using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests
 {
-    public class CommandExecutorTests
-    {
-        private class Command
-        {
-            public object Received;
-
-            public void Execute(string text)
-            {
-                throw new InvalidOperationException(text);
-            }
-
-            public void Execute(Stream stream)
-            {
-                Received = stream;
-            }
-        }
-
-        [Fact]
-        public void ExecuteCommand_CallsTheExecuteThatTakesTheDevice_AndPassesItsErrorOn()
-        {
-            var command = new Command();
-            var stream = new MemoryStream();
-
-            new CommandExecutor().ExecuteCommand(command, new KeyValuePair<Type, object>(typeof(MemoryStream), stream));
-
-            Assert.Same(stream, command.Received);
-            Assert.Throws<InvalidOperationException>(() => new CommandExecutor().ExecuteCommand(command, new KeyValuePair<Type, object>(typeof(string), "no")));
-        }
-    }
-
-#if REPEATER_PROGRAMMER
     /// <summary>
-    /// OrionRepeater against the repeater stand-in (stubs/devices/repeater.py) on a pty. SerialPort on a
-    /// pty needs stubs/ptyserial/libptyserial.so in LD_PRELOAD of the test process.
+    /// RepeaterProgrammer started by its Main in the repeater stand-in's directory, the repeater
+    /// on COM8.
     /// </summary>
-    public class OrionRepeaterTests
+    public class RepeaterProgrammerTests
     {
-        private const string Endpoints = "\"in_range\": [{\"serial\": 70001234, \"every\": 1}, {\"serial\": 70105555, \"every\": 1}]";
+        private static readonly string[] Devices = { "ORION CE Repeater@COM8" };
 
-        private static List<uint> Serials(RepeaterDataModel data)
+        private static void Run(RepeaterStandIn repeater, Action<ProgramRun> steps, params string[] args)
         {
-            return data.Transmitters.Select(item => item.Transmitter.SerialNumber).ToList();
+            ProgramRun.Start("RepeaterProgrammer.exe", repeater.Directory, Devices, steps, args);
         }
 
-        [Fact]
-        public void R4_ProgramThenRead_ShowsTheProgrammedListAndMode()
+        private static void PumpFor(ProgramRun app, int milliseconds)
         {
-            using (var repeater = new RepeaterStandIn("\"mode\": \"C\", \"slots\": [{\"serial\": 70001234, \"hours\": 3}]"))
+            for (int i = 0; i < milliseconds / 100; i++)
             {
-                using (var coms = repeater.Open())
-                    Assert.True(coms.SetState(new List<uint> { 70000001, 70000002, 70000003 }, false));
-
-                RepeaterDataModel data;
-                using (var coms = repeater.Open())
-                    data = coms.ReadState();
-
-                Assert.Equal(new List<uint> { 70000001, 70000002, 70000003 }, Serials(data));
-                Assert.False(data.IsFrequencyHopping);
-                Assert.Equal("41000123", data.RepeaterSerialNumber);
-                Assert.Equal("1.0.3", data.RepeaterFirmwareVersion);
+                Thread.Sleep(100);
+                app.Pump();
             }
         }
 
         [Fact]
-        public void SetState_SendsTwelveSlotsAtMost_AndPadsAShorterListSoOldEntriesGo()
+        public void R1_R2_R3_R4_LogInReadAddOnlyValidSerialsProgramAndLog()
         {
-            using (var repeater = new RepeaterStandIn("\"mode\": \"N\""))
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234, \"hours\": 3}]"))
             {
-                var fourteen = Enumerable.Range(1, 14).Select(i => (uint)(70000000 + i)).ToList();
-                using (var coms = repeater.Open())
-                    coms.SetState(fourteen, true);
-                using (var coms = repeater.Open())
-                    Assert.Equal(fourteen.Take(12).ToList(), Serials(coms.ReadState()));
-
-                using (var coms = repeater.Open())
-                    coms.SetState(new List<uint> { 70000020, 70000021 }, true);
-                using (var coms = repeater.Open())
+                Run(repeater, app =>
                 {
-                    var data = coms.ReadState();
-                    Assert.Equal(new List<uint> { 70000020, 70000021 }, Serials(data));
-                    Assert.True(data.IsFrequencyHopping);
-                }
+                    app.Shell.PressLeft();
+                    app.Pump();
+                    Assert.Equal("ORION Serial Repeater Splash Screen", app.Shell.CurrentPage);
+                    app.Find<TextBox>(box => true).Text = "12345678";
+                    Assert.False(app.Shell.LeftEnabled);
+                    app.Find<TextBox>(box => true).Text = "4321";
+                    app.Shell.PressLeft();
+                    app.Pump();
+                    Assert.Equal("Repeater Programmer Main", app.Shell.CurrentPage);
+
+                    app.Open(app.Find<ListBox>(box => true), 0);
+                    app.Pump();
+                    Assert.Equal("Read/Program", app.Shell.CurrentPage);
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Step2");
+                    Assert.Single(app.Find<ListBox>(box => true).Items);
+
+                    app.Find<Button>(button => button.Text == "Add").PerformClick();
+                    app.Pump();
+                    var serial = app.Find<TextBox>(box => true);
+                    foreach (var refused in new[] { "69999999", "70001234", "x" })
+                    {
+                        serial.Text = refused;
+                        Assert.False(app.Shell.LeftEnabled);
+                    }
+                    serial.Text = "70009999";
+                    Assert.True(app.Shell.LeftEnabled);
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Step2");
+                    Assert.Equal(2, app.Find<ListBox>(box => true).Items.Count);
+
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Repeater Programmer Main");
+                });
+                Assert.Contains("\"serial\": 70009999", File.ReadAllText(repeater.DataFile));
+                var log = File.ReadAllText(repeater.Directory + "/\\ORIONSerialRepeaterProgrammer.txt");
+                Assert.Matches(@"^\d{8} \d\d:\d\d:\d\d 41000123 4321     Narrow Band 70001234      70009999      ", log);
             }
         }
 
         [Fact]
-        public void R5_Listen_ReportsHeardEndpointsAndTimeLeft_UntilStopped()
+        public void R3_AThirteenthEndpointIsRefused()
         {
-            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", " + Endpoints))
-            using (var coms = repeater.Open())
+            var twelve = string.Join(", ", Enumerable.Range(1, 12).Select(i => "{\"serial\": " + (70000000 + i) + "}"));
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [" + twelve + "]"))
             {
-                var packets = new List<OrionRepeaterPacket>();
-                var stopper = new Timer(e => coms.ListenStop(), null, 3000, Timeout.Infinite);
-                coms.Listen(packets.Add, 12);
-                stopper.Dispose();
-
-                var heard = packets.OfType<OrionRepeaterPacketListen>().Select(p => p.Value.TransmitterInfo.SerialNumber).Distinct().OrderBy(s => s);
-                Assert.Equal(new uint[] { 70001234, 70105555 }, heard);
-                Assert.Equal(12, packets.OfType<OrionRepeaterPacketListenTime>().First().Value.TimeLeft);
-                Assert.IsType<OrionRepeaterPacketListenComplete>(packets.Last());
+                Run(repeater, app =>
+                {
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Step2");
+                    app.Answers.Enqueue("OK");
+                    app.Find<Button>(button => button.Text == "Add").PerformClick();
+                    app.Pump();
+                    Assert.Equal("Step2", app.Shell.CurrentPage);
+                    Assert.Equal("List is full|The ORION Serial Repeater may be programmed with up to 12 endpoints. Your list is full", app.Dialogs.Single());
+                }, "-page", "Read/Program");
             }
         }
 
+        [Fact]
+        public void R5_ListenFromStep2_ListsHeardSerials_StopEndsIt_AndOneIsAdded()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"C\", \"slots\": [{\"serial\": 70001234}], \"in_range\": [{\"serial\": 70001234, \"every\": 1}, {\"serial\": 70105555, \"every\": 1}]"))
+            {
+                Run(repeater, app =>
+                {
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Step2");
+                    app.Find<Button>(button => button.Text == "Listen").PerformClick();
+                    PumpFor(app, 3000);
+                    Assert.Equal("Stop", app.Shell.LeftText);
+                    app.Shell.PressLeft();
+                    PumpFor(app, 2500);
+                    Assert.Equal("Start", app.Shell.LeftText);
+                    Assert.Contains("listen stopped by the host", repeater.Log);
+
+                    var heard = app.Find<ListBox>(box => true);
+                    Assert.Equal(2, heard.Items.Count);
+                    heard.SelectedIndex = heard.Items.Cast<OrionSerialRepeaterTransmitterListDataModel>().ToList().FindIndex(item => item.SerialNumber == 70105555);
+                    app.Find<Button>(button => button.Text == "Add").PerformClick();
+                    Assert.Equal(new uint[] { 70001234, 70105555 }, app.Container.GetInstance<RepeaterSetupViewModel>().TransmitterList.Select(item => item.SerialNumber));
+                }, "-page", "Read/Program");
+            }
+        }
+
+        [Fact]
+        public void R6_TransmitFromTheMenuPage_StartsTheChosenEndpointOnTheRepeater()
+        {
+            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234}, {\"serial\": 70004321}]"))
+            {
+                Run(repeater, app =>
+                {
+                    app.Shell.PressLeft();
+                    app.WaitFor(() => app.Shell.CurrentPage == "Transmit");
+                    app.Selections.Enqueue("70004321");
+                    app.Find<Button>(button => button.Name == "btnSerialNumber").PerformClick();
+                    app.Shell.PressLeft();
+                    for (int i = 0; i < 30 && app.Shell.LeftText != "Stop"; i++)
+                        PumpFor(app, 100);
+                }, "-page", "ORION CE Repeater Transmit");
+                Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 12,\n    \"delay\": 0,\n    \"time\": 30", File.ReadAllText(repeater.DataFile));
+            }
+        }
+
+        /// <summary>
+        /// Listen framing: after a bad byte the last byte of the broken packet is taken as the next
+        /// packet's marker.
+        /// </summary>
         [Fact]
         public void Listen_OnABadByte_TakesTheLastByteOfTheBrokenPacketAsTheNextMarker()
         {
@@ -139,20 +167,6 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(new[] { typeof(OrionRepeaterPacketListenTime), typeof(OrionRepeaterPacketListen), typeof(OrionRepeaterPacketListenComplete) }, packets.Select(p => p.GetType()));
             Assert.Equal(7, ((OrionRepeaterPacketListenTime)packets[0]).Value.TimeLeft);
             Assert.Equal(70105555u, ((OrionRepeaterPacketListen)packets[1]).Value.TransmitterInfo.SerialNumber);
-        }
-
-        [Fact]
-        public void R6_Transmit_StartsTheEndpointInTheGivenSlot()
-        {
-            using (var repeater = new RepeaterStandIn("\"slots\": [{\"serial\": 70001234}, {\"serial\": 70004321}]"))
-            {
-                using (var coms = repeater.Open())
-                    coms.Transmit(0, 5, 0x20, 1);
-                for (int i = 0; i < 20 && !File.ReadAllText(repeater.DataFile).Contains("last_transmit"); i++)
-                    Thread.Sleep(100);
-
-                Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 32", File.ReadAllText(repeater.DataFile));
-            }
         }
 
         /// <summary>
@@ -195,188 +209,29 @@ namespace CalvaVo.FieldSoftware.Tests
     }
 
     /// <summary>
-    /// RepeaterProgrammer's pages in the shell, on the repeater stand-in.
-    /// </summary>
-    [Collection("Shell")]
-    public class RepeaterProgrammerShellTests
-    {
-        private static ShellHarness Start(RepeaterStandIn repeater)
-        {
-            var app = new ShellHarness(configExp => configExp.For<IPagePresenter>().Add<TimeVerificationPagePresenter>().Named("Time Verification")
-                .OnCreation((context, instance) => instance.NextPage("ORION Serial Repeater Splash Screen")), "CalvaVo.FieldSoftware.RepeaterProgrammer", "CalvaVo.FieldSoftware.RepeaterProgrammer.WinForms");
-            if (repeater != null)
-                app.Settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "ORION CE Repeater" }, { "Port", repeater.Port } });
-            return app;
-        }
-
-        private static void WaitFor(ShellHarness app, string page)
-        {
-            for (int i = 0; i < 100 && app.Shell.CurrentPage != page; i++)
-            {
-                Thread.Sleep(100);
-                app.Pump();
-            }
-            Assert.Equal(page, app.Shell.CurrentPage);
-        }
-
-        [Fact]
-        public void R1_TimeCheckThenSplashPinThenMainMenu()
-        {
-            using (var app = Start(null))
-            {
-                app.Shell.Navigate("Time Verification", false);
-                app.Shell.PressLeft();
-                app.Pump();
-                Assert.Equal("ORION Serial Repeater Splash Screen", app.Shell.CurrentPage);
-                app.Find<TextBox>(box => true).Text = "12345678";
-                Assert.False(app.Shell.LeftEnabled);
-                app.Find<TextBox>(box => true).Text = "1234";
-                app.Shell.PressLeft();
-                app.Pump();
-                Assert.Equal("Repeater Programmer Main", app.Shell.CurrentPage);
-                Assert.Equal("1234", app.Container.GetInstance<SplashScreenModel>().Name);
-            }
-        }
-
-        [Fact]
-        public void R2_R3_R4_ReadAddOnlyValidSerialsProgramAndLog()
-        {
-            var directory = Environment.CurrentDirectory;
-            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234, \"hours\": 3}]"))
-            using (var app = Start(repeater))
-            {
-                Environment.CurrentDirectory = Path.GetDirectoryName(repeater.DataFile);
-                try
-                {
-                    app.Container.Inject(new SplashScreenModel { PIN = "4321" });
-                    app.Shell.Navigate("Read/Program", false);
-                    app.Shell.PressLeft();
-                    WaitFor(app, "Step2");
-                    Assert.Equal(1, app.Find<ListBox>(box => true).Items.Count);
-
-                    app.Find<Button>(button => button.Text == "Add").PerformClick();
-                    app.Pump();
-                    var serial = app.Find<TextBox>(box => true);
-                    foreach (var refused in new[] { "69999999", "70001234", "x" })
-                    {
-                        serial.Text = refused;
-                        Assert.False(app.Shell.LeftEnabled);
-                    }
-                    serial.Text = "70009999";
-                    Assert.True(app.Shell.LeftEnabled);
-                    app.Shell.PressLeft();
-                    WaitFor(app, "Step2");
-                    Assert.Equal(2, app.Find<ListBox>(box => true).Items.Count);
-
-                    app.Shell.PressLeft();
-                    WaitFor(app, "Repeater Programmer Main");
-                    Assert.Contains("\"serial\": 70009999", File.ReadAllText(repeater.DataFile));
-                    var log = File.ReadAllText("\\ORIONSerialRepeaterProgrammer.txt");
-                    Assert.Matches(@"^\d{8} \d\d:\d\d:\d\d 41000123 4321     Narrow Band 70001234      70009999      ", log);
-                }
-                finally
-                {
-                    Environment.CurrentDirectory = directory;
-                }
-            }
-        }
-
-        [Fact]
-        public void R3_AThirteenthEndpointIsRefused()
-        {
-            using (var app = Start(null))
-            {
-                var setup = new RepeaterSetupViewModel();
-                for (uint i = 0; i < 12; i++)
-                    setup.AddTransmitter(70000000 + i);
-                app.Container.Inject(setup);
-                app.Shell.Navigate("Step2", false);
-                app.Find<Button>(button => button.Text == "Add").PerformClick();
-                app.Pump();
-                Assert.Equal("Step2", app.Shell.CurrentPage);
-                Assert.Equal(new[] { "List is full" }, app.Dialogs.Captions);
-            }
-        }
-
-        private static void PumpFor(ShellHarness app, int milliseconds)
-        {
-            for (int i = 0; i < milliseconds / 100; i++)
-            {
-                Thread.Sleep(100);
-                app.Pump();
-            }
-        }
-
-        [Fact]
-        public void R5_ListenFromStep2_ListsHeardSerials_StopEndsIt_AndOneIsAdded()
-        {
-            using (var repeater = new RepeaterStandIn("\"mode\": \"C\", \"slots\": [{\"serial\": 70001234}], \"in_range\": [{\"serial\": 70001234, \"every\": 1}, {\"serial\": 70105555, \"every\": 1}]"))
-            using (var app = Start(repeater))
-            {
-                app.Shell.Navigate("Read/Program", false);
-                app.Shell.PressLeft();
-                WaitFor(app, "Step2");
-                app.Find<Button>(button => button.Text == "Listen").PerformClick();
-                PumpFor(app, 3000);
-                Assert.Equal("Stop", app.Shell.LeftText);
-                app.Shell.PressLeft();
-                PumpFor(app, 2500);
-                Assert.Equal("Start", app.Shell.LeftText);
-                Assert.Contains("listen stopped by the host", repeater.Log);
-
-                var heard = app.Find<ListBox>(box => true);
-                Assert.Equal(2, heard.Items.Count);
-                heard.SelectedIndex = heard.Items.Cast<OrionSerialRepeaterTransmitterListDataModel>().ToList().FindIndex(item => item.SerialNumber == 70105555);
-                app.Find<Button>(button => button.Text == "Add").PerformClick();
-                Assert.Equal(new uint[] { 70001234, 70105555 }, app.Container.GetInstance<RepeaterSetupViewModel>().TransmitterList.Select(item => item.SerialNumber));
-            }
-        }
-
-        [Fact]
-        public void R6_TransmitFromTheMenuPage_StartsTheChosenEndpointOnTheRepeater()
-        {
-            using (var repeater = new RepeaterStandIn("\"mode\": \"N\", \"slots\": [{\"serial\": 70001234}, {\"serial\": 70004321}]"))
-            using (var app = Start(repeater))
-            {
-                app.Shell.Navigate("ORION CE Repeater Transmit", false);
-                app.Shell.PressLeft();
-                WaitFor(app, "Transmit");
-                app.Dialogs.Selections.Enqueue("70004321");
-                app.Find<Button>(button => button.Name == "btnSerialNumber").PerformClick();
-                app.Shell.PressLeft();
-                for (int i = 0; i < 30 && app.Shell.LeftText != "Stop"; i++)
-                    PumpFor(app, 100);
-
-                Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 12,\n    \"delay\": 0,\n    \"time\": 30", File.ReadAllText(repeater.DataFile));
-            }
-        }
-    }
-
-    /// <summary>
     /// Runs stubs/devices/repeater.py (serial 41000123, firmware 1.0.3) on a pty linked as COM8 in a
     /// fresh directory.
     /// </summary>
     internal class RepeaterStandIn : IDisposable
     {
         private readonly Process process;
-        private readonly string port;
         private readonly System.Text.StringBuilder log = new System.Text.StringBuilder();
 
         public RepeaterStandIn(string data)
         {
-            var directory = TestDirectory.Create();
-            DataFile = Path.Combine(directory, "repeater.json");
+            Directory = TestDirectory.Create();
+            DataFile = Path.Combine(Directory, "repeater.json");
             File.WriteAllText(DataFile, "{\"serial\": 41000123, \"firmware\": \"1.0.3\", " + data + "}");
-            port = Path.Combine(directory, "COM8");
-            var script = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(script, "stubs/devices/repeater.py")))
-                script = Path.GetDirectoryName(script.TrimEnd('/'));
-            process = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(script, "stubs/devices/repeater.py") + "\" \"" + DataFile + "\" --link \"" + port + "\"") { UseShellExecute = false, RedirectStandardError = true });
+            var port = Path.Combine(Directory, "COM8");
+            var script = Path.Combine(TestDirectory.Repository(), "stubs/devices/repeater.py");
+            process = Process.Start(new ProcessStartInfo("python3", "\"" + script + "\" \"" + DataFile + "\" --link \"" + port + "\"") { UseShellExecute = false, RedirectStandardError = true });
             process.ErrorDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
             process.BeginErrorReadLine();
             for (int i = 0; i < 50 && !File.Exists(port); i++)
                 Thread.Sleep(100);
         }
+
+        public string Directory { get; private set; }
 
         public string DataFile { get; private set; }
 
@@ -388,20 +243,6 @@ namespace CalvaVo.FieldSoftware.Tests
             get { lock (log) return log.ToString(); }
         }
 
-        public string Port
-        {
-            get { return port; }
-        }
-
-        /// <summary>
-        /// The port as RepeaterProgrammerConfiguration opens it.
-        /// </summary>
-        public OrionRepeater Open()
-        {
-            var serialPort = new SerialPort(port, 57600) { DataBits = 8, Parity = Parity.Even, StopBits = StopBits.One, ReadTimeout = 1500, WriteTimeout = 1500 };
-            return new OrionRepeater(new SerialPortRawCommunications(serialPort));
-        }
-
         public void Dispose()
         {
             process.Kill();
@@ -409,5 +250,4 @@ namespace CalvaVo.FieldSoftware.Tests
             process.Dispose();
         }
     }
-#endif
 }
