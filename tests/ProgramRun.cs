@@ -28,7 +28,14 @@ namespace CalvaVo.FieldSoftware.Tests
         public readonly Queue<object> Selections = new Queue<object>();
         public readonly Queue<string> Answers = new Queue<string>();
         public readonly List<string> Dialogs = new List<string>();
+        /// <summary>
+        /// Steps on the program's own dialog windows (BaseForm), one a tick while one shows (a text
+        /// dialog a step brings up is answered between steps); a step that answers false is run
+        /// again at the next tick.
+        /// </summary>
+        public readonly Queue<Func<Form, bool>> DialogSteps = new Queue<Func<Form, bool>>();
         private Exception error;
+        private Form stepping;
 
         public IContainer Container { get; private set; }
         public ShellForm Shell { get; private set; }
@@ -98,9 +105,25 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private void Answer()
         {
-            var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal);
-            if (dialog == null)
+            var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal);
+            if (dialog == null || dialog == stepping)
                 return;
+            if (dialog is BaseForm && DialogSteps.Count > 0)
+            {
+                stepping = dialog;
+                try
+                {
+                    if (DialogSteps.Peek()(dialog))
+                        DialogSteps.Dequeue();
+                }
+                catch (Exception exception)
+                {
+                    error = error ?? exception;
+                    dialog.Close();
+                }
+                stepping = null;
+                return;
+            }
             var shown = string.Join("|", All(dialog).OfType<Label>().Select(label => label.Text).Reverse());
             Dialogs.Add(shown);
             var buttons = All(dialog).OfType<Button>().ToList();
@@ -141,7 +164,17 @@ namespace CalvaVo.FieldSoftware.Tests
 
         public T Find<T>(Func<T, bool> match) where T : Control
         {
-            return All(Shell).OfType<T>().First(match);
+            return Find(Shell, match);
+        }
+
+        public static T Find<T>(Control window, Func<T, bool> match) where T : Control
+        {
+            return All(window).OfType<T>().First(match);
+        }
+
+        public static bool Shows(Control window, string text)
+        {
+            return All(window).Any(control => control.Visible && control.Text == text);
         }
 
         /// <summary>

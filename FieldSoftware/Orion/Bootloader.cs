@@ -54,14 +54,14 @@ namespace CalvaVo.FieldSoftware.Orion
     }
 
     /// <summary>
-    /// The firmware package: the folder "Firmware" beside the program, one image per "*.bin" file
+    /// The firmware package: the folder "Firmware" beside the program (its base directory), one image per "*.bin" file
     /// with its properties as "Key=Value" lines in the ".txt" file of the same name.
     /// </summary>
     public class BootloaderFileLoader
     {
         public IEnumerable<BootloaderFile> LoadPackage()
         {
-            var folder = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Firmware");
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Firmware");
             if (!Directory.Exists(folder))
                 return new BootloaderFile[0];
             return Directory.GetFiles(folder, "*.txt")
