@@ -135,7 +135,6 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
 
             GlobalResources.Culture = System.Globalization.CultureInfo.CurrentUICulture;
             GlobalResources.RegisterResourceStreams(Assembly.GetExecutingAssembly(), "GenericError.png", "Information.png", "Warning.png");
-            GlobalResources.RegisterResourceStrings(Resources.ResourceManager, "License_Text");
 
         }
 

@@ -100,8 +100,10 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Pump();
                 Assert.Equal("EndpointUtilitySplash", app.Shell.CurrentPage);
                 app.Answers.Enqueue("OK");
+                app.Answers.Enqueue("OK");
+                Click(app, app.Shell, "View License");
                 Click(app, app.Shell, "View Trademarks");
-                Assert.Equal("Trademarks|Trademark Text", app.Dialogs.Single());
+                Assert.Equal(new[] { "License|License Text", "Trademarks|Trademark Text" }, app.Dialogs);
 
                 app.Find<TextBox>(box => true).Text = "emode";
                 app.Shell.PressLeft();
@@ -126,7 +128,7 @@ namespace CalvaVo.FieldSoftware.Tests
             {
                 app.Shell.Navigate("Hardware Settings", true);
                 app.Pump();
-                Assert.Contains("H.12", app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Select(item => item.Description));
+                app.WaitFor(() => app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Any(item => item.Description == "H.12"));
 
                 app.Shell.Navigate("Logging Options", false);
                 app.Pump();

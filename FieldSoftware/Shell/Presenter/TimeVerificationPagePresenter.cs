@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using System.Resources;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.Shell.Messages;
 using CalvaVo.FieldSoftware.Shell.View;
@@ -102,22 +103,25 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
     }
 
     /// <summary>
-    /// Shows the licence text.
+    /// Shows the licence text: "License_Text" of the program's own resources (the ResourceManager
+    /// each program registers), else of the registered strings.
     /// </summary>
     public class LicensePresenter : IDisposable
     {
         private readonly ITextDialogDisplayer textDialogDisplayer;
         private readonly IApplicationShell shell;
+        private readonly ResourceManager resources;
 
-        public LicensePresenter(ITextDialogDisplayer textDialogDisplayer, IApplicationShell shell)
+        public LicensePresenter(ITextDialogDisplayer textDialogDisplayer, IApplicationShell shell, ResourceManager resources)
         {
             this.textDialogDisplayer = textDialogDisplayer;
             this.shell = shell;
+            this.resources = resources;
         }
 
         public void Display()
         {
-            textDialogDisplayer.ShowOn(shell, GlobalResources.GetString("License_Text"), GlobalResources.GetString("License"));
+            textDialogDisplayer.ShowOn(shell, resources.GetString("License_Text", GlobalResources.Culture) ?? GlobalResources.GetString("License_Text"), GlobalResources.GetString("License"));
         }
 
         public void Dispose()

@@ -117,7 +117,6 @@ namespace RepeaterProgrammer.Handheld
                 AssignDefaultDeviceSettings(settings);
                 settings.Save();
             }
-            GlobalResources.RegisterResourceStrings(Resources.ResourceManager, "License_Text");
         }
 
         public void Disconnect() {
