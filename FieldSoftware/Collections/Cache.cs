@@ -45,6 +45,14 @@ namespace CalvaVo.FieldSoftware.Collections
             }
         }
 
+        /// <summary>
+        /// The value of the key, made by the cache's function when missing.
+        /// </summary>
+        public TValue Get(TKey key)
+        {
+            return this[key];
+        }
+
         public T Get<T>(TKey key, Func<T> create) where T : TValue
         {
             lock (items)

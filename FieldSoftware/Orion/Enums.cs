@@ -171,7 +171,27 @@ namespace CalvaVo.FieldSoftware.Orion
         SensorError = 1UL << 30,
         Temperature = 1UL << 31,
         TimeSinceLastRead = 1UL << 32,
-        BatteryRemainingRelativeCapacity = 1UL << 33
+        BatteryRemainingRelativeCapacity = 1UL << 33,
+        // The indicators of the route's counters and its service flags.
+        MainFail = 1UL << 34,
+        BatLow = 1UL << 35,
+        No_FL = 1UL << 36,
+        ProgMd = 1UL << 37,
+        Rev_FL = 1UL << 38,
+        TestTmp = 1UL << 39,
+        EncErr = 1UL << 40,
+        E2_Re = 1UL << 41,
+        E3 = 1UL << 42,
+        EseriEOL = 1UL << 43,
+        EseriPA = 1UL << 44,
+        MagTmp = 1UL << 45,
+        MagTmp2 = 1UL << 46,
+        PipeEmpty = 1UL << 47,
+        SnsrTmp = 1UL << 48,
+        SnsrErr = 1UL << 49,
+        TestCvrRm = 1UL << 50,
+        MaxFlowExceeded = 1UL << 51,
+        EncoderError = 1UL << 52
     }
 
     /// <summary>
@@ -187,7 +207,10 @@ namespace CalvaVo.FieldSoftware.Orion
         ME = Type_2_12_up,
         CE = 2,
         Dual = 3,
-        Type_2_17_2_18_non_SPR = 4
+        Type_2_17_2_18_non_SPR = 4,
+        OrionSe = Type_2_12_up,
+        OrionCe = CE,
+        OrionSeTest = 5
     }
 
     public enum MeterDirection : byte

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.View;
 
@@ -252,6 +253,45 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public ushort Interval { get; private set; }
 
+        public int BlockNumber { get; set; }
+        public HistoryBlockType BlockType { get; set; }
+
+        /// <summary>
+        /// Minutes between the reads of a block kept as data (a daily block's are a day apart).
+        /// </summary>
+        public int ProfileInterval { get; set; }
+
+        /// <summary>
+        /// The block as an endpoint sends it: time of its first read (ORION ME time, uint32), then
+        /// per read the reading (uint32) and flags (bit 0 tamper, 1 reverse flow, 2 leak,
+        /// 3 programming, 4 device error); its reads are made by FormatHistoryBlocks.
+        /// </summary>
+        public byte[] Data { get; set; }
+
+        public static HistoryBlock FromData(HistoryBlockType blockType, int blockNumber, byte[] data)
+        {
+            return new HistoryBlock(0) { BlockType = blockType, BlockNumber = blockNumber, Data = data, ProfileInterval = blockType == HistoryBlockType.Daily ? 1440 : 60 };
+        }
+
+        internal void ReadData()
+        {
+            if (Data == null || Data.Length < 4)
+                return;
+            reads.Clear();
+            var first = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(Data, 0));
+            var flags = new[] { StatusIndicator.Tamper, StatusIndicator.ReverseFlow, StatusIndicator.Leak, StatusIndicator.Program, StatusIndicator.EndpointError };
+            for (var i = 0; 4 + i * 5 + 5 <= Data.Length; i++)
+            {
+                var read = new OrionProfileRead { ReadingDate = first.AddMinutes(i * (BlockType == HistoryBlockType.Daily ? 1440 : ProfileInterval)), FullReading = BitConverter.ToUInt32(Data, 4 + i * 5), Valid = true };
+                for (var bit = 0; bit < flags.Length; bit++)
+                {
+                    if ((Data[8 + i * 5] & (1 << bit)) != 0)
+                        read.Statuses.Add(flags[bit]);
+                }
+                reads.Add(read);
+            }
+        }
+
         public IList<OrionProfileRead> Reads
         {
             get { return reads; }
@@ -286,6 +326,17 @@ namespace CalvaVo.FieldSoftware.Orion
                 reads.AddRange(block.Reads);
             OrionProfileRead.WithConsumption(reads, status.EstimatedRollover);
             return blocks;
+        }
+
+        /// <summary>
+        /// The blocks with the reads of those kept as data made (at their profile interval), and
+        /// each read's consumption over the status's rollover.
+        /// </summary>
+        public static IEnumerable<HistoryBlock> FormatHistoryBlocks(this IEnumerable<HistoryBlock> blocks, Status status)
+        {
+            var list = blocks.ToList();
+            list.ForEach(item => item.ReadData());
+            return FormatHistoryBlocks((IList<HistoryBlock>)list, status);
         }
     }
 }

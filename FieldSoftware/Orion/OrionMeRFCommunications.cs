@@ -7,10 +7,50 @@ using CalvaVo.FieldSoftware.View;
 
 namespace CalvaVo.FieldSoftware.Orion
 {
+    /// <summary>
+    /// An ORION ME endpoint's mobile configuration; as bytes: [0-3] the endpoint's previous time
+    /// (ORION ME time, 0 none), [4] profile interval, [5-6] mobile schedule start, [7] backup
+    /// time, [8] transmit interval, [9] power level (missing bytes read as 0).
+    /// </summary>
     public class MobileConfiguration
     {
+        public MobileConfiguration()
+        {
+        }
+
+        public MobileConfiguration(byte[] data)
+        {
+            data = data ?? new byte[0];
+            if (data.Length < 10)
+                Array.Resize(ref data, 10);
+            var seconds = BitConverter.ToUInt32(data, 0);
+            EndpointPreviousDateTime = seconds == 0 ? (DateTime?)null : OrionMeTime.ToOrionMeTime(seconds);
+            Interval = data[4];
+            MobileScheduleStart = BitConverter.ToUInt16(data, 5);
+            MobileBackupTime = data[7];
+            MobileInterval = data[8];
+            MobilePowerLevel = data[9];
+        }
+
         public DateTime? EndpointPreviousDateTime { get; set; }
         public byte Interval { get; set; }
+        public ushort MobileScheduleStart { get; set; }
+        public byte MobileBackupTime { get; set; }
+        public byte MobileInterval { get; set; }
+        public byte MobilePowerLevel { get; set; }
+
+        public byte[] ToArray()
+        {
+            var data = new byte[10];
+            if (EndpointPreviousDateTime.HasValue)
+                BitConverter.GetBytes(OrionCellularTime.FormatOrionCellularTime(EndpointPreviousDateTime.Value)).CopyTo(data, 0);
+            data[4] = Interval;
+            BitConverter.GetBytes(MobileScheduleStart).CopyTo(data, 5);
+            data[7] = MobileBackupTime;
+            data[8] = MobileInterval;
+            data[9] = MobilePowerLevel;
+            return data;
+        }
     }
 
     /// <summary>

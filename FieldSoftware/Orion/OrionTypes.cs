@@ -17,9 +17,26 @@ namespace CalvaVo.FieldSoftware.Orion
             Minor = minor;
         }
 
-        public FirmwareType Type { get; private set; }
-        public byte Major { get; private set; }
-        public byte Minor { get; private set; }
+        /// <summary>
+        /// The version as bytes: type, major, minor (missing bytes read as 0).
+        /// </summary>
+        public FirmwareVersion(byte[] data)
+            : this(data != null && data.Length > 0 ? (FirmwareType)data[0] : 0, data != null && data.Length > 1 ? data[1] : (byte)0, data != null && data.Length > 2 ? data[2] : (byte)0)
+        {
+        }
+
+        public FirmwareVersion()
+        {
+        }
+
+        public FirmwareType Type { get; set; }
+        public byte Major { get; set; }
+        public byte Minor { get; set; }
+
+        public byte[] ToArray()
+        {
+            return new[] { (byte)Type, Major, Minor };
+        }
 
         public override string ToString()
         {
@@ -62,13 +79,53 @@ namespace CalvaVo.FieldSoftware.Orion
             Rates = new List<ushort>();
         }
 
+        /// <summary>
+        /// The results as one reply carries them (see RFSingleFlowRateResultParser).
+        /// </summary>
+        public FlowRateResults(RFSingleFlowRateResultParser parser)
+            : this()
+        {
+            var data = parser.Data;
+            if (data.Length < (int)FlowRatePacketSize.Single)
+                Array.Resize(ref data, (int)FlowRatePacketSize.Single);
+            StartTime = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 0));
+            Intervals = BitConverter.ToUInt16(data, 4);
+            MinimumRead = BitConverter.ToUInt16(data, 6);
+            MaximumRead = BitConverter.ToUInt16(data, 8);
+            TotalRead = BitConverter.ToUInt16(data, 10);
+            if (data.Length >= (int)FlowRatePacketSize.Single + 4 && BitConverter.ToUInt32(data, 12) != 0)
+                EndTime = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 12));
+        }
+
         public uint SerialNumber { get; set; }
         public DateTime Captured { get; set; }
         public List<ushort> Rates { get; set; }
+        public DateTime StartTime { get; set; }
+        public DateTime? EndTime { get; set; }
+        public ushort Intervals { get; set; }
+        public ushort MinimumRead { get; set; }
+        public ushort MaximumRead { get; set; }
+        public ushort TotalRead { get; set; }
+
+        public bool IsDone
+        {
+            get { return EndTime.HasValue; }
+        }
 
         public bool IsEmpty
         {
-            get { return Rates.Count == 0; }
+            get { return Rates.Count == 0 && Intervals == 0; }
+        }
+
+        public byte[] ToArray()
+        {
+            var data = new List<byte>();
+            data.AddRange(BitConverter.GetBytes(OrionCellularTime.FormatOrionCellularTime(StartTime)));
+            data.AddRange(BitConverter.GetBytes(Intervals));
+            data.AddRange(BitConverter.GetBytes(MinimumRead));
+            data.AddRange(BitConverter.GetBytes(MaximumRead));
+            data.AddRange(BitConverter.GetBytes(TotalRead));
+            return data.ToArray();
         }
 
         public override string ToString()
@@ -92,6 +149,12 @@ namespace CalvaVo.FieldSoftware.Orion
         public List<StatusIndicator> Statuses { get; set; }
         public uint? Consumption { get; set; }
         public uint? FullReading { get; set; }
+
+        public bool Tamper { get { return Statuses.Contains(StatusIndicator.Tamper); } }
+        public bool ReverseFlow { get { return Statuses.Contains(StatusIndicator.ReverseFlow); } }
+        public bool Leak { get { return Statuses.Contains(StatusIndicator.Leak); } }
+        public bool Programming { get { return Statuses.Contains(StatusIndicator.Program); } }
+        public bool DeviceError { get { return !FullReading.HasValue || Statuses.Contains(StatusIndicator.EndpointError); } }
 
         /// <summary>
         /// The reads with each one's consumption since the read before it (reads newest first).

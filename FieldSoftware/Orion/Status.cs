@@ -58,6 +58,17 @@ namespace CalvaVo.FieldSoftware.Orion
             return new Status(endpointType, data);
         }
 
+        /// <summary>
+        /// A status kept as its bytes alone (the endpoint type not kept): one byte is an ORION CE
+        /// status, more a status of an unknown endpoint type (-1).
+        /// </summary>
+        public static Status Parse(byte[] data)
+        {
+            if (data.Length == 1)
+                return new CeStatus(EndpointType.Ce, data);
+            return new Status((EndpointType)(-1), data);
+        }
+
         public virtual bool Tamper
         {
             get { return HasIndicator(StatusIndicator.Tamper); }
@@ -143,6 +154,50 @@ namespace CalvaVo.FieldSoftware.Orion
         public RTRStatus(EndpointType endpointType, byte[] data) : base(endpointType, data)
         {
         }
+
+        public bool Leak
+        {
+            get { return HasIndicator(StatusIndicator.Leak); }
+        }
+    }
+
+    public class MeStatus : Status
+    {
+        public MeStatus(EndpointType endpointType, byte[] data) : base(endpointType, data)
+        {
+        }
+
+        public bool Programmed
+        {
+            get { return HasIndicator(StatusIndicator.Program); }
+        }
+
+        public bool LowBattery
+        {
+            get { return HasIndicator(StatusIndicator.LowBattery); }
+        }
+    }
+
+    public class ADEStatus : Status
+    {
+        public ADEStatus(EndpointType endpointType, byte[] data) : base(endpointType, data)
+        {
+        }
+
+        public bool Leak
+        {
+            get { return HasIndicator(StatusIndicator.Leak); }
+        }
+
+        public bool ReverseFlow
+        {
+            get { return HasIndicator(StatusIndicator.ReverseFlow); }
+        }
+
+        public bool EncoderError
+        {
+            get { return HasIndicator(StatusIndicator.EncoderError); }
+        }
     }
 
     public class GasStatus : Status
@@ -155,6 +210,11 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             get { return HasIndicator(StatusIndicator.CoverRemoval); }
             set { SetIndicator(StatusIndicator.CoverRemoval, value); }
+        }
+
+        public bool ReverseFlow
+        {
+            get { return HasIndicator(StatusIndicator.ReverseFlow); }
         }
     }
 
@@ -215,6 +275,21 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             get { return this[SpecificIndex + 2] == 0xFF ? (bool?)null : this[SpecificIndex + 2] != 0; }
         }
+
+        public bool BadEncoder
+        {
+            get { return EncoderError == true; }
+        }
+
+        public bool Leak
+        {
+            get { return HasIndicator(StatusIndicator.Leak); }
+        }
+
+        public bool ReverseFlow
+        {
+            get { return HasIndicator(StatusIndicator.ReverseFlow); }
+        }
     }
 
     public class ELCDExtendedStatus : ELCDStatus
@@ -228,10 +303,16 @@ namespace CalvaVo.FieldSoftware.Orion
             get { return this[DialsIndex] == 0 ? (int?)null : this[DialsIndex]; }
         }
 
-        public byte MeterSizeAndType
+        public MeterSizeAndType MeterSizeAndType
         {
-            get { return this[SpecificIndex]; }
+            get { return (MeterSizeAndType)this[SpecificIndex]; }
         }
+
+        public bool EncoderEndOfLife { get { return HasIndicator(StatusIndicator.EseriEOL); } }
+        public bool EncoderProgrammed { get { return HasIndicator(StatusIndicator.EseriPA); } }
+        public bool EncoderRemoval { get { return HasIndicator(StatusIndicator.E2_Re); } }
+        public bool EncoderTamper { get { return HasIndicator(StatusIndicator.MagTmp); } }
+        public bool EncoderTemperature { get { return HasIndicator(StatusIndicator.E3); } }
 
         public byte UnitOfMeasure
         {
@@ -239,7 +320,7 @@ namespace CalvaVo.FieldSoftware.Orion
         }
     }
 
-    public class ADEExtendedStatus : Status
+    public class ADEExtendedStatus : ADEStatus
     {
         public ADEExtendedStatus(EndpointType endpointType, byte[] data) : base(endpointType, data)
         {
@@ -295,6 +376,24 @@ namespace CalvaVo.FieldSoftware.Orion
         public void UpdateFromSerialNumber(uint serialNumber)
         {
             SerialNumber = serialNumber;
+        }
+
+        public bool Leak
+        {
+            get { return (this[0] & 0x08) != 0; }
+        }
+
+        public bool ReverseFlow
+        {
+            get { return (this[0] & 0x10) != 0; }
+        }
+
+        /// <summary>
+        /// The encoder's weak magnet or no movement bit.
+        /// </summary>
+        public bool EncoderError
+        {
+            get { return (this[0] & (byte)(EndpointTypeCE01Status.Orion_CE_80000001_Weak_Magnet | EndpointTypeCE01Status.Orion_CE_80000001_No_Movement_Detected)) != 0; }
         }
 
         public override IEnumerable<StatusIndicator> GetIndicators()

@@ -206,7 +206,7 @@ namespace CalvaVo.FieldSoftware.Orion
                         return null;
                     if (body[5] == ValveRequestCommand.ValveClass)
                         return ValveReplyResponsePacket.Parse(body);
-                    return new ParsedTransceiverReceivedPacket(body[0], BitConverter.ToUInt32(body, 1), body);
+                    return OrionReplyPackets.Parse(new ParsedTransceiverReceivedPacket(body[0], BitConverter.ToUInt32(body, 1), body));
                 default:
                     return new ParsedTransceiverReceivedPacket(body[0], 0, body);
             }

@@ -12,17 +12,20 @@ namespace CalvaVo.FieldSoftware.View
     public class DialogMenuViewModel
     {
         internal Button Button;
+        private string text;
+        private bool enabled = true;
 
+        // A model made without a form (no button) keeps its values itself.
         public string Text
         {
-            get { return Button.Text; }
-            set { Button.Invoke((Action)(() => Button.Text = value)); }
+            get { return Button == null ? text : Button.Text; }
+            set { if (Button == null) text = value; else Button.Invoke((Action)(() => Button.Text = value)); }
         }
 
         public bool Enabled
         {
-            get { return Button.Enabled; }
-            set { Button.Invoke((Action)(() => Button.Enabled = value)); }
+            get { return Button == null ? enabled : Button.Enabled; }
+            set { if (Button == null) enabled = value; else Button.Invoke((Action)(() => Button.Enabled = value)); }
         }
     }
 

@@ -11,6 +11,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <sys/file.h>
+#include <time.h>
 #include <unistd.h>
 
 #define ERROR_ALREADY_EXISTS 183
@@ -108,4 +109,60 @@ int SystemParametersInfo(unsigned int action, unsigned int param, uint16_t *buff
     buffer[i] = 0;
     errno = 0;
     return 1;
+}
+
+/* KernelIoControl(IOCTL_HAL_GET_DEVICEID): the handheld's DEVICE_ID (dwSize, preset id offset and
+   size, platform id offset and size, then the ids). The id is the text of COREDLL_DEVICEID when it
+   is set, else this machine's /etc/machine-id: stable on a machine. The preset id is its first
+   half, the platform id the rest. */
+#define IOCTL_HAL_GET_DEVICEID 0x01010054
+int KernelIoControl(unsigned int code, void *in, unsigned int inSize, unsigned char *out, unsigned int outSize, unsigned int *returned)
+{
+    char id[128] = "";
+    const char *text = getenv("COREDLL_DEVICEID");
+    unsigned int length, needed, preset;
+    uint32_t header[5];
+    if (code != IOCTL_HAL_GET_DEVICEID) {
+        errno = 50; /* ERROR_NOT_SUPPORTED */
+        return 0;
+    }
+    if (text != NULL && text[0])
+        snprintf(id, sizeof(id), "%s", text);
+    else {
+        FILE *file = fopen("/etc/machine-id", "r");
+        if (file != NULL) {
+            if (fgets(id, sizeof(id), file) == NULL)
+                id[0] = 0;
+            fclose(file);
+        }
+        id[strcspn(id, "\r\n")] = 0;
+    }
+    length = strlen(id);
+    needed = sizeof(header) + length;
+    if (out == NULL || outSize < needed) {
+        if (out != NULL && outSize >= 4)
+            memcpy(out, &needed, 4);
+        errno = 122; /* ERROR_INSUFFICIENT_BUFFER */
+        return 0;
+    }
+    preset = length / 2;
+    header[0] = needed;
+    header[1] = sizeof(header);
+    header[2] = preset;
+    header[3] = sizeof(header) + preset;
+    header[4] = length - preset;
+    memcpy(out, header, sizeof(header));
+    memcpy(out + sizeof(header), id, length);
+    if (returned != NULL)
+        *returned = needed;
+    errno = 0;
+    return 1;
+}
+
+/* SystemIdleTimerReset: keeps the handheld from suspending; here the time of the last reset is
+   kept (a machine that does not suspend has nothing else to do). */
+static time_t last_idle_reset;
+void SystemIdleTimerReset(void)
+{
+    last_idle_reset = time(NULL);
 }

@@ -33,7 +33,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 
     public void Execute(IProgressReporter reporter, IList<Error> errorAggregator)
     {
-      var outputFile = System.IO.FileInfoExtensions.EnsureFileLocation(outputDirectory.FullName, "Current.sdf");
+      var outputFile = FileInfoExtensions.EnsureFileLocation(outputDirectory.FullName, "Current.sdf");
 
       // Remove existing files
       if (outputFile.Exists)

@@ -231,7 +231,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 		    // The seeds and duplicate sets must be filled from the database before MapServices is
 		    // enumerated, because it reads them lazily during the insert.
 		    using (var dataService = routeReadingDataServiceFactory.CreateDataService(databaseFile.FullName)) {
-		        uniqueRoutes = new Dictionary<string, Db.Route>();
+		        uniqueRoutes = new Dictionary<string, Route>();
                 uniqueAccountServices = new MultiDictionary<string, int>();
                 uniqueTransmitters = new MultiDictionary<string, AmrTechnologyType>();
 		        serviceIdSeed = dataService.GetServiceIdSeed();
@@ -293,9 +293,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 					HasStringRouteName = (version & 0x0100) == 0x0100;
 
 				    // The header reads in order: version, 32 skipped bytes, three 10-character
-				    // service type names, five 20-character labels, 12 skipped bytes, a
-				    // 10-character route name, the service count, and 18 skipped bytes. GetSummary
-				    // relies on this layout.
+				    // service type names, five 20-character labels, 28 skipped bytes, a
+				    // 10-character route name (offset 322), 2 skipped bytes, the service count
+				    // (offset 344, where GetSummary reads it) and 18 skipped bytes: the 364 bytes
+				    // the unload copies.
 				    udcReader.Seek(32, SeekOrigin.Current);
 
 
@@ -317,8 +318,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 					dataService.Insert("DisplayFieldLabel", displayFields);
 
 					// ** Examine header for route name information
-					udcReader.Seek(12, SeekOrigin.Current);
+					udcReader.Seek(28, SeekOrigin.Current);
 					string headerRouteName = udcReader.ReadUnicodeString(10);
+					udcReader.Seek(2, SeekOrigin.Current);
 
 					// Split route naming is on when the header route name contains two consecutive
 					// dots.
@@ -351,7 +353,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                             settings.ShowHighLowValues = !string.Equals(items[10], "0");
                             settings.ShowPreviousRead = !string.Equals(items[12], "0");
                             settings.HighLowInclusive = !string.Equals(items[15], "0");
-                            settings.ManualEntryExceptionProcessing = !string.Equals(items[16], "0") ? ManualEntryExceptionProcessing.ContinueProcessing : ManualEntryExceptionProcessing.RebukeReader;
+                            settings.ManualEntryExceptionProcessing = !string.Equals(items[16], "0") ? ManualEntryExceptionProcessing.Accept : ManualEntryExceptionProcessing.RequiresConfirmation;
                             settings.Save();
                         }
                     }
@@ -397,7 +399,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         private IList<LookupItem> serviceTypes;
         private MultiDictionary<string, int> uniqueAccountServices;
         private MultiDictionary<string, AmrTechnologyType> uniqueTransmitters;
-        private IDictionary<string, Db.Route> uniqueRoutes;
+        private IDictionary<string, Route> uniqueRoutes;
         private IDictionary<int, string> displayFieldLabels;
 	    private int serviceIdSeed;
 	    private LazyDictionary<string, string> toReaderComments;

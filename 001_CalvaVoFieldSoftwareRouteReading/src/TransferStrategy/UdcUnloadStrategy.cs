@@ -279,7 +279,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 
             // Every record is written at fixed widths so each one has the same length. Changing
             // any width, count or padding shifts every field after it for the importer.
-            using (var tempOutput = tempFile.Open(FileMode.Truncate))
+            using (var tempOutput = tempFile.Open(FileMode.Create))
             {
                 var metaStream = new MemoryStream(metaBytes);
                 var flags = metaStream.ReadLittleEndianUInt16();
@@ -512,10 +512,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             if (backup.Exists)
             {
                 var files = backup.GetFiles();
-                // The setup code files are copied only when present, and their names are matched
-                // exactly, case-sensitively. CopyTo without overwrite throws if a file of that
+                // The setup code files are copied only when present (the setup file's name in any
+                // case, as the load finds it). CopyTo without overwrite throws if a file of that
                 // name already exists in the output directory.
-                FileInfo item = files.FirstOrDefault(i => string.Equals("rasetup.txt", i.Name));
+                FileInfo item = files.FirstOrDefault(i => string.Equals("rasetup.txt", i.Name, StringComparison.OrdinalIgnoreCase));
                 if (item != null)
                     item.CopyTo(PathExtensions.CombinePaths(this.directory.FullName, item.Name));
 

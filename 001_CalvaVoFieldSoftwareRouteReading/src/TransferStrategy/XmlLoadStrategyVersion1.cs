@@ -342,7 +342,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
       // Switches to a determinate bar; MaxProgress is set once TotalRecords is read.
       reporter.Style = ProgressStyle.Progress;
 
-      using (var recloadXmlStream = new FileStream(System.IO.Path.Combine(internalDirectory.FullName, "recload.xml"), FileMode.Open))
+      using (var recloadXmlStream = new FileStream(internalDirectory.GetFiles().First(item => string.Equals(item.Name, "recload.xml", StringComparison.OrdinalIgnoreCase)).FullName, FileMode.Open))
       using (var reader = XmlReader.Create(recloadXmlStream))
       {
         routeReadingDataService.AddMetaData("UnloadStrategy", "XmlVersion1");
@@ -416,7 +416,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
               else if (string.Equals(reader.Name, "HighLowRekey"))
               {
                 // Zero selects Reread; any other value, including a missing one, selects Rekey.
-                settings.ManualEntryExceptionProcessing = reader.ReadElementInt().GetValueOrDefault() == 0 ? ManualEntryExceptionProcessing.Reread : ManualEntryExceptionProcessing.Rekey;
+                settings.ManualEntryExceptionProcessing = reader.ReadElementInt().GetValueOrDefault() == 0 ? ManualEntryExceptionProcessing.RequiresConfirmation : ManualEntryExceptionProcessing.RequiresRetryEntry;
               }
               else if (string.Equals(reader.Name, "Password"))
               {

@@ -276,7 +276,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 					{
 						// A value of 0 or a missing value means Rekey; any other number means
 						// High.
-						settings.ManualEntryExceptionProcessing = (subTree.ReadElementInt() ?? 0) == 0 ? ManualEntryExceptionProcessing.Rekey : ManualEntryExceptionProcessing.High;
+						settings.ManualEntryExceptionProcessing = (subTree.ReadElementInt() ?? 0) == 0 ? ManualEntryExceptionProcessing.RequiresRetryEntry : ManualEntryExceptionProcessing.RequiresConfirmation;
 					}
 					else if (string.Equals(subTree.Name, "password"))
 					{
@@ -342,7 +342,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 			serviceIdSeed = dataService.GetServiceIdSeed();
 			var existingRoutes = dataService.GetRoutes();
 			// New route ids continue from the count of existing routes, e.g. 4 stored routes give
-			// the next route id 4.
+			// the next route id 5.
 			routeIdSeed = existingRoutes.Count();
 			// Replaces the empty dictionary above; ToDictionary throws if two stored routes share
 			// a name.
@@ -409,7 +409,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 								reader.ProcessChildren("route", (parent, routeSubTree) =>
 								{
 									var item = new Route();
-									item.Id = routeIdSeed++;
+									item.Id = ++routeIdSeed;
 									item.Name = parent.GetAttribute("name").Truncate(50);
 									routes[item.Name] = item;
 								}

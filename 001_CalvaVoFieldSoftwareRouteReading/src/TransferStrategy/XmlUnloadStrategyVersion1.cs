@@ -104,9 +104,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 
             // Min and Max throw InvalidOperationException when no read is both valid and has a
             // valid date. They run even when the version check below would skip their output.
-            DateTime startDateTime = profiles.Where(item => item.Valid && item.ReadingDate.IsValid())
+            DateTime? startDateTime = profiles.Where(item => item.Valid && item.ReadingDate.IsValid())
                 .Select(item => item.ReadingDate).Min();
-            DateTime endDateTime = profiles.Where(item => item.Valid && item.ReadingDate.IsValid())
+            DateTime? endDateTime = profiles.Where(item => item.Valid && item.ReadingDate.IsValid())
                 .Select(item => item.ReadingDate).Max();
 
             recHistoryWriter.WriteStartElement("HistoryRecord");
