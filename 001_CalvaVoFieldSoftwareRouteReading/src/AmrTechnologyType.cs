@@ -53,6 +53,11 @@ namespace CalvaVo.FieldSoftware.RouteReading
         /// <summary>
         /// The wireless m bus
         /// </summary>
-        WirelessMBus = 256
+        WirelessMBus = 256,
+
+        /// <summary>
+        /// ORION Cellular.
+        /// </summary>
+        OrionCellular = 512
     }
 }

@@ -18,6 +18,11 @@ namespace CalvaVo.FieldSoftware.RouteReading
         /// <summary>
         /// The maintenance severity.
         /// </summary>
-        Maintenance = 2
+        Maintenance = 2,
+
+        /// <summary>
+        /// No severity.
+        /// </summary>
+        None = -1
     }
 }

@@ -10,7 +10,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
         /// </summary>
         public static bool IsBeaconEnabled(this RouteReadingSettings settings)
         {
-            return settings.BEACONFeaturesEnable && settings.TransferMethod == TransferMethod.Beacon;
+            return settings.BEACONFeaturesEnable && settings.TransferMethod == TransferMethod.DataSynchronization;
         }
     }
 }

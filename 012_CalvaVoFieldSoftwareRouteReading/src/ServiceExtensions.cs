@@ -13,7 +13,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
             // Any already returns false on an empty list; the Count check only skips it.
             if (service.Codes.Count > 0)
             {
-                return service.Codes.Any(item => item.Type == MessageCodeType.MaintenanceCode);
+                return service.Codes.Any(item => item.Type == MessageCodeType.Maintenance);
             }
             return false;
         }
@@ -33,14 +33,14 @@ namespace CalvaVo.FieldSoftware.RouteReading
             // use the older ones. For example "3.1" gives "Information Code", "2.0" gives "Reader
             // Code".
             var use3x = !string.IsNullOrEmpty(fileVer) && (fileVer.StartsWith("3") || fileVer.StartsWith("4"));
-            if (code == MessageCodeType.ReaderCode)
+            if (code == MessageCodeType.Information)
             {
                 if (!use3x)
                     return "Reader Code";
                 return "Information Code";
             }
             // Codes other than ReaderCode and AlertCode have no label.
-            if (code != MessageCodeType.AlertCode)
+            if (code != MessageCodeType.Alert)
                 return String.Empty;
             if (!use3x)
                 return "Trouble Code";
@@ -55,7 +55,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
             // Only captured gas reads with a matching drive circle, and not entered through the
             // key tech MTU path, are reformatted.
             if(service.CapturedReadTechnology != null &&
-                service.CapturedReadTechnology != AmrTechnologyType.MtuReadEntryForKeyTech &&
+                service.CapturedReadTechnology != AmrTechnologyType.Manual &&
                 gasCircle != null &&
                 !String.IsNullOrEmpty(reading))
             {

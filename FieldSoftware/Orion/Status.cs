@@ -110,7 +110,7 @@ namespace CalvaVo.FieldSoftware.Orion
             return EndpointType.ToString();
         }
 
-        public byte[] ToArray()
+        public virtual byte[] ToArray()
         {
             return (byte[])data.Clone();
         }
@@ -368,6 +368,14 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             get { return (this[0] & 0x01) != 0; }
             set { this[0] = (byte)(value ? this[0] | 0x01 : this[0] & ~0x01); }
+        }
+
+        /// <summary>
+        /// The status byte, as it is kept and unloaded.
+        /// </summary>
+        public override byte[] ToArray()
+        {
+            return new[] { this[0] };
         }
 
         /// <summary>

@@ -5,16 +5,18 @@ namespace System.Reflection
 {
     public static class AssemblyExtensions
     {
+        // Without an entry assembly (a test host) the framework's own attributes stand in: the
+        // calling assembly would depend on the frames between the caller and here.
         public static string GetCompany()
         {
-            var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            var assembly = Assembly.GetEntryAssembly() ?? typeof(AssemblyExtensions).Assembly;
             var attribute = assembly.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false).OfType<AssemblyCompanyAttribute>().FirstOrDefault();
             return attribute != null ? attribute.Company : string.Empty;
         }
 
         public static string GetTitle()
         {
-            var assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
+            var assembly = Assembly.GetEntryAssembly() ?? typeof(AssemblyExtensions).Assembly;
             var attribute = assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), false).OfType<AssemblyTitleAttribute>().FirstOrDefault();
             return attribute != null ? attribute.Title : assembly.GetName().Name;
         }

@@ -422,7 +422,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
         public void Insert(IEnumerable<Service> services, IProgressReporter reporter, IList<Error> errorAggregator)
         {
             var meta = GetMetaData();
-            var routes = GetRoutes().ToDictionary(item => item.Id);
+            GetRoutes();
             var newRoutes = new List<Route>();
             var technologies = (AmrTechnologyType)(meta["AmrTechnologies"].ToInt32() ?? 0);
             var lastId = meta["LastServiceId"].ToInt32();
@@ -503,7 +503,23 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
 
         #region Routes and lookups
 
+        /// <summary>
+        /// The routes, one instance each for as long as the data service is open (a service's
+        /// Route is the same instance): their counters are kept in memory and written as values.
+        /// </summary>
         public IEnumerable<Route> GetRoutes()
+        {
+            lock (locker)
+            {
+                if (routes == null)
+                    routes = ReadRoutes().ToDictionary(item => item.Id);
+                return routes.Values.OrderBy(item => item.Id).ToList();
+            }
+        }
+
+        private Dictionary<int, Route> routes;
+
+        private IEnumerable<Route> ReadRoutes()
         {
             var columns = new[] { "Id", "Name", "LoadedOn", "FirstService", "LastService", "TotalServices", "CompelteServices", "ArchiveServices", "MarkedAsComplete" }.Concat(RouteCounters).ToArray();
             return Query("SELECT " + string.Join(", ", columns) + " FROM Route ORDER BY Id", r =>

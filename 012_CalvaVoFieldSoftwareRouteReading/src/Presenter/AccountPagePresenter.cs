@@ -106,10 +106,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // QuickKeyTapCount taps of the same key.
             bool isRanger3 = SafeNativeMethods.IsRanger3();
             int quickKeyTapCount = settings.QuickKeyTapCount;
-            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Reader), new char[] { isRanger3 ? ']' : '?' });
-            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Reader), quickKeyTapCount, new char[] { 'R', 'r' });
-            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Trouble), new char[] { isRanger3 ? '>' : ':' });
-            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Trouble), quickKeyTapCount, new char[] { 'T', 't' });
+            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Information), new char[] { isRanger3 ? ']' : '?' });
+            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Information), quickKeyTapCount, new char[] { 'R', 'r' });
+            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Maintenance), new char[] { isRanger3 ? '>' : ':' });
+            view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(MessageCodeType.Maintenance), quickKeyTapCount, new char[] { 'T', 't' });
             view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(null), new char[] { isRanger3 ? '~' : '#' });
             view.AddKeyHandler(KeyHandlerType.Alpha, () => ShowComments(null), quickKeyTapCount, new char[] { 'O', 'o' });
             view.AddKeyHandler(KeyHandlerType.Alpha, OnNextService, quickKeyTapCount, new char[] { 'N', 'n' });
@@ -144,12 +144,12 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             this.displayFieldTransformer = new DisplayFieldTransformer(this.settings, serviceManager.DataService, gasDriveCircles, testCircles);
             this.view.DisplayFieldFontSize = this.settings.DisplayFieldFontSize;
             deviceConfigs = serviceManager.ActiveDevices.ToList();
-            probeDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.Probe);
+            probeDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.Touch);
             if (probeDevice != null)
             {
                 // This is the first non-probe active device on the same port as the probe. Both
                 // would use one serial port.
-                deviceCollidingWithProbe = serviceManager.ActiveDevices.FirstOrDefault(item => item.CommunicationTechnology != AmrTechnologyType.Probe && String.Equals(item.PortName, probeDevice.PortName));
+                deviceCollidingWithProbe = serviceManager.ActiveDevices.FirstOrDefault(item => item.CommunicationTechnology != AmrTechnologyType.Touch && String.Equals(item.PortName, probeDevice.PortName));
             }
             // UpdateViewModel creates the model, so the synchronizer and DataContext can only be
             // set after this call.
@@ -241,15 +241,15 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnChangeNavigationMode()
         {
-            if (settings.NavigationMode == NavigationMode.ServiceId)
+            if (settings.NavigationMode == NavigationMode.Manual)
             {
                 // The mode toggles only between ServiceId and UnservicedService. Any other mode is
                 // left as it is, but the title is still refreshed and the settings saved.
-                settings.NavigationMode = NavigationMode.UnservicedService;
+                settings.NavigationMode = NavigationMode.Uncompleted;
             }
-            else if (settings.NavigationMode == NavigationMode.UnservicedService)
+            else if (settings.NavigationMode == NavigationMode.Uncompleted)
             {
-                settings.NavigationMode = NavigationMode.ServiceId;
+                settings.NavigationMode = NavigationMode.Manual;
             }
             host.Title = Resources.ResourceManager.GetEnumString(settings.NavigationMode, Resources.Culture);
             settings.Save();
@@ -320,7 +320,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // strings. previousReading holds the first entry because the service was updated in
             // memory before the box was cleared. On a mismatch, the manual entry data is reverted
             // and nothing is saved.
-            if (view.ProcessingManualException && settings.ManualEntryExceptionProcessing == ManualEntryExceptionProcessing.ClearAndReenter && !String.Equals(previousReading, model.Read))
+            if (view.ProcessingManualException && settings.ManualEntryExceptionProcessing == ManualEntryExceptionProcessing.RequiresRetryEntry && !String.Equals(previousReading, model.Read))
             {
                 textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.The_reentry_of_the_reading_does_not_match, Resources.Reentry_Mismatch);
                 view.ProcessingManualException = false;
@@ -334,7 +334,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // anything is saved. The reader must confirm, or re-enter under ClearAndReenter. The
             // next entry arrives with ProcessingManualException set, skips this block and is
             // saved.
-            if (!view.ProcessingManualException && settings.ManualEntryExceptionProcessing != ManualEntryExceptionProcessing.None && (model.CurrentService.IsReadingHigh(settings.HighLowInclusive) || model.CurrentService.IsReadingLow(settings.HighLowInclusive)))
+            if (!view.ProcessingManualException && settings.ManualEntryExceptionProcessing != ManualEntryExceptionProcessing.Accept && (model.CurrentService.IsReadingHigh(settings.HighLowInclusive) || model.CurrentService.IsReadingLow(settings.HighLowInclusive)))
             {
                 view.ProcessingManualException = true;
                 UpdateReadIcons(model.CurrentService);
@@ -347,7 +347,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     soundPlayer.Play("LowReadEncountered.wav");
                 }
 
-                if (settings.ManualEntryExceptionProcessing == ManualEntryExceptionProcessing.ClearAndReenter)
+                if (settings.ManualEntryExceptionProcessing == ManualEntryExceptionProcessing.RequiresRetryEntry)
                 {
                     model.Read = String.Empty;
                 }
@@ -442,7 +442,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 soundPlayer.Play("ReadCaptured.wav");
             }
 
-            if (settings.NavigationMode == NavigationMode.ServiceId)
+            if (settings.NavigationMode == NavigationMode.Manual)
             {
                 UpdateViewModel(serviceManager.Next());
             }
@@ -479,7 +479,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnNextService()
         {
-            if (settings.NavigationMode == NavigationMode.ServiceId)
+            if (settings.NavigationMode == NavigationMode.Manual)
             {
                 VerifyDiscardingEnteredReading(() => UpdateViewModel(serviceManager.Next()));
             }
@@ -514,7 +514,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnPreviousService()
         {
-            if (settings.NavigationMode == NavigationMode.ServiceId)
+            if (settings.NavigationMode == NavigationMode.Manual)
             {
                 VerifyDiscardingEnteredReading(() => UpdateViewModel(serviceManager.Previous()));
             }
@@ -548,7 +548,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 IRouteReadingDataService dataService = serviceManager.DataService;
                 int id = 1;
-                if (settings.RouteStartMode == RouteStartMode.ByAMR)
+                if (settings.RouteStartMode == RouteStartMode.StartOfFIle)
                 {
                     // By AMR, the route start comes from the metadata. It is the first service
                     // when reading forward and the last when reading in reverse. A missing first
@@ -557,7 +557,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                         ? (dataService.GetMetaData()["FirstServiceId"].ToInt32() ?? 1)
                         : (dataService.GetMetaData()["LastServiceId"].ToInt32() ?? dataService.GetServiceCount());
                 }
-                else if (settings.RouteStartMode == RouteStartMode.ByBook)
+                else if (settings.RouteStartMode == RouteStartMode.StartOrRoute)
                 {
                     // By book, the start is the current route's first or last service, with the
                     // same fallbacks. Any other mode uses service id 1.
@@ -605,7 +605,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnServiceManagerBoundaryChanged(object sender, BoundaryChangedEventArgs e)
         {
-            if (e.Boundary == ServiceBoundary.Backward)
+            if (e.Boundary == ServiceBoundary.WrapingBackward)
             {
                 // Cancel is true only when the reader picks Current. Picking Last lets the wrap to
                 // the other end of the route go ahead.
@@ -615,7 +615,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     dialog.AddMenu(Resources.Current, () => dialog.DialogResult = TextDialogResult.No);
                 }) == TextDialogResult.No;
             }
-            else if (e.Boundary == ServiceBoundary.Forward)
+            else if (e.Boundary == ServiceBoundary.WrapingForward)
             {
                 // The same applies forward: choosing First wraps to the start, and choosing
                 // Current cancels the move.
@@ -625,7 +625,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     dialog.AddMenu(Resources.Current, () => dialog.DialogResult = TextDialogResult.No);
                 }) == TextDialogResult.No;
             }
-            else if (e.Boundary == ServiceBoundary.Mid)
+            else if (e.Boundary == ServiceBoundary.Route)
             {
                 // A mid-route boundary is only an alert. It never cancels the move.
                 if (settings.ShowRouteBoundaryAlert)
@@ -640,7 +640,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             CapturedPacket packet = e.Value;
             // IsDisplayingPopup keeps repeated unknown probe packets from stacking dialogs while
             // one is already open.
-            if (packet.Technology == AmrTechnologyType.Probe && !model.IsDisplayingPopup)
+            if (packet.Technology == AmrTechnologyType.Touch && !model.IsDisplayingPopup)
             {
                 CapturedVersaProbePacket versaProbePacket = packet as CapturedVersaProbePacket;
                 model.IsDisplayingPopup = true;
@@ -675,9 +675,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 }
                 else
                 {
-                    if (settings.SkippedMode != SkippedMode.None)
+                    if (settings.SkippedMode != SkippedMode.Off)
                     {
-                        if (settings.SkippedMode == SkippedMode.Code)
+                        if (settings.SkippedMode == SkippedMode.ReaderCode)
                         {
                             LookupItem code = selectionDialogDisplayer.Select(view as ISynchronizer, Resources.Select_Reader_Codes, serviceManager.DataService.GetLookup("InformationCode"), null);
                             if (code != null)
@@ -685,8 +685,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                                 service.SkippedCode = code.Id;
                                 pairs.Add(new KeyValuePair<string, object>("SkippedCode", code.Id));
 
-                                List<MessageCode> codes = service.Codes.Where(item => item.Type == MessageCodeType.Reader).ToList();
-                                var newCode = new MessageCode(code.Id, MessageCodeType.Reader);
+                                List<MessageCode> codes = service.Codes.Where(item => item.Type == MessageCodeType.Information).ToList();
+                                var newCode = new MessageCode(code.Id, MessageCodeType.Information);
                                 // A service keeps at most three reader codes. When three already
                                 // exist, the last one is dropped before the new code is added. For
                                 // example, codes [5,7,8] plus new code 9 gives [5,7,9].
@@ -713,31 +713,31 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                                     pairs.Add(new KeyValuePair<string, object>("InformationCodeId" + ++num, DBNull.Value));
                                 }
 
-                                service.SkippedCodeType = (int)MessageCodeType.Reader;
-                                pairs.Add(new KeyValuePair<string, object>("SkippedCodeType", (int)MessageCodeType.Reader));
+                                service.SkippedCodeType = (int)MessageCodeType.Information;
+                                pairs.Add(new KeyValuePair<string, object>("SkippedCodeType", (int)MessageCodeType.Information));
                                 service.LoggedBy = identity.Name;
                                 pairs.Add(new KeyValuePair<string, object>("LoggedBy", identity.Name));
                                 service.IsSkipped = true;
                                 pairs.Add(new KeyValuePair<string, object>("IsSkipped", true));
                             }
                         }
-                        else if (settings.SkippedMode == SkippedMode.Trouble)
+                        else if (settings.SkippedMode == SkippedMode.TroubleCode)
                         {
                             LookupItem trouble = selectionDialogDisplayer.Select(view as ISynchronizer, Resources.Select_Trouble_Codes, serviceManager.DataService.GetLookup("MaintenanceCode"), null);
                             if (trouble != null)
                             {
                                 // Only one trouble code is kept. An existing one is replaced, and
                                 // the new code is always stored in MaintenanceCodeId1.
-                                MessageCode tc = service.Codes.FirstOrDefault(item => item.Type == MessageCodeType.Trouble);
+                                MessageCode tc = service.Codes.FirstOrDefault(item => item.Type == MessageCodeType.Maintenance);
                                 if (tc != null)
                                 {
                                     service.Codes.Remove(tc);
                                 }
                                 pairs.Add(new KeyValuePair<string, object>("MaintenanceCodeId1", trouble.Id));
-                                service.Codes.Add(new MessageCode(trouble.Id, MessageCodeType.Trouble));
+                                service.Codes.Add(new MessageCode(trouble.Id, MessageCodeType.Maintenance));
 
-                                service.SkippedCodeType = (int)MessageCodeType.Trouble;
-                                pairs.Add(new KeyValuePair<string, object>("SkippedCodeType", (int)MessageCodeType.Trouble));
+                                service.SkippedCodeType = (int)MessageCodeType.Maintenance;
+                                pairs.Add(new KeyValuePair<string, object>("SkippedCodeType", (int)MessageCodeType.Maintenance));
                                 service.SkippedCode = trouble.Id;
                                 pairs.Add(new KeyValuePair<string, object>("SkippedCode", trouble.Id));
                                 service.IsSkipped = true;
@@ -810,7 +810,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 presenter.Display(model.CurrentService);
             }
-            if (settings.NavigationMode == NavigationMode.ServiceId)
+            if (settings.NavigationMode == NavigationMode.Manual)
             {
                 UpdateViewModel(model.CurrentService);
             }
@@ -900,7 +900,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 }
             });
 
-            var probeDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.VersaProbe);
+            var probeDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.Touch);
             // Work items are enabled only when a VersaProbe device is configured, in use and
             // alive.
             model.ViewWorkItemsEnabled = probeDevice != null && probeDevice.IsBeingUsed && probeDevice.IsAlive;

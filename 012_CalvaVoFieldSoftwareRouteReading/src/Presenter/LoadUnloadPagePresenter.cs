@@ -78,9 +78,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // UpdateTransferSummaries throw KeyNotFoundException.
             transferStrategyFactories = new Dictionary<TransferMethod, Func<IEnumerable<ITransferStrategy>>>();
             transferStrategyFactories[TransferMethod.MemoryStick] = CreateMemoryStickStrategies;
-            transferStrategyFactories[TransferMethod.FTP] = CreateFtpStrategies;
-            transferStrategyFactories[TransferMethod.CombinedFTP] = CreateCombinedFtpStrategies;
-            transferStrategyFactories[TransferMethod.Beacon] = CreateBeaconStrategies;
+            transferStrategyFactories[TransferMethod.Ftp] = CreateFtpStrategies;
+            transferStrategyFactories[TransferMethod.FtpCombined] = CreateCombinedFtpStrategies;
+            transferStrategyFactories[TransferMethod.DataSynchronization] = CreateBeaconStrategies;
         }
 
         private void SaveLastTransferEventText()

@@ -128,7 +128,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 // Alert codes are kept; ToList copies the matches first, so removing from Codes
                 // does not change the sequence being walked.
-                foreach (MessageCode code in serviceModel.Codes.Where(item => item.Type != MessageCodeType.AlertCode).ToList())
+                foreach (MessageCode code in serviceModel.Codes.Where(item => item.Type != MessageCodeType.Alert).ToList())
                 {
                     serviceModel.Codes.Remove(code);
                 }
@@ -192,15 +192,15 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             foreach (var code in service.Codes.OrderByDescending(item => item.Type))
             {
 
-                if (code.Type == MessageCodeType.MaintenanceCode)
+                if (code.Type == MessageCodeType.Maintenance)
                 {
-                    result.Add(new MessageCodeViewModel(maintenanceCodes[code.Id], MessageCodeType.MaintenanceCode, false));
+                    result.Add(new MessageCodeViewModel(maintenanceCodes[code.Id], MessageCodeType.Maintenance, false));
                 }
-                else if (code.Type == MessageCodeType.InformationCode)
+                else if (code.Type == MessageCodeType.Information)
                 {
-                    result.Add(new MessageCodeViewModel(informationCodes[code.Id], MessageCodeType.InformationCode, false));
+                    result.Add(new MessageCodeViewModel(informationCodes[code.Id], MessageCodeType.Information, false));
                 }
-                else if (code.Type == MessageCodeType.AlertCode && String.IsNullOrEmpty(this.model.AlertCodeText))
+                else if (code.Type == MessageCodeType.Alert && String.IsNullOrEmpty(this.model.AlertCodeText))
                 {
                     var item = alertCodes[code.Id];
                     // Falls back to the numeric Id when the lookup has no text, e.g. Id 12 with an

@@ -88,7 +88,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             });
 
             //MaintenanceCode
-            searchByUpdaters.Add(ServiceExtensions.GetText(MessageCodeType.Service, dataService), viewModel =>
+            searchByUpdaters.Add(ServiceExtensions.GetText(MessageCodeType.Maintenance, dataService), viewModel =>
             {
                 viewModel.SelectionVisible = true;
                 viewModel.TextVisible = false;
