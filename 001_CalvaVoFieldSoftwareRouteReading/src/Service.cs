@@ -56,7 +56,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
         public double? Longitude { get; set; }
         public double? CapturedLatitude { get; set; }
         public double? CapturedLongitude { get; set; }
-        public int? GpsCaptureMethod { get; set; }
+        public string GpsCaptureMethod { get; set; }
 
         public FirmwareVersion FirmwareVersion { get; set; }
         public FlowRateResults FlowRateResults { get; set; }
@@ -199,9 +199,9 @@ namespace CalvaVo.FieldSoftware.RouteReading
     public class ServiceSearchCriteria
     {
         public string SearchBy { get; set; }
-        public int? SearchByValue { get; set; }
+        public object SearchByValue { get; set; }
         public string Selection { get; set; }
-        public int? SelectionValue { get; set; }
+        public object SelectionValue { get; set; }
         public string Text { get; set; }
     }
 
@@ -211,7 +211,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
         public string ServiceTitle { get; set; }
         public bool IsComplete { get; set; }
         public ReadingStatusModel StatusIndicators { get; set; }
-        public IList<DisplayField> DisplayFields { get; set; }
+        public IList<string> DisplayFields { get; set; }
         public string DisplayField1 { get; set; }
         public string DisplayField2 { get; set; }
         public string DisplayField3 { get; set; }

@@ -78,7 +78,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
 
         public DateTime? CaptureWindowStart { get; set; }
 
-        public int? ExpectedBlocks { get; set; }
+        public int ExpectedBlocks { get; set; }
 
         public override void Populate(StaticQueueEntry entry)
         {

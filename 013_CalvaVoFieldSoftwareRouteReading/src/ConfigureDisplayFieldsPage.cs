@@ -115,7 +115,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             msbSelected.DataSource = bsDataContext;
             // The renderer is kept in a field so that HandleKeyEnter can change its selection
             // colour.
-            msbSelected.DefaultItemRenderer = itemRenderer = new DisplayFieldConfigureMenuRenderer();
+            msbSelected.DefaultItemRenderer = itemRenderer = new DisplayFieldConfigureMenuRenderer(true);
             // A throwaway control supplies a Graphics object, used only for DPI scaling of the hit
             // target.
             using (var g = new Control().CreateGraphics())

@@ -71,8 +71,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View{
 			this.pSelection = new System.Windows.Forms.Panel();
 			this.btnSelection = new System.Windows.Forms.Button();
 			this.panel1 = new System.Windows.Forms.Panel();
-			this.btnDelete = new CalvaVo.FieldSoftware.View.ImageButtonControl();
-			this.imageButtonControl1 = new CalvaVo.FieldSoftware.View.ImageButtonControl();
+			this.btnDelete = new ImageButtonControl();
+			this.imageButtonControl1 = new ImageButtonControl();
 			((System.ComponentModel.ISupportInitialize)(this.bsDataContext)).BeginInit();
 			this.pSearchBy.SuspendLayout();
 			this.pText.SuspendLayout();

@@ -45,7 +45,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
 
 
             // Unlike the work items form, this binding writes back on property change.
-            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<ISelectRouteForm>(x => x.ActionVisible), bsDataContext, CoreSoftwareUtilities.GetPropertyName<SelectRouteFormViewModel>(x => x.ActionVisible), true, DataSourceUpdateMode.OnPropertyChanged));
+            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<SelectRouteForm>(x => x.ActionVisible), bsDataContext, CoreSoftwareUtilities.GetPropertyName<SelectRouteFormViewModel>(x => x.ActionVisible), true, DataSourceUpdateMode.OnPropertyChanged));
 
             mlRoutes.DefaultItemRenderer = new SelectRouteMenuRenderer();
             batteryTitleBar.Text = global::CalvaVo.FieldSoftware.RouteReading.Domain.Properties.Resources.Select_Route;

@@ -10,23 +10,6 @@ using CalvaVo.FieldSoftware;
 namespace CalvaVo.FieldSoftware.RouteReading.View
 {
 	/// <summary>
-    /// Describes the functionality that a Status Indicator form will need to implement.
-    /// </summary>
-	public interface IStatusIndicatorForm
-    {
-		/// <summary>
-		/// Displays the current active indicators.
-		/// </summary>
-		/// <param name="activeIndicators">The active indicators.</param>
-        void Display(IList<string> activeIndicators);
-
-		/// <summary>
-		/// Shows the form as a modal dialog.
-		/// </summary>
-        DialogResult ShowDialog();
-    }
-
-	/// <summary>
     /// A form used to Display the active status indicators.
     /// </summary>
 	public partial class StatusIndicatorForm : BaseForm, IStatusIndicatorForm

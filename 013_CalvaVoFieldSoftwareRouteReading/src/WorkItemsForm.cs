@@ -37,10 +37,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
 
             // One-way bindings (DataSourceUpdateMode.Never): the view model drives the menu item
             // state and title, and the form never writes back.
-            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<IWorkItemsForm>(x => x.ProcessEnable), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.ProcessEnable), true, DataSourceUpdateMode.Never));
-            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<IWorkItemsForm>(x => x.ProcessText), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.ProcessText), true, DataSourceUpdateMode.Never));
+            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<WorkItemsForm>(x => x.ProcessEnable), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.ProcessEnable), true, DataSourceUpdateMode.Never));
+            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<WorkItemsForm>(x => x.ProcessText), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.ProcessText), true, DataSourceUpdateMode.Never));
 
-            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<IWorkItemsForm>(x => x.Title), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.Title), true, DataSourceUpdateMode.Never));
+            DataBindings.Add(new Binding(CoreSoftwareUtilities.GetPropertyName<WorkItemsForm>(x => x.Title), dataContext, CoreSoftwareUtilities.GetPropertyName<WorkItemsDialogViewModel>(d => d.Title), true, DataSourceUpdateMode.Never));
 
             // Focus goes to the list so the hardware keys move the selection straight away.
             workItemlistbox.Focus();

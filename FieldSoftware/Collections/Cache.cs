@@ -8,7 +8,7 @@ namespace CalvaVo.FieldSoftware.Collections
     /// <summary>
     /// Keeps values by key, creates missing ones on demand and disposes what it holds.
     /// </summary>
-    public class Cache<TKey, TValue> : IDisposable
+    public partial class Cache<TKey, TValue> : IDisposable
     {
         private readonly Dictionary<TKey, TValue> items = new Dictionary<TKey, TValue>();
         private readonly Func<TKey, TValue> onMissing;

@@ -92,7 +92,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
             return family != null && (family.Default != null || family.All.Count > 0);
         }
 
-        public object Get(Type type)
+        public LazyDictionary<string, IInstanceBuilder> Get(Type type)
         {
             var family = FindFamily(type);
             return family != null ? family.Named : new LazyDictionary<string, IInstanceBuilder>();

@@ -1,4 +1,5 @@
 using System;
+using CalvaVo.FieldSoftware.Collections;
 
 namespace CalvaVo.FieldSoftware.IocContainer
 {
@@ -29,7 +30,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
         /// <summary>
         /// The named instances of the type, a LazyDictionary&lt;string, IInstanceBuilder&gt;.
         /// </summary>
-        object Get(Type type);
+        LazyDictionary<string, IInstanceBuilder> Get(Type type);
     }
 
     public interface IContainer : IContext, IDisposable

@@ -9,7 +9,7 @@ namespace CalvaVo.FieldSoftware.Model
     /// <summary>
     /// The drive circle of a gas meter: how its index reads and how the endpoint counts it.
     /// </summary>
-    public class GasDriveCircle
+    public partial class GasDriveCircle
     {
         public int ID { get; set; }
         public string Description { get; set; }
@@ -28,7 +28,7 @@ namespace CalvaVo.FieldSoftware.Model
     /// <summary>
     /// A read resolution of a water register: Type is "RTR", "ENC" or "Electronic".
     /// </summary>
-    public class TestCircle
+    public partial class TestCircle
     {
         public int Code { get; set; }
         public string Type { get; set; }
@@ -45,7 +45,7 @@ namespace CalvaVo.FieldSoftware.Model
     /// <summary>
     /// The gas drive circles shipped with the framework (Model/Circles.xml).
     /// </summary>
-    public class GasDriveCircleLoader : IEnumerable<GasDriveCircle>
+    public partial class GasDriveCircleLoader : IEnumerable<GasDriveCircle>
     {
         private readonly List<GasDriveCircle> circles = CirclesFile.Read("GasDriveCircle", element => new GasDriveCircle
         {
@@ -73,7 +73,7 @@ namespace CalvaVo.FieldSoftware.Model
     /// The test circles shipped with the framework (Model/Circles.xml), all of them or by register
     /// kind. ElectronicTestCircles is a new list on each call, which the caller may add to.
     /// </summary>
-    public class TestCircleLoader : IEnumerable<TestCircle>
+    public partial class TestCircleLoader : IEnumerable<TestCircle>
     {
         private readonly List<TestCircle> circles = CirclesFile.Read("TestCircle", element => new TestCircle
         {

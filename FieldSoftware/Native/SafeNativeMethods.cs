@@ -4,7 +4,7 @@ using System.Text;
 
 namespace CalvaVo.FieldSoftware.Native
 {
-    public static class SafeNativeMethods
+    public static partial class SafeNativeMethods
     {
         private const uint SPI_GETOEMINFO = 258;
 

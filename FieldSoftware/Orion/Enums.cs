@@ -72,6 +72,14 @@ namespace CalvaVo.FieldSoftware.Orion
         SIL2_REGISTER_WITH_RATE_OUTPUT = 72,
         SEVEN = 73,
         EIGHT = 74,
+        // The ORION ME endpoint families RouteReading's history work item picks test circles by.
+        ADE = 75,
+        ADEP = 76,
+        RTRP = 77,
+        ERT_ENCODER = 78,
+        ERT_ENCODERP = 79,
+        ERT_R900Sim = 80,
+        ERT_R900SIMP = 81,
         NOT_INITIALIZED = 0xFF
     }
 
@@ -191,7 +199,20 @@ namespace CalvaVo.FieldSoftware.Orion
         SnsrErr = 1UL << 49,
         TestCvrRm = 1UL << 50,
         MaxFlowExceeded = 1UL << 51,
-        EncoderError = 1UL << 52
+        EncoderError = 1UL << 52,
+        // The indicators RouteReading's progress and search name.
+        MagneticTamper = MagnetTamper,
+        EndpointTamper = 1UL << 53,
+        AEE = 1UL << 54,
+        EndpointEndOfLife = 1UL << 55,
+        EndpointProgrammingError = 1UL << 56,
+        SensorEmptyPipe = 1UL << 57,
+        LowTemperature = 1UL << 58,
+        RLY = 1UL << 59,
+        PiggyBackError = 1UL << 60,
+        InvalidMeterMagnet = 1UL << 61,
+        BackCover = 1UL << 62,
+        NoFlow = 1UL << 63
     }
 
     /// <summary>

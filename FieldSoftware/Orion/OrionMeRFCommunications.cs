@@ -77,13 +77,15 @@ namespace CalvaVo.FieldSoftware.Orion
     public interface IOrionMeRFCommunications
     {
         MobileConfiguration GetMobileConfiguration(uint serialNumber);
-        SetResponse SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration);
+        MobileConfiguration SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration);
         Status GetExtendedStatus(uint serialNumber);
         FirmwareVersion GetVersion(uint serialNumber);
         FlowRateResults GetFlowRateStudyResults(uint serialNumber);
         GPSCoordinates GetGPSCoordinates(uint serialNumber);
         AcknowledgementResponse? StartFlowRateStudy(uint serialNumber);
         IList<HistoryBlock> GetIntervalHistory(uint serialNumber, int days, ushort interval, IProgressReporter reporter);
+        IList<HistoryBlock> GetDailyHistory(uint serialNumber, int days, IProgressReporter reporter);
+        ITransceiverProtocol Protocol { get; }
         IEnumerable<uint> Ping(uint serialNumber);
         IEnumerable<uint> TargetedPing(uint serialNumber, uint gatewaySerialNumber, int count, bool broadcast);
     }
@@ -114,10 +116,14 @@ namespace CalvaVo.FieldSoftware.Orion
             return new MobileConfiguration { EndpointPreviousDateTime = seconds == 0 ? (DateTime?)null : OrionMeTime.ToOrionMeTime(seconds), Interval = data[4] };
         }
 
-        public SetResponse SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration)
+        /// <summary>
+        /// Sets the profile interval; the endpoint's configuration read back after it took the
+        /// change, null when it did not.
+        /// </summary>
+        public MobileConfiguration SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration)
         {
             var data = Request(serialNumber, 0x56, 1, configuration.Interval);
-            return data == null ? (SetResponse)0xFF : (SetResponse)data[0];
+            return data == null || (SetResponse)data[0] != SetResponse.Success ? null : GetMobileConfiguration(serialNumber);
         }
 
         public Status GetExtendedStatus(uint serialNumber)
@@ -158,13 +164,31 @@ namespace CalvaVo.FieldSoftware.Orion
             return data == null ? (AcknowledgementResponse?)null : (AcknowledgementResponse)data[0];
         }
 
+        public ITransceiverProtocol Protocol
+        {
+            get { return protocol; }
+        }
+
         public IList<HistoryBlock> GetIntervalHistory(uint serialNumber, int days, ushort interval, IProgressReporter reporter)
+        {
+            return GetHistory(serialNumber, 0x5B, days, interval, reporter);
+        }
+
+        /// <summary>
+        /// The daily history: the blocks of request 0x5C, as the interval history's.
+        /// </summary>
+        public IList<HistoryBlock> GetDailyHistory(uint serialNumber, int days, IProgressReporter reporter)
+        {
+            return GetHistory(serialNumber, 0x5C, days, 1440, reporter);
+        }
+
+        private IList<HistoryBlock> GetHistory(uint serialNumber, byte request, int days, ushort interval, IProgressReporter reporter)
         {
             var blocks = new List<HistoryBlock>();
             var oldest = DateTime.UtcNow.AddDays(-days);
             for (ushort index = 0; !reporter.Canceled; index++)
             {
-                var data = Request(serialNumber, 0x5B, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
+                var data = Request(serialNumber, request, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
                 if (data == null || data[0] == 0)
                     break;
                 var block = new HistoryBlock(interval);

@@ -25,7 +25,7 @@ namespace CalvaVo.FieldSoftware.Shell
             For<ISelectionDialogDisplayer>().Use(context => context.GetInstance<DialogDisplayer>());
             For<IProgressReporterForm>().Use<ProgressReporterForm>();
             For<ITimeVerificationPage>().Use<TimeVerificationPage>();
-            For<IMenuSelectionPage>().Use<MenuSelectionPage>();
+            For<IMenuSelectionPage>().Use<Shell.View.MenuSelectionPage>();
             For<IPagePresenter>().Add<AddDevicePresenter>().Named("Add Device");
         }
     }

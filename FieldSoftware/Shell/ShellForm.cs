@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.Shell
     /// The main window: a title bar, one page at a time, and the left and right soft keys (F1 and
     /// F2). It navigates by page name on the mediator's messages and keeps the back history.
     /// </summary>
-    public class ShellForm : BaseForm, IApplicationShell, IApplicationHost, IMenuHost, ICursorChanger
+    public partial class ShellForm : BaseForm, IApplicationShell, IApplicationHost, IMenuHost, ICursorChanger
     {
         private readonly IContainer container;
         private readonly IMediator mediator;

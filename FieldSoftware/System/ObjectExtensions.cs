@@ -1,4 +1,6 @@
-namespace System
+using System;
+
+namespace CalvaVo.FieldSoftware
 {
     public static class ObjectExtensions
     {

@@ -73,7 +73,7 @@ namespace CalvaVo.FieldSoftware.View
     /// <summary>
     /// The base of every page: a UserControl that the shell places in its content area.
     /// </summary>
-    public class BaseUserControl : UserControl, IChildView
+    public partial class BaseUserControl : UserControl, IChildView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
         private readonly UiThread uiThread;
@@ -237,7 +237,7 @@ namespace CalvaVo.FieldSoftware.View
     /// <summary>
     /// The base of the programs' dialogs.
     /// </summary>
-    public class BaseForm : Form, IView
+    public partial class BaseForm : Form, IView
     {
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
         private readonly UiThread uiThread;

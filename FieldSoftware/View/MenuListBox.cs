@@ -17,7 +17,7 @@ namespace CalvaVo.FieldSoftware.View
     /// toggles the row in Selections, which holds at most MaxSelections rows, and raises
     /// ItemSelected or ItemDeselected.
     /// </summary>
-    public class MenuListBox : UserControl
+    public partial class MenuListBox : UserControl
     {
         private readonly ListBox list = new ListBox { Dock = DockStyle.Fill, DrawMode = DrawMode.OwnerDrawVariable, IntegralHeight = false, BorderStyle = BorderStyle.None };
         private readonly Cache<string, IDisposable> components = new Cache<string, IDisposable>();

@@ -1,7 +1,9 @@
 /*
  * Stand-in for Windows CE's coredll.dll on Linux (see README, "Stand-ins").
  * Only the functions the programs import are here; each does the work of the CE call:
- * named mutexes seen across processes (a lock file each), window longs kept per window.
+ * named mutexes seen across processes (a lock file each), window longs kept per window, events
+ * (an eventfd each; a named one is shared within the process), waits on events and change
+ * notifications, and folder change notifications (inotify on the folder, its entries only).
  * The last error is handed back through errno, which Mono reads for SetLastError = true.
  */
 #include <errno.h>
@@ -10,7 +12,10 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <poll.h>
+#include <sys/eventfd.h>
 #include <sys/file.h>
+#include <sys/inotify.h>
 #include <time.h>
 #include <unistd.h>
 
@@ -49,12 +54,210 @@ intptr_t CreateMutex(void *attributes, int initialOwner, const char *name)
     return (intptr_t)fd + HANDLE_TAG;
 }
 
+/* What a handle's descriptor is: a mutex's lock file, an event (manual or auto reset), or a
+   change notification with the records read from inotify and not yet fetched. */
+#define MAX_HANDLES 1024
+enum kind { KIND_OTHER, KIND_MANUAL_EVENT, KIND_AUTO_EVENT, KIND_NOTIFICATION };
+static struct { enum kind kind; char *name; unsigned char *pending; size_t length; } handles[MAX_HANDLES];
+
+static int handle_fd(intptr_t handle)
+{
+    int fd = (int)(handle - HANDLE_TAG);
+    return handle < HANDLE_TAG || fd >= MAX_HANDLES ? -1 : fd;
+}
+
 int CloseHandle(intptr_t handle)
 {
-    if (handle < HANDLE_TAG)
+    int fd = handle_fd(handle);
+    if (fd < 0)
         return 0;
+    free(handles[fd].name);
+    free(handles[fd].pending);
+    memset(&handles[fd], 0, sizeof(handles[fd]));
     errno = 0;
-    return close((int)(handle - HANDLE_TAG)) == 0;
+    return close(fd) == 0;
+}
+
+/* CreateEvent: an eventfd, readable while the event is set. A name already in use in this process
+   gives another handle of that event and ERROR_ALREADY_EXISTS. */
+intptr_t CreateEvent(void *attributes, int manualReset, int initialState, const char *name)
+{
+    int fd, i;
+    if (name != NULL && name[0]) {
+        for (i = 0; i < MAX_HANDLES; i++) {
+            if (handles[i].name != NULL && strcmp(handles[i].name, name) == 0) {
+                fd = dup(i);
+                if (fd < 0 || fd >= MAX_HANDLES)
+                    return 0;
+                handles[fd].kind = handles[i].kind;
+                errno = ERROR_ALREADY_EXISTS;
+                return (intptr_t)fd + HANDLE_TAG;
+            }
+        }
+    }
+    fd = eventfd(initialState ? 1 : 0, EFD_NONBLOCK | EFD_CLOEXEC);
+    if (fd < 0 || fd >= MAX_HANDLES)
+        return 0;
+    handles[fd].kind = manualReset ? KIND_MANUAL_EVENT : KIND_AUTO_EVENT;
+    handles[fd].name = name != NULL && name[0] ? strdup(name) : NULL;
+    errno = 0;
+    return (intptr_t)fd + HANDLE_TAG;
+}
+
+static int readable(int fd)
+{
+    struct pollfd item = { fd, POLLIN, 0 };
+    return poll(&item, 1, 0) > 0 && (item.revents & POLLIN);
+}
+
+/* EventModify: 1 pulse, 2 reset, 3 set. */
+int EventModify(intptr_t handle, int action)
+{
+    int fd = handle_fd(handle);
+    uint64_t value = 1;
+    if (fd < 0) {
+        errno = 6; /* ERROR_INVALID_HANDLE */
+        return 0;
+    }
+    if ((action == 1 || action == 3) && !readable(fd))
+        if (write(fd, &value, sizeof(value)) != sizeof(value))
+            return 0;
+    if (action == 1 || action == 2)
+        if (read(fd, &value, sizeof(value)) < 0 && errno != EAGAIN)
+            return 0;
+    errno = 0;
+    return 1;
+}
+
+/* FindFirstChangeNotification: the folder's entries made, removed or renamed (the empty path is
+   the root, as on CE). Its records are kept for CeGetFileNotificationInfo. */
+intptr_t FindFirstChangeNotification(const char *path, int watchSubtree, unsigned int filter)
+{
+    int fd = inotify_init1(IN_NONBLOCK | IN_CLOEXEC);
+    if (fd < 0 || fd >= MAX_HANDLES)
+        return -1;
+    if (inotify_add_watch(fd, path != NULL && path[0] ? path : "/", IN_CREATE | IN_DELETE | IN_MOVED_FROM | IN_MOVED_TO) < 0) {
+        close(fd);
+        return -1;
+    }
+    handles[fd].kind = KIND_NOTIFICATION;
+    errno = 0;
+    return (intptr_t)fd + HANDLE_TAG;
+}
+
+int FindNextChangeNotification(intptr_t handle)
+{
+    errno = 0;
+    return handle_fd(handle) >= 0;
+}
+
+int FindCloseChangeNotification(intptr_t handle)
+{
+    return CloseHandle(handle);
+}
+
+/* Moves the inotify events into CE_FILE_NOTIFICATION_INFORMATION records: next entry offset
+   (from this record, 0 for the last), action (1 added, 2 removed, 4/5 renamed old/new name), name
+   length in bytes, the name as UTF-16 ("\" and the entry's name; ASCII), padded to 4 bytes. */
+static void read_notifications(int fd)
+{
+    char buffer[4096];
+    ssize_t length;
+    while ((length = read(fd, buffer, sizeof(buffer))) > 0) {
+        char *at = buffer;
+        while (at < buffer + length) {
+            struct inotify_event *event = (struct inotify_event *)at;
+            size_t name = event->len ? strlen(event->name) + 1 : 1, size = (12 + name * 2 + 3) & ~(size_t)3, i;
+            uint32_t header[3], previous;
+            unsigned char *record;
+            header[0] = 0;
+            header[1] = (event->mask & IN_CREATE) ? 1 : (event->mask & IN_DELETE) ? 2 : (event->mask & IN_MOVED_FROM) ? 4 : 5;
+            header[2] = name * 2;
+            handles[fd].pending = realloc(handles[fd].pending, handles[fd].length + size);
+            record = handles[fd].pending + handles[fd].length;
+            memset(record, 0, size);
+            memcpy(record, header, sizeof(header));
+            record[12] = '\\';
+            for (i = 1; i < name; i++)
+                record[12 + i * 2] = (unsigned char)event->name[i - 1];
+            if (handles[fd].length > 0) {
+                /* The record before points at this one. */
+                size_t last = 0, offset;
+                while (memcpy(&offset, handles[fd].pending + last, 4), (previous = (uint32_t)offset) != 0)
+                    last += previous;
+                previous = (uint32_t)(handles[fd].length - last);
+                memcpy(handles[fd].pending + last, &previous, 4);
+            }
+            handles[fd].length += size;
+            at += sizeof(struct inotify_event) + event->len;
+        }
+    }
+}
+
+int CeGetFileNotificationInfo(intptr_t handle, unsigned int flags, unsigned char *buffer, int length, uint32_t *returned, uint32_t *available)
+{
+    int fd = handle_fd(handle);
+    if (fd < 0 || handles[fd].kind != KIND_NOTIFICATION) {
+        errno = 6;
+        return 0;
+    }
+    read_notifications(fd);
+    if (returned != NULL)
+        *returned = 0;
+    if (available != NULL)
+        *available = (uint32_t)handles[fd].length;
+    if (length <= 0 || buffer == NULL || handles[fd].length == 0 || (size_t)length < handles[fd].length) {
+        errno = 0;
+        return length <= 0;
+    }
+    memcpy(buffer, handles[fd].pending, handles[fd].length);
+    if (returned != NULL)
+        *returned = (uint32_t)handles[fd].length;
+    free(handles[fd].pending);
+    handles[fd].pending = NULL;
+    handles[fd].length = 0;
+    errno = 0;
+    return 1;
+}
+
+/* Waits for one of the handles (an event set, a notification with records): WAIT_OBJECT_0 + its
+   index, 0x102 (WAIT_TIMEOUT) after the time (-1: none). An auto-reset event is reset by the
+   wait that it ends. */
+int WaitForMultipleObjects(int count, intptr_t *list, int waitAll, int milliseconds)
+{
+    struct pollfd items[64];
+    int i, fd;
+    uint64_t value;
+    if (count <= 0 || count > 64) {
+        errno = 87;
+        return -1;
+    }
+    for (;;) {
+        for (i = 0; i < count; i++) {
+            fd = handle_fd(list[i]);
+            if (fd >= 0 && handles[fd].kind == KIND_NOTIFICATION && handles[fd].length > 0)
+                return i;
+            items[i].fd = fd;
+            items[i].events = POLLIN;
+            items[i].revents = 0;
+        }
+        if (poll(items, count, milliseconds) == 0)
+            return 0x102;
+        for (i = 0; i < count; i++) {
+            if (items[i].revents & POLLIN) {
+                fd = items[i].fd;
+                if (handles[fd].kind == KIND_AUTO_EVENT && read(fd, &value, sizeof(value)) < 0)
+                    break; /* another waiter took it */
+                errno = 0;
+                return i;
+            }
+        }
+    }
+}
+
+int WaitForSingleObject(intptr_t handle, int milliseconds)
+{
+    return WaitForMultipleObjects(1, &handle, 0, milliseconds);
 }
 
 /* Window longs: CE keeps them per window; here a small table keyed by the window handle. */

@@ -223,7 +223,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.CapturedPackets
                 new KeyValuePair<string, object>("@BlockNumber", block.BlockNumber),
                 new KeyValuePair<string, object>("@Data", block.Data));
             var workItem = service.WorkItems.OfType<PeriodWrokItem>().FirstOrDefault(item => item.Id == WorkItemId);
-            if (workItem == null || !workItem.ExpectedBlocks.HasValue || blocks.Count >= workItem.ExpectedBlocks.Value)
+            if (workItem == null || workItem.ExpectedBlocks == 0 || blocks.Count >= workItem.ExpectedBlocks)
             {
                 dataService.CompleteWorkItem(service, WorkItemId);
                 CapturedStartFlowRateStudyPacket.Completed(service, dataService, wasCompleted, soundPlayer, gasDriveCircles, settings);

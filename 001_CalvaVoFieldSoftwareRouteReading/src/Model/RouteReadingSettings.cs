@@ -20,10 +20,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         public RouteReadingSettings(FrameworkSettings settings)
         {
             this.settings = settings;
-            TextEntryDirections = new LazyDictionary<int, bool>(key => settings["TextEntryDirection." + key] == bool.TrueString);
+            TextEntryDirections = new LazyDictionary<int, string>(key => settings["TextEntryDirection." + key]);
             SavedSearchCounts = new LazyDictionary<string, int>(key => settings["SavedSearchCount." + key].ToInt32() ?? 0);
             SearchByCounts = new LazyDictionary<string, int>(key => settings["SearchByCount." + key].ToInt32() ?? 0);
-            SearchGridDisplayWidths = new SettingsList(settings, "SearchGridDisplayWidths");
+            SearchGridDisplayWidths = new LazyDictionary<string, int>(key => settings["SearchGridDisplayWidth." + key].ToInt32() ?? 0);
             VisibleDisplayFields = new SettingsList(settings, "VisibleDisplayFields");
         }
 
@@ -105,27 +105,32 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         public string SelectedLanguage { get { return settings["SelectedLanguage"]; } set { settings["SelectedLanguage"] = value; } }
 
         /// <summary>
-        /// Per service type: whether readings are typed right to left.
+        /// Per service type: the direction readings are typed in ("Left To Right", "Right To Left"),
+        /// null when none was chosen.
         /// </summary>
-        public IDictionary<int, bool> TextEntryDirections { get; private set; }
+        public IDictionary<int, string> TextEntryDirections { get; private set; }
 
         public IDictionary<string, int> SavedSearchCounts { get; private set; }
 
         public IDictionary<string, int> SearchByCounts { get; private set; }
 
-        public SettingsList SearchGridDisplayWidths { get; private set; }
+        /// <summary>
+        /// The search grid's column widths by display field label (0 for none saved).
+        /// </summary>
+        public IDictionary<string, int> SearchGridDisplayWidths { get; set; }
 
         public SettingsList VisibleDisplayFields { get; private set; }
 
         public void Save()
         {
-            foreach (var direction in TextEntryDirections)
-                settings["TextEntryDirection." + direction.Key] = direction.Value.ToString();
+            foreach (var direction in TextEntryDirections.Where(item => item.Value != null))
+                settings["TextEntryDirection." + direction.Key] = direction.Value;
             foreach (var count in SavedSearchCounts)
                 SetNumber("SavedSearchCount." + count.Key, count.Value);
             foreach (var count in SearchByCounts)
                 SetNumber("SearchByCount." + count.Key, count.Value);
-            SearchGridDisplayWidths.Update();
+            foreach (var width in SearchGridDisplayWidths)
+                SetNumber("SearchGridDisplayWidth." + width.Key, width.Value);
             VisibleDisplayFields.Update();
             settings.Save();
         }

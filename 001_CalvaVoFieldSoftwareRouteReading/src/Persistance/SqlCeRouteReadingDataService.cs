@@ -83,7 +83,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
                 Real("Longitude", s => s.Longitude, (s, v) => s.Longitude = v),
                 Real("CapturedLatitude", s => s.CapturedLatitude, (s, v) => s.CapturedLatitude = v),
                 Real("CapturedLongitude", s => s.CapturedLongitude, (s, v) => s.CapturedLongitude = v),
-                Int("GpsCaptureMethod", true, s => s.GpsCaptureMethod, (s, v) => s.GpsCaptureMethod = v),
+                Text("GpsCaptureMethod", 50, s => s.GpsCaptureMethod, (s, v) => s.GpsCaptureMethod = v),
                 firmwareVersion,
                 flowRateResults,
                 Date("FlowRateStudyStartedOn", s => s.FlowRateStudyStartedOn, (s, v) => s.FlowRateStudyStartedOn = v),
@@ -575,7 +575,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
                 if (period != null)
                 {
                     period.CaptureWindowStart = Nullable<DateTime>(r, 6);
-                    period.ExpectedBlocks = Nullable<int>(r, 7);
+                    period.ExpectedBlocks = Nullable<int>(r, 7) ?? 0;
                 }
                 return item;
             }, parameters);
@@ -609,7 +609,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
                 {
                     P("@Id", workItem.Id), P("@ServiceId", workItem.ServiceId), P("@AmrSerialNumber", workItem.AmrSerialNumber), P("@SequenceNumber", workItem.SequenceNumber),
                     P("@IsAssigned", workItem.IsAssigned), P("@CompletedOn", workItem.CompletedOn),
-                    P("@CaptureWindowStart", period == null ? null : period.CaptureWindowStart), P("@ExpectedBlocks", period == null ? null : period.ExpectedBlocks),
+                    P("@CaptureWindowStart", period == null ? null : period.CaptureWindowStart), P("@ExpectedBlocks", period == null ? null : (int?)period.ExpectedBlocks),
                 }).ExecuteNonQuery();
         }
 
@@ -686,7 +686,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
                     ServiceTitle = service.AccountId,
                     IsComplete = service.IsCompleted(),
                     StatusIndicators = new ReadingStatusModel(service.ReadingStatus),
-                    DisplayFields = service.DispayFields,
+                    DisplayFields = service.DispayFields.Select(item => item.Value).ToList(),
                     DisplayField1 = fields[0],
                     DisplayField2 = fields[1],
                     DisplayField3 = fields[2],

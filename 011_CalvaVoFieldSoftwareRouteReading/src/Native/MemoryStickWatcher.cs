@@ -220,9 +220,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Native
 
                         // File.Create returns an open stream. Disposing it keeps the claim file
                         // from staying locked.
-                        File.Create(Path.Combine("Hard Disk", memoryStickId)).Dispose();
-                        Directory.CreateDirectory(Path.Combine("Hard Disk", "Load"));
-                        Directory.CreateDirectory(Path.Combine("Hard Disk", "Unload"));
+                        File.Create(Path.Combine("/Hard Disk", memoryStickId)).Dispose();
+                        Directory.CreateDirectory(Path.Combine("/Hard Disk", "Load"));
+                        Directory.CreateDirectory(Path.Combine("/Hard Disk", "Unload"));
                     }
                 }
                 else

@@ -24,6 +24,21 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         private string title;
         private LookupItem troubleCode;
 
+        /// <summary>
+        /// The service's previous read and limits, as the form shows them.
+        /// </summary>
+        public ExceptionProcessingFormViewModel(Service service)
+        {
+            CurrentService = service;
+            PreviousReading = service.PreviousRead.HasValue ? service.PreviousRead.Value.ToString() : string.Empty;
+            AcceptPreviousReadEnabled = service.PreviousRead.HasValue;
+            ThresholdHigh = service.RawReadingHighLimit.HasValue ? service.RawReadingHighLimit.Value.ToString() : string.Empty;
+            ThresholdLow = service.RawReadingLowLimit.HasValue ? service.RawReadingLowLimit.Value.ToString() : string.Empty;
+            ThresholdPrevious = PreviousReading;
+            Title = service.AccountId;
+            Read = service.Reading;
+        }
+
         public bool AcceptPreviousReadEnabled
         {
             get

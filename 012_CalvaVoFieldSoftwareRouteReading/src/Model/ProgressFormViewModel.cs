@@ -15,7 +15,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
       Fields = new ComponentModel.BindingList<InformationMenuListEntry>();
     }
 
-    public Collections.IEnumerable<ApplicationModel::Route> AllRoutes { get; set; }
+    public System.Collections.Generic.IEnumerable<ApplicationModel::Route> AllRoutes { get; set; }
     public ComponentModel.BindingList<InformationMenuListEntry> Fields { get; set; }
     public bool IsExpanded { get; set; }
     public ApplicationModel::Route SelectedRoute { get; set; }

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Linq;
 using CalvaVo.FieldSoftware.RouteReading.View;
 using CalvaVo.FieldSoftware.View;
-using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 
 namespace CalvaVo.FieldSoftware.RouteReading.Model
 {
+    using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
     /// <summary>
     /// Form state for building a service search from one or more criteria rows.
     /// </summary>

@@ -11,6 +11,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 {
     public class BaseSearchResultsPresenter : BasePresenter
     {
+        private IContainer container;
         public BaseSearchResultsPresenter(IView view, IContainer container)
         {
             this.container = container;

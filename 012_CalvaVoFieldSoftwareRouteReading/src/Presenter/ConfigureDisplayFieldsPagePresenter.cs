@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CalvaVo.FieldSoftware.EventArgs;
 using CalvaVo.FieldSoftware.RouteReading.Model;
 using CalvaVo.FieldSoftware.RouteReading.View;
 using CalvaVo.FieldSoftware.RouteReading.Domain.Properties;

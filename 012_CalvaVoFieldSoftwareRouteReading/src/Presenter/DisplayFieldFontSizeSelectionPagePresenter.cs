@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CalvaVo.FieldSoftware.EventArgs;
 using CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 using CalvaVo.FieldSoftware.RouteReading.Model;
 using CalvaVo.FieldSoftware.RouteReading.View;

@@ -8,6 +8,7 @@ using CalvaVo.FieldSoftware.Shell.Presenter;
 using CalvaVo.FieldSoftware.Shell.View;
 using CalvaVo.FieldSoftware.View;
 using System.Linq;
+using System.Globalization;
 using CalvaVo.FieldSoftware.Messages;
 
 namespace CalvaVo.FieldSoftware.RouteReading.Presenter

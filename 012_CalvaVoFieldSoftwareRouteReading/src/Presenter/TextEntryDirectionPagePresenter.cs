@@ -8,9 +8,9 @@ using CalvaVo.FieldSoftware.RouteReading.View;
 using CalvaVo.FieldSoftware.Shell.Presenter;
 using CalvaVo.FieldSoftware.View;
 using LookupItem=CalvaVo.FieldSoftware.RouteReading.LookupItem;
-using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 {
+    using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
     /// <summary>
     /// Page presenter that lets the reader pick a typing direction per service type and stores each
     /// choice in the settings.

@@ -8,11 +8,11 @@ using CalvaVo.FieldSoftware.Shell.Presenter;
 using CalvaVo.FieldSoftware.Shell.View;
 using CalvaVo.FieldSoftware.View;
 using CalvaVo.FieldSoftware.RouteReading.TransferStrategy;
-using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 using CalvaVo.FieldSoftware.RouteReading.Model;
 
 namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 {
+    using Properties = CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 
     /// <summary>
     /// Lists archived routes and restores the selected one, which replaces the current route

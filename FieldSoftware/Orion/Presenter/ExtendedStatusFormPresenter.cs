@@ -30,6 +30,11 @@ namespace CalvaVo.FieldSoftware.Orion.Presenter
             this.synchronizer = synchronizer;
         }
 
+        public ExtendedStatusFormPresenter(View.IExtendedStatusForm view, Func<string, ISpecificExtendedStatusDisplay> statusCreators)
+            : this(view)
+        {
+        }
+
         public void Display(uint serialNumber, Status status)
         {
             Show(serialNumber, status, null);

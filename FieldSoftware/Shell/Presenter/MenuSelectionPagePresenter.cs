@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
     /// chosen (tap or Enter). The left key opens the host's menu, the right key goes back (or
     /// exits, after ExitOnRight).
     /// </summary>
-    public class MenuSelectionPagePresenter : BasePresenter, IPagePresenter
+    public partial class MenuSelectionPagePresenter : BasePresenter, IPagePresenter
     {
         protected readonly IMenuSelectionPage view;
         protected readonly IMediator mediator;
@@ -135,7 +135,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
         /// </summary>
         private void Choose(int index)
         {
-            if (index >= 0 && index < items.Count && items[index].ActionEnabled && items[index].Action != null)
+            if (index >= 0 && index < items.Count && (items[index].ActionEnabled || items[index].ForceAction) && items[index].Action != null)
                 items[index].Action();
         }
 

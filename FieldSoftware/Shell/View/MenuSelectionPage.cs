@@ -10,7 +10,7 @@ namespace CalvaVo.FieldSoftware.Shell.Model
     /// <summary>
     /// A menu entry with a title and a description; its action runs when it is chosen.
     /// </summary>
-    public class DetailedMenuModel : SynchronizedBaseEntity
+    public partial class DetailedMenuModel : SynchronizedBaseEntity
     {
         private string title;
         private string description;
