@@ -36,6 +36,7 @@ namespace CalvaVo.FieldSoftware.Tests
         public readonly Queue<Func<Form, bool>> DialogSteps = new Queue<Func<Form, bool>>();
         private Exception error;
         private Form stepping;
+        private DateTime stepStarted = DateTime.MaxValue;
 
         public IContainer Container { get; private set; }
         public ShellForm Shell { get; private set; }
@@ -110,11 +111,24 @@ namespace CalvaVo.FieldSoftware.Tests
                 return;
             if (dialog is BaseForm && DialogSteps.Count > 0)
             {
+                // A run that failed, or a step that waits in vain, closes the window it is on.
+                if (error == null && DateTime.UtcNow - stepStarted > TimeSpan.FromSeconds(40))
+                    error = new TimeoutException("A dialog step did not get there");
+                if (error != null)
+                {
+                    dialog.Close();
+                    return;
+                }
                 stepping = dialog;
+                if (stepStarted == DateTime.MaxValue)
+                    stepStarted = DateTime.UtcNow;
                 try
                 {
                     if (DialogSteps.Peek()(dialog))
+                    {
                         DialogSteps.Dequeue();
+                        stepStarted = DateTime.MaxValue;
+                    }
                 }
                 catch (Exception exception)
                 {
