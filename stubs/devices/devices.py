@@ -1,10 +1,12 @@
 #!/usr/bin/env python3
 """Stand-in for the devices on the handheld's serial ports (see README, "Stand-ins"):
 the IR head with what sits in front of it (an E-Series valve, an ORION ME endpoint with that valve
-behind it, or an ORION CE endpoint: the ME and CE answer each request written at the top of
-FieldSoftware/Orion/OrionMeIRCommunications.cs and OrionCeIRCommunications.cs, the ME also the
+behind it, an ORION CE endpoint, or an ORION Cellular / Cellular V5 endpoint: the ME and CE answer each
+request written at the top of FieldSoftware/Orion/OrionMeIRCommunications.cs and OrionCeIRCommunications.cs,
+the cellular ones those of OrionCellularIRCommunications.cs, the ME and cellular ones also the
 OrionEndpointUtility's auto-sensing wake-up), the ORION ME / CE radio transceiver with the ME
-endpoint in range (its valve answers force-update, get-status and set-position over the air), and the GPS.
+endpoint in range (its valve answers force-update, get-status and set-position over the air, the endpoint
+its mobile message, discovery mode and the gateway ping), and the GPS.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
@@ -31,6 +33,10 @@ UNKNOWN = 0x7FFFFFFF     # an ORION ME coordinate that is not known
 PAGE = 16                # interval history / profile reads in one answer
 ME_WRITES = (0x45, 0x47, 0x48, 0x4A, 0x4C, 0x4D, 0x4E, 0x50, 0x56, 0x58, 0x5C, 0x5D)
 CE_MODES = {0x16: 1, 0x17: 0, 0x18: 2}  # start / stop / pause radio: Normal / Inactive / Standby
+CELLULAR = {'cellular_endpoint': 0x04, 'cellular_v5_endpoint': 0x05}  # their id in the auto-sensing answer
+CELLULAR_WRITES = (0x45, 0x47, 0x48, 0x4C, 0x4D, 0x65, 0x67, 0x68, 0x6A, 0x6B, 0x6C)
+REGISTER_TYPES = {0: 69, 1: 60}  # V5 meter mode Encoded / PulseInput: its status's ENCODER_REGISTER / BASIC type
+HISTORY_PAGE = 20        # cellular interval history reads in one answer (12 bytes each)
 
 
 class State:
@@ -169,7 +175,8 @@ class IRHead:
                     return  # asleep: only the wake-up run reaches it
                 self.awake_until = time.time() + SLEEP_AFTER
             log('IR %s 0x%02X %s' % (device, message_type, bytes(payload).hex()))
-            handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint}.get(device)
+            handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint,
+                       'cellular_endpoint': self.cellular_endpoint, 'cellular_v5_endpoint': self.cellular_endpoint}.get(device)
             try:
                 reply = handler(data, message_type, payload) if handler else None
             except (IndexError, KeyError, struct.error) as error:
@@ -189,14 +196,16 @@ class IRHead:
 
     def auto_sense(self):
         """The auto-sensing wake-up (zeros, then 0x95): an ORION ME wakes and answers
-        0x4B len [0x01 (ME), 0x00, cs], cs the sum of the bytes before it; nothing else answers."""
+        0x4B len [0x01 (ME), 0x00, cs], a cellular endpoint [0x02 (ORION), 0x04 (Cellular) or 0x05 (V5), cs],
+        cs the sum of the bytes before it; nothing else answers."""
         with self.state.lock:
             head = self.state.load().get('ir_head', {})
-        if head.get('device') != 'me_endpoint':
+        device = head.get('device')
+        if device != 'me_endpoint' and device not in CELLULAR:
             return
-        log('IR me_endpoint auto-sensing wake-up')
+        log('IR %s auto-sensing wake-up' % device)
         self.awake_until = time.time() + SLEEP_AFTER
-        frame = bytearray([0x4B, 3, 0x01, 0x00])
+        frame = bytearray([0x4B, 3] + ([0x01, 0x00] if device == 'me_endpoint' else [0x02, CELLULAR[device]]))
         frame.append(sum(frame) & 0xFF)
         self.send(head, frame)
 
@@ -286,7 +295,8 @@ class IRHead:
         return None
 
     def me_write(self, endpoint, unit, message_type, payload):
-        """Force meter read (0x4D), discovery mode (0x4E) and the bootloader (0x5C, 0x5D) change nothing here."""
+        """Force meter read (0x4D) and the bootloader (0x5C, 0x5D) change nothing here; in discovery mode (0x4E)
+        the endpoint sends 'D' over the air instead of its mobile message until it is pinged."""
         if message_type == 0x45:
             endpoint['operating_mode'] = payload[0]
         elif message_type == 0x47:
@@ -300,6 +310,8 @@ class IRHead:
                                     else {'latitude': latitude, 'longitude': longitude})
         elif message_type == 0x4C:
             endpoint['time_offset'] = struct.unpack('<I', payload[:4])[0] + EPOCH_2000 - int(time.time())
+        elif message_type == 0x4E:
+            endpoint['discovery_mode'] = True
         elif message_type == 0x50:
             endpoint.setdefault('flow_rate_study', {})['started'] = True
         elif message_type == 0x56:
@@ -351,6 +363,94 @@ class IRHead:
                            0x1D: ('profile_interval', '<H')}[message_type]
             endpoint[key] = struct.unpack(layout, payload[:struct.calcsize(layout)])[0]
 
+    def cellular_endpoint(self, data, message_type, payload):
+        """ORION Cellular (v4) and V5 requests (0x41-0x7C); a cellular endpoint does not fall asleep. Its
+        status is laid out as the ME's; interval_history, newest first, is [reading, status bits]."""
+        endpoint = data[data['ir_head']['device']]
+        if message_type in CELLULAR_WRITES:
+            if message_type in refused(endpoint):
+                return bytes([1])
+            self.cellular_write(endpoint, message_type, payload)
+            self.state.save()
+            return bytes([0])
+        offset = endpoint.get('time_offset', 0)
+        values = {0x41: endpoint['serial'], 0x42: endpoint['reading'], 0x4B: int(time.time()) + offset - EPOCH_2000,
+                  0x62: endpoint.get('last_reading', 0), 0x66: endpoint.get('product_code', 0),
+                  0x77: endpoint.get('last_call_in') or 0, 0x7B: len(endpoint.get('interval_history', []))}
+        if message_type in values:
+            return u32(values[message_type])
+        texts = {0x60: 'firmware', 0x61: 'hardware'}
+        if message_type in texts:
+            return endpoint[texts[message_type]].encode('ascii')
+        if message_type == 0x64:
+            return '\n'.join('%s=%s' % item for item in endpoint['modem'].items()).encode('ascii')
+        if message_type == 0x69:
+            return self.network_line(endpoint).encode('ascii')
+        if message_type == 0x44:
+            return bytes([endpoint['operating_mode']])
+        if message_type == 0x46:
+            return me_status(endpoint['status'])
+        if message_type == 0x63:
+            return bytes([endpoint.get('network_type', 0)])
+        if message_type == 0x6D:
+            return bytes([endpoint.get('modem_power', 0)])
+        if message_type == 0x7C:
+            reads = interval_reads(endpoint.get('interval_history', []), endpoint.get('profile_interval', 60),
+                                   struct.unpack('<H', payload[1:3])[0], offset, min(payload[3], HISTORY_PAGE))
+            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + u32(read[1]) for at, read in reads)
+        return None
+
+    def cellular_write(self, endpoint, message_type, payload):
+        """Force read (0x4D) takes the meter's reading now (last_reading); reset (0x65) restarts the endpoint
+        (counted in resets); the V5 meter mode (0x6B) sets its status's register type."""
+        if message_type == 0x45:
+            endpoint['operating_mode'] = payload[0]
+        elif message_type == 0x47:
+            endpoint['status'] = read_me_status(payload[1], payload[2:])
+        elif message_type == 0x48:
+            endpoint['reading'] = struct.unpack('<I', payload[1:5])[0]
+        elif message_type == 0x4C:
+            endpoint['time_offset'] = struct.unpack('<I', payload[:4])[0] + EPOCH_2000 - int(time.time())
+        elif message_type == 0x4D:
+            endpoint['last_reading'] = int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000
+        elif message_type == 0x65:
+            endpoint['resets'] = endpoint.get('resets', 0) + 1
+        elif message_type in (0x67, 0x68):
+            self.start_network_test(endpoint)
+        elif message_type == 0x6A:
+            endpoint['registration_timeout'] = struct.unpack('<H', payload[:2])[0]
+        elif message_type == 0x6B:
+            endpoint['meter_mode'] = payload[0]
+            endpoint['status']['endpoint_type'] = REGISTER_TYPES[payload[0]]
+        elif message_type == 0x6C:
+            endpoint['modem_power'] = payload[0]
+
+    def start_network_test(self, endpoint):
+        """Force network transmit (0x67) or the network test listener (0x68): the modem powers on and its
+        status lines (network_test.lines) come one every line_seconds; with network_test.error
+        {"after": n, "line": text} the n-th line is followed by that error line, which ends the test."""
+        test = endpoint['network_test']
+        error = test.get('error')
+        lines = test['lines'][:error['after']] + [error['line']] if error else list(test['lines'])
+        endpoint['modem_power'] = 1
+        self.network = {'lines': lines, 'next': time.time() + test.get('line_seconds', 1.0), 'failed': bool(error)}
+
+    def network_line(self, endpoint):
+        """The next status line once its time has come, else nothing; a test that ends without an error is
+        the endpoint's last call-in (last_call_in, and a v4's modem "Date/Time", UTC) and powers the modem off."""
+        network = getattr(self, 'network', None)
+        if not network or not network['lines'] or time.time() < network['next']:
+            return ''
+        network['next'] = time.time() + endpoint['network_test'].get('line_seconds', 1.0)
+        line = network['lines'].pop(0)
+        if not network['lines'] and not network['failed']:
+            if 'modem' in endpoint:
+                endpoint['modem']['Date/Time'] = time.strftime('%y/%m/%d %H:%M:%S-00', time.gmtime())
+            endpoint['last_call_in'] = int(time.time()) - EPOCH_2000
+            endpoint['modem_power'] = 0
+            self.state.save()
+        return line
+
 
 def refused(endpoint):
     """The message types of the writes the endpoint refuses (data-file key refuse: numbers or "0x45")."""
@@ -381,13 +481,13 @@ def read_me_status(endpoint_type, data):
     return status
 
 
-def interval_reads(reads, minutes, first, offset=0):
-    """Up to PAGE reads from first on (newest first), each with its OrionMeTime: one every minutes back
+def interval_reads(reads, minutes, first, offset=0, count=PAGE):
+    """Up to count reads from first on (newest first), each with its OrionMeTime: one every minutes back
     from the endpoint clock's (now + offset) last whole interval."""
     step = max(1, minutes) * 60
     newest = (int(time.time()) + offset) // step * step
     return [(newest - index * step - EPOCH_2000, reads[index])
-            for index in range(first, min(first + PAGE, len(reads)))]
+            for index in range(first, min(first + count, len(reads)))]
 
 
 def valve_record(valve):
@@ -451,6 +551,23 @@ class Transceiver:
         elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('V'):
             destination = struct.unpack('<I', body[1:5])[0]
             threading.Timer(0.2, self.valve_request, (destination, body[6], body[7:])).start()
+        elif body[0] == ord('T') and len(body) >= 13 and body[5:7] == b'O\x80':
+            threading.Timer(0.2, self.ping, (struct.unpack('<I', body[1:5])[0], body[7:])).start()
+
+    def ping(self, destination, payload):
+        """The ME endpoint's gateway ping ('O' 0x80 [gateway uint32, 0xFFFFFFFF all][count][broadcast]):
+        each of its gateways (me_endpoint.gateways) that is asked answers each of the count pings; the
+        endpoint answers [n] n x uint32 gateway and leaves discovery mode."""
+        with self.state.lock:
+            endpoint = self.state.load()['me_endpoint']
+            if self.model() != 'ME' or destination != endpoint['serial'] or not endpoint.get('in_range', True):
+                return
+            wanted = struct.unpack('<I', payload[:4])[0]
+            heard = [gateway for gateway in endpoint.get('gateways', []) if wanted in (0xFFFFFFFF, gateway)] * payload[4]
+            endpoint['discovery_mode'] = False
+            self.state.save()
+        self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), 0x80, len(heard[:60])])
+                  + b''.join(u32(gateway) for gateway in heard[:60]))
 
     def valve_request(self, destination, message_type, data):
         with self.state.lock:
@@ -477,7 +594,17 @@ class Transceiver:
                 heard = self.model() == 'ME' and endpoint.get('in_range', True)
             time.sleep(endpoint.get('mobile_interval', 2.0))
             if heard:
-                self.send(bytearray(b'M') + u32(endpoint['serial']))
+                self.send(mobile_message(endpoint))
+
+
+def mobile_message(endpoint):
+    """What the ME endpoint sends over the air: 'D' serial while in discovery mode, else its mobile message
+    'M' serial, reading, midnight reading, RSSI, endpoint type, kind 0 (ME), status bytes (as me_status)."""
+    if endpoint.get('discovery_mode'):
+        return bytearray(b'D') + u32(endpoint['serial'])
+    status = me_status(endpoint['status'])
+    return (bytearray(b'M') + u32(endpoint['serial']) + u32(endpoint['reading'])
+            + u32(endpoint.get('midnight_reading', 0xFFFFFFFF)) + bytes([endpoint.get('rssi', 60), status[0], 0]) + status[1:])
 
 
 class Gps:
