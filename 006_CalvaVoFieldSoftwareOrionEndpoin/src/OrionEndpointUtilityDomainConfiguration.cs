@@ -215,6 +215,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
         .Ctor<IDeviceManager>("irDeviceManager").Use("IR Head")
         .Ctor<IDeviceManager>("gpsDeviceManager").Use("GPS");
       this.For<IRReadManager>().Use<IRReadManager>().Ctor<IDeviceManager>("deviceManager").Use("IR Head");
+      // The activation test talks to the V5 endpoint over the IR head's own link.
+      this.For<IOrionCellularV5IRCommunications>().Use(context =>
+      {
+        Communications.ISuspendedCommunications link = null;
+        context.GetInstance<IDeviceManager>("IR Head").Execute(new IRCommand(coms => link = coms));
+        return new OrionCellularV5IRCommunications(link);
+      });
       this.For<IEndpointUpdater>().Add<UpgradeEndpointFirmwareIRTask>().Named("IR");
 
       // Keeps this assembly's resource culture in step when the shell changes language.

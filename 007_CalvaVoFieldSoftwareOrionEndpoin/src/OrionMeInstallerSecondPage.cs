@@ -13,6 +13,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public OrionMeInstallerSecondPage()
         {
             InitializeComponent();
+            FollowMember(bsData, bsDataContext, "EndpointData");
             DataBindings.Add("CaptureGpsVisible", bsData, "CaptureGpsVisible", true, DataSourceUpdateMode.OnValidation);
             DataBindings.Add("DriveCircleChanged", bsData, "DriveCircleChanged", true, DataSourceUpdateMode.OnValidation);
             DataBindings.Add("DriveCircleVisible", bsData, "DriveCircleVisible", true, DataSourceUpdateMode.OnValidation);

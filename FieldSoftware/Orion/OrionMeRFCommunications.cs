@@ -52,7 +52,8 @@ namespace CalvaVo.FieldSoftware.Orion
     /// Requests to an ORION ME endpoint over the radio transceiver: 'T' dest(uint32) 'O' request
     /// [payload]; the endpoint answers 'E' source(uint32) 'O' request [payload] while it listens
     /// (right after its mobile message). Requests use the ME IR message types and payloads (see
-    /// OrionMeIRCommunications); 0x80 ping → [count] count × uint32 gateway. No answer in 5 s
+    /// OrionMeIRCommunications); 0x80 ping [uint32 gateway, 0xFFFFFFFF every one][count][broadcast]
+    /// → [n] n × uint32 gateway, one for each answer to each of the count pings. No answer in 5 s
     /// gives null.
     /// </summary>
     public class OrionMeRFCommunications : IOrionMeRFCommunications

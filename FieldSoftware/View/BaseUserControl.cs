@@ -78,6 +78,7 @@ namespace CalvaVo.FieldSoftware.View
         private readonly KeyHandlers keyHandlers = new KeyHandlers();
         private readonly UiThread uiThread;
         private readonly List<Action> bindingFollowers = new List<Action>();
+        private readonly List<Func<Action>> memberFollowers = new List<Func<Action>>();
 
         public BaseUserControl()
         {
@@ -99,7 +100,18 @@ namespace CalvaVo.FieldSoftware.View
             bindingFollowers.Clear();
             if (Parent == null)
                 return;
+            bindingFollowers.AddRange(memberFollowers.Select(follow => follow()));
             bindingFollowers.AddRange(BindingFollower.Follow(this, typeof(BaseUserControl), InvokeIfRequired));
+        }
+
+        /// <summary>
+        /// While the page is placed, source shows the object that parent's model holds under
+        /// member, as a BindingSource with that DataMember would: Mono's drops a DataMember that
+        /// names one object (not a list).
+        /// </summary>
+        protected void FollowMember(BindingSource source, BindingSource parent, string member)
+        {
+            memberFollowers.Add(() => BindingFollower.FollowMember(source, parent, member, InvokeIfRequired));
         }
 
         public bool ActionsEnabled
@@ -213,6 +225,44 @@ namespace CalvaVo.FieldSoftware.View
             return () =>
             {
                 source.DataSourceChanged -= attach;
+                if (current != null)
+                    current.PropertyChanged -= changed;
+            };
+        }
+
+        /// <summary>
+        /// The source is given the object that the parent's model holds under member, again
+        /// whenever the model changes it; the action returned stops it.
+        /// </summary>
+        public static Action FollowMember(BindingSource source, BindingSource parent, string member, Action<Action> invoke)
+        {
+            INotifyPropertyChanged current = null;
+            Action take = () =>
+            {
+                var property = parent.DataSource == null ? null : TypeDescriptor.GetProperties(parent.DataSource)[member];
+                var value = property == null ? null : property.GetValue(parent.DataSource);
+                if (value != null && value != source.DataSource)
+                    source.DataSource = value;
+            };
+            PropertyChangedEventHandler changed = (sender, e) =>
+            {
+                if (e.PropertyName == member)
+                    invoke(take);
+            };
+            EventHandler attach = (sender, e) =>
+            {
+                if (current != null)
+                    current.PropertyChanged -= changed;
+                current = parent.DataSource as INotifyPropertyChanged;
+                if (current != null)
+                    current.PropertyChanged += changed;
+                take();
+            };
+            parent.DataSourceChanged += attach;
+            attach(parent, EventArgs.Empty);
+            return () =>
+            {
+                parent.DataSourceChanged -= attach;
                 if (current != null)
                     current.PropertyChanged -= changed;
             };

@@ -200,7 +200,8 @@ namespace CalvaVo.FieldSoftware.View
                 list.TopIndex = top;
             list.EndUpdate();
             refilling = false;
-            list.Invalidate();
+            // Mono's ListBox keeps the height it measured for a row until it is refreshed.
+            list.Refresh();
         }
 
         private void ShowSelectedIndex()
