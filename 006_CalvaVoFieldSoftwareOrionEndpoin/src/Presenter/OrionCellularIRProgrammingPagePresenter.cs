@@ -127,13 +127,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 																		   	if (coms.SetOperatingMode(selection.Value) == SetResponse.Success)
 																		   	{
 				                model.OperatingMode = Properties.Resources.ResourceManager.GetEnumString(selection.Value, Properties.Resources.Culture);
+				                model.OperatingModeValue = selection.Value;
 			}
 				            }),
 				            () =>
 				            {
 				            });
 
-				// The operating mode value used above is not set here, only its display text.
 				model.ActionsEnabled = true;
 				model.ReadEnabled = true;
 				host.RightEnabled = true;

@@ -47,6 +47,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			this.textDialogDisplayer = textDialogDisplayer;
 			model = new StatusRetrievalDialogViewModel();
 			statusIndicators = new BindingList<StatusRetrievalViewModel>();
+			model.StatusIndicators = statusIndicators;
 			model.Synchronizer = view;
 			view.DataContext = model;
 			view.StatusIndicatorDataContext = statusIndicators;
@@ -60,7 +61,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 		/// </summary>
 		void StatusUpdate(OrionCellularProfileRead read)
 		{
-			foreach (StatusIndicator indicator in model.StatusDownLoadModels.Keys)
+			foreach (StatusIndicator indicator in new List<StatusIndicator>(model.StatusDownLoadModels.Keys))
 			{ 
 				if (model.StatusDownLoadModels[indicator] == null && read.Statuses.Contains(indicator))
 				{
@@ -134,6 +135,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                                                         }
 
 			                                            model.Progress += 1;
+			                                            view.Invalidate();
 			                                        }
 
                                                     // Only a completed run resets the offset and offers

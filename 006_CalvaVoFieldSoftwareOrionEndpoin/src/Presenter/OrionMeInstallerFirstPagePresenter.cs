@@ -205,6 +205,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 // Reset before every read, so a failed read never reuses the page switch from an
                 // earlier successful one.
                 SwitchPage = false;
+                pres.model.IsCellular = pres.model.IsCellularV5 = false;
                 base.Read(synchronizer, onError);
             }
 
@@ -275,8 +276,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 data.SetPropertiesVisible = false;
 
                 pres.model.EndpointData = data;
-                // Sets only IsCellularV5 and leaves IsCellular as it was. The changePage argument
-                // is ignored and the page always switches.
+                // The changePage argument is ignored and the page always switches.
                 pres.model.IsCellularV5 = true;
 
                 SwitchPage = true;
