@@ -30,6 +30,7 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("me_endpoint.reading", "1234567");
             devices.Set("me_endpoint.operating_mode", "1");
             devices.Set("me_endpoint.refuse", "[]");
+            devices.Set("me_endpoint.discovery_mode", "false");
             devices.Set("ce_endpoint.serial", "80005678");
             devices.Set("ce_endpoint.operating_mode", "1");
         }
@@ -87,7 +88,27 @@ namespace CalvaVo.FieldSoftware.Tests
             app.Pump();
             Click(app, app.Shell, "Initial IR Read");
             app.WaitFor(() => app.Shell.CurrentPage == page);
-            return app.Container.GetInstance<OrionIRProgrammingPageViewModel>(model);
+            return model == null ? null : app.Container.GetInstance<OrionIRProgrammingPageViewModel>(model);
+        }
+
+        /// <summary>
+        /// "ORION Network Communication Test": Initial Read, then IR Start on step 1 (with or
+        /// without network install), and the page that comes next.
+        /// </summary>
+        private static void Install(ProgramRun app, bool networkInstall, string page)
+        {
+            app.Shell.Navigate("ORION Network Communication Test", true);
+            app.Pump();
+            app.Shell.PressLeft();
+            app.WaitFor(() => app.Shell.CurrentPage == "ORION ME Installation Second Page" && app.Shell.LeftEnabled);
+            app.Container.GetInstance<OrionMeInstallerViewModel>().NetworkInstall = networkInstall;
+            app.Shell.PressLeft();
+            app.WaitFor(() => app.Shell.CurrentPage == page);
+        }
+
+        private static string Icon(ProgramRun app, string step)
+        {
+            return app.Find<PictureBox>(box => box.Name == step).Tag as string;
         }
 
         [Fact]
@@ -258,6 +279,202 @@ namespace CalvaVo.FieldSoftware.Tests
                 Click(app, app.Shell, "High Power");
                 app.WaitFor(() => devices.Get("ce_endpoint.high_power_minutes") == "6");
             });
+        }
+
+        [Fact]
+        public void O7_CellularReadForceReadModeResetModemPropertiesIndicatorsAndNetworkTest()
+        {
+            var modemFiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION");
+            devices.Set("ir_head.device", "\"cellular_endpoint\"");
+            devices.Set("cellular_endpoint.operating_mode", "3");
+            devices.Set("cellular_endpoint.resets", "0");
+            devices.Set("cellular_endpoint.network_test.error", "null");
+            Run(Devices, app =>
+            {
+                LogIn(app, "emode");
+                Read(app, "ORION Cellular IR Programming", null);
+                var model = app.Container.GetInstance<OrionCellularIRProgrammingViewModel>();
+                Assert.Equal("60012345", model.SerialNumber);
+                Assert.Equal(new DateTime(2024, 5, 26, 8, 30, 12).ToString(), model.LastCallIn);
+
+                Click(app, app.Shell, "Force Read");
+                app.WaitFor(() => devices.Get("cellular_endpoint.last_reading") != "770000000");
+                app.Selections.Enqueue(new FieldItem<OperatingMode>(OperatingMode.Inactive, "Stop"));
+                Click(app, app.Shell, "Mode");
+                app.WaitFor(() => model.OperatingModeValue == OperatingMode.Inactive);
+                Assert.Equal("0", devices.Get("cellular_endpoint.operating_mode"));
+                Assert.Equal("Inactive", model.OperatingMode);
+                Click(app, app.Shell, "Reset");
+                app.WaitFor(() => devices.Get("cellular_endpoint.resets") == "1");
+
+                var saved = Directory.Exists(modemFiles) ? Directory.GetFiles(modemFiles, "Modem Properties 60012345_*").Length : 0;
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    dialog.Menu.MenuItems.Cast<MenuItem>().First(item => item.Text == "Save").PerformClick();
+                    dialog.Close();
+                    return true;
+                });
+                Click(app, app.Shell, "Modem Info", later: true);
+                app.WaitFor(() => Directory.Exists(modemFiles) && Directory.GetFiles(modemFiles, "Modem Properties 60012345_*").Length > saved);
+                Assert.Contains("Date/Time,24/05/26 08:30:12-20", File.ReadAllLines(Directory.GetFiles(modemFiles, "Modem Properties 60012345_*").Max()));
+
+                Click(app, app.Shell, "Indicators");
+                app.WaitFor(() => app.Shell.CurrentPage == "Status Indicators");
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Re-Run");
+                var alarms = app.Find<ListBox>(list => true).Items.Cast<StatusRetrievalViewModel>().ToList();
+                Assert.Equal(new[] { "Leak", "LowBattery" }, alarms.Select(row => row.IndicatorName));
+                Assert.All(alarms, row => Assert.StartsWith("Start Time: ", row.DateTimeDescription));
+
+                app.Shell.PressRight();
+                Click(app, app.Shell, "Ping");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular Network Test");
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Finish");
+                Assert.EndsWith("Success", app.Find<TextBox>(box => true).Text.Trim());
+            });
+        }
+
+        [Fact]
+        public void O8_CellularV5ProgramActivationTestModesAndAdvancedPage()
+        {
+            var log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION", "ActivationLog.txt");
+            File.Delete(log);
+            devices.Set("ir_head.device", "\"cellular_v5_endpoint\"");
+            devices.Set("cellular_v5_endpoint.operating_mode", "4");
+            devices.Set("cellular_v5_endpoint.time_offset", "-7200");
+            devices.Set("cellular_v5_endpoint.meter_mode", "1");
+            devices.Set("cellular_v5_endpoint.network_test.error", "null");
+            Run(Devices, app =>
+            {
+                LogIn(app, "emode");
+                var model = Read(app, "ORION Cellular V5 IR Programming", "ORION Cellular V5");
+                Assert.Equal("65012345", model.SerialNumber);
+                model.Reading = 3000;
+                Click(app, app.Shell, "Program");
+                app.WaitFor(() => devices.Get("cellular_v5_endpoint.reading") == "3000");
+
+                Click(app, app.Shell, "Start");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular V5 Startup" && app.Shell.RightText == "Finish");
+                Assert.Equal("6", devices.Get("cellular_v5_endpoint.operating_mode"));
+                Assert.All(new[] { "pbEncoderConnectivity", "pbStartingModem", "pbRegsitering", "pbSendingData", "pbRefreshingData" }, step => Assert.Equal("GreenCheck.png", Icon(app, step)));
+                Assert.Contains("NETWORK_STATE_SHUT_DOWN", File.ReadAllText(log));
+                app.Shell.PressRight();
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular V5 IR Programming");
+                Assert.NotNull(model.LastCallIn);
+
+                Click(app, app.Shell, "Pause");
+                app.WaitFor(() => devices.Get("cellular_v5_endpoint.operating_mode") == "4");
+                app.Answers.Enqueue("Yes");
+                Click(app, app.Shell, "Stop");
+                app.WaitFor(() => devices.Get("cellular_v5_endpoint.operating_mode") == "7");
+
+                app.DialogSteps.Enqueue(dialog => Click(app, dialog, "Set Date"));
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    if (Math.Abs(int.Parse(devices.Get("cellular_v5_endpoint.time_offset"))) > 60)
+                        return false;
+                    ProgramRun.Find<RadioButton>(dialog, button => button.Text == "Encoder").Checked = true;
+                    return Click(app, dialog, "Set Register");
+                });
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    if (devices.Get("cellular_v5_endpoint.meter_mode") != "0")
+                        return false;
+                    dialog.Close();
+                    return true;
+                });
+                Click(app, app.Shell, "Advanced");
+            }, "/setting:VerifyActivationThroughIR:True");
+            Assert.Equal("69", devices.Get("cellular_v5_endpoint.status.endpoint_type"));
+        }
+
+        [Fact]
+        public void O9_NetworkInstallPingsTheGatewaysOverTheMeRadioAndLogsEachPing()
+        {
+            var installLog = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION", "RecInstallLog.csv");
+            File.Delete(installLog);
+            Run(Devices, app =>
+            {
+                LogIn(app, "4321");
+                Install(app, true, "ORION ME Installation Enhanced Network Install Thrid Page");
+                Assert.Equal("12", devices.Get("me_endpoint.operating_mode"));
+                app.WaitFor(() => app.Shell.LeftEnabled);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Finish" && app.Shell.LeftEnabled);
+                Assert.Equal(new[] { "90001001", "90001002" }, app.Container.GetInstance<OrionMeInstallerViewModel>().GatewaysHeard.Select(gateway => gateway.Text));
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Network Communication Test");
+            });
+            var rows = File.ReadAllLines(installLog);
+            Assert.Equal(13, rows.Length);
+            Assert.StartsWith("70001234,4321,", rows[1]);
+            Assert.EndsWith(",Not Set,True,90001002,0,0,0,0,0", rows[12]);
+        }
+
+        /// <summary>
+        /// The installer's page choice rests on the family the IR read finds (a cellular read
+        /// before does not decide a later one), and on network install for an ME; a CE is refused.
+        /// </summary>
+        [Fact]
+        public void InstallerRules_TheFamilyReadOverIRChoosesTheNextPage()
+        {
+            var installLog = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION", "RecInstallLog.csv");
+            File.Delete(installLog);
+            Run(Devices, app =>
+            {
+                LogIn(app, "4321");
+                devices.Set("ir_head.device", "\"cellular_endpoint\"");
+                Install(app, false, "ORION Cellular Network Test");
+                devices.Set("ir_head.device", "\"cellular_v5_endpoint\"");
+                Install(app, false, "ORION Cellular V5 Network Test");
+                devices.Set("ir_head.device", "\"me_endpoint\"");
+                Install(app, false, "ORION ME Installation Non Network Install Thrid Page");
+                app.WaitFor(() => app.Shell.LeftEnabled);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Network Communication Test");
+
+                devices.Set("ir_head.device", "\"ce_endpoint\"");
+                app.Answers.Enqueue("No");
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Dialogs.Count == 1 && app.Shell.LeftEnabled);
+                Assert.Contains("Please realign the IR head with the endpoint LED", app.Dialogs[0]);
+                Assert.Equal("ORION Network Communication Test", app.Shell.CurrentPage);
+            });
+            Assert.StartsWith("70001234,4321,", File.ReadAllLines(installLog).Last());
+            Assert.EndsWith(",Not Set,,,,,,,,", File.ReadAllLines(installLog).Last());
+        }
+
+        /// <summary>
+        /// The network tests end on the endpoint's status lines: the v4 test on "Error
+        /// Encountered", the V5 activation on an ERROR line in the step it came in.
+        /// </summary>
+        [Fact]
+        public void NetworkTestRules_AnErrorLineEndsTheTestInFailure()
+        {
+            devices.Set("cellular_endpoint.network_test.error", "{\"after\": 2, \"line\": \"Error Encountered\"}");
+            devices.Set("cellular_v5_endpoint.network_test.error", "{\"after\": 3, \"line\": \"+CME ERROR: 30\"}");
+            devices.Set("cellular_v5_endpoint.operating_mode", "4");
+            Run(Devices, app =>
+            {
+                LogIn(app, "4321");
+                devices.Set("ir_head.device", "\"cellular_endpoint\"");
+                Read(app, "ORION Cellular IR Programming", null);
+                Click(app, app.Shell, "Ping");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular Network Test");
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "IR GO" && app.Shell.RightEnabled);
+                Assert.EndsWith("Error Encountered", app.Find<TextBox>(box => true).Text.Trim());
+                Assert.Equal("Ping unsuccessful", app.Container.GetInstance<OrionMeInstallerViewModel>().Instructions);
+
+                devices.Set("ir_head.device", "\"cellular_v5_endpoint\"");
+                Read(app, "ORION Cellular V5 IR Programming", null);
+                Click(app, app.Shell, "Start");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular V5 Startup" && app.Shell.RightText == "Finish");
+                Assert.Equal("GreenCheck.png", Icon(app, "pbStartingModem"));
+                Assert.Equal("GenericError.png", Icon(app, "pbRegsitering"));
+                Assert.Null(Icon(app, "pbSendingData"));
+            }, "/setting:VerifyActivationThroughIR:True");
         }
 
         /// <summary>
