@@ -53,9 +53,12 @@ class State:
         with self.lock:
             mtime = os.stat(self.path).st_mtime_ns
             if mtime != self.mtime:
-                with open(self.path) as f:
-                    self.data = json.load(f)
-                self.mtime = mtime
+                try:
+                    with open(self.path) as f:
+                        self.data = json.load(f)
+                    self.mtime = mtime
+                except ValueError:
+                    pass  # caught while it is being written: read again next time
             self.advance_valve()
             return self.data
 

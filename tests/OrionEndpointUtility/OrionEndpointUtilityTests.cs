@@ -147,7 +147,7 @@ namespace CalvaVo.FieldSoftware.Tests
             {
                 app.Shell.Navigate("Hardware Settings", true);
                 app.Pump();
-                Assert.Contains("H.12", app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Select(item => item.Description));
+                app.WaitFor(() => app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Any(item => item.Description == "H.12"));
 
                 app.Shell.Navigate("Logging Options", false);
                 app.Pump();
@@ -179,7 +179,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 model.Reading = 2000000;
                 Click(app, app.Shell, "Program");
                 app.WaitFor(() => devices.Get("me_endpoint.reading") == "2000000");
-                Assert.Contains("70001234,\"Reading Change\"", File.ReadAllLines(QuickLog).Last());
+                app.WaitFor(() => File.ReadAllLines(QuickLog).Last().Contains("70001234,\"Reading Change\""));
                 Assert.Contains("\"4321\"", File.ReadAllLines(QuickLog).Last());
 
                 Click(app, app.Shell, "Pause");
