@@ -17,7 +17,9 @@ namespace CalvaVo.FieldSoftware
         private static readonly List<Action<CultureInfo>> onCultureChangedActions = new List<Action<CultureInfo>>();
         private static readonly Dictionary<string, Func<Stream>> streams = new Dictionary<string, Func<Stream>>(StringComparer.OrdinalIgnoreCase);
         private static readonly Dictionary<string, ResourceManager> strings = new Dictionary<string, ResourceManager>();
-        private static CultureInfo culture = CultureInfo.CurrentUICulture;
+        // A machine set to no language (the C locale) runs in the programs' own language, en-US,
+        // as a handheld does.
+        private static CultureInfo culture = CultureInfo.CurrentUICulture.Equals(CultureInfo.InvariantCulture) ? CultureInfo.GetCultureInfo("en-US") : CultureInfo.CurrentUICulture;
 
         public static IList<Action<CultureInfo>> OnCultureChangedActions
         {

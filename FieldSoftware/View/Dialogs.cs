@@ -80,6 +80,10 @@ namespace CalvaVo.FieldSoftware.View
         /// </summary>
         public TextDialogResult Show(string text, string caption, TextDialogButtons buttons)
         {
+            // Shown from a thread of its own (a watcher), the dialog is the main window's.
+            var main = Application.OpenForms.Cast<Form>().FirstOrDefault();
+            if (main != null && main.InvokeRequired)
+                return (TextDialogResult)main.Invoke((Func<TextDialogResult>)(() => Show(text, caption, buttons)));
             var answers = (buttons & TextDialogButtons.YesNo) == TextDialogButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No } : new[] { DialogResult.OK };
             using (var form = new Form { Text = caption, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, ControlBox = false, BackColor = Color.Navy, Padding = new Padding(2) })
             {

@@ -53,7 +53,7 @@ namespace CalvaVo.FieldSoftware.View
             string result = null;
             owner.Invoke(() =>
             {
-                using (var form = new Form { Text = Title, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, ClientSize = new Size(240, 110) })
+                using (var form = new BaseForm { Text = Title, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterScreen, ClientSize = new Size(240, 110) })
                 {
                     var prompt = new Label { Text = Text, Location = new Point(6, 6), Size = new Size(228, 20) };
                     var box = new TextBox { Text = Value, Location = new Point(6, 30), Width = 228, UseSystemPasswordChar = PasswordMaskEnabled };

@@ -161,10 +161,12 @@ namespace System.Drawing
         /// <summary>
         /// Draws the registered image of the name (GlobalResources) scaled into the rectangle,
         /// with its transparency; the image is kept in the cache under its name. An image not
-        /// registered draws nothing.
+        /// registered (or no name) draws nothing.
         /// </summary>
         public static void DrawAlphaImage(this Graphics graphics, Cache<string, IDisposable> cache, string name, int x, int y, int width, int height)
         {
+            if (string.IsNullOrEmpty(name))
+                return;
             var image = (Image)cache.Get<IDisposable>(name, () =>
             {
                 var stream = CalvaVo.FieldSoftware.GlobalResources.GetStream(name);

@@ -294,6 +294,25 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(3, Database.GetServiceCount());
         }
 
+        /// <summary>
+        /// The load strategy of a folder is chosen by the file found in it; a folder with none
+        /// offers none.
+        /// </summary>
+        [Fact]
+        public void LoadStrategy_IsChosenByTheFileFound()
+        {
+            Directory.CreateDirectory(Stick);
+            var identifier = container.GetInstance<FileBasedTransferStrategyIdentifier>();
+            var names = new List<string>();
+            foreach (var sample in new[] { "XmlV1", "XmlV3", "Udc" })
+            {
+                var folder = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample));
+                names.Add(identifier.DetermineLoadStrategy(folder)().GetSummary().StrategyName);
+            }
+            Assert.Equal(new[] { "(XML v2)", "(XML v3.1)", "(UDC.DAT)" }, names);
+            Assert.Null(identifier.DetermineLoadStrategy(new DirectoryInfo(work)));
+        }
+
         [Fact]
         public void Load_LeavesOutAnAccountWithAFatalError()
         {
