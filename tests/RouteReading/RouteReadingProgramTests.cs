@@ -155,7 +155,9 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.True(app.Exited);
             });
             var settings = new Settings(devices.Port("Settings.xml"));
-            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" }, settings.DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]));
+            // The radio's row is the type its version answer names within the probe's 2 s (ESeries' E2
+            // checks the same probe); on a loaded machine the answer may come too late for it.
+            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "COM7" }, settings.DeviceSettings.Select(row => row["Type"].StartsWith("ORION ") ? row["Port"] : row["Type"] + "@" + row["Port"]));
             Assert.Equal(2, SavedSettings.QuickKeyTapCount);
             Assert.Equal(TransferMethod.MemoryStick, SavedSettings.TransferMethod);
             Assert.Equal("Overall Progress", settings["VisibleDisplayFields.7"]);
@@ -279,7 +281,9 @@ namespace CalvaVo.FieldSoftware.Tests
                 {
                     try
                     {
-                        if (new DirectoryInfo(Path.Combine(process, "cwd")).FullName == directory && File.ReadAllText(Path.Combine(process, "cmdline")).Contains("RouteReading.exe"))
+                        var cwd = new byte[4096];
+                        var length = readlink(Path.Combine(process, "cwd"), cwd, cwd.Length);
+                        if (length > 0 && System.Text.Encoding.UTF8.GetString(cwd, 0, length) == directory && File.ReadAllText(Path.Combine(process, "cmdline")).Contains("RouteReading.exe"))
                             Process.GetProcessById(int.Parse(Path.GetFileName(process))).Kill();
                     }
                     catch (Exception)
@@ -391,6 +395,9 @@ namespace CalvaVo.FieldSoftware.Tests
             using (var dock = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\AWC\Dock"))
                 Assert.Equal(@"\Program Files\Fabrikam\StartCommMode.exe", dock.GetValue("DockAppName"));
         }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
 
         private class ProgressCount : IProgressReporter
         {

@@ -51,7 +51,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 host.Title = Resources.Display_Fields_Options;
                 host.AddMenu("Comment Display Options")
-                    .AddMenu("Text Entry Directions")
+                    .AddMenu("Reading Entry Directions")
                     .AddMenuSeperator()
                     .AddMenu("Exit");
             });
