@@ -33,6 +33,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                                        configExp.For<IPagePresenter>().Add<TimeVerificationPagePresenter>().Named("Time Verification")
                                            .OnCreation(instance => instance.NextPage("EndpointUtilitySplash"));
                                        configExp.For<IModule>().Add<Program>().Named("EndpointUtilityModule");
+                                       configExp.For<IModule>().Add<HandheldBeaconBridge>().Named("HandheldBeaconBridge");
                                    })
 			    .Setup(host =>
 			               {

@@ -222,6 +222,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             this.dgReadings.ReadOnly = true;
             this.dgReadings.RowHeadersVisible = false;
             this.dgReadings.Size = new System.Drawing.Size(312, 146);
+            // Tab from the serial number goes on to Start: Mono's DataGrid fails to take the focus while it is empty.
+            this.dgReadings.TabStop = false;
 
             // btnStart
             this.btnStart.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsDataContext, "ButtonsEnable", true, System.Windows.Forms.DataSourceUpdateMode.Never));

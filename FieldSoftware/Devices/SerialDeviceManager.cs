@@ -4,6 +4,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Messages;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 
@@ -12,8 +13,10 @@ namespace CalvaVo.FieldSoftware.Devices
     /// <summary>
     /// A device on a serial port: Connect opens the port of the device settings row whose Type is
     /// the device's type; Execute runs the command's Execute(X) with the device's communications X
-    /// (connecting first when needed) and hands back what went wrong as errors. The port closes
-    /// when the program's container is disposed.
+    /// (connecting first when needed) and hands back what went wrong as errors (a device that
+    /// cannot be opened: FailureToInitializeDevice). The port closes when the program's container
+    /// is disposed. Opening and closing are told on the Mediator, when there is one
+    /// (DeviceConnected, DeviceDisconnected).
     /// </summary>
     public abstract class SerialDeviceManager : IDeviceManager, IDisposable
     {
@@ -29,6 +32,8 @@ namespace CalvaVo.FieldSoftware.Devices
         }
 
         public string DeviceType { get; private set; }
+
+        public IMediator Mediator { get; set; }
 
         public bool IsConnected
         {
@@ -46,36 +51,52 @@ namespace CalvaVo.FieldSoftware.Devices
             {
                 if (communications != null)
                     return errors;
-                var row = settings.DeviceSettings.FirstOrDefault(item => item.ContainsKey("Type") && item["Type"] == DeviceType);
-                if (row == null || !row.ContainsKey("Port") || string.IsNullOrEmpty(row["Port"]))
+                var port = PortName();
+                if (port == null)
                 {
-                    errors.Add(new Error(ErrorType.Failure, "No " + DeviceType + " is set up in the hardware settings."));
+                    errors.Add(new Error(ErrorType.FailureToInitializeDevice, "No " + DeviceType + " is set up in the hardware settings."));
                     return errors;
                 }
                 try
                 {
-                    raw = new SerialPortRawCommunications(CreatePort(row["Port"]));
+                    raw = new SerialPortRawCommunications(CreatePort(port));
                     communications = CreateCommunications(raw);
                 }
                 catch (Exception exception)
                 {
                     raw.SafeDispose();
                     raw = null;
-                    errors.Add(new Error(ErrorType.Failure, "Unable to open " + row["Port"] + " for the " + DeviceType + ": " + exception.Message));
+                    errors.Add(new Error(ErrorType.FailureToInitializeDevice, "Unable to open " + port + " for the " + DeviceType + ": " + exception.Message));
+                    return errors;
                 }
             }
+            if (Mediator != null)
+                Mediator.Publish(new DeviceConnected { Type = DeviceType, Device = this });
             return errors;
+        }
+
+        /// <summary>
+        /// The Port of the device's settings row; null when it has none.
+        /// </summary>
+        protected string PortName()
+        {
+            var row = settings.DeviceSettings.FirstOrDefault(item => item.ContainsKey("Type") && item["Type"] == DeviceType);
+            return row == null || !row.ContainsKey("Port") || string.IsNullOrEmpty(row["Port"]) ? null : row["Port"];
         }
 
         public void Disconnect()
         {
+            bool connected;
             lock (sync)
             {
+                connected = communications != null;
                 communications.SafeDispose();
                 raw.SafeDispose();
                 communications = null;
                 raw = null;
             }
+            if (connected && Mediator != null)
+                Mediator.Publish(new DeviceDisconnected { Type = DeviceType });
         }
 
         public void Dispose()
@@ -125,6 +146,20 @@ namespace CalvaVo.FieldSoftware.Devices
         protected override object CreateCommunications(IRawCommunications raw)
         {
             return new SuspendedCommunications(raw);
+        }
+
+        /// <summary>
+        /// The IR head's port for a job that holds it alone (the firmware upgrade): the device lets
+        /// the port go, and it is opened afresh for the caller, who disposes it. A port that cannot
+        /// be opened throws (IOException, UnauthorizedAccessException).
+        /// </summary>
+        public ISuspendedCommunications OpenAlone()
+        {
+            Disconnect();
+            var port = PortName();
+            if (port == null)
+                throw new System.IO.IOException("No " + DeviceType + " is set up in the hardware settings.");
+            return new SuspendedCommunications(new SerialPortRawCommunications(CreatePort(port)));
         }
     }
 

@@ -14,14 +14,17 @@ namespace CalvaVo.FieldSoftware.Orion
     }
 
     /// <summary>
-    /// One image of the firmware package: its data and its properties (MajorVersion,
-    /// MinorVersion, ProductCode, ByteCount, Password, RawVersion, CheckSum, DataBlocksize,
-    /// HardwareType, FirmwareVersion, Revision, Type, EndpointType).
+    /// One image of the firmware package: its data and its properties. Type Applications is an
+    /// ORION ME (ORION Fixed) application: MajorVersion, MinorVersion, ByteCount, Password,
+    /// RawVersion (major × 256 + minor), CheckSum (the sum of the image's bytes), DataBlocksize,
+    /// HardwareType. Type Firmware is an ORION cellular endpoint's firmware: ProductCode,
+    /// Revision, FirmwareVersion.
     /// </summary>
     public class BootloaderFile
     {
         private readonly IDictionary<string, string> properties;
         private readonly string dataPath;
+        private Stream data;
 
         public BootloaderFile(IDictionary<string, string> properties, string dataPath)
         {
@@ -39,9 +42,12 @@ namespace CalvaVo.FieldSoftware.Orion
             get { return Get<int>("Revision"); }
         }
 
+        /// <summary>
+        /// The image, one stream for the file's life (callers seek it and read it block by block).
+        /// </summary>
         public Stream Data
         {
-            get { return File.OpenRead(dataPath); }
+            get { return data ?? (data = new MemoryStream(File.ReadAllBytes(dataPath), false)); }
         }
 
         public T Get<T>(string key)
@@ -72,11 +78,11 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// The newest ORION ME firmware for the endpoint's type and firmware family.
+        /// The newest ORION ME application of the endpoint's major version.
         /// </summary>
         public BootloaderFile DetermineUpdate(Status status, FirmwareVersion version)
         {
-            return LoadPackage().Where(item => item.Type == BootloaderFileType.Firmware && item.Get<EndpointType>("EndpointType") == status.EndpointType && item.Get<byte>("MajorVersion") == version.Major)
+            return LoadPackage().Where(item => item.Type == BootloaderFileType.Applications && item.Get<byte>("MajorVersion") == version.Major)
                 .OrderByDescending(item => item.Get<byte>("MinorVersion")).FirstOrDefault();
         }
 

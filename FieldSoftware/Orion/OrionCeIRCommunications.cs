@@ -137,13 +137,13 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// The endpoint's profile, newest first, back to days before now; each read's consumption is
-        /// the difference to the read before it, over the rollover.
+        /// The endpoint's profile, newest first, back to days before now (all of it when days is
+        /// negative); each read's consumption is the difference to the read before it, over the rollover.
         /// </summary>
         public IEnumerable<OrionProfileRead> GetProfileReads(int days, ushort interval, int rollover, IProgressReporter reporter)
         {
             var reads = new List<OrionProfileRead>();
-            var oldest = DateTime.UtcNow.AddDays(-days);
+            var oldest = days < 0 ? DateTime.MinValue : DateTime.UtcNow.AddDays(-days);
             ushort offset = 0;
             while (!reporter.Canceled)
             {
@@ -163,7 +163,7 @@ namespace CalvaVo.FieldSoftware.Orion
                     reads.Add(read);
                 }
                 offset += data[0];
-                reporter.Progress = reads.Count;
+                OrionProfileRead.ReportProgress(reporter, days, interval, reads.Count);
             }
             return OrionProfileRead.WithConsumption(reads, (uint)rollover);
         }

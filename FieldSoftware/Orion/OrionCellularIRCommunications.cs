@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.View;
@@ -102,7 +103,8 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   calibration [int16], 0x73 temperature calibration [int16], 0x75 frequency calibration [sbyte],
     ///   0x76 hardware version [text], 0x77 last communication time → uint32 (0: never),
     ///   0x78 profile timings [uint32 interval][uint32 slot], 0x79 interval history [unit][uint16 offset]
-    ///   → [count] count × (uint32 time, uint32 reading, uint32 status bits), 0x7A bootloader block [uint16 index][data]
+    ///   → [count] count × (uint32 time, uint32 reading, uint32 status bits), 0x7A bootloader block [uint16 index][data],
+    ///   0x7D bootloader end [uint32 length][uint32 byte sum][version text] (the endpoint restarts on the new firmware)
     /// </summary>
     public class OrionCellularIRCommunications : IOrionCellularIRCommunications, IOrionCellularV5IRCommunications
     {
@@ -217,15 +219,27 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// Sends the package's data in blocks of 64 bytes, reporting progress; a refused block ends
-        /// the load with an error.
+        /// Sends the package's data in blocks of 64 bytes, reporting progress, then its length, byte
+        /// sum and FirmwareVersion; a refused block, or an image the endpoint finds wrong, ends the
+        /// load with an error (Fatal for the LTE upgrade, which stops at those).
         /// </summary>
         public void Bootload(BootloaderFile file, IProgressReporter reporter, IList<Error> errors)
+        {
+            Bootload(file, reporter, errors, ErrorType.Error);
+        }
+
+        void IOrionCellularV5IRCommunications.Bootload(BootloaderFile file, IProgressReporter reporter, IList<Error> errors)
+        {
+            Bootload(file, reporter, errors, ErrorType.Fatal);
+        }
+
+        private void Bootload(BootloaderFile file, IProgressReporter reporter, IList<Error> errors, ErrorType failure)
         {
             var data = new MemoryStream();
             file.Data.Position = 0;
             file.Data.CopyTo(data);
             var bytes = data.ToArray();
+            reporter.Style = ProgressStyle.Block;
             reporter.MaxProgress = (bytes.Length + 63) / 64;
             for (ushort index = 0; index * 64 < bytes.Length; index++)
             {
@@ -233,11 +247,14 @@ namespace CalvaVo.FieldSoftware.Orion
                 Array.Copy(bytes, index * 64, block, 0, block.Length);
                 if (Set(0x7A, OrionIRExchange.Join(BitConverter.GetBytes(index), block)) != SetResponse.Success)
                 {
-                    errors.Add(new Error(ErrorType.Error, "The endpoint refused firmware block " + index + "."));
+                    errors.Add(new Error(failure, "The endpoint refused firmware block " + index + "."));
                     return;
                 }
                 reporter.Progress = index + 1;
             }
+            var sum = (uint)bytes.Sum(item => item);
+            if (Set(0x7D, OrionIRExchange.Join(BitConverter.GetBytes(bytes.Length), BitConverter.GetBytes(sum), Encoding.ASCII.GetBytes(file.Get<string>("FirmwareVersion") ?? string.Empty))) != SetResponse.Success)
+                errors.Add(new Error(failure, "The endpoint refused the firmware image."));
         }
 
         public void Dispose()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.View;
 
@@ -45,7 +46,7 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   0x4B time                    → uint32 OrionMeTime          0x4F battery fuel gauge → [percent]
     ///   0x51 flow-rate study [unit]  → [count] count × uint16 rates
     ///   0x57 profile interval        → [minutes]                   0x59 data profile mode → [0 / 1]
-    ///   0x5B interval history [unit][block uint16] → [count] count × (uint32 OrionMeTime, uint32 reading, uint32 status bits)
+    ///   0x5B interval history [unit][block uint16] → [count] count × (uint32 OrionMeTime, uint32 reading, uint64 status bits)
     ///   writes, each → [SetResponse]: 0x45 operating mode [mode], 0x47 extended status [unit][type][status],
     ///   0x48 reading [unit][uint32], 0x4A location (as 0x49), 0x4C time [uint32], 0x4D force meter read [unit],
     ///   0x4E discovery mode, 0x50 start flow-rate study, 0x56 profile interval [minutes],
@@ -184,27 +185,11 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// The endpoint's interval history, a block per request, newest first, back to days
-        /// before now.
+        /// The endpoint's interval history, a block per request (see HistoryBlock.ReadAll).
         /// </summary>
         public IList<HistoryBlock> GetIntervalHistory(Unit unit, int days, ushort interval, IProgressReporter reporter)
         {
-            var blocks = new List<HistoryBlock>();
-            var oldest = DateTime.UtcNow.AddDays(-days);
-            for (ushort index = 0; !reporter.Canceled; index++)
-            {
-                var data = Get(0x5B, 1, OrionIRExchange.Join(new[] { (byte)unit }, BitConverter.GetBytes(index)));
-                if (data[0] == 0)
-                    break;
-                var block = new HistoryBlock(interval);
-                for (var i = 0; i < data[0] && 1 + i * 12 + 12 <= data.Length; i++)
-                    block.Add(OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 12)), BitConverter.ToUInt32(data, 5 + i * 12), (StatusIndicator)BitConverter.ToUInt32(data, 9 + i * 12));
-                blocks.Add(block);
-                reporter.Progress = blocks.Count;
-                if (block.Oldest < oldest)
-                    break;
-            }
-            return blocks;
+            return HistoryBlock.ReadAll(days, interval, reporter, index => Get(0x5B, 1, OrionIRExchange.Join(new[] { (byte)unit }, BitConverter.GetBytes(index))));
         }
 
         public SetResponse EnterBootloader(ushort byteCount, uint password, ushort rawVersion, uint checkSum)
@@ -257,9 +242,35 @@ namespace CalvaVo.FieldSoftware.Orion
             get { return reads; }
         }
 
-        public DateTime? Oldest
+        /// <summary>
+        /// The history a block at a time, newest first, back to days before now (all of it when
+        /// days is negative). Each block is [count] count × (uint32 OrionMeTime, uint32 reading,
+        /// uint64 status bits); a count of 0, or no block (null), ends it.
+        /// </summary>
+        internal static IList<HistoryBlock> ReadAll(int days, ushort interval, IProgressReporter reporter, Func<ushort, byte[]> getBlock)
         {
-            get { return reads.Count == 0 ? (DateTime?)null : reads[reads.Count - 1].ReadingDate; }
+            var blocks = new List<HistoryBlock>();
+            var oldest = days < 0 ? DateTime.MinValue : DateTime.UtcNow.AddDays(-days);
+            for (ushort index = 0; !reporter.Canceled; index++)
+            {
+                var data = getBlock(index);
+                if (data == null || data[0] == 0)
+                    break;
+                var block = new HistoryBlock(interval);
+                for (var i = 0; i < data[0] && 17 + i * 16 <= data.Length; i++)
+                {
+                    var time = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 16));
+                    if (time < oldest)
+                        break;
+                    block.Add(time, BitConverter.ToUInt32(data, 5 + i * 16), (StatusIndicator)BitConverter.ToUInt64(data, 9 + i * 16));
+                }
+                if (block.Reads.Count > 0)
+                    blocks.Add(block);
+                OrionProfileRead.ReportProgress(reporter, days, interval, blocks.Sum(item => item.Reads.Count));
+                if (block.Reads.Count < data[0])
+                    break;
+            }
+            return blocks;
         }
 
         internal void Add(DateTime time, uint reading, StatusIndicator statuses)

@@ -9,6 +9,8 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   request  0x5A, message type, payload length, payload..., checksum
     ///   reply    0xA5, message type, payload length, payload..., checksum
     ///   wake-up  a run of 0x55, answered by one byte (see OrionMeWakeUpSender)
+    /// A payload of 255 bytes or more (a firmware block) has the length byte 0xFF, then its length
+    /// as uint16.
     /// The checksum makes the sum of every byte of the frame 0 (mod 256). Bytes before the reply's
     /// 0xA5 are skipped. A reply of another type or with a wrong checksum throws
     /// ApplicationException; no reply within the link's read timeout throws TimeoutException.
@@ -40,11 +42,11 @@ namespace CalvaVo.FieldSoftware.Orion
         public OrionMeIRResponse GetResponse()
         {
             var payload = requestStream.ToArray();
-            var frame = new byte[payload.Length + 4];
-            frame[0] = RequestStart;
-            frame[1] = MessageType;
-            frame[2] = (byte)payload.Length;
-            Array.Copy(payload, 0, frame, 3, payload.Length);
+            var header = payload.Length < 0xFF ? new byte[] { RequestStart, MessageType, (byte)payload.Length }
+                : new byte[] { RequestStart, MessageType, 0xFF, (byte)payload.Length, (byte)(payload.Length >> 8) };
+            var frame = new byte[header.Length + payload.Length + 1];
+            header.CopyTo(frame, 0);
+            payload.CopyTo(frame, header.Length);
             frame[frame.Length - 1] = Checksum(frame, frame.Length - 1);
             communications.Write(frame);
 
@@ -57,11 +59,20 @@ namespace CalvaVo.FieldSoftware.Orion
             }
             var type = ReadByte();
             var length = ReadByte();
-            var reply = new byte[length + 4];
+            var start = 3;
+            var reply = new byte[5];
+            if (length == 0xFF)
+            {
+                reply[3] = (byte)ReadByte();
+                reply[4] = (byte)ReadByte();
+                length = BitConverter.ToUInt16(reply, 3);
+                start = 5;
+            }
+            Array.Resize(ref reply, start + length + 1);
             reply[0] = ReplyStart;
             reply[1] = (byte)type;
-            reply[2] = (byte)length;
-            for (var i = 3; i < reply.Length; i++)
+            reply[2] = start == 3 ? (byte)length : (byte)0xFF;
+            for (var i = start; i < reply.Length; i++)
                 reply[i] = (byte)ReadByte();
             if (Checksum(reply, reply.Length - 1) != reply[reply.Length - 1])
                 throw new ApplicationException("IR reply checksum mismatch.");
@@ -69,7 +80,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 throw new ApplicationException(string.Format("IR reply of type 0x{0:X2} to a request of type 0x{1:X2}.", type, MessageType));
 
             var data = new byte[length];
-            Array.Copy(reply, 3, data, 0, length);
+            Array.Copy(reply, start, data, 0, length);
             return new OrionMeIRResponse(MessageType, data);
         }
 

@@ -120,22 +120,7 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public IList<HistoryBlock> GetIntervalHistory(uint serialNumber, int days, ushort interval, IProgressReporter reporter)
         {
-            var blocks = new List<HistoryBlock>();
-            var oldest = DateTime.UtcNow.AddDays(-days);
-            for (ushort index = 0; !reporter.Canceled; index++)
-            {
-                var data = Request(serialNumber, 0x5B, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
-                if (data == null || data[0] == 0)
-                    break;
-                var block = new HistoryBlock(interval);
-                for (var i = 0; i < data[0] && 13 + i * 12 <= data.Length; i++)
-                    block.Add(OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 12)), BitConverter.ToUInt32(data, 5 + i * 12), (StatusIndicator)BitConverter.ToUInt32(data, 9 + i * 12));
-                blocks.Add(block);
-                reporter.Progress = blocks.Count;
-                if (block.Oldest < oldest)
-                    break;
-            }
-            return blocks;
+            return HistoryBlock.ReadAll(days, interval, reporter, index => Request(serialNumber, 0x5B, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) }));
         }
 
         public IEnumerable<uint> Ping(uint serialNumber)

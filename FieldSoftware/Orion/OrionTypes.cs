@@ -94,6 +94,16 @@ namespace CalvaVo.FieldSoftware.Orion
         public uint? FullReading { get; set; }
 
         /// <summary>
+        /// Reports count reads of those expected: the days' worth at the interval (minutes), or,
+        /// for all of them (negative days), as many as came so far.
+        /// </summary>
+        internal static void ReportProgress(IProgressReporter reporter, int days, ushort interval, int count)
+        {
+            reporter.MaxProgress = Math.Max(days < 0 ? 0 : days * 1440 / Math.Max(1, (int)interval), count);
+            reporter.Progress = count;
+        }
+
+        /// <summary>
         /// The reads with each one's consumption since the read before it (reads newest first).
         /// </summary>
         internal static IList<OrionProfileRead> WithConsumption(IList<OrionProfileRead> reads, uint rollover)

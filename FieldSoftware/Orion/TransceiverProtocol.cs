@@ -240,20 +240,21 @@ namespace CalvaVo.FieldSoftware.Orion
 
     /// <summary>
     /// An endpoint's unsolicited message: it is in range and listens for a moment. After the
-    /// source: reading(uint32), midnight reading(uint32, 0xFFFFFFFF none), RSSI, endpoint type,
-    /// kind (0 ORION ME, 1 ORION CE), status bytes (see Status and CeStatus).
+    /// source: reading(uint32), midnight reading(uint32, 0xFFFFFFFF none), RSSI (dBm, signed),
+    /// endpoint type, kind (0 ORION ME, 1 ORION CE), status bytes (see Status and CeStatus).
+    /// PacketReceived is in UTC.
     /// </summary>
     public class MobileMessageReceivedPacket : ParsedTransceiverReceivedPacket
     {
         public MobileMessageReceivedPacket(byte[] body) : base(body[0], BitConverter.ToUInt32(body, 1), body)
         {
-            PacketReceived = DateTime.Now;
+            PacketReceived = DateTime.UtcNow;
             if (body.Length < 17)
                 return;
             CurrentReading = BitConverter.ToUInt32(body, 5);
             var midnight = BitConverter.ToUInt32(body, 9);
             MidnightReading = midnight == uint.MaxValue ? (uint?)null : midnight;
-            RSSI = body[13];
+            RSSI = (sbyte)body[13];
             var status = new byte[body.Length - 16];
             Array.Copy(body, 16, status, 0, status.Length);
             Status = body[15] == 1 ? CeStatus.Create((EndpointType)body[14], status) : Status.Create((EndpointType)body[14], status);

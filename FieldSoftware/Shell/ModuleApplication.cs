@@ -54,6 +54,8 @@ namespace CalvaVo.FieldSoftware.Shell
             {
                 Application.EnableVisualStyles();
                 var container = BuildContainer(FindAssemblies(assembly));
+                // The program's own assembly, for what looks for files beside it.
+                container.Inject(assembly);
                 var pages = ApplyCommandLine(args, container.GetInstance<Settings>());
                 var shell = (ShellForm)container.GetInstance<IApplicationShell>();
                 setup(shell);

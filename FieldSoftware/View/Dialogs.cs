@@ -128,7 +128,7 @@ namespace CalvaVo.FieldSoftware.View
                     form.CancelButton = cancel;
                     var values = items.ToList();
                     foreach (var item in values)
-                        list.Items.Add(item);
+                        list.Items.Add((object)item ?? string.Empty); // a null item is the list's no-choice line
                     list.SelectedIndex = values.IndexOf(selected);
                     list.DoubleClick += (sender, e) => form.DialogResult = DialogResult.OK;
                     if (form.ShowDialog() == DialogResult.OK && list.SelectedIndex >= 0)

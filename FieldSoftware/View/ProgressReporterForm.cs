@@ -43,7 +43,7 @@ namespace CalvaVo.FieldSoftware.View
         private readonly List<Error> errors = new List<Error>();
         private readonly Label progressLabel = new Label { Dock = DockStyle.Top, Height = 36 };
         private readonly ProgressBar progressBar = new ProgressBar { Dock = DockStyle.Top, Height = 20, Style = ProgressBarStyle.Marquee };
-        private readonly ListBox errorList = new ListBox { Dock = DockStyle.Fill };
+        private readonly ListBox errorList = new ListBox { Dock = DockStyle.Fill, HorizontalScrollbar = true };
         private readonly FlowLayoutPanel menu = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 34 };
         private ProgressStyle style;
         private bool canceled;

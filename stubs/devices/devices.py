@@ -3,13 +3,17 @@
 the IR head with what sits in front of it (an E-Series valve, an ORION ME endpoint with that valve
 behind it, or an ORION CE endpoint: the ME and CE answer each request written at the top of
 FieldSoftware/Orion/OrionMeIRCommunications.cs and OrionCeIRCommunications.cs, the ME also the
-OrionEndpointUtility's auto-sensing wake-up), the ORION ME / CE radio transceiver with the ME
-endpoint in range (its valve answers force-update, get-status and set-position over the air), and the GPS.
+OrionEndpointUtility's auto-sensing wake-up; or an ORION Cellular / Cellular V5 (LTE) endpoint
+in bootloader reach: the requests a firmware upgrade makes), the ORION ME / CE radio transceiver
+with the endpoints in range (their mobile messages; the ME ones answer the radio requests of
+OrionMeRFCommunications.cs, and the ME's valve force-update, get-status and set-position over the
+air), and the GPS.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
 The framing is the project's plain framing, written here from its description, not from its code:
   IR request  0x5A type len payload cs     IR reply  0xA5 type len payload cs
+              (len 0xFF: the payload's length follows as uint16)
   IR wake-up  a run of 0x55, which an ME endpoint or valve answers with one 0x55
   radio       0x7E len body cs (both ways)
   checksums make the sum of the frame's bytes (radio: from len on) 0 mod 256.
@@ -28,7 +32,8 @@ SLEEP_AFTER = 3.0        # an ME endpoint or valve falls asleep after this many 
 GAS_TYPES = (3, 6, 10, 18, 22, 33, 34, 39, 41, 44)  # the EndpointType values of gas meters
 GAS_KEYS = ('drive_circle', 'rollover', 'numerator', 'denominator', 'direction')  # their status's extra fields
 UNKNOWN = 0x7FFFFFFF     # an ORION ME coordinate that is not known
-PAGE = 16                # interval history / profile reads in one answer
+PAGE = 16                # profile reads in one answer
+HISTORY_PAGE = 15        # ORION ME interval history records (16 bytes each) in one answer
 ME_WRITES = (0x45, 0x47, 0x48, 0x4A, 0x4C, 0x4D, 0x4E, 0x50, 0x56, 0x58, 0x5C, 0x5D)
 CE_MODES = {0x16: 1, 0x17: 0, 0x18: 2}  # start / stop / pause radio: Normal / Inactive / Standby
 
@@ -40,26 +45,30 @@ class State:
         self.path = path
         self.lock = threading.RLock()
         self.data = {}
-        self.mtime = None
+        self.text = None
         self.load()
 
     def load(self):
+        """The file as it is now, by its text (a change within the file system's clock tick keeps its time)."""
         with self.lock:
-            mtime = os.stat(self.path).st_mtime_ns
-            if mtime != self.mtime:
-                with open(self.path) as f:
-                    self.data = json.load(f)
-                self.mtime = mtime
+            with open(self.path) as f:
+                text = f.read()
+            if text != self.text:
+                try:
+                    self.data = json.loads(text)
+                    self.text = text
+                except ValueError:
+                    pass  # caught while being written: read again next time
             self.advance_valve()
             return self.data
 
     def save(self):
         with self.lock:
             tmp = self.path + '.tmp'
+            self.text = json.dumps(self.data, indent=2)
             with open(tmp, 'w') as f:
-                json.dump(self.data, f, indent=2)
+                f.write(self.text)
             os.replace(tmp, self.path)
-            self.mtime = os.stat(self.path).st_mtime_ns
 
     def advance_valve(self):
         """Moves the valve toward its target at its speed (units a second)."""
@@ -89,6 +98,15 @@ class State:
             valve['target'] = target
             valve['move_started'] = time.time()
             self.save()
+
+
+def frame_bounds(buffer):
+    """Where the payload of the IR frame at the buffer's start begins and where the frame ends (a
+    length byte of 0xFF is followed by the payload's length as uint16); None while it is incomplete."""
+    if len(buffer) < 3 or (buffer[2] == 0xFF and len(buffer) < 5):
+        return None
+    start, length = (5, struct.unpack('<H', bytes(buffer[3:5]))[0]) if buffer[2] == 0xFF else (3, buffer[2])
+    return (start, start + length + 1) if len(buffer) >= start + length + 1 else None
 
 
 def log(text):
@@ -151,13 +169,15 @@ class IRHead:
                     del buffer[0]
                     continue
                 waking = False
-                if len(buffer) < 3 or len(buffer) < buffer[2] + 4:
+                found = frame_bounds(buffer)
+                if not found:
                     break
-                frame = bytes(buffer[:buffer[2] + 4])
-                del buffer[:len(frame)]
+                start, end = found
+                frame = bytes(buffer[:end])
+                del buffer[:end]
                 if sum(frame) & 0xFF:
                     continue  # a damaged request gets no answer
-                self.request(frame[1], frame[3:-1])
+                self.request(frame[1], frame[start:-1])
 
     def request(self, message_type, payload):
         with self.state.lock:
@@ -169,7 +189,8 @@ class IRHead:
                     return  # asleep: only the wake-up run reaches it
                 self.awake_until = time.time() + SLEEP_AFTER
             log('IR %s 0x%02X %s' % (device, message_type, bytes(payload).hex()))
-            handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint}.get(device)
+            handler = {'valve': self.valve, 'me_endpoint': self.me_endpoint, 'ce_endpoint': self.ce_endpoint,
+                       'cellular_endpoint': self.cellular, 'cellular_v5_endpoint': self.cellular}.get(device)
             try:
                 reply = handler(data, message_type, payload) if handler else None
             except (IndexError, KeyError, struct.error) as error:
@@ -177,7 +198,8 @@ class IRHead:
                 reply = None
         if reply is None:
             return
-        frame = bytearray([0xA5, message_type, len(reply)]) + reply
+        frame = bytearray([0xA5, message_type, len(reply)] if len(reply) < 0xFF else [0xA5, message_type, 0xFF]
+                          + list(u16(len(reply)))) + reply
         frame.append(checksum(frame))
         self.send(head, frame)
 
@@ -189,14 +211,16 @@ class IRHead:
 
     def auto_sense(self):
         """The auto-sensing wake-up (zeros, then 0x95): an ORION ME wakes and answers
-        0x4B len [0x01 (ME), 0x00, cs], cs the sum of the bytes before it; nothing else answers."""
+        0x4B len [0x01 (ME), 0x00, cs], cs the sum of the bytes before it; an ORION cellular endpoint's
+        bootloader answers [0x02, 0x04] (Cellular) or [0x02, 0x05] (Cellular V5 / LTE); nothing else answers."""
         with self.state.lock:
             head = self.state.load().get('ir_head', {})
-        if head.get('device') != 'me_endpoint':
+        answer = {'me_endpoint': [0x01, 0x00], 'cellular_endpoint': [0x02, 0x04], 'cellular_v5_endpoint': [0x02, 0x05]}
+        if head.get('device') not in answer:
             return
-        log('IR me_endpoint auto-sensing wake-up')
+        log('IR %s auto-sensing wake-up' % head['device'])
         self.awake_until = time.time() + SLEEP_AFTER
-        frame = bytearray([0x4B, 3, 0x01, 0x00])
+        frame = bytearray([0x4B, 3] + answer[head['device']])
         frame.append(sum(frame) & 0xFF)
         self.send(head, frame)
 
@@ -236,10 +260,14 @@ class IRHead:
             return u32(endpoint['serial'] + 1)
         if message_type == 0x61:
             return bytes([0 if endpoint.get('valve_attached', True) else 1])
+        if message_type in (0x1F, 0x20, 0x38, 0x39) and not endpoint.get('valve_attached', True):
+            return None  # no valve behind it to answer
         if message_type == 0x38:
             return u32(valve['serial'])
         if message_type == 0x39:
             return valve_record(valve)
+        if message_type == 0x74:
+            return self.me_memory(endpoint, payload)
         return self.valve_motion(valve, message_type, payload)
 
     def orion_me(self, endpoint, message_type, payload):
@@ -279,14 +307,15 @@ class IRHead:
         if message_type == 0x59:
             return bytes([1 if endpoint.get('data_profile_mode') else 0])
         if message_type == 0x5B:
-            first = struct.unpack('<H', payload[1:3])[0] * PAGE
+            first = struct.unpack('<H', payload[1:3])[0] * HISTORY_PAGE
             reads = interval_reads(unit.get('interval_history', []), endpoint['profile_interval'], first,
-                                   endpoint.get('time_offset', 0))
-            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + u32(read[1]) for at, read in reads)
+                                   endpoint.get('time_offset', 0), HISTORY_PAGE)
+            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + struct.pack('<Q', read[1]) for at, read in reads)
         return None
 
     def me_write(self, endpoint, unit, message_type, payload):
-        """Force meter read (0x4D), discovery mode (0x4E) and the bootloader (0x5C, 0x5D) change nothing here."""
+        """Force meter read (0x4D) and discovery mode (0x4E) change nothing here; a new profile interval
+        clears the interval history."""
         if message_type == 0x45:
             endpoint['operating_mode'] = payload[0]
         elif message_type == 0x47:
@@ -303,20 +332,110 @@ class IRHead:
         elif message_type == 0x50:
             endpoint.setdefault('flow_rate_study', {})['started'] = True
         elif message_type == 0x56:
+            if endpoint['profile_interval'] != payload[0]:
+                for each in [endpoint] + ([endpoint['unit_b']] if 'unit_b' in endpoint else []):
+                    each['interval_history'] = []
             endpoint['profile_interval'] = payload[0]
         elif message_type == 0x58:
             unit['interval_history'] = []
+        elif message_type in (0x5C, 0x5D):
+            self.me_bootload(endpoint, message_type, payload)
+
+    def me_bootload(self, endpoint, message_type, payload):
+        """The ME bootloader: 0x5C [uint16 byte count][uint32 password][uint16 version][uint32 checksum]
+        starts it, 0x5D blocks follow; once the count is in, an image whose byte sum is the checksum
+        makes the version (major << 8 | minor) the endpoint's firmware."""
+        if message_type == 0x5C:
+            count, _, version, check = struct.unpack('<HIHI', payload[:12])
+            endpoint['bootloader'] = {'count': count, 'version': version, 'checksum': check, 'received': 0, 'sum': 0}
+            return
+        boot = endpoint.get('bootloader')
+        if not boot:
+            return
+        block = payload[:max(0, boot['count'] - boot['received'])]
+        boot['received'] += len(block)
+        boot['sum'] += sum(block)
+        if boot['received'] >= boot['count']:
+            del endpoint['bootloader']
+            loaded = boot['sum'] & 0xFFFFFFFF == boot['checksum']
+            if loaded:
+                endpoint['firmware'].update(major=boot['version'] >> 8, minor=boot['version'] & 0xFF)
+            log('IR me_endpoint bootload %s' % ('done' if loaded else 'checksum mismatch'))
+
+    def me_memory(self, endpoint, payload):
+        """0x74 write endpoint memory [uint16 address][2 bytes]: the leak counter is at 0x19A2."""
+        if 0x74 in refused(endpoint):
+            return bytes([1])
+        if struct.unpack('<H', payload[:2])[0] == 0x19A2:
+            endpoint['leak_counter'] = struct.unpack('<H', payload[2:4])[0]
+            self.state.save()
+        return bytes([0])
+
+    def cellular(self, data, message_type, payload):
+        """An ORION Cellular (cellular_endpoint) or Cellular V5 / LTE (cellular_v5_endpoint) endpoint: the
+        requests of OrionCellularIRCommunications.cs that its firmware upgrade makes. 0x7A blocks
+        [uint16 index][data] and 0x7D [uint32 length][uint32 byte sum][version text] load a new firmware;
+        a soft reset (0x6F) keeps the modem initializing for reset_seconds."""
+        endpoint = data[data['ir_head']['device']]
+        if message_type in (0x45, 0x4C, 0x6F, 0x70, 0x71, 0x72, 0x73, 0x75, 0x76, 0x7A, 0x7D):
+            if message_type in refused(endpoint) or not self.cellular_write(endpoint, message_type, payload):
+                return bytes([1])
+            self.state.save()
+            return bytes([0])
+        values = {0x41: 'serial', 0x42: 'reading', 0x66: 'product_code'}
+        if message_type in values:
+            return u32(endpoint[values[message_type]])
+        if message_type == 0x44:
+            return bytes([endpoint['operating_mode']])
+        if message_type == 0x46:
+            return me_status(endpoint['status'])
+        if message_type == 0x4B:
+            return u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000)
+        if message_type in (0x60, 0x61):
+            return endpoint['firmware' if message_type == 0x60 else 'hardware'].encode('ascii')
+        if message_type == 0x6D:
+            return bytes([2 if time.time() < endpoint.get('reset_until', 0) else 1])
+        if message_type == 0x6E:
+            return bytes.fromhex(endpoint['unique_id'])
+        return None
+
+    def cellular_write(self, endpoint, message_type, payload):
+        if message_type == 0x45:
+            endpoint['operating_mode'] = payload[0]
+        elif message_type == 0x4C:
+            endpoint['time_offset'] = struct.unpack('<I', payload[:4])[0] + EPOCH_2000 - int(time.time())
+        elif message_type == 0x6F:
+            endpoint['reset_until'] = time.time() + endpoint.get('reset_seconds', 0)
+        elif message_type == 0x70:
+            endpoint['serial'] = struct.unpack('<I', payload[:4])[0]
+        elif message_type in (0x71, 0x72, 0x73, 0x75):
+            key = {0x71: 'primary_battery', 0x72: 'secondary_battery', 0x73: 'temperature', 0x75: 'frequency'}
+            endpoint.setdefault('calibration', {})[key[message_type]] = struct.unpack(
+                '<b' if message_type == 0x75 else '<h', payload[:1 if message_type == 0x75 else 2])[0]
+        elif message_type == 0x76:
+            endpoint['hardware'] = bytes(payload).decode('ascii')
+        elif message_type == 0x7A:
+            index = struct.unpack('<H', payload[:2])[0]
+            boot = endpoint.setdefault('bootloader', {'received': 0, 'sum': 0, 'next': 0})
+            if index == 0:
+                boot.update(received=0, sum=0, next=0)
+            if index != boot['next']:
+                return False
+            boot.update(received=boot['received'] + len(payload) - 2, sum=boot['sum'] + sum(payload[2:]), next=index + 1)
+        else:
+            length, check = struct.unpack('<II', payload[:8])
+            boot = endpoint.pop('bootloader', {'received': -1})
+            if boot['received'] != length or boot['sum'] & 0xFFFFFFFF != check:
+                return False
+            endpoint['firmware'] = bytes(payload[8:]).decode('ascii')
+        return True
 
     def ce_endpoint(self, data, message_type, payload):
         """ORION CE requests 0x10-0x20; reads that name the endpoint type (and serial) answer only its own."""
         endpoint = data['ce_endpoint']
         kind = endpoint['endpoint_type']
         if message_type == 0x10:
-            status = list(endpoint.get('status', [0, 0, 0, 0]))
-            if kind in GAS_TYPES:
-                status = status[:1] + list(u32(endpoint.get('rollover', 0)) + u16(endpoint.get('numerator', 0))
-                                           + u16(endpoint.get('denominator', 0)))
-            return bytes([kind] + status)
+            return ce_status(endpoint)
         if message_type in (0x11, 0x12) and payload[:1] == bytes([kind]):
             return u32(endpoint['serial' if message_type == 0x11 else 'reading'])
         if message_type == 0x13 and payload[:5] == bytes([kind]) + u32(endpoint['serial']):
@@ -347,9 +466,20 @@ class IRHead:
         elif message_type == 0x19:
             endpoint['high_power_minutes'] = payload[0]
         else:
+            if message_type == 0x1D and struct.unpack('<H', payload[:2])[0] != endpoint.get('profile_interval', 60):
+                endpoint['profile_reads'] = []  # a new interval clears the profile
             key, layout = {0x1A: ('numerator', '<H'), 0x1B: ('denominator', '<H'), 0x1C: ('rollover', '<I'),
                            0x1D: ('profile_interval', '<H')}[message_type]
             endpoint[key] = struct.unpack(layout, payload[:struct.calcsize(layout)])[0]
+
+
+def ce_status(endpoint):
+    """[endpoint type][status bits], for gas types then [rollover uint32][numerator uint16][denominator uint16]."""
+    status = list(endpoint.get('status', [0, 0, 0, 0]))
+    if endpoint['endpoint_type'] in GAS_TYPES:
+        status = status[:1] + list(u32(endpoint.get('rollover', 0)) + u16(endpoint.get('numerator', 0))
+                                   + u16(endpoint.get('denominator', 0)))
+    return bytes([endpoint['endpoint_type']] + status)
 
 
 def refused(endpoint):
@@ -381,13 +511,13 @@ def read_me_status(endpoint_type, data):
     return status
 
 
-def interval_reads(reads, minutes, first, offset=0):
-    """Up to PAGE reads from first on (newest first), each with its OrionMeTime: one every minutes back
+def interval_reads(reads, minutes, first, offset=0, page=PAGE):
+    """Up to page reads from first on (newest first), each with its OrionMeTime: one every minutes back
     from the endpoint clock's (now + offset) last whole interval."""
     step = max(1, minutes) * 60
     newest = (int(time.time()) + offset) // step * step
     return [(newest - index * step - EPOCH_2000, reads[index])
-            for index in range(first, min(first + PAGE, len(reads)))]
+            for index in range(first, min(first + page, len(reads)))]
 
 
 def valve_record(valve):
@@ -399,7 +529,9 @@ def valve_record(valve):
 
 
 class Transceiver:
-    """The ORION ME / CE radio transceiver and the ME endpoint in range."""
+    """The ORION ME / CE radio transceiver and the endpoints in range: me_endpoint, ce_endpoint and those
+    of radio_endpoints ("kind" ME or CE, keys as me_endpoint's or ce_endpoint's), each heard by the
+    transceiver of its kind while in_range."""
 
     def __init__(self, port, state):
         self.port = port
@@ -451,6 +583,26 @@ class Transceiver:
         elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('V'):
             destination = struct.unpack('<I', body[1:5])[0]
             threading.Timer(0.2, self.valve_request, (destination, body[6], body[7:])).start()
+        elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('O'):
+            destination = struct.unpack('<I', body[1:5])[0]
+            threading.Timer(0.2, self.orion_request, (destination, body[6], body[7:])).start()
+
+    def orion_request(self, destination, request, payload):
+        """An ORION ME endpoint's answer over the air: 0x81 mobile configuration [uint32 OrionMeTime of
+        its clock][profile interval], else as over IR (0x40-0x5D)."""
+        with self.state.lock:
+            state = self.state.load()
+            endpoint = next((each for kind, each in heard(state, self.model()) if each['serial'] == destination), None)
+            if self.model() != 'ME' or endpoint is None:
+                return
+            if request == 0x81:
+                reply = u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000) + bytes([endpoint['profile_interval']])
+            elif 0x40 <= request <= 0x5D:
+                reply = IRHead(None, self.state).orion_me(endpoint, request, payload)
+            else:
+                return
+        if reply is not None:
+            self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), request]) + reply)
 
     def valve_request(self, destination, message_type, data):
         with self.state.lock:
@@ -470,14 +622,25 @@ class Transceiver:
         self.send(bytearray(b'E') + u32(destination) + bytes([ord('V'), message_type]) + record)
 
     def endpoint_messages(self):
+        """Each endpoint in range sends its mobile message every me_endpoint.mobile_interval seconds:
+        'M' serial, reading, midnight reading (0xFFFFFFFF none), RSSI (dBm, signed), endpoint type,
+        kind (0 ME, 1 CE), status bytes."""
         while True:
+            time.sleep(self.state.data.get('me_endpoint', {}).get('mobile_interval', 2.0))
             with self.state.lock:
-                state = self.state.load()
-                endpoint = state.get('me_endpoint', {})
-                heard = self.model() == 'ME' and endpoint.get('in_range', True)
-            time.sleep(endpoint.get('mobile_interval', 2.0))
-            if heard:
-                self.send(bytearray(b'M') + u32(endpoint['serial']))
+                endpoints = heard(self.state.load(), self.model())
+            for kind, endpoint in endpoints:
+                status = me_status(endpoint['status']) if kind == 'ME' else ce_status(endpoint)
+                self.send(bytearray(b'M') + u32(endpoint['serial']) + u32(endpoint['reading'])
+                          + u32(endpoint.get('midnight_reading', 0xFFFFFFFF)) + struct.pack('<b', endpoint.get('rssi', -70))
+                          + status[:1] + bytes([0 if kind == 'ME' else 1]) + status[1:])
+
+
+def heard(state, model):
+    """The endpoints the transceiver of this model (ME or CE) hears: (kind, endpoint)."""
+    endpoints = [('ME', state.get('me_endpoint')), ('CE', state.get('ce_endpoint'))]
+    endpoints += [(each.get('kind', 'ME'), each) for each in state.get('radio_endpoints', [])]
+    return [(kind, each) for kind, each in endpoints if each and kind == model and each.get('in_range', True)]
 
 
 class Gps:

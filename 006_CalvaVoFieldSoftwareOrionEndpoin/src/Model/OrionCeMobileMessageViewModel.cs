@@ -155,10 +155,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
             var indicators = message.Status.GetIndicators();
             writer.Write(serialNumber); writer.Write(",");
             writer.Write(message.CurrentReading); writer.Write(",");
-            // An empty column keeps the CSV column layout the same as M messages. The current
-            // reading is repeated where M writes the receive time.
+            // An empty column keeps the CSV column layout the same as M messages.
             writer.Write(","); // C's do not have midnight reading
-            writer.Write(message.CurrentReading); writer.Write(",");
+            writer.Write((object)message.PacketReceived); writer.Write(",");
             writer.Write(message.RSSI); writer.Write(",");
             writer.Write("false"); writer.Write(","); // C's do not have high accuracy indicator
             writer.Write(message.Status.Tamper); writer.Write(",");

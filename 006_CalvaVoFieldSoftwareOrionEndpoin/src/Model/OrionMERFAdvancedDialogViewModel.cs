@@ -42,10 +42,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
             }
             set
             {
-                // The name passed here differs from the property name, so a listener bound to
-                // "ActionsEnabled" may not be notified by this call. The second notification is
-                // needed because SaveFlowRateStudyResultsEnabled is computed from this field.
-                this.Set( ref this.actionsEnabled, value, "ActionEnabled" );
+                // The second notification is needed because SaveFlowRateStudyResultsEnabled is
+                // computed from this field.
+                this.Set( ref this.actionsEnabled, value, "ActionsEnabled" );
                 this.OnPropertyChanged( "SaveFlowRateStudyResultsEnabled" );
             }
         }

@@ -910,10 +910,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             ReadResolutionDescription = this.model.Status.EndpointType.IsGas() ? this.model.GasDriveCircle.Description : this.model.TestCircle.Description
           };
 
-				// Files go under the user's roaming application data in CalvaVo\Profiles.
+				// Files go under the user's documents in CalvaVo\Profiles, where Transfer Profiles lists them.
 				var csvDirectory = new[]
 				{
-					Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+					Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
 					"CalvaVo",
 					"Profiles"
 				};

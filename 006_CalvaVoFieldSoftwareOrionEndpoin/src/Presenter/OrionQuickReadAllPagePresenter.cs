@@ -305,7 +305,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 {
                     // The header order has to match the column order written by
                     // WriteReadingsToCsv.
-                    writer.WriteLine("S/N, Curr Reading, Midnight Reading, Read UTC Date/Time, RSSI, Via Ir/RF, Tamper, No Usage, Low Battery, Meter Type, Cover Removal, Reverse Flow, Index Changed");
+                    writer.WriteLine("S/N, Curr Reading, Midnight Reading, Read UTC Date/Time, RSSI, Via Ir/RF, Tamper, No Usage, Reverse Flow, Meter Type, Cover Removal, Low Battery, Index Changed");
                     this.model.WriteReadingsToCsv(writer);
                     writer.Flush();
                     writer.Close();

@@ -152,7 +152,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             var selectedProfiles = view.SelectedFiles.Select(item => this.fileViewModels[item]).ToList();
 
             // The memory stick is taken to be present only when a "Hard Disk" folder exists.
-            var memoryStick = new DirectoryInfo("Hard Disk");
+            var memoryStick = new DirectoryInfo("/Hard Disk");
             if (!memoryStick.Exists)
             {
                 //No Memory Stick
