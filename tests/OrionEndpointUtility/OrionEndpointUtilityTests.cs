@@ -2,11 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Windows.Forms;
+using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Shell.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.View;
 using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests
@@ -32,6 +37,11 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("me_endpoint.refuse", "[]");
             devices.Set("ce_endpoint.serial", "80005678");
             devices.Set("ce_endpoint.operating_mode", "1");
+            devices.Set("me_endpoint.firmware", "{\"type\": 1, \"major\": 2, \"minor\": 12}");
+            devices.Set("me_endpoint.status.indicators", "0");
+            devices.Set("me_endpoint.profile_interval", "60");
+            devices.Set("me_endpoint.interval_history", "[[1234567, 0], [1234550, 0], [1234531, 0], [1234531, 16384], [1234502, 0]]");
+            devices.Set("me_endpoint.valve_attached", "true");
         }
 
         private void Run(IEnumerable<string> rows, Action<ProgramRun> steps, params string[] args)
@@ -67,6 +77,18 @@ namespace CalvaVo.FieldSoftware.Tests
             return true;
         }
 
+        /// <summary>
+        /// The framework's IR head on the stand-in's port, outside the program: a settings file of its
+        /// own, without the first-run rows the program's Main leaves to be added.
+        /// </summary>
+        private Devices.IRHeadDeviceManager IRHead()
+        {
+            Settings.DefaultAssignments.Remove("Hardware Setting");
+            var settings = new Settings(devices.Port(Guid.NewGuid().ToString("N") + ".xml"));
+            settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "IR Head" }, { "Port", devices.Port("COM1") } });
+            return new Devices.IRHeadDeviceManager(settings, "IR Head");
+        }
+
         private static bool Answer(ProgramRun app, string button)
         {
             app.Answers.Enqueue(button);
@@ -88,6 +110,26 @@ namespace CalvaVo.FieldSoftware.Tests
             Click(app, app.Shell, "Initial IR Read");
             app.WaitFor(() => app.Shell.CurrentPage == page);
             return app.Container.GetInstance<OrionIRProgrammingPageViewModel>(model);
+        }
+
+        /// <summary>
+        /// A main-menu action that reports in the progress form: the form, once it offers Close.
+        /// </summary>
+        private static ProgressReporterForm RunFromMainMenu(ProgramRun app, string title)
+        {
+            app.Shell.Navigate("EndpointUtilityMain", false);
+            app.Pump();
+            app.Open(app.Find<ListBox>(list => true), MenuTitles(app).ToList().IndexOf(title));
+            ProgressReporterForm form = null;
+            app.WaitFor(() => (form = Application.OpenForms.OfType<ProgressReporterForm>().FirstOrDefault(item => ProgramRun.Shows(item, "Close"))) != null);
+            return form;
+        }
+
+        private static string Messages(ProgressReporterForm form)
+        {
+            var messages = string.Join("|", form.Select(error => error.Message));
+            form.Close();
+            return messages;
         }
 
         [Fact]
@@ -126,7 +168,7 @@ namespace CalvaVo.FieldSoftware.Tests
             {
                 app.Shell.Navigate("Hardware Settings", true);
                 app.Pump();
-                Assert.Contains("H.12", app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Select(item => item.Description));
+                app.WaitFor(() => app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Any(item => item.Description == "H.12"));
 
                 app.Shell.Navigate("Logging Options", false);
                 app.Pump();
@@ -260,6 +302,305 @@ namespace CalvaVo.FieldSoftware.Tests
             });
         }
 
+        [Fact]
+        public void O10_QuickReadsOverTheMeRadioSavedListenedToAndAskedForMore()
+        {
+            var studies = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION", "RecFlowStudy.xml");
+            File.Delete(studies);
+            devices.Set("me_endpoint.status.indicators", "64");
+            Run(Devices, app =>
+            {
+                LogIn(app, "4321");
+                app.Shell.Navigate("ORION Quick Read-All", true);
+                app.Pump();
+                var all = app.Container.GetInstance<OrionQuickReadAllPageViewModel>();
+                Click(app, app.Shell, "ME");
+                app.Find<CheckBox>(box => box.Text == "Unique").Checked = true;
+                app.WaitFor(() => all.Readings.Rows.Count == 2);
+
+                app.Answers.Enqueue("OK");
+                app.Shell.RunMenu("Save Reads");
+                var saved = File.ReadAllLines(app.Dialogs.Single().Split(new[] { "to the file " }, StringSplitOptions.None)[1].Trim());
+                var header = saved[0].Split(',').Select(item => item.Trim()).ToList();
+                var row = saved.Single(line => line.StartsWith("70001234,")).Split(',');
+                Assert.True(row[header.IndexOf("Reverse Flow")] == "True", string.Join("\n", saved));
+                Assert.Equal("False", row[header.IndexOf("Low Battery")]);
+
+                Click(app, app.Shell, "Paged");
+                while (all.DisplayedReading.SerialNumber != 70004444)
+                    Click(app, app.Shell, "Next >");
+                Click(app, app.Shell, "Listen");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Quick Read-Single");
+                // A gas endpoint: its drive circle (6: one subcount digit, ten times its rollover) comes with its extended status.
+                var single = app.Container.GetInstance<OrionQuickReadSinglePageViewModel>();
+                app.WaitFor(() => single.Readings.Rows.Cast<System.Data.DataRow>().Any(item => (string)item["Reading"] == "88123-0"));
+
+                app.DialogSteps.Enqueue(dialog => Click(app, dialog, "Firmware"));
+                app.DialogSteps.Enqueue(dialog => ProgramRun.Shows(dialog, "2.12") && Answer(app, "OK") && Click(app, dialog, "Start Flow Study"));
+                app.DialogSteps.Enqueue(dialog => app.Dialogs.Count == 2 && Click(app, dialog, "Flow Results"));
+                app.DialogSteps.Enqueue(dialog => ProgramRun.Find<Button>(dialog, button => button.Text == "Save").Enabled && Answer(app, "OK") && Click(app, dialog, "Save"));
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    if (app.Dialogs.Count < 3)
+                        return false;
+                    dialog.Close();
+                    return true;
+                });
+                Click(app, app.Shell, "Advanced", later: true);
+                app.WaitFor(() => app.DialogSteps.Count == 0);
+            });
+            Assert.Contains("<SerialNumber>70004444</SerialNumber>", File.ReadAllText(studies));
+            Assert.Contains("<unsignedShort>9</unsignedShort>", File.ReadAllText(studies));
+        }
+
+        [Fact]
+        public void O11_ProfileOverIRSavedAndTransferredThenOverTheRadioOnANewInterval()
+        {
+            var profiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles");
+            foreach (var file in Directory.CreateDirectory(profiles).GetFiles())
+                file.Delete();
+            var stick = "/Hard Disk/CONNECT/Profiles";
+            // No valve behind the endpoint to answer the CE requests tried first.
+            devices.Set("me_endpoint.valve_attached", "false");
+            Run(Devices, app =>
+            {
+                LogIn(app, "4321");
+                var circle = app.Container.GetInstance<TestCircleLoader>().First(item => item.Code == 3);
+                app.Shell.Navigate("Extract New Profile", true);
+                app.Pump();
+                app.Selections.Enqueue(circle);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Get Profile" && app.Shell.LeftEnabled);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Save" && app.Shell.LeftEnabled);
+                app.WaitFor(() => ProgramRun.Shows(app.Shell, "5"));
+                app.Answers.Enqueue("OK");
+                app.Shell.PressLeft();
+                app.WaitFor(() => Directory.GetFiles(profiles).Length == 1 && app.Dialogs.Count == 1);
+                var saved = Path.GetFileName(Directory.GetFiles(profiles).Single());
+                Assert.Equal("1234502,,False,False,False", string.Join(",", File.ReadAllLines(Path.Combine(profiles, saved))[2].Split(',').Take(5)));
+
+                app.Shell.Navigate("Transfer Profiles", true);
+                app.Pump();
+                Click(app, app.Shell, "Select All");
+                Directory.CreateDirectory(stick);
+                app.Shell.PressLeft();
+                app.Pump();
+                Assert.True(File.Exists(Path.Combine(stick, saved)));
+                Assert.True(File.Exists(Path.Combine(profiles, "Archive", saved)));
+                Assert.Empty(Directory.GetFiles(profiles));
+
+                app.Shell.Navigate("Extract New Profile", true);
+                app.Pump();
+                Click(app, app.Shell, "IR");
+                var serial = app.Find<TextBox>(box => true);
+                serial.Text = "70001234";
+                serial.DataBindings["Text"].WriteValue();
+                app.Selections.Enqueue(circle);
+                app.WaitFor(() => app.Shell.LeftText == "Get Profile" && app.Shell.LeftEnabled);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Save" && app.Shell.LeftEnabled);
+                app.Answers.Enqueue("Yes");
+                app.Selections.Enqueue((int?)15);
+                app.Selections.Enqueue(circle);
+                Click(app, app.Shell, "Change Interval");
+                app.WaitFor(() => devices.Get("me_endpoint.profile_interval") == "15");
+                Assert.Equal("[]", devices.Get("me_endpoint.interval_history"));
+                // The page reads the endpoint again at its next mobile message, and is ready for its new profile.
+                app.WaitFor(() => app.Selections.Count == 0 && app.Shell.LeftText == "Get Profile" && app.Shell.LeftEnabled);
+            });
+            foreach (var file in Directory.GetFiles(Path.Combine(profiles, "Archive")))
+                File.Delete(Path.Combine(stick, Path.GetFileName(file)));
+        }
+
+        [Fact]
+        public void O12_FirmwareUpgradeOfAnMeACellularAndAnLteRestoredFromItsMfgConfig()
+        {
+            var mfgConfig = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MfgConfig")).FullName;
+            File.WriteAllText(Path.Combine(mfgConfig, "3A.csv"), "Date,Serial,Identifier,Battery 1,Battery 2,Temperature,Hardware\n2026-01-05,100023456,3A-04-11-22-33-44,0.0125,-0.003,-1.27,HW2.1\n");
+            devices.Set("cellular_endpoint.firmware", "\"V1.2.2\"");
+            devices.Set("cellular_v5_endpoint", "{\"serial\": 0, \"reading\": 0, \"firmware\": \"v5.1.20\", \"hardware\": \"\", \"product_code\": 1792, \"operating_mode\": 10, "
+                + "\"status\": {\"endpoint_type\": 50}, \"unique_id\": \"3A0411223344\", \"reset_seconds\": 1}");
+            var messages = new List<string>();
+            Run(Devices, app =>
+            {
+                LogIn(app, "emode");
+                foreach (var endpoint in new[] { "me_endpoint", "cellular_endpoint", "cellular_v5_endpoint" })
+                {
+                    devices.Set("ir_head.device", "\"" + endpoint + "\"");
+                    messages.Add(Messages(RunFromMainMenu(app, "ORION IR Firmware Updater")));
+                }
+            });
+            Assert.Contains("Found Endpoint S/N 70001234 updated to 2.13", messages[0]);
+            Assert.Equal("{\"type\": 1, \"major\": 2, \"minor\": 13}", devices.Get("me_endpoint.firmware"));
+            Assert.Contains("updated to V1.2.3", messages[1]);
+            Assert.Equal("\"V1.2.3\"", devices.Get("cellular_endpoint.firmware"));
+            Assert.Contains("Endpoint S/N 100023456 updated to v5.1.21", messages[2]);
+            Assert.Equal("\"v5.1.21\"", devices.Get("cellular_v5_endpoint.firmware"));
+            Assert.Equal("100023456", devices.Get("cellular_v5_endpoint.serial"));
+            Assert.Equal("{\"primary_battery\": 12, \"secondary_battery\": -3, \"temperature\": -12, \"frequency\": 6}", devices.Get("cellular_v5_endpoint.calibration"));
+            Assert.Equal("5", devices.Get("cellular_v5_endpoint.operating_mode"));
+        }
+
+        [Fact]
+        public void O13_LeakCounterResetOnAn18AndRefusedOnAnotherVersion()
+        {
+            devices.Set("me_endpoint.firmware", "{\"type\": 1, \"major\": 3, \"minor\": 18}");
+            devices.Set("me_endpoint.leak_counter", "3");
+            Run(Devices, app =>
+            {
+                LogIn(app, "emode");
+                Assert.Equal("Counter reset", Messages(RunFromMainMenu(app, "Leak Counter Reset for x.18")));
+                Assert.Equal("0", devices.Get("me_endpoint.leak_counter"));
+
+                devices.Set("me_endpoint.firmware", "{\"type\": 1, \"major\": 2, \"minor\": 12}");
+                devices.Set("me_endpoint.leak_counter", "3");
+                Assert.Equal("Leak counter reset can only be applied to versions 2.18 or 3.18", Messages(RunFromMainMenu(app, "Leak Counter Reset for x.18")));
+                Assert.Equal("3", devices.Get("me_endpoint.leak_counter"));
+            });
+        }
+
+        [Fact]
+        public void Bridge_RadioPacketsReachTheReadingDeviceHandlerOverUdp()
+        {
+            using (var handler = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                var port = ((IPEndPoint)handler.Client.LocalEndPoint).Port;
+                var received = handler.ReceiveAsync();
+                Run(Devices, app =>
+                {
+                    LogIn(app, "4321");
+                    app.Shell.Navigate("ORION Quick Read-All", true);
+                    app.Pump();
+                    Click(app, app.Shell, "ME");
+                    app.WaitFor(() => received.IsCompleted);
+                }, "/setting:ReadingDeviceHandler.Enabled:True", "/setting:ReadingDeviceHandler.IPAddress:127.0.0.1", "/setting:ReadingDeviceHandler.Port:" + port);
+                // A header of the time, then the transceiver's frames' bodies: an endpoint's mobile message.
+                var datagram = received.Result.Buffer;
+                Assert.InRange(BitConverter.ToUInt32(datagram, 0), OrionCellularTime.FormatOrionCellularTime(DateTime.UtcNow) - 60, OrionCellularTime.FormatOrionCellularTime(DateTime.UtcNow));
+                Assert.Equal((byte)'M', datagram[4]);
+                Assert.Contains(BitConverter.ToUInt32(datagram, 5), new uint[] { 70001234, 70004444 });
+            }
+        }
+
+        /// <summary>
+        /// Radio and IR packets as the framework reads them: a mobile message's signed RSSI, missing
+        /// midnight reading, UTC time and status kind; an interval history record's status bits above 32.
+        /// </summary>
+        [Fact]
+        public void PacketRules_MobileMessagesAndIntervalHistoryRecords()
+        {
+            var me = new MobileMessageReceivedPacket(new byte[] { (byte)'M', 0xD2, 0x04, 0, 0, 10, 0, 0, 0, 0xFF, 0xFF, 0xFF, 0xFF, 0xB0, 3, 0, 0, 0, 0, 0, 1, 0, 0, 0, 4, 0, 3 });
+            Assert.Equal(1234u, me.Source);
+            Assert.Equal(-80, me.RSSI);
+            Assert.Null(me.MidnightReading);
+            Assert.Equal(DateTimeKind.Utc, me.PacketReceived.Kind);
+            Assert.Equal(new[] { StatusIndicator.TimeSinceLastRead }, me.Status.GetIndicators().ToArray());
+            Assert.Equal(3, ((GasExtendedStatus)me.Status).DriveCircleIndex);
+            var ce = new MobileMessageReceivedPacket(new byte[] { (byte)'M', 1, 0, 0, 0, 10, 0, 0, 0, 9, 0, 0, 0, 0xC0, 1, 1, 0x11 });
+            Assert.IsAssignableFrom<CeStatus>(ce.Status);
+            Assert.Equal(new[] { StatusIndicator.Tamper, StatusIndicator.ReverseFlow }, ce.Status.GetIndicators().ToArray());
+
+            devices.Set("me_endpoint.interval_history", "[[1234567, 8589934609], [1234550, 0]]");
+            var manager = IRHead();
+            IList<HistoryBlock> history = null;
+            Assert.Empty(manager.Execute(new OrionEndpointUtility.OrionMEIRCommand(coms => history = coms.GetIntervalHistory(Unit.A, -1, 60, new OrionProfilingPageViewModel()))));
+            manager.Disconnect();
+            var reads = history.SelectMany(block => block.Reads).ToList();
+            Assert.Equal(new uint?[] { 1234567, 1234550 }, reads.Select(read => read.FullReading));
+            Assert.Equal(new[] { StatusIndicator.Tamper, StatusIndicator.Leak, StatusIndicator.BatteryRemainingRelativeCapacity }, reads[0].Statuses.ToArray());
+        }
+
+        /// <summary>
+        /// The profile CSV in both formats, read back as Transfer Profiles reads it: the header row,
+        /// reads oldest first with consumption through the rollover, dates as each format writes them.
+        /// </summary>
+        [Fact]
+        public void CsvRules_ProfilesInTheOldAndNewFormatReadBack()
+        {
+            var reads = new List<OrionProfileRead>
+            {
+                new OrionProfileRead { Valid = true, ReadingDate = new DateTime(2026, 3, 2, 1, 0, 0), FullReading = 10, Consumption = 999990u.CalculateConsumption(10, 1000000), Statuses = { StatusIndicator.Leak } },
+                new OrionProfileRead { Valid = true, ReadingDate = new DateTime(2026, 3, 2, 0, 0, 0), FullReading = 999990 },
+                new OrionProfileRead { Valid = false, ReadingDate = new DateTime(2026, 3, 1, 0, 0, 0) }
+            };
+            var directory = devices.Port("profiles");
+            foreach (var oldFormat in new[] { false, true })
+            {
+                var file = new LegacyCSVProfileOutputer
+                {
+                    CapturedOn = new DateTime(2026, 3, 2, 2, 0, 0), Interval = "60", PressureFactor = 1.5f, Readings = reads, ReadResolutionCode = "3",
+                    ReadResolutionDescription = "RTR - 100 Gallons", SerialNumber = "70001234", Status = new Status(EndpointType.WWM, new byte[0]), UserPin = "4321"
+                }.Save(oldFormat, new[] { directory });
+                var parsed = new ProfileCSVParser(file);
+                Assert.Equal(new[] { "70001234", "60", "WWM", "RTR - 100 Gallons", "4321" }, new[] { parsed.SerialNumber, parsed.LoggingIntervalInMinutes, parsed.TechnologyDesc, parsed.TestCircleDesc, parsed.UserID });
+                Assert.Equal(oldFormat ? "03/02/2026 00:00" : "2026-03-02 00:00:00", parsed.LoggingStartDateTime);
+                Assert.Equal(oldFormat ? string.Empty : "1.5", parsed.PressureCompensation);
+                Assert.Equal(new[] { 999990, 10 }, parsed.CsvReadingData.Select(read => read.Reading));
+                Assert.Equal(new[] { false, true }, parsed.CsvReadingData.Select(read => read.LeakIndicator));
+                Assert.Equal(20, parsed.CsvReadingData[1].Consumption);
+                Assert.Equal(new DateTime(2026, 3, 2, 1, 0, 0), parsed.CsvReadingData[1].ReadingDateTime);
+            }
+        }
+
+        /// <summary>
+        /// The firmware package beside the program: the image each endpoint gets, and one image
+        /// stream read block after block.
+        /// </summary>
+        [Fact]
+        public void PackageRules_TheUpdateChosenForEachEndpoint()
+        {
+            var loader = new BootloaderFileLoader();
+            var me = loader.DetermineUpdate(new Status(EndpointType.WWM, new byte[0]), new FirmwareVersion(FirmwareType.ME, 2, 12));
+            Assert.Equal("2.13", me.Get<string>("FirmwareVersion"));
+            Assert.Null(loader.DetermineUpdate(new Status(EndpointType.WWM, new byte[0]), new FirmwareVersion(FirmwareType.ME, 3, 18)));
+            Assert.Equal(3, loader.DetermineUpdate(0x0600).Revision);
+            Assert.Equal("v5.1.21", loader.DetermineUpdate(0x0700).Get<string>("FirmwareVersion"));
+            Assert.Null(loader.DetermineUpdate(0x0800));
+
+            var block = new byte[64];
+            me.Data.Seek(0, SeekOrigin.Begin);
+            me.Data.Read(block, 0, block.Length);
+            me.Data.Read(block, 0, block.Length);
+            Assert.Equal(64, block[0]);
+        }
+
+        /// <summary>
+        /// Firmware blocks on the IR link: a block over 255 bytes goes whole and its image's
+        /// checksum holds; a cellular image the endpoint refuses is an error, Fatal for the LTE.
+        /// </summary>
+        [Fact]
+        public void BootloadRules_LongBlocksAndARefusedImage()
+        {
+            var manager = IRHead();
+            var image = Enumerable.Range(0, 300).Select(item => (byte)item).ToArray();
+            var responses = new List<SetResponse>();
+            Assert.Empty(manager.Execute(new OrionEndpointUtility.OrionMEIRCommand(coms =>
+            {
+                responses.Add(coms.EnterBootloader(300, 0x5A5A5A5A, 0x020E, (uint)image.Sum(item => item)));
+                responses.Add(coms.ProgramBlock(image));
+            })));
+            manager.Disconnect();
+            Assert.Equal(new[] { SetResponse.Success, SetResponse.Success }, responses.ToArray());
+            Assert.Equal("{\"type\": 1, \"major\": 2, \"minor\": 14}", devices.Get("me_endpoint.firmware"));
+
+            devices.Set("ir_head.device", "\"cellular_endpoint\"");
+            devices.Set("cellular_endpoint.refuse", "[125]");
+            var package = new BootloaderFileLoader().DetermineUpdate(0x0600);
+            var errors = new List<Error>();
+            var reporter = new OrionProfilingPageViewModel();
+            Assert.Empty(manager.Execute(new OrionEndpointUtility.DeviceCommand<ISuspendedCommunications>(raw =>
+            {
+                var coms = new OrionCellularIRCommunications(raw);
+                ((IOrionCellularIRCommunications)coms).Bootload(package, reporter, errors);
+                ((IOrionCellularV5IRCommunications)coms).Bootload(package, reporter, errors);
+            })));
+            manager.Disconnect();
+            devices.Set("cellular_endpoint.refuse", "[]");
+            Assert.Equal(new[] { ErrorType.Error, ErrorType.Fatal }, errors.Select(error => error.Type).ToArray());
+            Assert.NotEqual("\"V1.2.3\"", devices.Get("cellular_endpoint.firmware"));
+        }
+
         /// <summary>
         /// The IR rules the jobs rest on, through the program's IR command on the framework's IR
         /// head: a refused write is told and changes nothing; a reply with a wrong checksum fails.
@@ -267,9 +608,7 @@ namespace CalvaVo.FieldSoftware.Tests
         [Fact]
         public void IRRules_RefusedWritesAndChecksumErrorsReachTheCaller()
         {
-            var settings = new Settings(devices.Port(Guid.NewGuid().ToString("N") + ".xml"));
-            settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "IR Head" }, { "Port", devices.Port("COM1") } });
-            var manager = new Devices.IRHeadDeviceManager(settings, "IR Head");
+            var manager = IRHead();
             var responses = new List<SetResponse>();
             var write = new OrionEndpointUtility.OrionMEIRCommand(coms => responses.Add(coms.SetCurrentReading(Unit.A, 5)));
 
