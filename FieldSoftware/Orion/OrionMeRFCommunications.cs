@@ -95,7 +95,8 @@ namespace CalvaVo.FieldSoftware.Orion
     /// [payload]; the endpoint answers 'E' source(uint32) 'O' request [payload] while it listens
     /// (right after its mobile message). Requests use the ME IR message types and payloads (see
     /// OrionMeIRCommunications); 0x80 ping [uint32 gateway, 0xFFFFFFFF every one][count][broadcast]
-    /// → [n] n × uint32 gateway, one for each answer to each of the count pings. No answer in 5 s
+    /// → [n] n × uint32 gateway, one for each answer to each of the count pings; 0x81 mobile
+    /// configuration; 0x82 daily history, as the interval history (0x5B). No answer in 5 s
     /// gives null.
     /// </summary>
     public class OrionMeRFCommunications : IOrionMeRFCommunications
@@ -176,31 +177,16 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// The daily history: the blocks of request 0x5C, as the interval history's.
+        /// The daily history: the blocks of request 0x82, laid out as the interval history's.
         /// </summary>
         public IList<HistoryBlock> GetDailyHistory(uint serialNumber, int days, IProgressReporter reporter)
         {
-            return GetHistory(serialNumber, 0x5C, days, 1440, reporter);
+            return GetHistory(serialNumber, 0x82, days, 1440, reporter);
         }
 
         private IList<HistoryBlock> GetHistory(uint serialNumber, byte request, int days, ushort interval, IProgressReporter reporter)
         {
-            var blocks = new List<HistoryBlock>();
-            var oldest = DateTime.UtcNow.AddDays(-days);
-            for (ushort index = 0; !reporter.Canceled; index++)
-            {
-                var data = Request(serialNumber, request, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
-                if (data == null || data[0] == 0)
-                    break;
-                var block = new HistoryBlock(interval);
-                for (var i = 0; i < data[0] && 13 + i * 12 <= data.Length; i++)
-                    block.Add(OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 12)), BitConverter.ToUInt32(data, 5 + i * 12), (StatusIndicator)BitConverter.ToUInt32(data, 9 + i * 12));
-                blocks.Add(block);
-                reporter.Progress = blocks.Count;
-                if (block.Oldest < oldest)
-                    break;
-            }
-            return blocks;
+            return HistoryBlock.ReadAll(days, interval, reporter, index => Request(serialNumber, request, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) }));
         }
 
         public IEnumerable<uint> Ping(uint serialNumber)

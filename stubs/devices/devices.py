@@ -1,17 +1,19 @@
 #!/usr/bin/env python3
 """Stand-in for the devices on the handheld's serial ports (see README, "Stand-ins"):
 the IR head with what sits in front of it (an E-Series valve, an ORION ME endpoint with that valve
-behind it, an ORION CE endpoint, or an ORION Cellular / Cellular V5 endpoint: the ME and CE answer each
-request written at the top of FieldSoftware/Orion/OrionMeIRCommunications.cs and OrionCeIRCommunications.cs,
-the cellular ones those of OrionCellularIRCommunications.cs, the ME and cellular ones also the
-OrionEndpointUtility's auto-sensing wake-up), the ORION ME / CE radio transceiver with the ME
-endpoint in range (its valve answers force-update, get-status and set-position over the air, the endpoint
-its mobile message, discovery mode and the gateway ping), and the GPS.
+behind it, an ORION CE endpoint, or an ORION Cellular / Cellular V5 (LTE) endpoint: the ME and CE answer
+each request written at the top of FieldSoftware/Orion/OrionMeIRCommunications.cs and
+OrionCeIRCommunications.cs, the cellular ones those of OrionCellularIRCommunications.cs (a firmware
+upgrade's too), the ME and cellular ones also the OrionEndpointUtility's auto-sensing wake-up), the
+ORION ME / CE radio transceiver with the endpoints in range (their mobile messages; the ME ones answer
+the radio requests of OrionMeRFCommunications.cs, discovery mode and the gateway ping, and the ME's
+valve force-update, get-status and set-position over the air), and the GPS.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
 The framing is the project's plain framing, written here from its description, not from its code:
   IR request  0x5A type len payload cs     IR reply  0xA5 type len payload cs
+              (len 0xFF: the payload's length follows as uint16)
   IR wake-up  a run of 0x55, which an ME endpoint or valve answers with one 0x55
   radio       0x7E len body cs (both ways)
   checksums make the sum of the frame's bytes (radio: from len on) 0 mod 256.
@@ -30,13 +32,14 @@ SLEEP_AFTER = 3.0        # an ME endpoint or valve falls asleep after this many 
 GAS_TYPES = (3, 6, 10, 18, 22, 33, 34, 39, 41, 44)  # the EndpointType values of gas meters
 GAS_KEYS = ('drive_circle', 'rollover', 'numerator', 'denominator', 'direction')  # their status's extra fields
 UNKNOWN = 0x7FFFFFFF     # an ORION ME coordinate that is not known
-PAGE = 16                # interval history / profile reads in one answer
+PAGE = 16                # profile reads in one answer
+HISTORY_PAGE = 15        # ORION ME interval history records (16 bytes each) in one answer
 ME_WRITES = (0x45, 0x47, 0x48, 0x4A, 0x4C, 0x4D, 0x4E, 0x50, 0x56, 0x58, 0x5C, 0x5D)
 CE_MODES = {0x16: 1, 0x17: 0, 0x18: 2}  # start / stop / pause radio: Normal / Inactive / Standby
-CELLULAR = {'cellular_endpoint': 0x04, 'cellular_v5_endpoint': 0x05}  # their id in the auto-sensing answer
-CELLULAR_WRITES = (0x45, 0x47, 0x48, 0x4C, 0x4D, 0x65, 0x67, 0x68, 0x6A, 0x6B, 0x6C)
+CELLULAR_WRITES = (0x45, 0x47, 0x48, 0x4C, 0x4D, 0x65, 0x67, 0x68, 0x6A, 0x6B, 0x6C, 0x6F, 0x70, 0x71, 0x72, 0x73,
+                   0x75, 0x76, 0x7A, 0x7D)
 REGISTER_TYPES = {0: 69, 1: 60}  # V5 meter mode Encoded / PulseInput: its status's ENCODER_REGISTER / BASIC type
-HISTORY_PAGE = 20        # cellular interval history reads in one answer (12 bytes each)
+CELLULAR_HISTORY_PAGE = 20  # cellular interval history reads in one answer (12 bytes each)
 
 
 class State:
@@ -46,29 +49,30 @@ class State:
         self.path = path
         self.lock = threading.RLock()
         self.data = {}
-        self.mtime = None
+        self.text = None
         self.load()
 
     def load(self):
+        """The file as it is now, by its text (a change within the file system's clock tick keeps its time)."""
         with self.lock:
-            mtime = os.stat(self.path).st_mtime_ns
-            if mtime != self.mtime:
+            with open(self.path) as f:
+                text = f.read()
+            if text != self.text:
                 try:
-                    with open(self.path) as f:
-                        self.data = json.load(f)
-                    self.mtime = mtime
+                    self.data = json.loads(text)
+                    self.text = text
                 except ValueError:
-                    pass  # caught while it is being written: read again next time
+                    pass  # caught while being written: read again next time
             self.advance_valve()
             return self.data
 
     def save(self):
         with self.lock:
             tmp = self.path + '.tmp'
+            self.text = json.dumps(self.data, indent=2)
             with open(tmp, 'w') as f:
-                json.dump(self.data, f, indent=2)
+                f.write(self.text)
             os.replace(tmp, self.path)
-            self.mtime = os.stat(self.path).st_mtime_ns
 
     def advance_valve(self):
         """Moves the valve toward its target at its speed (units a second)."""
@@ -98,6 +102,15 @@ class State:
             valve['target'] = target
             valve['move_started'] = time.time()
             self.save()
+
+
+def frame_bounds(buffer):
+    """Where the payload of the IR frame at the buffer's start begins and where the frame ends (a
+    length byte of 0xFF is followed by the payload's length as uint16); None while it is incomplete."""
+    if len(buffer) < 3 or (buffer[2] == 0xFF and len(buffer) < 5):
+        return None
+    start, length = (5, struct.unpack('<H', bytes(buffer[3:5]))[0]) if buffer[2] == 0xFF else (3, buffer[2])
+    return (start, start + length + 1) if len(buffer) >= start + length + 1 else None
 
 
 def log(text):
@@ -160,13 +173,15 @@ class IRHead:
                     del buffer[0]
                     continue
                 waking = False
-                if len(buffer) < 3 or len(buffer) < buffer[2] + 4:
+                found = frame_bounds(buffer)
+                if not found:
                     break
-                frame = bytes(buffer[:buffer[2] + 4])
-                del buffer[:len(frame)]
+                start, end = found
+                frame = bytes(buffer[:end])
+                del buffer[:end]
                 if sum(frame) & 0xFF:
                     continue  # a damaged request gets no answer
-                self.request(frame[1], frame[3:-1])
+                self.request(frame[1], frame[start:-1])
 
     def request(self, message_type, payload):
         with self.state.lock:
@@ -187,7 +202,8 @@ class IRHead:
                 reply = None
         if reply is None:
             return
-        frame = bytearray([0xA5, message_type, len(reply)]) + reply
+        frame = bytearray([0xA5, message_type, len(reply)] if len(reply) < 0xFF else [0xA5, message_type, 0xFF]
+                          + list(u16(len(reply)))) + reply
         frame.append(checksum(frame))
         self.send(head, frame)
 
@@ -199,16 +215,16 @@ class IRHead:
 
     def auto_sense(self):
         """The auto-sensing wake-up (zeros, then 0x95): an ORION ME wakes and answers
-        0x4B len [0x01 (ME), 0x00, cs], a cellular endpoint [0x02 (ORION), 0x04 (Cellular) or 0x05 (V5), cs],
-        cs the sum of the bytes before it; nothing else answers."""
+        0x4B len [0x01 (ME), 0x00, cs], cs the sum of the bytes before it; an ORION cellular endpoint's
+        bootloader answers [0x02, 0x04] (Cellular) or [0x02, 0x05] (Cellular V5 / LTE); nothing else answers."""
         with self.state.lock:
             head = self.state.load().get('ir_head', {})
-        device = head.get('device')
-        if device != 'me_endpoint' and device not in CELLULAR:
+        answer = {'me_endpoint': [0x01, 0x00], 'cellular_endpoint': [0x02, 0x04], 'cellular_v5_endpoint': [0x02, 0x05]}
+        if head.get('device') not in answer:
             return
-        log('IR %s auto-sensing wake-up' % device)
+        log('IR %s auto-sensing wake-up' % head['device'])
         self.awake_until = time.time() + SLEEP_AFTER
-        frame = bytearray([0x4B, 3] + ([0x01, 0x00] if device == 'me_endpoint' else [0x02, CELLULAR[device]]))
+        frame = bytearray([0x4B, 3] + answer[head['device']])
         frame.append(sum(frame) & 0xFF)
         self.send(head, frame)
 
@@ -248,10 +264,14 @@ class IRHead:
             return u32(endpoint['serial'] + 1)
         if message_type == 0x61:
             return bytes([0 if endpoint.get('valve_attached', True) else 1])
+        if message_type in (0x1F, 0x20, 0x38, 0x39) and not endpoint.get('valve_attached', True):
+            return None  # no valve behind it to answer
         if message_type == 0x38:
             return u32(valve['serial'])
         if message_type == 0x39:
             return valve_record(valve)
+        if message_type == 0x74:
+            return self.me_memory(endpoint, payload)
         return self.valve_motion(valve, message_type, payload)
 
     def orion_me(self, endpoint, message_type, payload):
@@ -291,15 +311,16 @@ class IRHead:
         if message_type == 0x59:
             return bytes([1 if endpoint.get('data_profile_mode') else 0])
         if message_type == 0x5B:
-            first = struct.unpack('<H', payload[1:3])[0] * PAGE
+            first = struct.unpack('<H', payload[1:3])[0] * HISTORY_PAGE
             reads = interval_reads(unit.get('interval_history', []), endpoint['profile_interval'], first,
-                                   endpoint.get('time_offset', 0))
-            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + u32(read[1]) for at, read in reads)
+                                   endpoint.get('time_offset', 0), HISTORY_PAGE)
+            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + struct.pack('<Q', read[1]) for at, read in reads)
         return None
 
     def me_write(self, endpoint, unit, message_type, payload):
-        """Force meter read (0x4D) and the bootloader (0x5C, 0x5D) change nothing here; in discovery mode (0x4E)
-        the endpoint sends 'D' over the air instead of its mobile message until it is pinged."""
+        """Force meter read (0x4D) changes nothing here; in discovery mode (0x4E) the endpoint sends 'D'
+        over the air instead of its mobile message until it is pinged; a new profile interval clears the
+        interval history."""
         if message_type == 0x45:
             endpoint['operating_mode'] = payload[0]
         elif message_type == 0x47:
@@ -318,20 +339,51 @@ class IRHead:
         elif message_type == 0x50:
             endpoint.setdefault('flow_rate_study', {})['started'] = True
         elif message_type == 0x56:
+            if endpoint['profile_interval'] != payload[0]:
+                for each in [endpoint] + ([endpoint['unit_b']] if 'unit_b' in endpoint else []):
+                    each['interval_history'] = []
             endpoint['profile_interval'] = payload[0]
         elif message_type == 0x58:
             unit['interval_history'] = []
+        elif message_type in (0x5C, 0x5D):
+            self.me_bootload(endpoint, message_type, payload)
+
+    def me_bootload(self, endpoint, message_type, payload):
+        """The ME bootloader: 0x5C [uint16 byte count][uint32 password][uint16 version][uint32 checksum]
+        starts it, 0x5D blocks follow; once the count is in, an image whose byte sum is the checksum
+        makes the version (major << 8 | minor) the endpoint's firmware."""
+        if message_type == 0x5C:
+            count, _, version, check = struct.unpack('<HIHI', payload[:12])
+            endpoint['bootloader'] = {'count': count, 'version': version, 'checksum': check, 'received': 0, 'sum': 0}
+            return
+        boot = endpoint.get('bootloader')
+        if not boot:
+            return
+        block = payload[:max(0, boot['count'] - boot['received'])]
+        boot['received'] += len(block)
+        boot['sum'] += sum(block)
+        if boot['received'] >= boot['count']:
+            del endpoint['bootloader']
+            loaded = boot['sum'] & 0xFFFFFFFF == boot['checksum']
+            if loaded:
+                endpoint['firmware'].update(major=boot['version'] >> 8, minor=boot['version'] & 0xFF)
+            log('IR me_endpoint bootload %s' % ('done' if loaded else 'checksum mismatch'))
+
+    def me_memory(self, endpoint, payload):
+        """0x74 write endpoint memory [uint16 address][2 bytes]: the leak counter is at 0x19A2."""
+        if 0x74 in refused(endpoint):
+            return bytes([1])
+        if struct.unpack('<H', payload[:2])[0] == 0x19A2:
+            endpoint['leak_counter'] = struct.unpack('<H', payload[2:4])[0]
+            self.state.save()
+        return bytes([0])
 
     def ce_endpoint(self, data, message_type, payload):
         """ORION CE requests 0x10-0x20; reads that name the endpoint type (and serial) answer only its own."""
         endpoint = data['ce_endpoint']
         kind = endpoint['endpoint_type']
         if message_type == 0x10:
-            status = list(endpoint.get('status', [0, 0, 0, 0]))
-            if kind in GAS_TYPES:
-                status = status[:1] + list(u32(endpoint.get('rollover', 0)) + u16(endpoint.get('numerator', 0))
-                                           + u16(endpoint.get('denominator', 0)))
-            return bytes([kind] + status)
+            return ce_status(endpoint)
         if message_type in (0x11, 0x12) and payload[:1] == bytes([kind]):
             return u32(endpoint['serial' if message_type == 0x11 else 'reading'])
         if message_type == 0x13 and payload[:5] == bytes([kind]) + u32(endpoint['serial']):
@@ -362,18 +414,21 @@ class IRHead:
         elif message_type == 0x19:
             endpoint['high_power_minutes'] = payload[0]
         else:
+            if message_type == 0x1D and struct.unpack('<H', payload[:2])[0] != endpoint.get('profile_interval', 60):
+                endpoint['profile_reads'] = []  # a new interval clears the profile
             key, layout = {0x1A: ('numerator', '<H'), 0x1B: ('denominator', '<H'), 0x1C: ('rollover', '<I'),
                            0x1D: ('profile_interval', '<H')}[message_type]
             endpoint[key] = struct.unpack(layout, payload[:struct.calcsize(layout)])[0]
 
     def cellular_endpoint(self, data, message_type, payload):
-        """ORION Cellular (v4) and V5 requests (0x41-0x7C); a cellular endpoint does not fall asleep. Its
-        status is laid out as the ME's; interval_history, newest first, is [reading, status bits]."""
+        """ORION Cellular (v4) and V5 requests (0x41-0x7D); a cellular endpoint does not fall asleep. Its
+        status is laid out as the ME's; interval_history, newest first, is [reading, status bits]. 0x7A
+        blocks [uint16 index][data] and 0x7D [uint32 length][uint32 byte sum][version text] load a new
+        firmware; a soft reset (0x6F) keeps the modem initializing for reset_seconds."""
         endpoint = data[data['ir_head']['device']]
         if message_type in CELLULAR_WRITES:
-            if message_type in refused(endpoint):
+            if message_type in refused(endpoint) or not self.cellular_write(endpoint, message_type, payload):
                 return bytes([1])
-            self.cellular_write(endpoint, message_type, payload)
             self.state.save()
             return bytes([0])
         offset = endpoint.get('time_offset', 0)
@@ -396,16 +451,19 @@ class IRHead:
         if message_type == 0x63:
             return bytes([endpoint.get('network_type', 0)])
         if message_type == 0x6D:
-            return bytes([endpoint.get('modem_power', 0)])
+            return bytes([2 if time.time() < endpoint.get('reset_until', 0) else endpoint.get('modem_power', 0)])
+        if message_type == 0x6E:
+            return bytes.fromhex(endpoint['unique_id'])
         if message_type == 0x7C:
             reads = interval_reads(endpoint.get('interval_history', []), endpoint.get('profile_interval', 60),
-                                   struct.unpack('<H', payload[1:3])[0], offset, min(payload[3], HISTORY_PAGE))
+                                   struct.unpack('<H', payload[1:3])[0], offset, min(payload[3], CELLULAR_HISTORY_PAGE))
             return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + u32(read[1]) for at, read in reads)
         return None
 
     def cellular_write(self, endpoint, message_type, payload):
         """Force read (0x4D) takes the meter's reading now (last_reading); reset (0x65) restarts the endpoint
-        (counted in resets); the V5 meter mode (0x6B) sets its status's register type."""
+        (counted in resets); the V5 meter mode (0x6B) sets its status's register type; a firmware block out of
+        turn, or an image whose length or byte sum is not what came, is refused (False)."""
         if message_type == 0x45:
             endpoint['operating_mode'] = payload[0]
         elif message_type == 0x47:
@@ -427,6 +485,31 @@ class IRHead:
             endpoint['status']['endpoint_type'] = REGISTER_TYPES[payload[0]]
         elif message_type == 0x6C:
             endpoint['modem_power'] = payload[0]
+        elif message_type == 0x6F:
+            endpoint['reset_until'] = time.time() + endpoint.get('reset_seconds', 0)
+        elif message_type == 0x70:
+            endpoint['serial'] = struct.unpack('<I', payload[:4])[0]
+        elif message_type in (0x71, 0x72, 0x73, 0x75):
+            key = {0x71: 'primary_battery', 0x72: 'secondary_battery', 0x73: 'temperature', 0x75: 'frequency'}
+            endpoint.setdefault('calibration', {})[key[message_type]] = struct.unpack(
+                '<b' if message_type == 0x75 else '<h', payload[:1 if message_type == 0x75 else 2])[0]
+        elif message_type == 0x76:
+            endpoint['hardware'] = bytes(payload).decode('ascii')
+        elif message_type == 0x7A:
+            index = struct.unpack('<H', payload[:2])[0]
+            boot = endpoint.setdefault('bootloader', {'received': 0, 'sum': 0, 'next': 0})
+            if index == 0:
+                boot.update(received=0, sum=0, next=0)
+            if index != boot['next']:
+                return False
+            boot.update(received=boot['received'] + len(payload) - 2, sum=boot['sum'] + sum(payload[2:]), next=index + 1)
+        else:
+            length, check = struct.unpack('<II', payload[:8])
+            boot = endpoint.pop('bootloader', {'received': -1})
+            if boot['received'] != length or boot['sum'] & 0xFFFFFFFF != check:
+                return False
+            endpoint['firmware'] = bytes(payload[8:]).decode('ascii')
+        return True
 
     def start_network_test(self, endpoint):
         """Force network transmit (0x67) or the network test listener (0x68): the modem powers on and its
@@ -453,6 +536,15 @@ class IRHead:
             endpoint['modem_power'] = 0
             self.state.save()
         return line
+
+
+def ce_status(endpoint):
+    """[endpoint type][status bits], for gas types then [rollover uint32][numerator uint16][denominator uint16]."""
+    status = list(endpoint.get('status', [0, 0, 0, 0]))
+    if endpoint['endpoint_type'] in GAS_TYPES:
+        status = status[:1] + list(u32(endpoint.get('rollover', 0)) + u16(endpoint.get('numerator', 0))
+                                   + u16(endpoint.get('denominator', 0)))
+    return bytes([endpoint['endpoint_type']] + status)
 
 
 def refused(endpoint):
@@ -484,13 +576,13 @@ def read_me_status(endpoint_type, data):
     return status
 
 
-def interval_reads(reads, minutes, first, offset=0, count=PAGE):
-    """Up to count reads from first on (newest first), each with its OrionMeTime: one every minutes back
+def interval_reads(reads, minutes, first, offset=0, page=PAGE):
+    """Up to page reads from first on (newest first), each with its OrionMeTime: one every minutes back
     from the endpoint clock's (now + offset) last whole interval."""
     step = max(1, minutes) * 60
     newest = (int(time.time()) + offset) // step * step
     return [(newest - index * step - EPOCH_2000, reads[index])
-            for index in range(first, min(first + count, len(reads)))]
+            for index in range(first, min(first + page, len(reads)))]
 
 
 def valve_record(valve):
@@ -502,7 +594,9 @@ def valve_record(valve):
 
 
 class Transceiver:
-    """The ORION ME / CE radio transceiver and the ME endpoint in range."""
+    """The ORION ME / CE radio transceiver and the endpoints in range: me_endpoint, ce_endpoint and those
+    of radio_endpoints ("kind" ME or CE, keys as me_endpoint's or ce_endpoint's), each heard by the
+    transceiver of its kind while in_range."""
 
     def __init__(self, port, state):
         self.port = port
@@ -556,21 +650,41 @@ class Transceiver:
             threading.Timer(0.2, self.valve_request, (destination, body[6], body[7:])).start()
         elif body[0] == ord('T') and len(body) >= 13 and body[5:7] == b'O\x80':
             threading.Timer(0.2, self.ping, (struct.unpack('<I', body[1:5])[0], body[7:])).start()
+        elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('O'):
+            destination = struct.unpack('<I', body[1:5])[0]
+            threading.Timer(0.2, self.orion_request, (destination, body[6], body[7:])).start()
 
     def ping(self, destination, payload):
-        """The ME endpoint's gateway ping ('O' 0x80 [gateway uint32, 0xFFFFFFFF all][count][broadcast]):
-        each of its gateways (me_endpoint.gateways) that is asked answers each of the count pings; the
+        """An ME endpoint's gateway ping ('O' 0x80 [gateway uint32, 0xFFFFFFFF all][count][broadcast]):
+        each of its gateways (gateways in its data) that is asked answers each of the count pings; the
         endpoint answers [n] n x uint32 gateway and leaves discovery mode."""
         with self.state.lock:
-            endpoint = self.state.load()['me_endpoint']
-            if self.model() != 'ME' or destination != endpoint['serial'] or not endpoint.get('in_range', True):
+            endpoint = next((each for kind, each in heard(self.state.load(), self.model()) if each['serial'] == destination), None)
+            if endpoint is None:
                 return
             wanted = struct.unpack('<I', payload[:4])[0]
-            heard = [gateway for gateway in endpoint.get('gateways', []) if wanted in (0xFFFFFFFF, gateway)] * payload[4]
+            answers = [gateway for gateway in endpoint.get('gateways', []) if wanted in (0xFFFFFFFF, gateway)] * payload[4]
             endpoint['discovery_mode'] = False
             self.state.save()
-        self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), 0x80, len(heard[:60])])
-                  + b''.join(u32(gateway) for gateway in heard[:60]))
+        self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), 0x80, len(answers[:60])])
+                  + b''.join(u32(gateway) for gateway in answers[:60]))
+
+    def orion_request(self, destination, request, payload):
+        """An ORION ME endpoint's answer over the air: 0x81 mobile configuration [uint32 OrionMeTime of
+        its clock][profile interval], else as over IR (0x40-0x5D)."""
+        with self.state.lock:
+            state = self.state.load()
+            endpoint = next((each for kind, each in heard(state, self.model()) if each['serial'] == destination), None)
+            if self.model() != 'ME' or endpoint is None:
+                return
+            if request == 0x81:
+                reply = u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000) + bytes([endpoint['profile_interval']])
+            elif 0x40 <= request <= 0x5D:
+                reply = IRHead(None, self.state).orion_me(endpoint, request, payload)
+            else:
+                return
+        if reply is not None:
+            self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), request]) + reply)
 
     def valve_request(self, destination, message_type, data):
         with self.state.lock:
@@ -590,24 +704,28 @@ class Transceiver:
         self.send(bytearray(b'E') + u32(destination) + bytes([ord('V'), message_type]) + record)
 
     def endpoint_messages(self):
+        """Each endpoint in range sends its mobile message every me_endpoint.mobile_interval seconds
+        ('D' serial instead while in discovery mode): 'M' serial, reading, midnight reading (0xFFFFFFFF none), RSSI (dBm, signed), endpoint type,
+        kind (0 ME, 1 CE), status bytes."""
         while True:
+            time.sleep(self.state.data.get('me_endpoint', {}).get('mobile_interval', 2.0))
             with self.state.lock:
-                state = self.state.load()
-                endpoint = state.get('me_endpoint', {})
-                heard = self.model() == 'ME' and endpoint.get('in_range', True)
-            time.sleep(endpoint.get('mobile_interval', 2.0))
-            if heard:
-                self.send(mobile_message(endpoint))
+                endpoints = heard(self.state.load(), self.model())
+            for kind, endpoint in endpoints:
+                if endpoint.get('discovery_mode'):
+                    self.send(bytearray(b'D') + u32(endpoint['serial']))
+                    continue
+                status = me_status(endpoint['status']) if kind == 'ME' else ce_status(endpoint)
+                self.send(bytearray(b'M') + u32(endpoint['serial']) + u32(endpoint['reading'])
+                          + u32(endpoint.get('midnight_reading', 0xFFFFFFFF)) + struct.pack('<b', endpoint.get('rssi', -70))
+                          + status[:1] + bytes([0 if kind == 'ME' else 1]) + status[1:])
 
 
-def mobile_message(endpoint):
-    """What the ME endpoint sends over the air: 'D' serial while in discovery mode, else its mobile message
-    'M' serial, reading, midnight reading, RSSI, endpoint type, kind 0 (ME), status bytes (as me_status)."""
-    if endpoint.get('discovery_mode'):
-        return bytearray(b'D') + u32(endpoint['serial'])
-    status = me_status(endpoint['status'])
-    return (bytearray(b'M') + u32(endpoint['serial']) + u32(endpoint['reading'])
-            + u32(endpoint.get('midnight_reading', 0xFFFFFFFF)) + bytes([endpoint.get('rssi', 60), status[0], 0]) + status[1:])
+def heard(state, model):
+    """The endpoints the transceiver of this model (ME or CE) hears: (kind, endpoint)."""
+    endpoints = [('ME', state.get('me_endpoint')), ('CE', state.get('ce_endpoint'))]
+    endpoints += [(each.get('kind', 'ME'), each) for each in state.get('radio_endpoints', [])]
+    return [(kind, each) for kind, each in endpoints if each and kind == model and each.get('in_range', True)]
 
 
 class Gps:
