@@ -170,7 +170,7 @@ namespace CalvaVo.FieldSoftware.Tests
             while (!done())
             {
                 if (timer.Elapsed > TimeSpan.FromSeconds(40))
-                    throw new TimeoutException("The program did not get there");
+                    throw new TimeoutException("The program did not get there; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(form => form.GetType().Name + (form.Modal ? " (modal)" : ""))) + "; page: " + Shell.CurrentPage + "; dialogs: " + string.Join(" / ", Dialogs));
                 Pump();
                 System.Threading.Thread.Sleep(100);
             }

@@ -98,7 +98,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public virtual IEnumerable<StatusIndicator> GetIndicators()
         {
             var bits = BitConverter.ToUInt64(data, 0);
-            foreach (StatusIndicator indicator in Enum.GetValues(typeof(StatusIndicator)))
+            foreach (var indicator in Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct())
             {
                 if ((bits & (ulong)indicator) != 0)
                     yield return indicator;

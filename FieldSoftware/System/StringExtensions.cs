@@ -86,7 +86,7 @@ namespace System
         /// </summary>
         public static IEnumerable<Enum> GetEnumValues(Enum value)
         {
-            return Enum.GetValues(value.GetType()).Cast<Enum>();
+            return Enum.GetValues(value.GetType()).Cast<Enum>().Distinct(); // an alias is its value once
         }
     }
 }

@@ -295,9 +295,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Native
                                     mediator.Publish<MemoryStickConnectionChanged>(new MemoryStickConnectionChanged());
                                 }
 
-                                currentOffset = fileNotification.NextEntryOffset;
-                                // A zero or negative offset ends the walk. The loop condition also
-                                // stops it if an offset repeats the one just read.
+                                currentOffset += fileNotification.NextEntryOffset;
+                                // Each record's offset counts from the record itself; zero marks
+                                // the last one, which the loop condition stops at.
                                 if (currentOffset <= 0)
                                 {
                                     break;

@@ -68,7 +68,7 @@ namespace CalvaVo.FieldSoftware.Orion.Presenter
                 {
                     var list = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
                     var indicators = status.GetIndicators().ToList();
-                    boxes = Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>()
+                    boxes = Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct()
                         .Select(item => new CheckBox { Text = item.ToString(), Tag = item, Checked = indicators.Contains(item), Enabled = program != null, AutoSize = true })
                         .ToList();
                     list.Controls.AddRange(boxes.ToArray());
