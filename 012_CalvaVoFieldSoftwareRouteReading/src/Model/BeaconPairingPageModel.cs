@@ -31,8 +31,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         public string Status
         {
             get { return processText; }
-            // The change is raised as "ProcessText", not "Status", so bindings must use that name.
-            set { Set(ref processText, value, "ProcessText"); }
+            set { Set(ref processText, value, "Status"); }
         }
     }
 }
