@@ -21,7 +21,7 @@ wrong signature gets 401:
     POST /v1/Unload {"fileName", "content" (base 64)} -> {}
     GET  /v1/Load    -> {"files": [{"fileName", "content"}]}
 """
-import base64, hashlib, hmac, json, os, random, secrets, shutil, sys, threading
+import base64, hashlib, hmac, json, os, random, re, secrets, shutil, sys, threading
 from http.server import HTTPServer, BaseHTTPRequestHandler
 from urllib.parse import urlsplit, parse_qs
 
@@ -71,6 +71,8 @@ class Handler(BaseHTTPRequestHandler):
 
     def handle_request(self):
         url = urlsplit(self.path)
+        # BEACONDeviceAPI asks "//v1/..." when BEACON.Url ends in "/" (as the default does): taken as "/v1/...".
+        url = url._replace(path=re.sub("/+", "/", url.path))
         with lock:
             if url.path == "/v1/Authorization" and self.command == "POST":
                 request = self.body()
