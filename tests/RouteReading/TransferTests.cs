@@ -82,6 +82,8 @@ namespace CalvaVo.FieldSoftware.Tests
             Environment.CurrentDirectory = devices.Directory;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             Environment.SetEnvironmentVariable("COREDLL_MUTEX_DIR", config);
+            if (Directory.Exists(Path.Combine(servers.Ftp, "Unload")))
+                Directory.Delete(Path.Combine(servers.Ftp, "Unload"), true);
         }
 
         private void Run(Action<ProgramRun> steps, params string[] settings)
