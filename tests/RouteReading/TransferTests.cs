@@ -149,6 +149,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Empty(Directory.GetFiles(Path.Combine(servers.Ftp, "Load")));
                 Transfer(app, "FTP Unload");
                 app.WaitFor(() => (Saved["LastTranferEvent"] ?? "").StartsWith("Unloaded "));
+                app.WaitFor(() => !Application.OpenForms.OfType<ProgressReporterForm>().Any(form => form.Visible));
             }, "TransferMethod:2");
             Assert.Equal(3, Accounts(Path.Combine(servers.Ftp, "Unload", "RecUnload.xml")));
         }
