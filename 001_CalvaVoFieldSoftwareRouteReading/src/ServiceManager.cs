@@ -73,7 +73,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
             _settings = settings;
 
             // Due time and period are both 120000 ms, that is two minutes.
-            resetQueueTimer = new Timer(null, null, 120000, 120000);
+            resetQueueTimer = new Timer(RestructureWorkItemQueue, null, 120000, 120000);
         }
 
         /// <summary>

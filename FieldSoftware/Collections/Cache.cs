@@ -141,7 +141,7 @@ namespace CalvaVo.FieldSoftware.Collections
 
         public static T Get<T>(this Cache<CacheKey, object> cache, string name)
         {
-            var value = cache.Get(new CacheKey(typeof(T), name), () => (object)Container.Instance.GetInstance<T>());
+            var value = cache.Get(new CacheKey(typeof(T), name), () => (object)(string.IsNullOrEmpty(name) ? Container.Instance.GetInstance<T>() : Container.Instance.GetInstance<T>(name)));
             return value is T ? (T)value : default(T);
         }
 

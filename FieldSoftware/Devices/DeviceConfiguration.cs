@@ -1,6 +1,11 @@
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.Orion;
+using System;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
 
 namespace CalvaVo.FieldSoftware.Devices
 {
@@ -18,6 +23,40 @@ namespace CalvaVo.FieldSoftware.Devices
             For<IDeviceManager>().Add(context => new TransceiverDeviceManager(context.GetInstance<Settings>(), "ORION CE") { Mediator = context.GetInstance<IMediator>() }).Named("ORION CE").Singleton();
             For<ISuspendedCommunications>().Use(context => ((IRHeadDeviceManager)context.GetInstance<IDeviceManager>("IR Head")).OpenAlone());
             For<IDeviceManager>().Add(context => new GpsDeviceManager(context.GetInstance<Settings>(), "GPS") { Mediator = context.GetInstance<IMediator>() }).Named("GPS").Singleton();
+            // A route's radios by their technology's name: the device's protocol, opened afresh.
+            For<ITransceiverProtocol>().Add(context => Reopen(context.GetInstance<IDeviceManager>("ORION ME"))).Named("OrionMe");
+            For<ITransceiverProtocol>().Add(context => Reopen(context.GetInstance<IDeviceManager>("ORION CE"))).Named("OrionCe");
+            // The VersaProbe on the Port of the "Touch" row.
+            For<IVersaProbeCommunications>().Use(context =>
+            {
+                var row = context.GetInstance<Settings>().DeviceSettings.FirstOrDefault(item => item.ContainsKey("Type") && item["Type"] == "Touch");
+                if (row == null || !row.ContainsKey("Port"))
+                    throw new IOException("No Touch device is set up in the hardware settings.");
+                return new VersaProbeCommunications(new SerialPortRawCommunications(new SerialPort(row["Port"], 9600, Parity.None, 8, StopBits.One)));
+            });
+        }
+
+        private static ITransceiverProtocol Reopen(IDeviceManager device)
+        {
+            ITransceiverProtocol protocol = null;
+            device.Disconnect();
+            device.Execute(new Opened(item => protocol = item));
+            return protocol;
+        }
+
+        private class Opened
+        {
+            private readonly Action<ITransceiverProtocol> opened;
+
+            public Opened(Action<ITransceiverProtocol> opened)
+            {
+                this.opened = opened;
+            }
+
+            public void Execute(ITransceiverProtocol protocol)
+            {
+                opened(protocol);
+            }
         }
     }
 }

@@ -19,6 +19,7 @@ namespace CalvaVo.FieldSoftware.Shell
             For<IApplicationShell>().Use(context => context.GetInstance<ShellForm>());
             For<IView>().Use(context => context.GetInstance<ShellForm>());
             For<ICursorChanger>().Use(context => context.GetInstance<ShellForm>());
+            For<ISoundPlayer>().Use<SoundPlayer.ResourceSoundPlayer>().Singleton();
             For<IMenuHost>().Use(context => context.GetInstance<ShellForm>());
             For<DialogDisplayer>().Use<DialogDisplayer>().Singleton();
             For<ITextDialogDisplayer>().Use(context => context.GetInstance<DialogDisplayer>());

@@ -15,7 +15,6 @@ namespace CalvaVo.FieldSoftware.View
     /// </summary>
     internal class KeyHandlers
     {
-        private readonly List<KeyValuePair<char[], Action>> handlers = new List<KeyValuePair<char[], Action>>();
         private readonly List<KeyValuePair<char[], Func<bool>>> keyDownHandlers = new List<KeyValuePair<char[], Func<bool>>>();
 
         /// <summary>
@@ -31,17 +30,49 @@ namespace CalvaVo.FieldSoftware.View
             return keyDownHandlers.Where(item => item.Key.Contains((char)key)).ToArray().Any(item => item.Value());
         }
 
-        public void Add(Action action, char[] keys)
+        /// <summary>
+        /// A handler of typed characters: Control ones with the Ctrl key held, the others without;
+        /// it runs at the tapCount-th press of the same key in a row, each within a second.
+        /// </summary>
+        public void Add(KeyHandlerType type, Action action, int tapCount, char[] keys)
         {
-            handlers.Add(new KeyValuePair<char[], Action>(keys, action));
+            handlers.Add(new KeyHandler { Type = type, Action = action, TapCount = Math.Max(1, tapCount), Keys = keys });
         }
 
-        public bool Handle(char key)
+        private class KeyHandler
         {
-            var handler = handlers.FirstOrDefault(item => item.Key.Contains(char.ToLowerInvariant(key)) || item.Key.Contains(char.ToUpperInvariant(key)));
-            if (handler.Value == null)
+            public KeyHandlerType Type;
+            public Action Action;
+            public int TapCount;
+            public char[] Keys;
+        }
+
+        private readonly List<KeyHandler> handlers = new List<KeyHandler>();
+        private char lastKey;
+        private int taps;
+        private DateTime lastTap;
+
+        /// <summary>
+        /// Whether a handler takes the key (its press is then not typed), running the one whose
+        /// tap count the presses reach.
+        /// </summary>
+        public bool Handle(char key, bool control)
+        {
+            // Ctrl+letter comes as the control character 1-26.
+            if (control && key >= 1 && key <= 26)
+                key = (char)('a' + key - 1);
+            var matching = handlers.Where(item => (item.Type == KeyHandlerType.Control) == control && (item.Keys.Contains(char.ToLowerInvariant(key)) || item.Keys.Contains(char.ToUpperInvariant(key)))).ToList();
+            if (matching.Count == 0)
                 return false;
-            handler.Value();
+            var now = DateTime.UtcNow;
+            taps = char.ToLowerInvariant(key) == lastKey && now - lastTap < TimeSpan.FromSeconds(1) ? taps + 1 : 1;
+            lastKey = char.ToLowerInvariant(key);
+            lastTap = now;
+            var handler = matching.FirstOrDefault(item => item.TapCount == taps);
+            if (taps >= matching.Max(item => item.TapCount))
+                taps = 0;
+            if (handler != null)
+                handler.Action();
             return true;
         }
     }
@@ -148,12 +179,12 @@ namespace CalvaVo.FieldSoftware.View
 
         public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keys)
         {
-            keyHandlers.Add(action, keys);
+            keyHandlers.Add(type, action, 1, keys);
         }
 
         public void AddKeyHandler(KeyHandlerType type, Action action, int tapCount, params char[] keys)
         {
-            keyHandlers.Add(action, keys);
+            keyHandlers.Add(type, action, tapCount, keys);
         }
 
         public void AddKeyHandler(KeyHandlerType type, Func<bool> handler, params char[] keys)
@@ -161,9 +192,19 @@ namespace CalvaVo.FieldSoftware.View
             keyHandlers.Add(handler, keys);
         }
 
+        /// <summary>
+        /// Typed characters reach the page's key handlers before the focused box takes them.
+        /// </summary>
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            if (m.Msg == 0x102 && keyHandlers.Handle((char)m.WParam.ToInt32(), (ModifierKeys & Keys.Control) == Keys.Control))
+                return true;
+            return base.ProcessKeyPreview(ref m);
+        }
+
         protected override bool ProcessDialogChar(char charCode)
         {
-            return keyHandlers.Handle(charCode) || base.ProcessDialogChar(charCode);
+            return keyHandlers.Handle(charCode, (ModifierKeys & Keys.Control) == Keys.Control) || base.ProcessDialogChar(charCode);
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
@@ -332,17 +373,17 @@ namespace CalvaVo.FieldSoftware.View
 
         public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keys)
         {
-            keyHandlers.Add(action, keys);
+            keyHandlers.Add(type, action, 1, keys);
         }
 
         public void AddKeyHandler(KeyHandlerType type, Action action, int tapCount, params char[] keys)
         {
-            keyHandlers.Add(action, keys);
+            keyHandlers.Add(type, action, tapCount, keys);
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            e.Handled = keyHandlers.Handle(e.KeyChar);
+            e.Handled = keyHandlers.Handle(e.KeyChar, (ModifierKeys & Keys.Control) == Keys.Control);
             base.OnKeyPress(e);
         }
 

@@ -7,7 +7,7 @@ OrionCeIRCommunications.cs, the cellular ones those of OrionCellularIRCommunicat
 upgrade's too), the ME and cellular ones also the OrionEndpointUtility's auto-sensing wake-up), the
 ORION ME / CE radio transceiver with the endpoints in range (their mobile messages; the ME ones answer
 the radio requests of OrionMeRFCommunications.cs, discovery mode and the gateway ping, and the ME's
-valve force-update, get-status and set-position over the air), and the GPS.
+valve force-update, get-status and set-position over the air), the GPS, and the VersaProbe.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
@@ -645,6 +645,8 @@ class Transceiver:
             self.send(bytearray([ord('V'), ord(major), transceiver.get('minor', 0)]))
         elif body[0] == ord('R'):
             self.send(bytearray([ord('R'), ord(transceiver.get('rf_major', 'R')), transceiver.get('rf_minor', 0)]))
+        elif body[0] == ord('C'):
+            self.send(bytearray([ord('C'), 0]))  # channels set up
         elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('V'):
             destination = struct.unpack('<I', body[1:5])[0]
             threading.Timer(0.2, self.valve_request, (destination, body[6], body[7:])).start()
@@ -760,6 +762,30 @@ class Gps:
             time.sleep(1.0)
 
 
+class Probe:
+    """The VersaProbe touch probe (COM3, 9600 8N1): every "interval" seconds (default 2) it sends the
+    next of the data file's "probe" {"readings": [{"serial", "reading", "tamper", "encoder_error"}]}
+    as one ASCII line "serial,reading,flags" CR LF (flags "T" tamper, "E" encoder error, "-" neither),
+    the way the framework's VersaProbeCommunications reads it."""
+
+    def __init__(self, port, state):
+        self.port = port
+        self.state = state
+
+    def run(self):
+        sent = 0
+        while True:
+            with self.state.lock:
+                probe = self.state.load().get('probe') or {}
+            readings = probe.get('readings') or []
+            if readings:
+                each = readings[sent % len(readings)]
+                flags = ('T' if each.get('tamper') else '') + ('E' if each.get('encoder_error') else '')
+                self.port.write(('%s,%s,%s\r\n' % (each['serial'], each['reading'], flags or '-')).encode('ascii'))
+                sent += 1
+            time.sleep(probe.get('interval', 2.0))
+
+
 def nmea_degrees(value, digits, hemispheres):
     """Degrees as NMEA's degrees and minutes with its hemisphere: 48.1173 -> '4807.0380,N'."""
     whole = int(abs(value))
@@ -773,6 +799,7 @@ def main():
     parser.add_argument('--ir', help='device side of the IR head port')
     parser.add_argument('--radio', help='device side of the transceiver port')
     parser.add_argument('--gps', help='device side of the GPS port')
+    parser.add_argument('--probe', help='device side of the VersaProbe port')
     parser.add_argument('--hold', action='append', default=[],
                         help='program side of a port, kept open so the pty lives on when the program closes it')
     parser.add_argument('--ready', help='file written once the stand-ins listen')
@@ -787,6 +814,8 @@ def main():
         threads.append(threading.Thread(target=Transceiver(Port(args.radio), state).run, daemon=True))
     if args.gps:
         threads.append(threading.Thread(target=Gps(Port(args.gps), state).run, daemon=True))
+    if args.probe:
+        threads.append(threading.Thread(target=Probe(Port(args.probe), state).run, daemon=True))
     for thread in threads:
         thread.start()
     if args.ready:

@@ -232,7 +232,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 			                             			// After a cancel the Back handler owns cleanup and
 			                             			// navigation, so the worker stops here.
 			                             			if (!executing) return;
-			                             			if (steps.Any(item => item.ErrorType == ErrorType.Error))
+			                             			if (steps.Any(item => item.ErrorType == ErrorType.Blocking))
 			                             			{
 			                             				// When progress isn't shown yet, errors are kept for
 			                             				// the next OK press to reveal; OK stays disabled

@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CalvaVo.FieldSoftware.Collections;
+using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.RouteReading;
+using CalvaVo.FieldSoftware.RouteReading.Model;
+using CalvaVo.FieldSoftware.RouteReading.Native;
+using CalvaVo.FieldSoftware.RouteReading.TransferStrategy;
+using CalvaVo.FieldSoftware.Shell.Model;
+using CalvaVo.FieldSoftware.View;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests
+{
+    /// <summary>
+    /// "Read Route" and the account page ("Paged Services") through RouteReading's Main on the
+    /// stand-ins, a sample route loaded from the memory stick folder /Hard Disk/.
+    /// </summary>
+    [Collection("Devices")]
+    public class AccountPageTests : IDisposable
+    {
+        private const string Stick = "/Hard Disk/";
+        private readonly DeviceStandIns devices;
+        private readonly string config = TestDirectory.Create();
+
+        public AccountPageTests(DeviceStandIns devices)
+        {
+            this.devices = devices;
+            Environment.CurrentDirectory = devices.Directory;
+            devices.Set("transceiver.model", "\"ME\"");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            Environment.SetEnvironmentVariable("COREDLL_MUTEX_DIR", config);
+            if (Directory.Exists(Stick))
+                Directory.Delete(Stick, true);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Stick))
+                Directory.Delete(Stick, true);
+        }
+
+        /// <summary>
+        /// RouteReading on the rows given, the sample loaded through the memory stick load, then the
+        /// steps from the main page.
+        /// </summary>
+        private void Run(string sample, string[] rows, Action<ProgramRun> steps, params string[] args)
+        {
+            Directory.CreateDirectory(Path.Combine(Stick, "Load"));
+            File.WriteAllText(Path.Combine(Stick, NativeMethods.GetDeviceID() + ".ID"), string.Empty);
+            foreach (var file in new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)).GetFiles())
+                file.CopyTo(Path.Combine(Stick, "Load", file.Name));
+            Settings.DefaultAssignments.Remove("Route Reading Setting");
+            args = args.Concat(new[] { "-page", "RouteReadingMain", "/setting:\"IMR.Port:" + TestDirectory.FreePort() + "\"" }).ToArray();
+            ProgramRun.Start("RouteReading.exe", devices.Directory, rows, app =>
+            {
+                var errors = new List<Error>();
+                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Count(), errors);
+                Assert.Empty(errors);
+                steps(app);
+            }, args);
+        }
+
+        /// <summary>
+        /// "Read Route", the PIN typed, OK once the devices started: the account page.
+        /// </summary>
+        private static void ReadRoute(ProgramRun app, string pin = "1234")
+        {
+            if (app.Shell.CurrentPage != "Read Route")
+                app.Shell.Navigate("Read Route", true);
+            app.Pump();
+            app.Find<TextBox>(box => box.Visible).Text = pin;
+            app.WaitFor(() => app.Shell.LeftEnabled);
+            app.Shell.PressLeft();
+            app.WaitFor(() => app.Shell.CurrentPage == "Paged Services" || app.Shell.LeftEnabled);
+            if (app.Shell.CurrentPage != "Paged Services")
+            {
+                var steps = (IEnumerable<RenderedProgressStep>)app.Find<MenuListBox>(box => box.Visible).DataSource;
+                var failed = string.Join("; ", steps.Where(step => step.ErrorType != ErrorType.Information).Select(step => step.Name + ": " + step.Text));
+                Assert.True(failed == string.Empty, failed);
+            }
+        }
+
+        private static IRouteReadingDataService Data(ProgramRun app)
+        {
+            var factory = app.Container.GetInstance<IRouteReadingDataServiceFactory>();
+            return factory.CreateDataService(factory.DefaultDatabaseLocation().FullName);
+        }
+
+        [Fact]
+        public void RR8_ReadRouteRefusesAShortPinStartsTheDevicesAndOpensTheFirstService()
+        {
+            Run("XmlV1", new[] { "IR Head@COM1", "ORION ME@COM7" }, app =>
+            {
+                app.Shell.Navigate("Read Route", true);
+                app.Pump();
+                app.Find<TextBox>(box => box.Visible).Text = "12";
+                app.Pump();
+                Assert.False(app.Shell.LeftEnabled);
+                // The first service's alert and comment to the reader pop up once.
+                app.Answers.Enqueue("OK");
+                ReadRoute(app, "READER1");
+                app.WaitFor(() => app.Dialogs.Count == 1);
+                Assert.Equal("Message To Reader|Alert Code: Dog on premises\nTo Reader Comment:\nGate code 1234\n", app.Dialogs[0].Replace("\r", ""));
+                Assert.True(Data(app).GetService(1).HasProcessedPopUpMessage);
+            });
+        }
+
+        private class Count : IProgressReporter
+        {
+            public string ProgressText { get; set; }
+            public ProgressStyle Style { get; set; }
+            public int MaxProgress { get; set; }
+            public int Progress { get; set; }
+            public bool Canceled { get; set; }
+        }
+    }
+}
