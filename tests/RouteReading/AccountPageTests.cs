@@ -49,6 +49,9 @@ namespace CalvaVo.FieldSoftware.Tests
         /// </summary>
         private void Run(string sample, string[] rows, Action<ProgramRun> steps, params string[] args)
         {
+            // A route of its own each run (the database and what the last run saved).
+            foreach (var folder in Directory.GetDirectories(config))
+                Directory.Delete(folder, true);
             Directory.CreateDirectory(Path.Combine(Stick, "Load"));
             File.WriteAllText(Path.Combine(Stick, NativeMethods.GetDeviceID() + ".ID"), string.Empty);
             foreach (var file in new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)).GetFiles())
@@ -106,6 +109,53 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => app.Dialogs.Count == 1);
                 Assert.Equal("Message To Reader|Alert Code: Dog on premises\nTo Reader Comment:\nGate code 1234\n", app.Dialogs[0].Replace("\r", ""));
                 Assert.True(Data(app).GetService(1).HasProcessedPopUpMessage);
+            });
+        }
+
+        /// <summary>
+        /// The route's ORION ME (80030001) and CE (80040001) endpoints in the radios' range, the
+        /// sample's own ones put back afterwards.
+        /// </summary>
+        private void InRange(Action run)
+        {
+            var kept = devices.Get("radio_endpoints");
+            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 0, \"dials\": 7, \"dual\": false}},"
+                + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [0, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
+            try
+            {
+                run();
+            }
+            finally
+            {
+                devices.Set("radio_endpoints", kept);
+                devices.Set("transceiver.model", "\"ME\"");
+            }
+        }
+
+        [Fact]
+        public void RR9_ReadingsFromTheMeAndCeRadiosArriveOnTheirAccounts()
+        {
+            InRange(() =>
+            {
+                Run("XmlV3", new[] { "ORION ME@COM7" }, app =>
+                {
+                    app.Answers.Enqueue("OK");
+                    ReadRoute(app);
+                    app.WaitFor(() => Data(app).GetService(1).CapturedReadTechnology == AmrTechnologyType.OrionMe);
+                    var service = Data(app).GetService(1);
+                    Assert.Equal("1234", service.Reading);
+                    Assert.Equal("1234", service.LoggedBy);
+                    // Its work items are still to do: the service is not complete yet.
+                    Assert.Equal(0, Data(app).GetRoutes().Sum(route => route.CompelteServices));
+                });
+                devices.Set("transceiver.model", "\"CE\"");
+                Run("XmlV3", new[] { "ORION CE@COM7" }, app =>
+                {
+                    app.Answers.Enqueue("OK");
+                    ReadRoute(app);
+                    app.WaitFor(() => Data(app).GetService(3).CapturedReadTechnology == AmrTechnologyType.OrionCe);
+                    Assert.Equal("15", Data(app).GetService(3).Reading);
+                });
             });
         }
 
