@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Model;
@@ -157,6 +158,73 @@ namespace CalvaVo.FieldSoftware.Tests
                     Assert.Equal("15", Data(app).GetService(3).Reading);
                 });
             });
+        }
+
+        /// <summary>
+        /// A reading typed into the account page's box and confirmed with Enter.
+        /// </summary>
+        private static void Enter(ProgramRun app, string reading)
+        {
+            var box = app.Find<TextBox>(item => item.Visible && item.Parent.Parent is BaseUserControl && item.Parent.Parent.GetType().Name == "AccountPage");
+            box.Text = reading;
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+            app.Pump();
+        }
+
+        /// <summary>
+        /// A quick key typed on the account page, as often as the tap count (2) asks.
+        /// </summary>
+        private static void Key(ProgramRun app, char key, int taps = 2)
+        {
+            var page = app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage");
+            for (var i = 0; i < taps; i++)
+                typeof(BaseUserControl).GetMethod("ProcessDialogChar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { key });
+            app.Pump();
+        }
+
+        [Fact]
+        public void RR9_ManualEntryWithTheHighLowCheckNoUsageBookmarkSkipAndNavigation()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                // Above the high limit 1500: re-entry asked for (SetConfig's HighLowRekey), a
+                // different one refused, the same one saved.
+                Enter(app, "2000");
+                Assert.Null(Data(app).GetService(1).Reading);
+                app.Answers.Enqueue("OK");
+                Enter(app, "1999");
+                app.WaitFor(() => app.Dialogs.Count == 2);
+                Assert.StartsWith("Reentry Mismatch|", app.Dialogs[1]);
+                Enter(app, "2000");
+                Enter(app, "2000");
+                app.WaitFor(() => Data(app).GetService(1).Reading == "2000");
+                Assert.Equal(AmrTechnologyType.Manual, Data(app).GetService(1).CapturedReadTechnology);
+                Assert.Equal("1234", Data(app).GetService(1).LoggedBy);
+
+                // On to the second service: the same as its previous reading, no usage.
+                app.Answers.Enqueue("OK");
+                Enter(app, "300");
+                app.WaitFor(() => Data(app).GetService(2).Reading == "300");
+                Assert.StartsWith("No Usage|", app.Dialogs[2]);
+                Assert.True(Data(app).GetService(2).HasNoUsage);
+                Assert.Equal(1, Data(app).GetRoutes().First().NoUsages);
+
+                // Third service: bookmark, skip; back with P P, then next skipped and bookmarked.
+                Key(app, 'b');
+                Assert.True(Data(app).GetService(3).IsBookmarked);
+                app.Container.GetInstance<RouteReadingSettings>().SkippedMode = SkippedMode.On;
+                app.Answers.Enqueue("Yes");
+                Key(app, 'z');
+                app.WaitFor(() => Data(app).GetService(3).IsSkipped == true);
+                Key(app, 'p');
+                Key(app, 'p');
+                Key(app, 'w');
+                Key(app, 'p');
+                Key(app, 'c');
+                Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+            }, "/setting:\"ShowNoUsage:True\"");
         }
 
         private class Count : IProgressReporter

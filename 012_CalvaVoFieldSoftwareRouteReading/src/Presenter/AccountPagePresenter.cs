@@ -314,7 +314,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             model.CurrentService.Reading = model.Read;
             model.CurrentService.LoggedBy = identity.Name;
             model.CurrentService.ReadingCapturedOn = DateTime.UtcNow;
-            model.CurrentService.CapturedReadTechnology = AmrTechnologyType.Touch;
+            model.CurrentService.CapturedReadTechnology = AmrTechnologyType.Manual;
 
             // Under ClearAndReenter, the second entry must equal the first entry exactly as
             // strings. previousReading holds the first entry because the service was updated in
