@@ -227,6 +227,62 @@ namespace CalvaVo.FieldSoftware.Tests
             }, "/setting:\"ShowNoUsage:True\"");
         }
 
+        /// <summary>
+        /// The probe stand-in sending a reading of the route's second account (80010002) each second.
+        /// </summary>
+        private void Probing(Action run)
+        {
+            devices.Set("probe", "{\"readings\": [{\"serial\": \"0080010002\", \"reading\": \"00345\", \"tamper\": true}], \"interval\": 1.0}");
+            try
+            {
+                run();
+            }
+            finally
+            {
+                devices.Set("probe", "null");
+            }
+        }
+
+        [Fact]
+        public void RR9_AReadingFromTheProbeArrivesOnItsAccount()
+        {
+            Probing(() => Run("XmlV1", new[] { "Touch@COM3" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.WaitFor(() => Data(app).GetService(2).Reading == "00345");
+                var service = Data(app).GetService(2);
+                Assert.Equal(AmrTechnologyType.Touch, service.CapturedReadTechnology);
+                Assert.True(service.HasTamper);
+                Assert.Equal(1, Data(app).GetRoutes().First().CompelteServices);
+            }));
+        }
+
+        [Fact]
+        public void RR14_VersaProbeQuickReadListsThePacketsSavesThemAndResets()
+        {
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION");
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
+            Probing(() => Run("XmlV1", new[] { "Touch@COM3" }, app =>
+            {
+                Assert.Contains("Versa Probe Quick Read", ((IEnumerable<DetailedMenuModel>)app.Find<MenuListBox>(box => box.Visible).DataSource).Select(item => item.Title));
+                app.Shell.Navigate("Versa Probe Quick Read", true);
+                var grid = app.Find<DataGrid>(item => true);
+                app.WaitFor(() => ((System.Data.DataTable)grid.DataSource).Rows.Count >= 2);
+                var row = ((System.Data.DataTable)grid.DataSource).Rows[0];
+                Assert.Equal(new object[] { "0080010002", "00345", "T " }, row.ItemArray.Take(3));
+                app.Find<Button>(button => button.Text == "Save").PerformClick();
+                app.Find<Button>(button => button.Text == "Reset").PerformClick();
+                Assert.Equal(0, ((System.Data.DataTable)grid.DataSource).Rows.Count);
+                app.Shell.PressLeft();
+                app.WaitFor(() => ((System.Data.DataTable)grid.DataSource).Rows.Count >= 1);
+            }));
+            var saved = new DirectoryInfo(folder).GetFiles().OrderBy(file => file.LastWriteTimeUtc).Last();
+            Assert.Equal(before + 1, Directory.GetFiles(folder).Length);
+            Assert.Equal("Serial Number,Reading,Status,Date Time", File.ReadAllLines(saved.FullName)[0]);
+            Assert.StartsWith("0080010002,00345,T ,", File.ReadAllLines(saved.FullName)[1]);
+        }
+
         private class Count : IProgressReporter
         {
             public string ProgressText { get; set; }
