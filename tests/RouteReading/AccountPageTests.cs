@@ -283,6 +283,22 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.StartsWith("0080010002,00345,T ,", File.ReadAllLines(saved.FullName)[1]);
         }
 
+        [Fact]
+        public void RR15_TheAccountPagesQuickReadListsWhatTheRadioHears()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.Shell.RunMenu("Quick Read");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Quick Read-All");
+                var all = app.Container.GetInstance<CalvaVo.FieldSoftware.OrionEndpointUtility.Model.OrionQuickReadAllPageViewModel>();
+                // The route's radio is open: the page listens on it at once.
+                app.WaitFor(() => all.Readings.Rows.Count > 0);
+                Assert.Contains(all.Readings.Rows.Cast<System.Data.DataRow>(), row => row[0].ToString() == "70001234");
+            });
+        }
+
         private class Count : IProgressReporter
         {
             public string ProgressText { get; set; }
