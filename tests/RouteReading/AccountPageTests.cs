@@ -1,0 +1,311 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CalvaVo.FieldSoftware.Collections;
+using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.RouteReading;
+using CalvaVo.FieldSoftware.RouteReading.Model;
+using CalvaVo.FieldSoftware.RouteReading.Native;
+using CalvaVo.FieldSoftware.RouteReading.TransferStrategy;
+using CalvaVo.FieldSoftware.Shell.Model;
+using CalvaVo.FieldSoftware.View;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests
+{
+    /// <summary>
+    /// "Read Route" and the account page ("Paged Services") through RouteReading's Main on the
+    /// stand-ins, a sample route loaded from the memory stick folder /Hard Disk/.
+    /// </summary>
+    [Collection("Devices")]
+    public class AccountPageTests : IDisposable
+    {
+        private const string Stick = "/Hard Disk/";
+        private readonly DeviceStandIns devices;
+        private readonly string config = TestDirectory.Create();
+
+        public AccountPageTests(DeviceStandIns devices)
+        {
+            this.devices = devices;
+            Environment.CurrentDirectory = devices.Directory;
+            devices.Set("transceiver.model", "\"ME\"");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            Environment.SetEnvironmentVariable("COREDLL_MUTEX_DIR", config);
+            if (Directory.Exists(Stick))
+                Directory.Delete(Stick, true);
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Stick))
+                Directory.Delete(Stick, true);
+        }
+
+        /// <summary>
+        /// RouteReading on the rows given, the sample loaded through the memory stick load, then the
+        /// steps from the main page.
+        /// </summary>
+        private void Run(string sample, string[] rows, Action<ProgramRun> steps, params string[] args)
+        {
+            // A route of its own each run (the database and what the last run saved).
+            foreach (var folder in Directory.GetDirectories(config))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(Path.Combine(Stick, "Load"));
+            File.WriteAllText(Path.Combine(Stick, NativeMethods.GetDeviceID() + ".ID"), string.Empty);
+            foreach (var file in new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)).GetFiles())
+                file.CopyTo(Path.Combine(Stick, "Load", file.Name));
+            Settings.DefaultAssignments.Remove("Route Reading Setting");
+            args = args.Concat(new[] { "-page", "RouteReadingMain", "/setting:\"IMR.Port:" + TestDirectory.FreePort() + "\"" }).ToArray();
+            ProgramRun.Start("RouteReading.exe", devices.Directory, rows, app =>
+            {
+                var errors = new List<Error>();
+                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Count(), errors);
+                Assert.Empty(errors);
+                steps(app);
+            }, args);
+        }
+
+        /// <summary>
+        /// "Read Route", the PIN typed, OK once the devices started: the account page.
+        /// </summary>
+        private static void ReadRoute(ProgramRun app, string pin = "1234")
+        {
+            if (app.Shell.CurrentPage != "Read Route")
+                app.Shell.Navigate("Read Route", true);
+            app.Pump();
+            app.Find<TextBox>(box => box.Visible).Text = pin;
+            app.WaitFor(() => app.Shell.LeftEnabled);
+            app.Shell.PressLeft();
+            app.WaitFor(() => app.Shell.CurrentPage == "Paged Services" || app.Shell.LeftEnabled);
+            if (app.Shell.CurrentPage != "Paged Services")
+            {
+                var steps = (IEnumerable<RenderedProgressStep>)app.Find<MenuListBox>(box => box.Visible).DataSource;
+                var failed = string.Join("; ", steps.Where(step => step.ErrorType != ErrorType.Information).Select(step => step.Name + ": " + step.Text));
+                Assert.True(failed == string.Empty, failed);
+            }
+        }
+
+        private static IRouteReadingDataService Data(ProgramRun app)
+        {
+            var factory = app.Container.GetInstance<IRouteReadingDataServiceFactory>();
+            return factory.CreateDataService(factory.DefaultDatabaseLocation().FullName);
+        }
+
+        [Fact]
+        public void RR8_ReadRouteRefusesAShortPinStartsTheDevicesAndOpensTheFirstService()
+        {
+            Run("XmlV1", new[] { "IR Head@COM1", "ORION ME@COM7" }, app =>
+            {
+                app.Shell.Navigate("Read Route", true);
+                app.Pump();
+                app.Find<TextBox>(box => box.Visible).Text = "12";
+                app.Pump();
+                Assert.False(app.Shell.LeftEnabled);
+                // The first service's alert and comment to the reader pop up once.
+                app.Answers.Enqueue("OK");
+                ReadRoute(app, "READER1");
+                app.WaitFor(() => app.Dialogs.Count == 1);
+                Assert.Equal("Message To Reader|Alert Code: Dog on premises\nTo Reader Comment:\nGate code 1234\n", app.Dialogs[0].Replace("\r", ""));
+                Assert.True(Data(app).GetService(1).HasProcessedPopUpMessage);
+            });
+        }
+
+        /// <summary>
+        /// The route's ORION ME (80030001) and CE (80040001) endpoints in the radios' range, the
+        /// sample's own ones put back afterwards.
+        /// </summary>
+        private void InRange(Action run)
+        {
+            var kept = devices.Get("radio_endpoints");
+            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 0, \"dials\": 7, \"dual\": false}},"
+                + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [0, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
+            try
+            {
+                run();
+            }
+            finally
+            {
+                devices.Set("radio_endpoints", kept);
+                devices.Set("transceiver.model", "\"ME\"");
+            }
+        }
+
+        [Fact]
+        public void RR9_ReadingsFromTheMeAndCeRadiosArriveOnTheirAccounts()
+        {
+            InRange(() =>
+            {
+                Run("XmlV3", new[] { "ORION ME@COM7" }, app =>
+                {
+                    app.Answers.Enqueue("OK");
+                    ReadRoute(app);
+                    app.WaitFor(() => Data(app).GetService(1).CapturedReadTechnology == AmrTechnologyType.OrionMe);
+                    var service = Data(app).GetService(1);
+                    Assert.Equal("1234", service.Reading);
+                    Assert.Equal("1234", service.LoggedBy);
+                    // Its work items are still to do: the service is not complete yet.
+                    Assert.Equal(0, Data(app).GetRoutes().Sum(route => route.CompelteServices));
+                });
+                devices.Set("transceiver.model", "\"CE\"");
+                Run("XmlV3", new[] { "ORION CE@COM7" }, app =>
+                {
+                    app.Answers.Enqueue("OK");
+                    ReadRoute(app);
+                    app.WaitFor(() => Data(app).GetService(3).CapturedReadTechnology == AmrTechnologyType.OrionCe);
+                    Assert.Equal("15", Data(app).GetService(3).Reading);
+                });
+            });
+        }
+
+        /// <summary>
+        /// A reading typed into the account page's box and confirmed with Enter.
+        /// </summary>
+        private static void Enter(ProgramRun app, string reading)
+        {
+            var box = app.Find<TextBox>(item => item.Visible && item.Parent.Parent is BaseUserControl && item.Parent.Parent.GetType().Name == "AccountPage");
+            box.Text = reading;
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+            app.Pump();
+        }
+
+        /// <summary>
+        /// A quick key typed on the account page, as often as the tap count (2) asks.
+        /// </summary>
+        private static void Key(ProgramRun app, char key, int taps = 2)
+        {
+            var page = app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage");
+            for (var i = 0; i < taps; i++)
+                typeof(BaseUserControl).GetMethod("ProcessDialogChar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { key });
+            app.Pump();
+        }
+
+        [Fact]
+        public void RR9_ManualEntryWithTheHighLowCheckNoUsageBookmarkSkipAndNavigation()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                // Above the high limit 1500: re-entry asked for (SetConfig's HighLowRekey), a
+                // different one refused, the same one saved.
+                Enter(app, "2000");
+                Assert.Null(Data(app).GetService(1).Reading);
+                app.Answers.Enqueue("OK");
+                Enter(app, "1999");
+                app.WaitFor(() => app.Dialogs.Count == 2);
+                Assert.StartsWith("Reentry Mismatch|", app.Dialogs[1]);
+                Enter(app, "2000");
+                Enter(app, "2000");
+                app.WaitFor(() => Data(app).GetService(1).Reading == "2000");
+                Assert.Equal(AmrTechnologyType.Manual, Data(app).GetService(1).CapturedReadTechnology);
+                Assert.Equal("1234", Data(app).GetService(1).LoggedBy);
+
+                // On to the second service: the same as its previous reading, no usage.
+                app.Answers.Enqueue("OK");
+                Enter(app, "300");
+                app.WaitFor(() => Data(app).GetService(2).Reading == "300");
+                Assert.StartsWith("No Usage|", app.Dialogs[2]);
+                Assert.True(Data(app).GetService(2).HasNoUsage);
+                Assert.Equal(1, Data(app).GetRoutes().First().NoUsages);
+
+                // Third service: bookmark, skip; back with P P, then next skipped and bookmarked.
+                Key(app, 'b');
+                Assert.True(Data(app).GetService(3).IsBookmarked);
+                app.Container.GetInstance<RouteReadingSettings>().SkippedMode = SkippedMode.On;
+                app.Answers.Enqueue("Yes");
+                Key(app, 'z');
+                app.WaitFor(() => Data(app).GetService(3).IsSkipped == true);
+                Key(app, 'p');
+                Key(app, 'p');
+                Key(app, 'w');
+                Key(app, 'p');
+                Key(app, 'c');
+                Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+            }, "/setting:\"ShowNoUsage:True\"");
+        }
+
+        /// <summary>
+        /// The probe stand-in sending a reading of the route's second account (80010002) each second.
+        /// </summary>
+        private void Probing(Action run)
+        {
+            devices.Set("probe", "{\"readings\": [{\"serial\": \"0080010002\", \"reading\": \"00345\", \"tamper\": true}], \"interval\": 1.0}");
+            try
+            {
+                run();
+            }
+            finally
+            {
+                devices.Set("probe", "null");
+            }
+        }
+
+        [Fact]
+        public void RR9_AReadingFromTheProbeArrivesOnItsAccount()
+        {
+            Probing(() => Run("XmlV1", new[] { "Touch@COM3" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.WaitFor(() => Data(app).GetService(2).Reading == "00345");
+                var service = Data(app).GetService(2);
+                Assert.Equal(AmrTechnologyType.Touch, service.CapturedReadTechnology);
+                Assert.True(service.HasTamper);
+                Assert.Equal(1, Data(app).GetRoutes().First().CompelteServices);
+            }));
+        }
+
+        [Fact]
+        public void RR14_VersaProbeQuickReadListsThePacketsSavesThemAndResets()
+        {
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION");
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
+            Probing(() => Run("XmlV1", new[] { "Touch@COM3" }, app =>
+            {
+                Assert.Contains("Versa Probe Quick Read", ((IEnumerable<DetailedMenuModel>)app.Find<MenuListBox>(box => box.Visible).DataSource).Select(item => item.Title));
+                app.Shell.Navigate("Versa Probe Quick Read", true);
+                var grid = app.Find<DataGrid>(item => true);
+                app.WaitFor(() => ((System.Data.DataTable)grid.DataSource).Rows.Count >= 2);
+                var row = ((System.Data.DataTable)grid.DataSource).Rows[0];
+                Assert.Equal(new object[] { "0080010002", "00345", "T " }, row.ItemArray.Take(3));
+                app.Find<Button>(button => button.Text == "Save").PerformClick();
+                app.Find<Button>(button => button.Text == "Reset").PerformClick();
+                Assert.Equal(0, ((System.Data.DataTable)grid.DataSource).Rows.Count);
+                app.Shell.PressLeft();
+                app.WaitFor(() => ((System.Data.DataTable)grid.DataSource).Rows.Count >= 1);
+            }));
+            var saved = new DirectoryInfo(folder).GetFiles().OrderBy(file => file.LastWriteTimeUtc).Last();
+            Assert.Equal(before + 1, Directory.GetFiles(folder).Length);
+            Assert.Equal("Serial Number,Reading,Status,Date Time", File.ReadAllLines(saved.FullName)[0]);
+            Assert.StartsWith("0080010002,00345,T ,", File.ReadAllLines(saved.FullName)[1]);
+        }
+
+        [Fact]
+        public void RR15_TheAccountPagesQuickReadListsWhatTheRadioHears()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.Shell.RunMenu("Quick Read");
+                app.WaitFor(() => app.Shell.CurrentPage == "ORION Quick Read-All");
+                var all = app.Container.GetInstance<CalvaVo.FieldSoftware.OrionEndpointUtility.Model.OrionQuickReadAllPageViewModel>();
+                // The route's radio is open: the page listens on it at once.
+                app.WaitFor(() => all.Readings.Rows.Count > 0);
+                Assert.Contains(all.Readings.Rows.Cast<System.Data.DataRow>(), row => row[0].ToString() == "70001234");
+            });
+        }
+
+        private class Count : IProgressReporter
+        {
+            public string ProgressText { get; set; }
+            public ProgressStyle Style { get; set; }
+            public int MaxProgress { get; set; }
+            public int Progress { get; set; }
+            public bool Canceled { get; set; }
+        }
+    }
+}
