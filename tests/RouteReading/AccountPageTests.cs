@@ -299,6 +299,59 @@ namespace CalvaVo.FieldSoftware.Tests
             });
         }
 
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static void Tap(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void RR10_MessagingAndEditSetCodesAndACommentThatTheUnloadWrites()
+        {
+            var comment = new string('c', 140);
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.DialogSteps.Enqueue(form =>
+                {
+                    form.BeginInvoke((Action)(() => Tap(Field<Control>(form, "ibEdit"))));
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuListBox>(form, "readerCodeListBox").Selections.Add(0);
+                    Field<MenuListBox>(form, "readerCodeListBox").Selections.Add(1);
+                    Field<MenuListBox>(form, "troubleCodeListBox").Selections.Add(0);
+                    Field<RadioButton>(form, "rbText").Checked = true;
+                    Field<TextBox>(form, "txtExtendedComment").Text = comment;
+                    Field<MenuItem>(form, "miSave").PerformClick();
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuItem>(form, "menuItem1").PerformClick();
+                    return true;
+                });
+                var messaging = app.Find<Button>(button => button.Text == "Messaging");
+                messaging.BeginInvoke((Action)messaging.PerformClick);
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                var service = Data(app).GetService(1);
+                Assert.Equal(new[] { "Information 1", "Information 2", "Maintenance 1" }, service.Codes.Where(code => code.Type != MessageCodeType.Alert).Select(code => code.Type + " " + code.Id).OrderBy(item => item));
+                Assert.Equal(comment, service.ExtendedCommentFromReader);
+                var errors = new List<Error>();
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
+                Assert.Empty(errors);
+            });
+            var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
+            Assert.Contains(comment, unload);
+            Assert.Contains("<TroubleCodeID>1</TroubleCodeID>", unload);
+        }
+
         private class Count : IProgressReporter
         {
             public string ProgressText { get; set; }
