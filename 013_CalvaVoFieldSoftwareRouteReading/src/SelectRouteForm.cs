@@ -139,6 +139,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             set
             {
                 bsDataContext.DataSource = value;
+                // Mono's bsRoutes does not follow its parent's new object: the list is given here.
+                mlRoutes.DataSource = ((CalvaVo.FieldSoftware.RouteReading.Model.SelectRouteFormViewModel)value).RouteDataSource;
             }
         }
 

@@ -64,7 +64,20 @@ namespace CalvaVo.FieldSoftware.Tests
                 var errors = new List<Error>();
                 new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Count(), errors);
                 Assert.Empty(errors);
-                steps(app);
+                try
+                {
+                    steps(app);
+                }
+                finally
+                {
+                    // The devices closed as the program's end closes them (the tests share a process).
+                    app.Shell.Navigate("RouteReadingMain", false);
+                    var cache = app.Container.GetInstance<Cache<CacheKey, object>>();
+                    if (cache.ContainsEntry<IServiceManager>())
+                        cache.Get<IServiceManager>().Dispose();
+                    foreach (var device in new[] { "ORION ME", "ORION CE" })
+                        app.Container.GetInstance<IDeviceManager>(device).Disconnect();
+                }
             }, args);
         }
 
@@ -350,6 +363,60 @@ namespace CalvaVo.FieldSoftware.Tests
             var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
             Assert.Contains(comment, unload);
             Assert.Contains("<TroubleCodeID>1</TroubleCodeID>", unload);
+        }
+
+        [Fact]
+        public void RR12_SelectRouteMarksARouteCompleteAndJumpsToIt()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.Container.GetInstance<RouteReadingSettings>().CanMarkRoutesComplete = true;
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuListBox>(form, "mlRoutes").SelectedIndex = 1;
+                    app.Answers.Enqueue("Yes");
+                    form.BeginInvoke((Action)Field<Button>(form, "btnAction").PerformClick);
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    if (app.Dialogs.Count < 2)
+                        return false;
+                    Field<MenuItem>(form, "miSelect").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Select Route")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+                Assert.True(Data(app).GetRoutes().Single(route => route.Name == "R200").MarkedAsComplete);
+            });
+        }
+
+        [Fact]
+        public void Rules_HighLowLimitsAtTheirBoundsAndTheSearchCriteria()
+        {
+            Func<string, bool, bool> high = (reading, inclusive) => new Service { Reading = reading, RawReadingHighLimit = 1500 }.IsReadingHigh(inclusive);
+            Func<string, bool, bool> low = (reading, inclusive) => new Service { Reading = reading, RawReadingLowLimit = 1210 }.IsReadingLow(inclusive);
+            Assert.Equal(new[] { true, false, true, false, false }, new[] { high("1500", true), high("1500", false), high("1500.5", false), high("1499", true), high(null, true) });
+            Assert.Equal(new[] { true, false, true, false }, new[] { low("1210", true), low("1210", false), low("1209", false), low("1211", true) });
+            Assert.False(new Service { Reading = "9999" }.IsReadingHigh(true));
+
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                Func<ServiceSearchCriteria[], IEnumerable<string>> found = criteria => Data(app).Search(criteria).Select(item => item.ServiceTitle);
+                Func<string, string, ServiceSearchCriteria> address = (match, text) => new ServiceSearchCriteria { SearchBy = "Address", SearchByValue = 2, SelectionValue = match, Text = text };
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Contains", "ELM") }));
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Starts With", "1 e") }));
+                Assert.Empty(found(new[] { address("Starts With", "Elm") }));
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Ends With", "st") }));
+                Assert.Equal(new[] { "2001" }, found(new[] { new ServiceSearchCriteria { SearchBy = "Route", SelectionValue = Data(app).GetRoutes().Single(route => route.Name == "R200").Id } }));
+                Assert.Equal(new[] { "1001" }, found(new[] { new ServiceSearchCriteria { SearchBy = "Alert Code", SelectionValue = 1 } }));
+                Data(app).ExecuteUpdate("Service", 2, new KeyValuePair<string, object>("IsBookmarked", true));
+                var bookmarkedUnreadR100 = new[] { new ServiceSearchCriteria { SearchBy = "Bookmarked" }, new ServiceSearchCriteria { SearchBy = "Unread" }, new ServiceSearchCriteria { SearchBy = "Route", SelectionValue = Data(app).GetService(1).Route.Id } };
+                Assert.Equal(new[] { "1002" }, found(bookmarkedUnreadR100));
+            });
         }
 
         private class Count : IProgressReporter
