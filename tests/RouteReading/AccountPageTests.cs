@@ -20,7 +20,7 @@ namespace CalvaVo.FieldSoftware.Tests
     /// "Read Route" and the account page ("Paged Services") through RouteReading's Main on the
     /// stand-ins, a sample route loaded from the memory stick folder /Hard Disk/.
     /// </summary>
-    [Collection("Devices")]
+    [Collection("AccountPage")]
     public class AccountPageTests : IDisposable
     {
         private const string Stick = "/Hard Disk/";
@@ -427,5 +427,13 @@ namespace CalvaVo.FieldSoftware.Tests
             public int Progress { get; set; }
             public bool Canceled { get; set; }
         }
+    }
+
+    /// <summary>
+    /// Stand-ins of their own: a radio port that no earlier program of the process still reads.
+    /// </summary>
+    [CollectionDefinition("AccountPage", DisableParallelization = true)]
+    public class AccountPageCollection : ICollectionFixture<DeviceStandIns>
+    {
     }
 }
