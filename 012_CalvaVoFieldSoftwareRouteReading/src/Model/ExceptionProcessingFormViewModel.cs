@@ -110,11 +110,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
                 return this.read;
             }
 
-            // The notification name "read" is lowercase, so bindings listening for "Read" are not
-            // notified.
             set
             {
-                this.Set(ref this.read, value, "read");
+                this.Set(ref this.read, value, "Read");
             }
         }
 
@@ -131,10 +129,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
                 return this.signalTamperText;
             }
 
-            // Raises its change notification as "SignalTamper", not as the property's own name.
             set
             {
-                this.Set(ref this.signalTamperText, value, "SignalTamper");
+                this.Set(ref this.signalTamperText, value, "SignalTamperText");
             }
         }
 
