@@ -366,7 +366,7 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         [Fact]
-        public void RR12_SelectRouteMarksARouteCompleteAndJumpsToIt()
+        public void RR12_SelectRouteMarksARouteCompleteAndJumpsToItAndProgressCountsTheRoutes()
         {
             Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
             {
@@ -391,6 +391,19 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
                 Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
                 Assert.True(Data(app).GetRoutes().Single(route => route.Name == "R200").MarkedAsComplete);
+
+                // Progress for all routes: nothing read of the three services.
+                var entries = new List<string>();
+                app.DialogSteps.Enqueue(form =>
+                {
+                    foreach (var entry in (System.Collections.IEnumerable)Field<MenuListBox>(form, "displayFieldListBox1").DataSource)
+                        entries.Add(entry.GetType().GetProperty("Text").GetValue(entry, null) + "=" + entry.GetType().GetProperty("Value").GetValue(entry, null));
+                    Field<MenuItem>(form, "miClose").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Progress")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(new[] { "Total Services=3", "Remaining=3", "Completed=0", "Tampers=0", "Encoder Errors=0" }, entries.Select(entry => entry.Trim()));
             });
         }
 
