@@ -20,7 +20,7 @@ namespace CalvaVo.FieldSoftware.Tests
     /// "Read Route" and the account page ("Paged Services") through RouteReading's Main on the
     /// stand-ins, a sample route loaded from the memory stick folder /Hard Disk/.
     /// </summary>
-    [Collection("Devices")]
+    [Collection("AccountPage")]
     public class AccountPageTests : IDisposable
     {
         private const string Stick = "/Hard Disk/";
@@ -64,7 +64,20 @@ namespace CalvaVo.FieldSoftware.Tests
                 var errors = new List<Error>();
                 new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Count(), errors);
                 Assert.Empty(errors);
-                steps(app);
+                try
+                {
+                    steps(app);
+                }
+                finally
+                {
+                    // The devices closed as the program's end closes them (the tests share a process).
+                    app.Shell.Navigate("RouteReadingMain", false);
+                    var cache = app.Container.GetInstance<Cache<CacheKey, object>>();
+                    if (cache.ContainsEntry<IServiceManager>())
+                        cache.Get<IServiceManager>().Dispose();
+                    foreach (var device in new[] { "ORION ME", "ORION CE" })
+                        app.Container.GetInstance<IDeviceManager>(device).Disconnect();
+                }
             }, args);
         }
 
@@ -299,6 +312,126 @@ namespace CalvaVo.FieldSoftware.Tests
             });
         }
 
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static void Tap(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void RR10_MessagingAndEditSetCodesAndACommentThatTheUnloadWrites()
+        {
+            var comment = new string('c', 140);
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.DialogSteps.Enqueue(form =>
+                {
+                    form.BeginInvoke((Action)(() => Tap(Field<Control>(form, "ibEdit"))));
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuListBox>(form, "readerCodeListBox").Selections.Add(0);
+                    Field<MenuListBox>(form, "readerCodeListBox").Selections.Add(1);
+                    Field<MenuListBox>(form, "troubleCodeListBox").Selections.Add(0);
+                    Field<RadioButton>(form, "rbText").Checked = true;
+                    Field<TextBox>(form, "txtExtendedComment").Text = comment;
+                    Field<MenuItem>(form, "miSave").PerformClick();
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuItem>(form, "menuItem1").PerformClick();
+                    return true;
+                });
+                var messaging = app.Find<Button>(button => button.Text == "Messaging");
+                messaging.BeginInvoke((Action)messaging.PerformClick);
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                var service = Data(app).GetService(1);
+                Assert.Equal(new[] { "Information 1", "Information 2", "Maintenance 1" }, service.Codes.Where(code => code.Type != MessageCodeType.Alert).Select(code => code.Type + " " + code.Id).OrderBy(item => item));
+                Assert.Equal(comment, service.ExtendedCommentFromReader);
+                var errors = new List<Error>();
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
+                Assert.Empty(errors);
+            });
+            var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
+            Assert.Contains(comment, unload);
+            Assert.Contains("<TroubleCodeID>1</TroubleCodeID>", unload);
+        }
+
+        [Fact]
+        public void RR12_SelectRouteMarksARouteCompleteAndJumpsToItAndProgressCountsTheRoutes()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                app.Container.GetInstance<RouteReadingSettings>().CanMarkRoutesComplete = true;
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuListBox>(form, "mlRoutes").SelectedIndex = 1;
+                    app.Answers.Enqueue("Yes");
+                    form.BeginInvoke((Action)Field<Button>(form, "btnAction").PerformClick);
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    if (app.Dialogs.Count < 2)
+                        return false;
+                    Field<MenuItem>(form, "miSelect").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Select Route")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+                Assert.True(Data(app).GetRoutes().Single(route => route.Name == "R200").MarkedAsComplete);
+
+                // Progress for all routes: nothing read of the three services.
+                var entries = new List<string>();
+                app.DialogSteps.Enqueue(form =>
+                {
+                    foreach (var entry in (System.Collections.IEnumerable)Field<MenuListBox>(form, "displayFieldListBox1").DataSource)
+                        entries.Add(entry.GetType().GetProperty("Text").GetValue(entry, null) + "=" + entry.GetType().GetProperty("Value").GetValue(entry, null));
+                    Field<MenuItem>(form, "miClose").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Progress")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(new[] { "Total Services=3", "Remaining=3", "Completed=0", "Tampers=0", "Encoder Errors=0" }, entries.Select(entry => entry.Trim()));
+            });
+        }
+
+        [Fact]
+        public void Rules_HighLowLimitsAtTheirBoundsAndTheSearchCriteria()
+        {
+            Func<string, bool, bool> high = (reading, inclusive) => new Service { Reading = reading, RawReadingHighLimit = 1500 }.IsReadingHigh(inclusive);
+            Func<string, bool, bool> low = (reading, inclusive) => new Service { Reading = reading, RawReadingLowLimit = 1210 }.IsReadingLow(inclusive);
+            Assert.Equal(new[] { true, false, true, false, false }, new[] { high("1500", true), high("1500", false), high("1500.5", false), high("1499", true), high(null, true) });
+            Assert.Equal(new[] { true, false, true, false }, new[] { low("1210", true), low("1210", false), low("1209", false), low("1211", true) });
+            Assert.False(new Service { Reading = "9999" }.IsReadingHigh(true));
+
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                Func<ServiceSearchCriteria[], IEnumerable<string>> found = criteria => Data(app).Search(criteria).Select(item => item.ServiceTitle);
+                Func<string, string, ServiceSearchCriteria> address = (match, text) => new ServiceSearchCriteria { SearchBy = "Address", SearchByValue = 2, SelectionValue = match, Text = text };
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Contains", "ELM") }));
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Starts With", "1 e") }));
+                Assert.Empty(found(new[] { address("Starts With", "Elm") }));
+                Assert.Equal(new[] { "1001" }, found(new[] { address("Ends With", "st") }));
+                Assert.Equal(new[] { "2001" }, found(new[] { new ServiceSearchCriteria { SearchBy = "Route", SelectionValue = Data(app).GetRoutes().Single(route => route.Name == "R200").Id } }));
+                Assert.Equal(new[] { "1001" }, found(new[] { new ServiceSearchCriteria { SearchBy = "Alert Code", SelectionValue = 1 } }));
+                Data(app).ExecuteUpdate("Service", 2, new KeyValuePair<string, object>("IsBookmarked", true));
+                var bookmarkedUnreadR100 = new[] { new ServiceSearchCriteria { SearchBy = "Bookmarked" }, new ServiceSearchCriteria { SearchBy = "Unread" }, new ServiceSearchCriteria { SearchBy = "Route", SelectionValue = Data(app).GetService(1).Route.Id } };
+                Assert.Equal(new[] { "1002" }, found(bookmarkedUnreadR100));
+            });
+        }
+
         private class Count : IProgressReporter
         {
             public string ProgressText { get; set; }
@@ -307,5 +440,13 @@ namespace CalvaVo.FieldSoftware.Tests
             public int Progress { get; set; }
             public bool Canceled { get; set; }
         }
+    }
+
+    /// <summary>
+    /// Stand-ins of their own: a radio port that no earlier program of the process still reads.
+    /// </summary>
+    [CollectionDefinition("AccountPage", DisableParallelization = true)]
+    public class AccountPageCollection : ICollectionFixture<DeviceStandIns>
+    {
     }
 }
