@@ -49,7 +49,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private static string Run(string file, string arguments)
         {
-            var start = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true };
+            var start = new ProcessStartInfo(file, arguments) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = Path.GetTempPath() }; // the test process may be in a folder a test deleted
             using (var process = Process.Start(start))
             {
                 var output = process.StandardOutput.ReadToEnd();
