@@ -38,7 +38,8 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private void Start(string arguments, int port)
         {
-            servers.Add(Process.Start(new ProcessStartInfo("/usr/bin/python3", arguments) { UseShellExecute = false }));
+            // In a folder that stands: other tests leave the process in one they removed.
+            servers.Add(Process.Start(new ProcessStartInfo("/usr/bin/python3", arguments) { UseShellExecute = false, WorkingDirectory = Ftp }));
             for (var timer = Stopwatch.StartNew(); timer.Elapsed < TimeSpan.FromSeconds(20); Thread.Sleep(200))
             {
                 try
@@ -133,6 +134,22 @@ namespace CalvaVo.FieldSoftware.Tests
             app.Pump();
         }
 
+        /// <summary>
+        /// Waits for the program to get back to its main page with the route; a transfer that
+        /// stopped there tells the lines its progress window shows.
+        /// </summary>
+        private static void WaitForMain(ProgramRun app, Func<string, bool> row)
+        {
+            try
+            {
+                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && row(MainRow(app) ?? ""));
+            }
+            catch (TimeoutException exception)
+            {
+                throw new TimeoutException(string.Join(" / ", Application.OpenForms.OfType<ProgressReporterForm>().Select(form => form.Text + ": " + string.Join(", ", ProgramRun.Find<ListBox>(form, list => true).Items.Cast<object>()))), exception);
+            }
+        }
+
         private static int Accounts(string file)
         {
             return File.ReadAllText(file).Split(new[] { "<AccountRecord>" }, StringSplitOptions.None).Length - 1;
@@ -145,11 +162,12 @@ namespace CalvaVo.FieldSoftware.Tests
             Run(app =>
             {
                 Transfer(app, "FTP Load");
-                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && MainRow(app).Contains("R100"));
+                WaitForMain(app, row => row.Contains("R100"));
                 Assert.Empty(Directory.GetFiles(Path.Combine(servers.Ftp, "Load")));
+                var before = Application.OpenForms.OfType<ProgressReporterForm>().ToList();
                 Transfer(app, "FTP Unload");
                 app.WaitFor(() => (Saved["LastTranferEvent"] ?? "").StartsWith("Unloaded "));
-                app.WaitFor(() => !Application.OpenForms.OfType<ProgressReporterForm>().Any(form => form.Visible));
+                app.WaitFor(() => !Application.OpenForms.OfType<ProgressReporterForm>().Except(before).Any(form => form.Visible));
             }, "TransferMethod:2");
             Assert.Equal(3, Accounts(Path.Combine(servers.Ftp, "Unload", "RecUnload.xml")));
         }
@@ -161,10 +179,10 @@ namespace CalvaVo.FieldSoftware.Tests
             Run(app =>
             {
                 Transfer(app, "FTP Load/Unload");
-                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && MainRow(app).Contains("R100"));
+                WaitForMain(app, row => row.Contains("R100"));
                 Put("XmlV3", Path.Combine(servers.Ftp, "Load"));
                 Transfer(app, "FTP Load/Unload");
-                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && MainRow(app).Contains("0 of 3") && !MainRow(app).Contains("R100"));
+                WaitForMain(app, row => row.Contains("0 of 3") && !row.Contains("R100"));
                 Assert.Empty(Directory.GetFiles(Path.Combine(servers.Ftp, "Load")));
             }, "TransferMethod:3", "AutoStartWifiOnDataTransfer:True");
             Assert.Equal(3, Accounts(Path.Combine(servers.Ftp, "Unload", "RecUnload.xml")));
@@ -228,9 +246,9 @@ namespace CalvaVo.FieldSoftware.Tests
             Run(app =>
             {
                 Transfer(app, "Synchronization required");
-                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && MainRow(app).Contains("0 of 3"));
+                WaitForMain(app, row => row.Contains("0 of 3"));
                 Transfer(app, "Synchronization required");
-                app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain" && MainRow(app).Contains("No route"));
+                WaitForMain(app, row => row.Contains("No route"));
             }, paired);
             var received = Path.Combine(servers.Beacon, "Received", paired[2].Substring("BEACON.AccessKey:".Length));
             Assert.Equal(new[] { "RecUnload.xml" }, Directory.GetFiles(received).Select(Path.GetFileName));
