@@ -61,7 +61,11 @@ namespace CalvaVo.FieldSoftware.Tests
 
         public void Dispose()
         {
-            servers.ForEach(server => { server.Kill(); server.WaitForExit(); });
+            foreach (var server in servers.Where(server => !server.HasExited))
+            {
+                server.Kill();
+                server.WaitForExit();
+            }
         }
     }
 
