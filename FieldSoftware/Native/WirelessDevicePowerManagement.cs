@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Linq;
-using System.Net.NetworkInformation;
+using System.Runtime.InteropServices;
 
 namespace CalvaVo.FieldSoftware.Native
 {
@@ -37,29 +35,37 @@ namespace CalvaVo.FieldSoftware.Native
         public WirelessDeviceStatus Status { get; private set; }
 
         /// <summary>
-        /// Brings the interface up or down (ip link).
+        /// Powers the adapter fully on (D0) or off (D4).
         /// </summary>
         public void ChangePower(bool on)
         {
-            using (var process = Process.Start(new ProcessStartInfo("ip", "link set " + Name + (on ? " up" : " down")) { UseShellExecute = false }))
-                process.WaitForExit();
-            Status = on ? WirelessDeviceStatus.Enabled : WirelessDeviceStatus.Disabled;
+            if (SetDevicePower(Name, PowerName, on ? 0 : 4) == 0)
+                Status = on ? WirelessDeviceStatus.Enabled : WirelessDeviceStatus.Disabled;
         }
+
+        internal const int PowerName = 1;
+
+        [DllImport("coredll.dll", CharSet = CharSet.Unicode)]
+        private static extern int SetDevicePower(string device, int flags, int state);
+
+        [DllImport("coredll.dll", CharSet = CharSet.Unicode)]
+        internal static extern int GetDevicePower(string device, int flags, out int state);
     }
 
     /// <summary>
-    /// The handheld's radios: its 802.11 interfaces, as Ethernet-type wireless devices.
+    /// The handheld's radios: its wireless adapter (WLAN1), an Ethernet-type wireless device.
     /// </summary>
     public class WirelessDevicePowerManagement : IEnumerable<WirelessDevice>, IDisposable
     {
+        private const string Adapter = "WLAN1:";
         private readonly List<WirelessDevice> devices;
 
         public WirelessDevicePowerManagement()
         {
-            devices = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(item => item.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
-                .Select(item => new WirelessDevice(item.Name, WirelessDeviceType.Ethernet, item.OperationalStatus == OperationalStatus.Up ? WirelessDeviceStatus.Enabled : WirelessDeviceStatus.Disabled))
-                .ToList();
+            int state;
+            devices = new List<WirelessDevice>();
+            if (WirelessDevice.GetDevicePower(Adapter, WirelessDevice.PowerName, out state) == 0)
+                devices.Add(new WirelessDevice(Adapter, WirelessDeviceType.Ethernet, state == 0 ? WirelessDeviceStatus.Enabled : WirelessDeviceStatus.Disabled));
         }
 
         public IEnumerator<WirelessDevice> GetEnumerator()

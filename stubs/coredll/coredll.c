@@ -3,7 +3,8 @@
  * Only the functions the programs import are here; each does the work of the CE call:
  * named mutexes seen across processes (a lock file each), window longs kept per window, events
  * (an eventfd each; a named one is shared within the process), waits on events and change
- * notifications, and folder change notifications (inotify on the folder, its entries only).
+ * notifications, folder change notifications (inotify on the folder, its entries only), and the
+ * power state of the handheld's devices (its wireless adapter).
  * The last error is handed back through errno, which Mono reads for SetLastError = true.
  */
 #include <errno.h>
@@ -368,4 +369,44 @@ static time_t last_idle_reset;
 void SystemIdleTimerReset(void)
 {
     last_idle_reset = time(NULL);
+}
+
+/* Device power (the handheld's wireless adapter, which AutoWifiTransferStrategy powers for a
+   transfer): each device name keeps the state last set, D4 (off) until then; D0 is full on. The
+   machine's own network adapters are not touched. */
+static struct { char name[64]; int state; } powers[8];
+
+static int power_slot(const uint16_t *device)
+{
+    char name[64];
+    int i;
+    for (i = 0; i < 63 && device[i]; i++)
+        name[i] = (char)device[i];
+    name[i] = 0;
+    for (i = 0; i < 8 && powers[i].name[0]; i++)
+        if (strcmp(powers[i].name, name) == 0)
+            return i;
+    if (i == 8)
+        return -1;
+    snprintf(powers[i].name, sizeof(powers[i].name), "%s", name);
+    powers[i].state = 4;
+    return i;
+}
+
+int SetDevicePower(const uint16_t *device, unsigned int flags, int state)
+{
+    int slot = power_slot(device);
+    if (slot < 0 || state < 0 || state > 4)
+        return 87; /* ERROR_INVALID_PARAMETER */
+    powers[slot].state = state;
+    return 0;
+}
+
+int GetDevicePower(const uint16_t *device, unsigned int flags, int *state)
+{
+    int slot = power_slot(device);
+    if (slot < 0)
+        return 87;
+    *state = powers[slot].state;
+    return 0;
 }
