@@ -24,6 +24,7 @@ namespace CalvaVo.FieldSoftware.Shell
             For<ITextDialogDisplayer>().Use(context => context.GetInstance<DialogDisplayer>());
             For<ISelectionDialogDisplayer>().Use(context => context.GetInstance<DialogDisplayer>());
             For<IProgressReporterForm>().Use<ProgressReporterForm>();
+            For<IExtendedStatusForm>().Use<ExtendedStatusForm>();
             For<ITimeVerificationPage>().Use<TimeVerificationPage>();
             For<IMenuSelectionPage>().Use<Shell.View.MenuSelectionPage>();
             For<IPagePresenter>().Add<AddDevicePresenter>().Named("Add Device");

@@ -398,6 +398,9 @@ namespace CalvaVo.FieldSoftware.Tests
                 model.Reading = 3000;
                 Click(app, app.Shell, "Program");
                 app.WaitFor(() => devices.Get("cellular_v5_endpoint.reading") == "3000");
+                app.Answers.Enqueue("OK");
+                Click(app, app.Shell, "Status");
+                app.WaitFor(() => app.Dialogs.Count == 1);
 
                 Click(app, app.Shell, "Start");
                 app.WaitFor(() => app.Shell.CurrentPage == "ORION Cellular V5 Startup" && app.Shell.RightText == "Finish");
