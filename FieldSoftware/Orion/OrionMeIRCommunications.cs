@@ -315,11 +315,7 @@ namespace CalvaVo.FieldSoftware.Orion
         internal void Add(DateTime time, uint reading, StatusIndicator statuses)
         {
             var read = new OrionProfileRead { ReadingDate = time, FullReading = reading, Valid = true };
-            foreach (var indicator in Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct())
-            {
-                if ((statuses & indicator) != 0)
-                    read.Statuses.Add(indicator);
-            }
+            read.Statuses.AddRange(Status.Indicators(statuses));
             reads.Add(read);
         }
     }

@@ -97,12 +97,15 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public virtual IEnumerable<StatusIndicator> GetIndicators()
         {
-            var bits = BitConverter.ToUInt64(data, 0);
-            foreach (var indicator in Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct())
-            {
-                if ((bits & (ulong)indicator) != 0)
-                    yield return indicator;
-            }
+            return Indicators((StatusIndicator)BitConverter.ToUInt64(data, 0));
+        }
+
+        /// <summary>
+        /// The indicators whose bits are set, each value once (an alias is not given twice).
+        /// </summary>
+        public static IEnumerable<StatusIndicator> Indicators(StatusIndicator bits)
+        {
+            return Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct().Where(indicator => (bits & indicator) != 0);
         }
 
         public string GetEndpointTypeString(uint serialNumber)

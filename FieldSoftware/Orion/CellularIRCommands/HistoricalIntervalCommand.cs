@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using CalvaVo.FieldSoftware.Communications;
 
 namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
@@ -47,11 +46,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
             {
                 var read = new OrionCellularProfileRead { ReadingDate = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 12)), FullReading = BitConverter.ToUInt32(data, 5 + i * 12), Valid = true };
                 var statuses = (StatusIndicator)BitConverter.ToUInt32(data, 9 + i * 12);
-                foreach (var indicator in Enum.GetValues(typeof(StatusIndicator)).Cast<StatusIndicator>().Distinct())
-                {
-                    if ((statuses & indicator) != 0)
-                        read.Statuses.Add(indicator);
-                }
+                read.Statuses.AddRange(Status.Indicators(statuses));
                 reads.Add(read);
             }
         }
