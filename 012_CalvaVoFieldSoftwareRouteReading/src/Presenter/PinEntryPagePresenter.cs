@@ -232,6 +232,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 			                             			// After a cancel the Back handler owns cleanup and
 			                             			// navigation, so the worker stops here.
 			                             			if (!executing) return;
+			                             			// Decided on the UI thread, so an OK pressed meanwhile either sees the
+			                             			// start-up completed or has shown the progress this reads.
+			                             			view.Invoke(() => {
 			                             			if (steps.Any(item => item.ErrorType == ErrorType.Blocking))
 			                             			{
 			                             				// When progress isn't shown yet, errors are kept for
@@ -268,6 +271,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 			                             				this.host.RightEnabled = true;
 			                             				completed = true;
 			                             			}
+			                             			});
 			                             		}
 			                             		catch (Exception ex)
 			                             		{
