@@ -127,13 +127,13 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         /// <summary>
-        /// The route's ORION ME (80030001) and CE (80040001) endpoints in the radios' range, the
-        /// sample's own ones put back afterwards.
+        /// The route's ORION ME (80030001, battery low) and CE (80040001) endpoints in the radios'
+        /// range, the sample's own ones put back afterwards.
         /// </summary>
         private void InRange(Action run)
         {
             var kept = devices.Get("radio_endpoints");
-            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 0, \"dials\": 7, \"dual\": false}},"
+            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 34359738368, \"dials\": 7, \"dual\": false}},"
                 + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [0, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
             try
             {
@@ -153,14 +153,17 @@ namespace CalvaVo.FieldSoftware.Tests
             {
                 Run("XmlV3", new[] { "ORION ME@COM7" }, app =>
                 {
+                    // Without its work items the reading completes the service.
+                    Data(app).ExecuteNonQuery("delete WorkItem where ServiceId = @ServiceId", new KeyValuePair<string, object>("@ServiceId", 1));
                     app.Answers.Enqueue("OK");
                     ReadRoute(app);
                     app.WaitFor(() => Data(app).GetService(1).CapturedReadTechnology == AmrTechnologyType.OrionMe);
                     var service = Data(app).GetService(1);
                     Assert.Equal("1234", service.Reading);
                     Assert.Equal("1234", service.LoggedBy);
-                    // Its work items are still to do: the service is not complete yet.
-                    Assert.Equal(0, Data(app).GetRoutes().Sum(route => route.CompelteServices));
+                    Assert.True(service.HasLowBattery);
+                    var route = Data(app).GetRoutes().Single(item => item.Name == "R300");
+                    Assert.Equal(new[] { 1, 1 }, new[] { route.CompelteServices, route.EndpointLowBatterys });
                 });
                 devices.Set("transceiver.model", "\"CE\"");
                 Run("XmlV3", new[] { "ORION CE@COM7" }, app =>
@@ -169,6 +172,8 @@ namespace CalvaVo.FieldSoftware.Tests
                     ReadRoute(app);
                     app.WaitFor(() => Data(app).GetService(3).CapturedReadTechnology == AmrTechnologyType.OrionCe);
                     Assert.Equal("15", Data(app).GetService(3).Reading);
+                    // Its firmware version is still to do: the service is not complete yet.
+                    Assert.Equal(0, Data(app).GetRoutes().Sum(route => route.CompelteServices));
                 });
             });
         }
@@ -237,6 +242,74 @@ namespace CalvaVo.FieldSoftware.Tests
                 Key(app, 'p');
                 Key(app, 'c');
                 Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+
+                // F F to the file's start; D D reverses (the "<" by the entry box), then F F by
+                // route goes to the route's last account.
+                var settings = app.Container.GetInstance<RouteReadingSettings>();
+                settings.RouteStartMode = RouteStartMode.StartOfFIle;
+                Key(app, 'f');
+                Assert.Equal("1", Data(app).GetMetaData()["StartServiceId"]);
+                app.Answers.Enqueue("Yes");
+                Key(app, 'd');
+                Assert.True(app.Find<Label>(label => label.Text == "<").Visible);
+                settings.RouteStartMode = RouteStartMode.StartOrRoute;
+                Key(app, 'f');
+                Assert.Equal("2", Data(app).GetMetaData()["StartServiceId"]);
+            }, "/setting:\"ShowNoUsage:True\"");
+        }
+
+        [Fact]
+        public void RR9_SkipWithATroubleCodeClearReadingAndTheUncompletedNavigationMode()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                Func<Route> r100 = () => Data(app).GetRoutes().Single(route => route.Name == "R100");
+                var current = (Func<int>)(() => app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+                // The first account skipped with the trouble code picked.
+                app.Container.GetInstance<RouteReadingSettings>().SkippedMode = SkippedMode.TroubleCode;
+                app.Selections.Enqueue(Data(app).GetLookup("MaintenanceCode").Single());
+                Key(app, 'z');
+                var service = Data(app).GetService(1);
+                Assert.Equal(new int?[] { 1, (int)MessageCodeType.Maintenance }, new[] { service.SkippedCode, service.SkippedCodeType });
+                Assert.True(service.IsSkipped);
+                Assert.Contains(service.Codes, code => code.Type == MessageCodeType.Maintenance && code.Id == 1);
+                Assert.Equal(1, r100().CompelteServices);
+
+                // A A: next goes to the uncompleted accounts only; a reading saved goes on to the next.
+                Key(app, 'a');
+                Assert.Equal("Uncompleted", app.Shell.Title);
+                Key(app, 'n');
+                Assert.Equal(2, current());
+                app.Answers.Enqueue("OK");
+                Enter(app, "300");
+                app.WaitFor(() => current() == 3);
+                Assert.Equal(new[] { 2, 1 }, new[] { r100().CompelteServices, r100().NoUsages });
+                Key(app, 'n');
+                Assert.Equal(3, current());
+                // The last account skipped with a reader code.
+                app.Container.GetInstance<RouteReadingSettings>().SkippedMode = SkippedMode.ReaderCode;
+                app.Selections.Enqueue(Data(app).GetLookup("InformationCode").Last());
+                Key(app, 'z');
+                service = Data(app).GetService(3);
+                Assert.Equal(new int?[] { 2, (int)MessageCodeType.Information }, new[] { service.SkippedCode, service.SkippedCodeType });
+                Assert.Contains(service.Codes, code => code.Type == MessageCodeType.Information && code.Id == 2);
+
+                // Back in the manual mode: the reading cleared from the host menu, the skip with the key.
+                Key(app, 'a');
+                Key(app, 'p');
+                app.Answers.Enqueue("Yes");
+                app.Shell.RunMenu("Clear Reading");
+                service = Data(app).GetService(2);
+                Assert.Equal(new object[] { null, null, null }, new object[] { service.Reading, service.HasNoUsage, service.CapturedReadTechnology });
+                Assert.Equal(new[] { 1, 0 }, new[] { r100().CompelteServices, r100().NoUsages });
+                Key(app, 'p');
+                app.Answers.Enqueue("Yes");
+                Key(app, 'u', 1);
+                service = Data(app).GetService(1);
+                Assert.Equal(new object[] { false, null, false }, new object[] { service.IsSkipped, service.SkippedCode, service.Codes.Any(code => code.Type == MessageCodeType.Maintenance) });
+                Assert.Equal(0, r100().CompelteServices);
             }, "/setting:\"ShowNoUsage:True\"");
         }
 
