@@ -24,8 +24,10 @@ namespace CalvaVo.FieldSoftware.Devices
             For<ISuspendedCommunications>().Use(context => ((IRHeadDeviceManager)context.GetInstance<IDeviceManager>("IR Head")).OpenAlone());
             For<IDeviceManager>().Add(context => new GpsDeviceManager(context.GetInstance<Settings>(), "GPS") { Mediator = context.GetInstance<IMediator>() }).Named("GPS").Singleton();
             // A route's radios by their technology's name: the device's protocol, opened afresh.
-            For<ITransceiverProtocol>().Add(context => Reopen(context.GetInstance<IDeviceManager>("ORION ME"))).Named("OrionMe");
-            For<ITransceiverProtocol>().Add(context => Reopen(context.GetInstance<IDeviceManager>("ORION CE"))).Named("OrionCe");
+            For<ITransceiverProtocol>().Add(context => Reopen<ITransceiverProtocol>(context.GetInstance<IDeviceManager>("ORION ME"))).Named("OrionMe");
+            For<ITransceiverProtocol>().Add(context => Reopen<ITransceiverProtocol>(context.GetInstance<IDeviceManager>("ORION CE"))).Named("OrionCe");
+            // The GPS receiver of the "GPS" row, reading while it stays connected.
+            For<IGpsCommunication>().Use(context => Reopen<IGpsCommunication>(context.GetInstance<IDeviceManager>("GPS")));
             // The VersaProbe on the Port of the "Touch" row.
             For<IVersaProbeCommunications>().Use(context =>
             {
@@ -36,24 +38,24 @@ namespace CalvaVo.FieldSoftware.Devices
             });
         }
 
-        private static ITransceiverProtocol Reopen(IDeviceManager device)
+        private static T Reopen<T>(IDeviceManager device)
         {
-            ITransceiverProtocol protocol = null;
+            var protocol = default(T);
             device.Disconnect();
-            device.Execute(new Opened(item => protocol = item));
+            device.Execute(new Opened<T>(item => protocol = item));
             return protocol;
         }
 
-        private class Opened
+        private class Opened<T>
         {
-            private readonly Action<ITransceiverProtocol> opened;
+            private readonly Action<T> opened;
 
-            public Opened(Action<ITransceiverProtocol> opened)
+            public Opened(Action<T> opened)
             {
                 this.opened = opened;
             }
 
-            public void Execute(ITransceiverProtocol protocol)
+            public void Execute(T protocol)
             {
                 opened(protocol);
             }

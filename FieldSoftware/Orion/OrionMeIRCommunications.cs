@@ -246,9 +246,8 @@ namespace CalvaVo.FieldSoftware.Orion
         public int ProfileInterval { get; set; }
 
         /// <summary>
-        /// The block as an endpoint sends it: time of its first read (ORION ME time, uint32), then
-        /// per read the reading (uint32) and flags (bit 0 tamper, 1 reverse flow, 2 leak,
-        /// 3 programming, 4 device error); its reads are made by FormatHistoryBlocks.
+        /// The block as an endpoint sends it (see ReadAll); its reads are made by
+        /// FormatHistoryBlocks.
         /// </summary>
         public byte[] Data { get; set; }
 
@@ -259,20 +258,21 @@ namespace CalvaVo.FieldSoftware.Orion
 
         internal void ReadData()
         {
-            if (Data == null || Data.Length < 4)
-                return;
             reads.Clear();
-            var first = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(Data, 0));
-            var flags = new[] { StatusIndicator.Tamper, StatusIndicator.ReverseFlow, StatusIndicator.Leak, StatusIndicator.Program, StatusIndicator.EndpointError };
-            for (var i = 0; 4 + i * 5 + 5 <= Data.Length; i++)
+            AddReads(Data ?? new byte[0], DateTime.MinValue);
+        }
+
+        /// <summary>
+        /// The block's reads back to oldest (newest first, so the first older one ends them).
+        /// </summary>
+        private void AddReads(byte[] data, DateTime oldest)
+        {
+            for (var i = 0; data.Length > 0 && i < data[0] && 17 + i * 16 <= data.Length; i++)
             {
-                var read = new OrionProfileRead { ReadingDate = first.AddMinutes(i * (BlockType == HistoryBlockType.Daily ? 1440 : ProfileInterval)), FullReading = BitConverter.ToUInt32(Data, 4 + i * 5), Valid = true };
-                for (var bit = 0; bit < flags.Length; bit++)
-                {
-                    if ((Data[8 + i * 5] & (1 << bit)) != 0)
-                        read.Statuses.Add(flags[bit]);
-                }
-                reads.Add(read);
+                var time = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 16));
+                if (time < oldest)
+                    break;
+                Add(time, BitConverter.ToUInt32(data, 5 + i * 16), (StatusIndicator)BitConverter.ToUInt64(data, 9 + i * 16));
             }
         }
 
@@ -296,13 +296,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 if (data == null || data[0] == 0)
                     break;
                 var block = new HistoryBlock(interval);
-                for (var i = 0; i < data[0] && 17 + i * 16 <= data.Length; i++)
-                {
-                    var time = OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(data, 1 + i * 16));
-                    if (time < oldest)
-                        break;
-                    block.Add(time, BitConverter.ToUInt32(data, 5 + i * 16), (StatusIndicator)BitConverter.ToUInt64(data, 9 + i * 16));
-                }
+                block.AddReads(data, oldest);
                 if (block.Reads.Count > 0)
                     blocks.Add(block);
                 OrionProfileRead.ReportProgress(reporter, days, interval, blocks.Sum(item => item.Reads.Count));

@@ -96,8 +96,9 @@ namespace CalvaVo.FieldSoftware.Orion
     /// (right after its mobile message). Requests use the ME IR message types and payloads (see
     /// OrionMeIRCommunications); 0x80 ping [uint32 gateway, 0xFFFFFFFF every one][count][broadcast]
     /// → [n] n × uint32 gateway, one for each answer to each of the count pings; 0x81 mobile
-    /// configuration; 0x82 daily history, as the interval history (0x5B). No answer in 5 s
-    /// gives null.
+    /// configuration; 0x82 daily history, as the interval history (0x5B). A history answer
+    /// starts with the block number asked for (uint16), so that a listener can tell its blocks
+    /// apart. No answer in 5 s gives null.
     /// </summary>
     public class OrionMeRFCommunications : IOrionMeRFCommunications
     {
@@ -119,12 +120,16 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// Sets the profile interval; the endpoint's configuration read back after it took the
-        /// change, null when it did not.
+        /// Sets the endpoint's clock to the configuration's time (0x4C) when it has one, then the
+        /// profile interval; the endpoint's configuration read back after it took the changes,
+        /// null when it did not.
         /// </summary>
         public MobileConfiguration SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration)
         {
-            var data = Request(serialNumber, 0x56, 1, configuration.Interval);
+            var time = configuration.EndpointPreviousDateTime;
+            var data = time.HasValue ? Request(serialNumber, 0x4C, 1, BitConverter.GetBytes(OrionCellularTime.FormatOrionCellularTime(time.Value))) : new[] { (byte)SetResponse.Success };
+            if (data != null && (SetResponse)data[0] == SetResponse.Success)
+                data = Request(serialNumber, 0x56, 1, configuration.Interval);
             return data == null || (SetResponse)data[0] != SetResponse.Success ? null : GetMobileConfiguration(serialNumber);
         }
 
@@ -186,7 +191,11 @@ namespace CalvaVo.FieldSoftware.Orion
 
         private IList<HistoryBlock> GetHistory(uint serialNumber, byte request, int days, ushort interval, IProgressReporter reporter)
         {
-            return HistoryBlock.ReadAll(days, interval, reporter, index => Request(serialNumber, request, 1, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) }));
+            return HistoryBlock.ReadAll(days, interval, reporter, index =>
+            {
+                var data = Request(serialNumber, request, 3, new[] { (byte)Unit.A, (byte)index, (byte)(index >> 8) });
+                return data == null ? null : data.Skip(2).ToArray();
+            });
         }
 
         public IEnumerable<uint> Ping(uint serialNumber)

@@ -14,8 +14,8 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   0x50 flow rate study started: acknowledgement byte
     ///   0x51 flow rate results: start (ORION ME time), intervals, minimum, maximum, total (uint16)
     ///   0x81 mobile configuration: see MobileConfiguration
-    ///   0x5B / 0x5C interval / daily history block: block number (uint16), then the block's data
-    ///        (see HistoryBlock)
+    ///   0x5B / 0x82 interval / daily history block: block number (uint16), then the block's data
+    ///        (see HistoryBlock.ReadAll)
     /// </summary>
     public static class OrionReplyPackets
     {
@@ -34,7 +34,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 case 0x51: return data.Length >= (int)FlowRatePacketSize.Single ? new FlowRateResultsReceivedPacket(packet, data) : packet;
                 case 0x81: return data.Length >= 5 ? new MobileConfigurationReceivedPacket(packet, data) : packet;
                 case 0x5B: return data.Length >= 2 ? new IntervalHistoryReceivedPacket(packet, data) : packet;
-                case 0x5C: return data.Length >= 2 ? new DailyHistoryReceivedPacket(packet, data) : packet;
+                case 0x82: return data.Length >= 2 ? new DailyHistoryReceivedPacket(packet, data) : packet;
             }
             return packet;
         }

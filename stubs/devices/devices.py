@@ -311,10 +311,7 @@ class IRHead:
         if message_type == 0x59:
             return bytes([1 if endpoint.get('data_profile_mode') else 0])
         if message_type == 0x5B:
-            first = struct.unpack('<H', payload[1:3])[0] * HISTORY_PAGE
-            reads = interval_reads(unit.get('interval_history', []), endpoint['profile_interval'], first,
-                                   endpoint.get('time_offset', 0), HISTORY_PAGE)
-            return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + struct.pack('<Q', read[1]) for at, read in reads)
+            return history(unit.get('interval_history', []), endpoint['profile_interval'], endpoint, payload)
         return None
 
     def me_write(self, endpoint, unit, message_type, payload):
@@ -585,6 +582,14 @@ def interval_reads(reads, minutes, first, offset=0, page=PAGE):
             for index in range(first, min(first + page, len(reads)))]
 
 
+def history(reads, minutes, endpoint, payload):
+    """A page of an ME endpoint's history ([unit][page uint16]): [n] n x (OrionMeTime, reading uint32,
+    status bits uint64), newest first."""
+    first = struct.unpack('<H', payload[1:3])[0] * HISTORY_PAGE
+    reads = interval_reads(reads, minutes, first, endpoint.get('time_offset', 0), HISTORY_PAGE)
+    return bytes([len(reads)]) + b''.join(u32(at) + u32(read[0]) + struct.pack('<Q', read[1]) for at, read in reads)
+
+
 def valve_record(valve):
     """The valve record an ME endpoint keeps: serial, -, position, strokes, status,
     endpoint valve status, -, last movement time."""
@@ -673,7 +678,9 @@ class Transceiver:
 
     def orion_request(self, destination, request, payload):
         """An ORION ME endpoint's answer over the air: 0x81 mobile configuration [uint32 OrionMeTime of
-        its clock][profile interval], else as over IR (0x40-0x5D)."""
+        its clock][profile interval], 0x82 daily history (its daily_history, a read a day) as the
+        interval history, else as over IR (0x40-0x5D); a history page's answer starts with its page
+        number."""
         with self.state.lock:
             state = self.state.load()
             endpoint = next((each for kind, each in heard(state, self.model()) if each['serial'] == destination), None)
@@ -681,10 +688,14 @@ class Transceiver:
                 return
             if request == 0x81:
                 reply = u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000) + bytes([endpoint['profile_interval']])
+            elif request == 0x82:
+                reply = history(endpoint.get('daily_history', []), 1440, endpoint, payload)
             elif 0x40 <= request <= 0x5D:
                 reply = IRHead(None, self.state).orion_me(endpoint, request, payload)
             else:
                 return
+            if request in (0x5B, 0x82) and reply is not None:
+                reply = payload[1:3] + reply
         if reply is not None:
             self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), request]) + reply)
 
