@@ -138,7 +138,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 stepping = null;
                 return;
             }
-            var shown = string.Join("|", All(dialog).OfType<Label>().Select(label => label.Text).Reverse());
+            // Its texts, and the boxes it has ticked (an extended status window's indicators).
+            var shown = string.Join("|", All(dialog).OfType<Label>().Select(label => label.Text).Reverse().Concat(All(dialog).OfType<CheckBox>().Where(box => box.Checked).Select(box => box.Text)));
             Dialogs.Add(shown);
             var buttons = All(dialog).OfType<Button>().ToList();
             var queued = Answers.Count > 0 ? Answers.Dequeue() : null;

@@ -4,6 +4,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
+    using CalvaVo.FieldSoftware.Collections;
     using CalvaVo.FieldSoftware.IocContainer;
     using CalvaVo.FieldSoftware.Model;
     using CalvaVo.FieldSoftware.Native;
@@ -62,6 +63,9 @@ namespace CalvaVo.FieldSoftware.RouteReading
             this.For<IViewDisplayFieldsForm>().Use<ViewDisplayFieldsForm>();
 
             this.For<IProgressForm>().Use<ProgressForm>();
+
+            // The route's ORION ME radio (the one its connector opened) for the work items.
+            this.For<IOrionMeRFCommunications>().Use(context => new OrionMeRFCommunications(context.GetInstance<Cache<CacheKey, object>>().Get<ITransceiverProtocol>(AmrTechnologyType.OrionMe.ToString())));
 
             this.For<IWorkItemResultDisplay>().Use<ExtendedStatusDisplay>().Named("Extended Status");
 

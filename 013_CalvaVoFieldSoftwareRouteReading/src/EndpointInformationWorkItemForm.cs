@@ -12,6 +12,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
     /// </summary>
     public class EndpointInformationWorkItemForm : BaseForm, IEndpointInformationWorkItemForm
     {
+        private const string syncClockKey = "EndpointInformationWorkItemForm.SyncClock";
         private readonly BindingSource bsDataContext = new BindingSource();
         private readonly Label lblInterval = new Label { Dock = DockStyle.Top, Height = 24 };
         private readonly CheckBox cbSynchronized = new CheckBox { Dock = DockStyle.Top, Height = 24, Enabled = false };
@@ -31,6 +32,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             cbSynchronized.DataBindings.Add(new Binding("Checked", bsDataContext, "EndpointTimeSynchronized", true, DataSourceUpdateMode.Never));
             btnSyncClock.DataBindings.Add(new Binding("Enabled", bsDataContext, "ActionsEnabled", true, DataSourceUpdateMode.Never));
             btnClose.Click += (sender, e) => Close();
+            // The clock is set over the radio, whose answers reach this window: off its thread.
+            btnSyncClock.Click += (sender, e) => Events.CallThreadedEvent(syncClockKey, sender, e);
             Controls.Add(btnSyncClock);
             Controls.Add(cbSynchronized);
             Controls.Add(lblInterval);
@@ -47,6 +50,6 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             ShowDialog();
         }
 
-        public event EventHandler SyncClock { add { btnSyncClock.Click += value; } remove { btnSyncClock.Click -= value; } }
+        public event EventHandler SyncClock { add { Events.AddHandler(syncClockKey, value); } remove { Events.RemoveHandler(syncClockKey, value); } }
     }
 }

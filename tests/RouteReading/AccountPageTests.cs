@@ -6,10 +6,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.RouteReading;
 using CalvaVo.FieldSoftware.RouteReading.Model;
 using CalvaVo.FieldSoftware.RouteReading.Native;
+using CalvaVo.FieldSoftware.RouteReading.Presenter;
 using CalvaVo.FieldSoftware.RouteReading.TransferStrategy;
+using CalvaVo.FieldSoftware.RouteReading.View;
 using CalvaVo.FieldSoftware.Shell.Model;
 using CalvaVo.FieldSoftware.View;
 using Xunit;
@@ -133,7 +136,8 @@ namespace CalvaVo.FieldSoftware.Tests
         private void InRange(Action run)
         {
             var kept = devices.Get("radio_endpoints");
-            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 0, \"dials\": 7, \"dual\": false}},"
+            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 2, \"dials\": 7, \"dual\": false},"
+                + " \"firmware\": {\"type\": 1, \"major\": 3, \"minor\": 7}, \"profile_interval\": 60, \"interval_history\": [[1234, 0], [1230, 1], [1225, 0]], \"time_offset\": -3600},"
                 + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [0, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
             try
             {
@@ -171,6 +175,171 @@ namespace CalvaVo.FieldSoftware.Tests
                     Assert.Equal("15", Data(app).GetService(3).Reading);
                 });
             });
+        }
+
+        /// <summary>
+        /// A dialog step for one kind of window only (others keep it waiting).
+        /// </summary>
+        private static Func<Form, bool> On<T>(Func<Form, bool> step)
+        {
+            return form => form is T && step(form);
+        }
+
+        [Fact]
+        public void RR11_WorkItemsCollectedOverTheMeRadioShowWhatCameBackAndAreUnloaded()
+        {
+            devices.Set("gps", "{\"latitude\": 45.25, \"longitude\": -93.5}");
+            InRange(() => Run("XmlV3", new[] { "ORION ME@COM7", "GPS@COM2" }, app =>
+            {
+                // The office's items go to the transceiver's static queue, which the stand-in does
+                // not work through: here they are the reader's own, collected from the form; no
+                // test circle known yet, so it is asked.
+                Data(app).ExecuteNonQuery("UPDATE WorkItem SET IsAssigned = 0 WHERE ServiceId = 1");
+                Data(app).ExecuteUpdate("Service", 1, new KeyValuePair<string, object>("ResolutionId", DBNull.Value));
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                var button = app.Find<Button>(item => item.Text == "Work Items");
+                app.WaitFor(() => button.Enabled);
+
+                // Each item collected in turn; the history asks the days and the test circle.
+                app.Selections.Enqueue(new FieldItem<ushort>(1, "1"));
+                app.Selections.Enqueue(new TestCircle { Code = 2, Description = "RTR - 10 Gallons", Multiplier = 10 });
+                app.DialogSteps.Enqueue(On<IWorkItemsForm>(form =>
+                {
+                    var list = Field<MenuListBox>(form, "workItemlistbox");
+                    var next = ((IEnumerable<WorkItemViewModel>)list.DataSource).ToList().FindIndex(item => !item.IsCompleted);
+                    if (next >= 0 && !((IList<WorkItemViewModel>)list.DataSource)[next].IsProcessing)
+                    {
+                        list.SelectedIndex = next;
+                        Field<MenuItem>(form, "miProcess").PerformClick();
+                    }
+                    return next < 0;
+                }));
+                // Each result opened: the history's summary, the firmware, the extended status
+                // (dialogs), then the location and the configuration displays.
+                Func<int, int, Func<Form, bool>> open = (index, dialogs) => On<IWorkItemsForm>(form =>
+                {
+                    if (app.Dialogs.Count < dialogs)
+                        return false;
+                    Field<MenuListBox>(form, "workItemlistbox").SelectedIndex = index;
+                    Field<MenuItem>(form, "miProcess").PerformClick();
+                    return true;
+                });
+                Func<string, int, Func<Form, bool>> display = (name, dialogs) => On<IWorkItemsForm>(form =>
+                {
+                    if (app.Dialogs.Count < dialogs)
+                        return false;
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        using (var shown = app.Container.GetInstance<IWorkItemResultDisplay>(name))
+                            shown.Display((IWorkItemsForm)form, Data(app).GetService(1), new WorkItemViewModel(0, name, name, null, null, null));
+                    }));
+                    return true;
+                });
+                var texts = new List<string>();
+                app.DialogSteps.Enqueue(open(2, 0));
+                app.DialogSteps.Enqueue(On<IHistoricalDataSummaryForm>(form =>
+                {
+                    texts.AddRange(new[] { "label11", "label10", "chkTamper", "chkLeak" }.Select(name => Field<Control>(form, name)).Select(item => item is CheckBox ? ((CheckBox)item).Checked.ToString() : item.Text));
+                    Field<MenuItem>(form, "menuItem1").PerformClick();
+                    return true;
+                }));
+                app.Answers.Enqueue("OK");
+                app.Answers.Enqueue("Close");
+                app.DialogSteps.Enqueue(open(1, 0));
+                app.DialogSteps.Enqueue(open(0, 2));
+                // The GPS's position shown, then one typed by hand stored; opened again, it shows it.
+                var typing = 0;
+                app.DialogSteps.Enqueue(display("Endpoint Location", 3));
+                app.DialogSteps.Enqueue(On<IGPSLocationWorkItemForm>(form =>
+                {
+                    Func<string, Control> control = name => Field<Control>(form, name);
+                    if (control("btnCapture").Visible)
+                        ((Button)control("btnCapture")).PerformClick();
+                    else if (typing == 0 && control("lblLatitudeValue").Text == "45.25")
+                    {
+                        texts.Add(control("lblLatitudeValue").Text + " " + control("lblLongitudeValue").Text);
+                        Tap(control("cbManualEntry"));
+                        typing++;
+                    }
+                    else if (typing == 1 && control("txtLatitude").Visible && control("txtLatitude").Text == string.Empty)
+                    {
+                        control("txtLatitude").Text = "45.3";
+                        control("txtLongitude").Text = "-93.6";
+                        ((Button)control("btnStore")).PerformClick();
+                        typing++;
+                    }
+                    else if (typing == 2 && !control("btnStore").Visible)
+                    {
+                        Field<MenuItem>(form, "Ok").PerformClick();
+                        return true;
+                    }
+                    return false;
+                }));
+                app.DialogSteps.Enqueue(display("Endpoint Location", 3));
+                app.DialogSteps.Enqueue(On<IGPSLocationWorkItemForm>(form =>
+                {
+                    texts.Add(string.Join(" ", new[] { "lblCaptureMethod", "lblLatitudeValue", "lblLongitudeValue" }.Select(name => Field<Label>(form, name).Text)));
+                    Field<MenuItem>(form, "Ok").PerformClick();
+                    return true;
+                }));
+                // The endpoint's clock, an hour behind, synchronized.
+                app.DialogSteps.Enqueue(display("Endpoint Configuration", 3));
+                app.DialogSteps.Enqueue(On<IEndpointInformationWorkItemForm>(form =>
+                {
+                    var synchronized = Field<CheckBox>(form, "cbSynchronized");
+                    if (!synchronized.Checked && app.Dialogs.Count == 3)
+                    {
+                        texts.Add(Field<Label>(form, "lblInterval").Text);
+                        app.Answers.Enqueue("Yes");
+                        form.BeginInvoke((Action)Field<Button>(form, "btnSyncClock").PerformClick);
+                    }
+                    if (!synchronized.Checked)
+                        return false;
+                    Field<Button>(form, "btnClose").PerformClick();
+                    return true;
+                }));
+                app.DialogSteps.Enqueue(On<IWorkItemsForm>(form =>
+                {
+                    Field<MenuItem>(form, "menuItem2").PerformClick();
+                    return true;
+                }));
+                button.BeginInvoke((Action)button.PerformClick);
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+
+                var collected = Data(app).GetService(1);
+                Assert.Equal(new[] { 21, 22, 26, 28 }, collected.WorkItems.Where(item => item.CompletedOn.HasValue).Select(item => item.Id).OrderBy(id => id));
+                Assert.Equal(2, collected.ResolutionId);
+                Assert.True(collected.IsEndpointTimeSynchronized);
+                Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(devices.Get("radio_endpoints"), "\"time_offset\": (-?\\d+)").Groups[1].Value), -60, 60);
+                Assert.Equal(new[] { "60 Minutes", "3", "True", "False", "45.25 -93.5", "Manual 45.3 -93.6", "60" }, texts);
+                Assert.Equal("Manual 45.3 -93.6", collected.GpsCaptureMethod + " " + collected.CapturedLatitude + " " + collected.CapturedLongitude);
+                Assert.Equal("Firmware Version|Endpoint reports version 3.7", app.Dialogs[1]);
+                Assert.Equal("LowBattery", app.Dialogs[2]);
+                var errors = new List<Error>();
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
+                Assert.Empty(errors);
+            }));
+            var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
+            foreach (var written in new[] { "<getExtendedStatus><completed", "<data><byte value=\"02\" />", "<getFirmwareVersion version=\"3.7\"><completed", "<getMobileConfiguration profileInterval=\"60\"",
+                "period=\"interval\"><completed", "value=\"1234\"><status reverseFlow=\"false\" tamper=\"false\"", "value=\"1230\"><status reverseFlow=\"false\" tamper=\"true\"", "value=\"1225\">" })
+                Assert.Contains(written, unload);
+        }
+
+        [Fact]
+        public void Rules_AHistoryBlockHeardOverTheRadioAndItsReads()
+        {
+            // 'E' source 'O' 0x82 [block 1][count 3] but two reads: 2000-01-02 reading 10, then a
+            // day later 12 with the tamper bit.
+            var body = new byte[] { (byte)'E', 1, 0, 0, 0, (byte)'O', 0x82, 1, 0, 3 }
+                .Concat(BitConverter.GetBytes(86400u)).Concat(BitConverter.GetBytes(10u)).Concat(BitConverter.GetBytes(0UL))
+                .Concat(BitConverter.GetBytes(172800u)).Concat(BitConverter.GetBytes(12u)).Concat(BitConverter.GetBytes(1UL)).ToArray();
+            var block = ((DailyHistoryReceivedPacket)OrionReplyPackets.Parse(new ParsedTransceiverReceivedPacket(body[0], 1, body))).Block;
+            Assert.Equal(1, block.BlockNumber);
+            Assert.Equal(HistoryBlockType.Daily, block.BlockType);
+            var reads = new[] { block }.AsEnumerable().FormatHistoryBlocks(Status.Create(EndpointType.WWM, new byte[10])).SelectMany(item => item.Reads);
+            Assert.Equal(new[] { "2000-01-02 10 False", "2000-01-03 12 True" }, reads.Select(read => read.ReadingDate.Value.ToString("yyyy-MM-dd") + " " + read.FullReading + " " + read.Tamper));
+            Assert.IsType<ParsedTransceiverReceivedPacket>(OrionReplyPackets.Parse(new ParsedTransceiverReceivedPacket(body[0], 1, body.Take(8).ToArray())));
         }
 
         /// <summary>

@@ -900,10 +900,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 }
             });
 
-            var probeDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.Touch);
-            // Work items are enabled only when a VersaProbe device is configured, in use and
-            // alive.
-            model.ViewWorkItemsEnabled = probeDevice != null && probeDevice.IsBeingUsed && probeDevice.IsAlive;
+            var radioDevice = deviceConfigs.FirstOrDefault(item => item.CommunicationTechnology == AmrTechnologyType.OrionMe);
+            // Work items are enabled only when the ORION ME radio they are collected over is
+            // configured, in use and alive.
+            model.ViewWorkItemsEnabled = radioDevice != null && radioDevice.IsBeingUsed && radioDevice.IsAlive;
             model.MessageButtonVisible = true;
         }
 
