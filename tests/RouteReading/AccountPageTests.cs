@@ -261,7 +261,7 @@ namespace CalvaVo.FieldSoftware.Tests
                     Func<string, Control> control = name => Field<Control>(form, name);
                     if (control("btnCapture").Visible)
                         ((Button)control("btnCapture")).PerformClick();
-                    else if (typing == 0 && control("lblLatitudeValue").Text == "45.25")
+                    else if (typing == 0 && control("lblLatitudeValue").Text == "45.25" && control("lblLongitudeValue").Text != string.Empty)
                     {
                         texts.Add(control("lblLatitudeValue").Text + " " + control("lblLongitudeValue").Text);
                         Tap(control("cbManualEntry"));
