@@ -39,8 +39,8 @@ namespace CalvaVo.FieldSoftware.RouteReading
                     return "Reader Code";
                 return "Information Code";
             }
-            // Codes other than ReaderCode and AlertCode have no label.
-            if (code != MessageCodeType.Alert)
+            // Codes other than information and maintenance codes have no label.
+            if (code != MessageCodeType.Maintenance)
                 return String.Empty;
             if (!use3x)
                 return "Trouble Code";

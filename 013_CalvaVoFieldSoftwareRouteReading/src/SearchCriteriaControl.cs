@@ -196,6 +196,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View{
             this.focusPrevious = focusPrevious;
 
             InitializeComponent();
+            // Mono binds the controls of a hidden panel only once they have a binding context.
+            btnSelection.BindingContext = textBox1.BindingContext = BindingContext;
 
             // Both visibility flags are still false here, so the search-by panel starts at full
             // width until the bindings below set the flags.

@@ -67,6 +67,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
         public SearchResultsGridForm()
         {
             this.InitializeComponent();
+            // Mono's DataGrid takes a data source only once its handle exists.
+            this.CreateHandle();
+            IntPtr gridHandle = this.results.Handle;
             this.miClose.Text = Resources.Close;
             this.miSelect.Text = Resources.Select;
         }
@@ -78,7 +81,12 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
         {
             set
             {
+                // The columns' style is the one named as the bound list names itself; Mono's grid
+                // takes the new rows and that style only when it is bound anew.
+                this.results.DataSource = null;
                 this.bsDataContext.DataSource = value;
+                this.gridStyle.MappingName = ((ITypedList)this.bsDataContext).GetListName(null);
+                this.results.DataSource = this.bsDataContext;
             }
         }
 

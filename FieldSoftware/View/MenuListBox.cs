@@ -15,7 +15,7 @@ namespace CalvaVo.FieldSoftware.View
     /// the list or the object holding it announces a change, and on UpdateCachedRendering.
     /// A tap or Enter chooses the highlighted row (SelectedIndex): ItemSelected; with MultiSelect it
     /// toggles the row in Selections, which holds at most MaxSelections rows, and raises
-    /// ItemSelected or ItemDeselected.
+    /// ItemSelected or ItemDeselected. A double tap is also the list's own DoubleClick.
     /// </summary>
     public partial class MenuListBox : UserControl
     {
@@ -50,6 +50,7 @@ namespace CalvaVo.FieldSoftware.View
                 if (e.KeyCode == Keys.Enter)
                     ChooseItem();
             };
+            list.DoubleClick += (sender, e) => OnDoubleClick(e);
         }
 
         public event EventHandler<EventArgs<int>> ItemSelected;

@@ -392,18 +392,93 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal(3, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
                 Assert.True(Data(app).GetRoutes().Single(route => route.Name == "R200").MarkedAsComplete);
 
-                // Progress for all routes: nothing read of the three services.
+                // Progress for all routes: nothing read of the three services. A tap on Remaining
+                // lists the unread ones (in the grid); the first picked is the account shown.
                 var entries = new List<string>();
                 app.DialogSteps.Enqueue(form =>
                 {
-                    foreach (var entry in (System.Collections.IEnumerable)Field<MenuListBox>(form, "displayFieldListBox1").DataSource)
+                    var list = Field<MenuListBox>(form, "displayFieldListBox1");
+                    foreach (var entry in (System.Collections.IEnumerable)list.DataSource)
                         entries.Add(entry.GetType().GetProperty("Text").GetValue(entry, null) + "=" + entry.GetType().GetProperty("Value").GetValue(entry, null));
-                    Field<MenuItem>(form, "miClose").PerformClick();
+                    app.Open(Field<ListBox>(list, "list"), 1);
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuItem>(Application.OpenForms["SearchResultsGridForm"], "miSelect").PerformClick();
                     return true;
                 });
                 app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Progress")));
                 app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
                 Assert.Equal(new[] { "Total Services=3", "Remaining=3", "Completed=0", "Tampers=0", "Encoder Errors=0" }, entries.Select(entry => entry.Trim()));
+                Assert.Equal(1, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+            });
+        }
+
+        [Fact]
+        public void RR13_ASearchSavedAndLoadedBackJumpsToThePickedService()
+        {
+            Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
+            {
+                app.Answers.Enqueue("OK");
+                ReadRoute(app);
+                Func<int> current = () => app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id;
+                Key(app, 'n');
+                Assert.Equal(2, current());
+                // Address contains "ELM" and Unread, the results paged, saved as "Elm unread".
+                Func<Form, Control> row = form => (Control)Field<System.Collections.IList>(form, "rows")[0];
+                app.DialogSteps.Enqueue(form =>
+                {
+                    app.Selections.Enqueue(new FieldItem<string>("Address", "Address"));
+                    Tap(Field<Button>(row(form), "btnSearchCriteria"));
+                    Field<TextBox>(row(form), "textBox1").Text = "ELM";
+                    app.Selections.Enqueue(new FieldItem<string>("Unread", "Unread"));
+                    Field<Button>(form, "btnAdd").PerformClick();
+                    app.Selections.Enqueue(new FieldItem<string>("Paged", "Paged"));
+                    Field<Button>(form, "btnSelectView").PerformClick();
+                    form.BeginInvoke((Action)Field<Button>(form, "btnSave").PerformClick);
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    ProgramRun.Find<TextBox>(form, box => true).Text = "Elm unread";
+                    ProgramRun.Find<Button>(form, button => button.Text == "OK").PerformClick();
+                    return true;
+                });
+                // Cleared, then loaded back through the saved searches (a tap on the first).
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<Button>(form, "btnReset").PerformClick();
+                    form.BeginInvoke((Action)Field<Button>(form, "btnSelectSearch").PerformClick);
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    var list = Field<ListBox>(Field<MenuListBox>(form, "searchList"), "list");
+                    list.SelectedIndex = 0;
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new KeyEventArgs(Keys.Enter) });
+                    return true;
+                });
+                var criteria = new List<string>();
+                app.DialogSteps.Enqueue(form =>
+                {
+                    criteria.AddRange(app.Container.GetInstance<SearchCriteriaFormViewModel>().Criteria.Select(item => item.ToString()));
+                    Field<Button>(form, "btnSearch").PerformClick();
+                    return true;
+                });
+                app.DialogSteps.Enqueue(form =>
+                {
+                    Field<MenuItem>(Application.OpenForms["SearchResultsPaged"], "miSelect").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Search")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(new[] { "Address Contains ELM", "Unread" }, criteria);
+                var saved = File.ReadAllText(Directory.GetFiles(config, "SavedSearches.xml", SearchOption.AllDirectories).Single());
+                Assert.Contains("<Name>Elm unread</Name>", saved);
+                Assert.Contains("<View>Paged</View>", saved);
+                Assert.Equal(1, current());
+                Assert.Null(Application.OpenForms["SearchResultsPaged"]);
             });
         }
 

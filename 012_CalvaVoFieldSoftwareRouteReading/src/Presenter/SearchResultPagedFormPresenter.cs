@@ -41,9 +41,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
             this.view.ChangeCulture(Resources.Culture);
 
-            // Assumes the lookup returns at least five labels; fewer would make the list indexing
-            // throw.
-            List<string> labels = dataService.GetLookup("DisplayFieldLabel").Select(item => item.Value).ToList();
+            // A route with fewer than five labels leaves the last ones blank.
+            List<string> labels = dataService.GetLookup("DisplayFieldLabel").Select(item => item.Value).Concat(new string[5]).ToList();
             model.DisplayField1 = labels[0];
             model.DisplayField2 = labels[1];
             model.DisplayField3 = labels[2];
