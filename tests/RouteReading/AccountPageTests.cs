@@ -138,7 +138,7 @@ namespace CalvaVo.FieldSoftware.Tests
             var kept = devices.Get("radio_endpoints");
             devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 34359738370, \"dials\": 7, \"dual\": false},"
                 + " \"firmware\": {\"type\": 1, \"major\": 3, \"minor\": 7}, \"profile_interval\": 60, \"interval_history\": [[1234, 0], [1230, 1], [1225, 0]], \"time_offset\": -3600},"
-                + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [0, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
+                + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [1, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
             try
             {
                 run();
@@ -178,6 +178,25 @@ namespace CalvaVo.FieldSoftware.Tests
                     Assert.Equal("15", Data(app).GetService(3).Reading);
                     // Its firmware version is still to do: the service is not complete yet.
                     Assert.Equal(0, Data(app).GetRoutes().Sum(route => route.CompelteServices));
+
+                    // Its tamper processed: the previous reading accepted with a trouble code.
+                    Key(app, 'n');
+                    Key(app, 'n');
+                    var exception = Field<Button>(app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage"), "btnException");
+                    app.WaitFor(() => exception.Visible);
+                    app.Selections.Enqueue(Data(app).GetLookup("MaintenanceCode").Single());
+                    app.DialogSteps.Enqueue(form =>
+                    {
+                        Tap(Field<Control>(form, "btnAcceptPrevious"));
+                        Tap(Field<Control>(form, "btnSelectTroubleCode"));
+                        Field<MenuItem>(form, "miOk").PerformClick();
+                        return true;
+                    });
+                    exception.BeginInvoke((Action)exception.PerformClick);
+                    app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                    var processed = Data(app).GetService(3);
+                    Assert.Equal(new object[] { "7", true, AmrTechnologyType.Manual }, new object[] { processed.Reading, processed.ExceptionProcessed, processed.CapturedReadTechnology });
+                    Assert.Contains(processed.Codes, code => code.Type == MessageCodeType.Maintenance && code.Id == 1);
                 });
             });
         }
