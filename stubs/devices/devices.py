@@ -7,7 +7,8 @@ OrionCeIRCommunications.cs, the cellular ones those of OrionCellularIRCommunicat
 upgrade's too), the ME and cellular ones also the OrionEndpointUtility's auto-sensing wake-up), the
 ORION ME / CE radio transceiver with the endpoints in range (their mobile messages; the ME ones answer
 the radio requests of OrionMeRFCommunications.cs, discovery mode and the gateway ping, and the ME's
-valve force-update, get-status and set-position over the air), the GPS, and the VersaProbe.
+valve force-update, get-status and set-position over the air; the ME transceiver also works through its
+static queue), the GPS, and the VersaProbe.
 
 State lives in a JSON data file (devices.json): it is read again whenever it changes on disk, and
 written back whenever the program changes something (valve position, operating mode...).
@@ -39,6 +40,8 @@ CE_MODES = {0x16: 1, 0x17: 0, 0x18: 2}  # start / stop / pause radio: Normal / I
 CELLULAR_WRITES = (0x45, 0x47, 0x48, 0x4C, 0x4D, 0x65, 0x67, 0x68, 0x6A, 0x6B, 0x6C, 0x6F, 0x70, 0x71, 0x72, 0x73,
                    0x75, 0x76, 0x7A, 0x7D)
 REGISTER_TYPES = {0: 69, 1: 60}  # V5 meter mode Encoded / PulseInput: its status's ENCODER_REGISTER / BASIC type
+QUEUED_REQUESTS = {21: (0x5B, None), 22: (0x81, b''), 23: (0x49, b''), 24: (0x51, b'\x00'), 25: (0x50, b''),
+                   26: (0x40, b''), 27: (0x82, None), 28: (0x46, b'\x00')}  # work item id: ORION ME radio request
 CELLULAR_HISTORY_PAGE = 20  # cellular interval history reads in one answer (12 bytes each)
 
 
@@ -601,12 +604,14 @@ def valve_record(valve):
 class Transceiver:
     """The ORION ME / CE radio transceiver and the endpoints in range: me_endpoint, ce_endpoint and those
     of radio_endpoints ("kind" ME or CE, keys as me_endpoint's or ce_endpoint's), each heard by the
-    transceiver of its kind while in_range."""
+    transceiver of its kind while in_range. The ME transceiver keeps the static queue the program sends
+    ('Q') and, after a queued endpoint's mobile message, sends its answers to the queued requests once."""
 
     def __init__(self, port, state):
         self.port = port
         self.state = state
         self.write_lock = threading.Lock()
+        self.queue = []  # the static queue's entries
 
     def send(self, body):
         frame = bytearray([0x7E, len(body)]) + body
@@ -652,6 +657,8 @@ class Transceiver:
             self.send(bytearray([ord('R'), ord(transceiver.get('rf_major', 'R')), transceiver.get('rf_minor', 0)]))
         elif body[0] == ord('C'):
             self.send(bytearray([ord('C'), 0]))  # channels set up
+        elif body[0] == ord('Q') and len(body) >= 4:
+            self.static_queue(body)
         elif body[0] == ord('T') and len(body) >= 7 and body[5] == ord('V'):
             destination = struct.unpack('<I', body[1:5])[0]
             threading.Timer(0.2, self.valve_request, (destination, body[6], body[7:])).start()
@@ -677,27 +684,75 @@ class Transceiver:
                   + b''.join(u32(gateway) for gateway in answers[:60]))
 
     def orion_request(self, destination, request, payload):
-        """An ORION ME endpoint's answer over the air: 0x81 mobile configuration [uint32 OrionMeTime of
-        its clock][profile interval], 0x82 daily history (its daily_history, a read a day) as the
-        interval history, else as over IR (0x40-0x5D); a history page's answer starts with its page
-        number."""
         with self.state.lock:
             state = self.state.load()
             endpoint = next((each for kind, each in heard(state, self.model()) if each['serial'] == destination), None)
             if self.model() != 'ME' or endpoint is None:
                 return
-            if request == 0x81:
-                reply = u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000) + bytes([endpoint['profile_interval']])
-            elif request == 0x82:
-                reply = history(endpoint.get('daily_history', []), 1440, endpoint, payload)
-            elif 0x40 <= request <= 0x5D:
-                reply = IRHead(None, self.state).orion_me(endpoint, request, payload)
-            else:
-                return
-            if request in (0x5B, 0x82) and reply is not None:
-                reply = payload[1:3] + reply
+            reply = self.answer(endpoint, request, payload)
         if reply is not None:
-            self.send(bytearray(b'E') + u32(destination) + bytes([ord('O'), request]) + reply)
+            self.send(reply)
+
+    def answer(self, endpoint, request, payload):
+        """An ORION ME endpoint's answer over the air ('E' serial 'O' request reply): 0x81 mobile
+        configuration [uint32 OrionMeTime of its clock][profile interval], 0x82 daily history (its
+        daily_history, a read a day) as the interval history, else as over IR (0x40-0x5D); a history
+        page's answer starts with its page number."""
+        if request == 0x81:
+            reply = u32(int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000) + bytes([endpoint['profile_interval']])
+        elif request == 0x82:
+            reply = history(endpoint.get('daily_history', []), 1440, endpoint, payload)
+        elif 0x40 <= request <= 0x5D:
+            reply = IRHead(None, self.state).orion_me(endpoint, request, payload)
+        else:
+            return None
+        if request in (0x5B, 0x82) and reply is not None:
+            reply = payload[1:3] + reply
+        return None if reply is None else bytearray(b'E') + u32(endpoint['serial']) + bytes([ord('O'), request]) + reply
+
+    def static_queue(self, body):
+        """'Q' start(uint16) count, then per endpoint serial(uint32), request count, requests (work
+        item ids), history start (OrionMeTime uint32, 0 none): the entries from start on replaced."""
+        start, count = struct.unpack_from('<HB', body, 1)
+        entries, at = [], 4
+        for _ in range(count):
+            serial, requests = struct.unpack_from('<IB', body, at)
+            entries.append({'serial': serial, 'requests': list(body[at + 5:at + 5 + requests]),
+                            'history_start': struct.unpack_from('<I', body, at + 5 + requests)[0]})
+            at += 9 + requests
+        with self.state.lock:
+            self.queue[start:] = entries
+
+    def queued_answers(self, endpoint):
+        """The answers to the queued requests of the endpoint not yet answered, each asked of it as the
+        program asks it (QUEUED_REQUESTS); a history is asked block by block back to the history start,
+        the interval one after the mobile configuration, whose profile interval sizes it."""
+        replies = []
+        for entry in [each for each in self.queue if each['serial'] == endpoint['serial']]:
+            for work_item in [each for each in entry['requests'] if each in QUEUED_REQUESTS]:
+                request, payload = QUEUED_REQUESTS[work_item]
+                try:
+                    if request == 0x5B:
+                        replies.append(self.answer(endpoint, 0x81, b''))
+                    if request in (0x5B, 0x82):
+                        replies += self.history_answers(endpoint, request, entry['history_start'], replies[-1][-1] if request == 0x5B else 1440)
+                    else:
+                        replies.append(self.answer(endpoint, request, payload))
+                except (IndexError, KeyError, struct.error) as error:
+                    log('radio no answer to queued %d: %r' % (work_item, error))
+                    continue
+                entry['requests'].remove(work_item)
+        return [reply for reply in replies if reply is not None]
+
+    def history_answers(self, endpoint, request, history_start, minutes):
+        now = int(time.time()) + endpoint.get('time_offset', 0) - EPOCH_2000
+        blocks = (now - history_start) // (max(1, minutes) * 60) // HISTORY_PAGE + 1 if history_start else 0x10000
+        replies = []
+        for index in range(min(blocks, 0x10000)):
+            replies.append(self.answer(endpoint, request, bytes([0]) + u16(index)))
+            if replies[-1][9] < HISTORY_PAGE:
+                break
+        return replies
 
     def valve_request(self, destination, message_type, data):
         with self.state.lock:
@@ -732,6 +787,11 @@ class Transceiver:
                 self.send(bytearray(b'M') + u32(endpoint['serial']) + u32(endpoint['reading'])
                           + u32(endpoint.get('midnight_reading', 0xFFFFFFFF)) + struct.pack('<b', endpoint.get('rssi', -70))
                           + status[:1] + bytes([0 if kind == 'ME' else 1]) + status[1:])
+                if kind == 'ME':
+                    with self.state.lock:
+                        replies = self.queued_answers(endpoint)
+                    for reply in replies:
+                        self.send(reply)
 
 
 def heard(state, model):

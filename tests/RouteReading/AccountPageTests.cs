@@ -196,19 +196,13 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("gps", "{\"latitude\": 45.25, \"longitude\": -93.5}");
             InRange(() => Run("XmlV3", new[] { "ORION ME@COM7", "GPS@COM2" }, app =>
             {
-                // The office's items go to the transceiver's static queue, which the stand-in does
-                // not work through: here they are the reader's own, collected from the form; no
-                // test circle known yet, so it is asked.
-                Data(app).ExecuteNonQuery("UPDATE WorkItem SET IsAssigned = 0 WHERE ServiceId = 1");
-                Data(app).ExecuteUpdate("Service", 1, new KeyValuePair<string, object>("ResolutionId", DBNull.Value));
+                // The file's items (extended status, history) come through the transceiver's static
+                // queue by themselves, the history with the mobile configuration; the firmware
+                // version, the reader's own, is collected from the form.
                 app.Answers.Enqueue("OK");
                 ReadRoute(app);
                 var button = app.Find<Button>(item => item.Text == "Work Items");
-                app.WaitFor(() => button.Enabled);
-
-                // Each item collected in turn; the history asks the days and the test circle.
-                app.Selections.Enqueue(new FieldItem<ushort>(1, "1"));
-                app.Selections.Enqueue(new TestCircle { Code = 2, Description = "RTR - 10 Gallons", Multiplier = 10 });
+                app.WaitFor(() => button.Enabled && Data(app).GetService(1).WorkItems.Count(item => item.CompletedOn.HasValue) == 3);
                 app.DialogSteps.Enqueue(On<IWorkItemsForm>(form =>
                 {
                     var list = Field<MenuListBox>(form, "workItemlistbox");
@@ -314,7 +308,6 @@ namespace CalvaVo.FieldSoftware.Tests
 
                 var collected = Data(app).GetService(1);
                 Assert.Equal(new[] { 21, 22, 26, 28 }, collected.WorkItems.Where(item => item.CompletedOn.HasValue).Select(item => item.Id).OrderBy(id => id));
-                Assert.Equal(2, collected.ResolutionId);
                 Assert.True(collected.IsEndpointTimeSynchronized);
                 Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(devices.Get("radio_endpoints"), "\"time_offset\": (-?\\d+)").Groups[1].Value), -60, 60);
                 Assert.Equal(new[] { "60 Minutes", "3", "True", "False", "45.25 -93.5", "Manual 45.3 -93.6", "60" }, texts);
