@@ -185,7 +185,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
                         // other successful update restarts the two-minute countdown.
                         if (capturedReading.GetType() != typeof(CapturedMobileMessagePacket) && capturedReading.GetType() != typeof(CapturedVersaProbePacket))
                             resetQueueTimer.Change(120000, 120000);
-                        _workItemProcessQueue.ServiceUpdated(Current);
+                        _workItemProcessQueue.ServiceUpdated(currentService);
                         var serviceUpdated = ServiceUpdated;
                         if (serviceUpdated != null)
                             serviceUpdated(this, new EventArgs<Service>(currentService));
