@@ -197,6 +197,31 @@ namespace CalvaVo.FieldSoftware.Tests
                     var processed = Data(app).GetService(3);
                     Assert.Equal(new object[] { "7", true, AmrTechnologyType.Manual }, new object[] { processed.Reading, processed.ExceptionProcessed, processed.CapturedReadTechnology });
                     Assert.Contains(processed.Codes, code => code.Type == MessageCodeType.Maintenance && code.Id == 1);
+
+                    // Its indicators' legend, then all its display fields (with BEACON).
+                    var shown = new List<string>();
+                    var page = app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage");
+                    app.DialogSteps.Enqueue(form =>
+                    {
+                        shown.AddRange(((IEnumerable<StatusIndicatorViewModel>)Field<MenuListBox>(form, "statusIndicatorList").DataSource).Select(item => item.Title));
+                        Field<MenuItem>(form, "miClose").PerformClick();
+                        return true;
+                    });
+                    app.DialogSteps.Enqueue(form =>
+                    {
+                        shown.AddRange(((IEnumerable<DisplayField>)Field<MenuListBox>(form, "fieldList").DataSource).Select(item => item.Name + "=" + item.Value));
+                        Field<Button>(form, "btnClose").PerformClick();
+                        return true;
+                    });
+                    app.Container.GetInstance<RouteReadingSettings>().BEACONFeaturesEnable = true;
+                    foreach (var name in new[] { "btnIndicators", "btnAllFields" })
+                    {
+                        var steps = app.DialogSteps.Count;
+                        var button = Field<Button>(page, name);
+                        button.BeginInvoke((Action)button.PerformClick);
+                        app.WaitFor(() => app.DialogSteps.Count < steps && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                    }
+                    Assert.Equal(new[] { "Magnetic Tamper", "Account Id=4001" }, shown.Take(2));
                 });
             });
         }
