@@ -130,13 +130,13 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         /// <summary>
-        /// The route's ORION ME (80030001, battery low) and CE (80040001) endpoints in the radios'
+        /// The route's ORION ME (80030001, battery low, test tamper) and CE (80040001) endpoints in the radios'
         /// range, the sample's own ones put back afterwards.
         /// </summary>
         private void InRange(Action run)
         {
             var kept = devices.Get("radio_endpoints");
-            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 34359738370, \"dials\": 7, \"dual\": false},"
+            devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 584115552258, \"dials\": 7, \"dual\": false},"
                 + " \"firmware\": {\"type\": 1, \"major\": 3, \"minor\": 7}, \"profile_interval\": 60, \"interval_history\": [[1234, 0], [1230, 1], [1225, 0]], \"time_offset\": -3600},"
                 + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [1, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
             try
@@ -165,9 +165,9 @@ namespace CalvaVo.FieldSoftware.Tests
                     var service = Data(app).GetService(1);
                     Assert.Equal("1234", service.Reading);
                     Assert.Equal("1234", service.LoggedBy);
-                    Assert.True(service.HasLowBattery);
+                    Assert.Equal(new bool?[] { true, true }, new[] { service.HasLowBattery, service.HasTamper });
                     var route = Data(app).GetRoutes().Single(item => item.Name == "R300");
-                    Assert.Equal(new[] { 1, 1 }, new[] { route.CompelteServices, route.EndpointLowBatterys });
+                    Assert.Equal(new[] { 1, 1, 1 }, new[] { route.CompelteServices, route.EndpointLowBatterys, route.TotalTampers });
                 });
                 devices.Set("transceiver.model", "\"CE\"");
                 Run("XmlV3", new[] { "ORION CE@COM7" }, app =>
@@ -357,7 +357,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal(new[] { "60 Minutes", "3", "True", "False", "45.25 -93.5", "Manual 45.3 -93.6", "60" }, texts);
                 Assert.Equal("Manual 45.3 -93.6", collected.GpsCaptureMethod + " " + collected.CapturedLatitude + " " + collected.CapturedLongitude);
                 Assert.Equal("Firmware Version|Endpoint reports version 3.7", app.Dialogs[1]);
-                Assert.Equal("LowBattery|BatLow", app.Dialogs[2]);
+                Assert.Equal("LowBattery|BatLow|TestTmp", app.Dialogs[2]);
                 var errors = new List<Error>();
                 app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
                 Assert.Empty(errors);

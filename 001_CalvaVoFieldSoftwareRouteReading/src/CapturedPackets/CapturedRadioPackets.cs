@@ -44,7 +44,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.CapturedPackets
             service.ReadingCapturedOn = packet.PacketReceived.ToUniversalTime();
             service.ReadingStatus = packet.Status;
             service.LoggedBy = identity.Name;
-            service.HasTamper = service.HasTamperException();
+            service.HasTamper = service.HasTamper == true || service.HasTamperException(); // ApplyStatus may have set it (TestTmp)
             service.HasEncoderError = service.HasEncoderErrorException();
             var status = packet.Status.ToArray();
             Array.Resize(ref status, 3);
