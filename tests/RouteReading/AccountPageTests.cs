@@ -197,6 +197,10 @@ namespace CalvaVo.FieldSoftware.Tests
                     var processed = Data(app).GetService(3);
                     Assert.Equal(new object[] { "7", true, AmrTechnologyType.Manual }, new object[] { processed.Reading, processed.ExceptionProcessed, processed.CapturedReadTechnology });
                     Assert.Contains(processed.Codes, code => code.Type == MessageCodeType.Maintenance && code.Id == 1);
+                    // Progress's Tampers and Leak rows search by the indicator they count.
+                    Func<StatusIndicator, IEnumerable<string>> exceptions = indicator => Data(app).Search(new[] { new ServiceSearchCriteria { SearchBy = "Exception", SelectionValue = indicator } }).Select(item => item.ServiceTitle);
+                    Assert.Equal(new[] { "4001" }, exceptions(StatusIndicator.MagneticTamper | StatusIndicator.EndpointTamper));
+                    Assert.Empty(exceptions(StatusIndicator.Leak));
 
                     // Its indicators' legend, then all its display fields (with BEACON).
                     var shown = new List<string>();

@@ -636,6 +636,27 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
             { 0x00100000, item => item.ReverseFlow },
         };
 
+        // Progress's rows ask by the status indicator they count.
+        private static readonly Dictionary<StatusIndicator, Func<ReadingStatusModel, bool>> IndicatorMatches = new Dictionary<StatusIndicator, Func<ReadingStatusModel, bool>>
+        {
+            { StatusIndicator.CoverRemoval, item => item.CoverRemoval },
+            { StatusIndicator.AEE, item => item.EncoderError },
+            { StatusIndicator.EndpointEndOfLife, item => item.EndpointLowBattery },
+            { StatusIndicator.EndpointProgrammingError, item => item.EndpointProgrammed },
+            { StatusIndicator.EndpointTamper, item => item.EndpointTamper },
+            { StatusIndicator.MagneticTamper, item => item.MagneticTamper },
+            { StatusIndicator.InvalidMeterMagnet, item => item.EncoderRemoval },
+            { StatusIndicator.BackCover, item => item.EncoderTemperature },
+            { StatusIndicator.LowTemperature, item => item.EncoderLowTemperature },
+            { StatusIndicator.RLY, item => item.EncoderLowBattery },
+            { StatusIndicator.NoFlow, item => item.NoUsage },
+            { StatusIndicator.ReverseFlow, item => item.ReverseFlow },
+            { StatusIndicator.Leak, item => item.Leak },
+            { StatusIndicator.PiggyBackError, item => item.EncoderProgrammed },
+            { StatusIndicator.SensorError, item => item.EncoderSensorError },
+            { StatusIndicator.SensorEmptyPipe, item => item.EncoderEmptyPipe },
+        };
+
         private static bool Matches(Service service, ServiceSearchCriteria criteria)
         {
             var selection = criteria.SelectionValue == null ? null : criteria.SelectionValue.ToString();
@@ -651,6 +672,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
                     return !service.IsCompleted();
                 case "Exception":
                     var status = new ReadingStatusModel(service.ReadingStatus);
+                    if (criteria.SelectionValue is StatusIndicator)
+                        return IndicatorMatches.Any(item => ((StatusIndicator)criteria.SelectionValue & item.Key) != 0 && item.Value(status));
                     var mask = selection.ToInt32() ?? int.MaxValue;
                     return mask == int.MaxValue ? ExceptionMasks.Values.Any(item => item(status)) : ExceptionMasks.Any(item => (item.Key & mask) != 0 && item.Value(status));
             }
