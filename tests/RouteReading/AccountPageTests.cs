@@ -24,27 +24,10 @@ namespace CalvaVo.FieldSoftware.Tests
     /// stand-ins, a sample route loaded from the memory stick folder /Hard Disk/.
     /// </summary>
     [Collection("AccountPage")]
-    public class AccountPageTests : IDisposable
+    public class AccountPageTests : RouteReadingRun
     {
-        private const string Stick = "/Hard Disk/";
-        private readonly DeviceStandIns devices;
-        private readonly string config = TestDirectory.Create();
-
-        public AccountPageTests(DeviceStandIns devices)
+        public AccountPageTests(DeviceStandIns devices) : base(devices)
         {
-            this.devices = devices;
-            Environment.CurrentDirectory = devices.Directory;
-            devices.Set("transceiver.model", "\"ME\"");
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
-            Environment.SetEnvironmentVariable("COREDLL_MUTEX_DIR", config);
-            if (Directory.Exists(Stick))
-                Directory.Delete(Stick, true);
-        }
-
-        public void Dispose()
-        {
-            if (Directory.Exists(Stick))
-                Directory.Delete(Stick, true);
         }
 
         /// <summary>
@@ -56,16 +39,11 @@ namespace CalvaVo.FieldSoftware.Tests
             // A route of its own each run (the database and what the last run saved).
             foreach (var folder in Directory.GetDirectories(config))
                 Directory.Delete(folder, true);
-            Directory.CreateDirectory(Path.Combine(Stick, "Load"));
-            File.WriteAllText(Path.Combine(Stick, NativeMethods.GetDeviceID() + ".ID"), string.Empty);
-            foreach (var file in new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)).GetFiles())
-                file.CopyTo(Path.Combine(Stick, "Load", file.Name));
-            Settings.DefaultAssignments.Remove("Route Reading Setting");
-            args = args.Concat(new[] { "-page", "RouteReadingMain", "/setting:\"IMR.Port:" + TestDirectory.FreePort() + "\"" }).ToArray();
-            ProgramRun.Start("RouteReading.exe", devices.Directory, rows, app =>
+            Insert(sample);
+            Run(rows, app =>
             {
                 var errors = new List<Error>();
-                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Count(), errors);
+                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Reporter(), errors);
                 Assert.Empty(errors);
                 try
                 {
@@ -81,7 +59,7 @@ namespace CalvaVo.FieldSoftware.Tests
                     foreach (var device in new[] { "ORION ME", "ORION CE" })
                         app.Container.GetInstance<IDeviceManager>(device).Disconnect();
                 }
-            }, args);
+            }, args.Concat(new[] { "-page", "RouteReadingMain" }).ToArray());
         }
 
         /// <summary>
@@ -363,7 +341,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal("Firmware Version|Endpoint reports version 3.7", app.Dialogs[1]);
                 Assert.Equal("LowBattery|BatLow|TestTmp", app.Dialogs[2]);
                 var errors = new List<Error>();
-                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Reporter(), errors);
                 Assert.Empty(errors);
             }));
             var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
@@ -640,7 +618,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal(new[] { "Information 1", "Information 2", "Maintenance 1" }, service.Codes.Where(code => code.Type != MessageCodeType.Alert).Select(code => code.Type + " " + code.Id).OrderBy(item => item));
                 Assert.Equal(comment, service.ExtendedCommentFromReader);
                 var errors = new List<Error>();
-                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Count(), errors);
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Reporter(), errors);
                 Assert.Empty(errors);
             });
             var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
@@ -788,15 +766,6 @@ namespace CalvaVo.FieldSoftware.Tests
                 var bookmarkedUnreadR100 = new[] { new ServiceSearchCriteria { SearchBy = "Bookmarked" }, new ServiceSearchCriteria { SearchBy = "Unread" }, new ServiceSearchCriteria { SearchBy = "Route", SelectionValue = Data(app).GetService(1).Route.Id } };
                 Assert.Equal(new[] { "1002" }, found(bookmarkedUnreadR100));
             });
-        }
-
-        private class Count : IProgressReporter
-        {
-            public string ProgressText { get; set; }
-            public ProgressStyle Style { get; set; }
-            public int MaxProgress { get; set; }
-            public int Progress { get; set; }
-            public bool Canceled { get; set; }
         }
     }
 

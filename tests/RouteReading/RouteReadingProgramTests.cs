@@ -21,19 +21,16 @@ using Xunit;
 namespace CalvaVo.FieldSoftware.Tests
 {
     /// <summary>
-    /// RouteReading started by its Main in the stand-ins' directory (COM7 the ORION ME radio), the
-    /// memory stick being the folder /Hard Disk/; its route database and archives go under a
-    /// configuration folder of the test's own, its named mutex into a folder of the test's own.
+    /// RouteReading started by its Main in the stand-ins' directory, its memory stick the folder
+    /// /Hard Disk/, its configuration and named mutex in a folder of the test's own.
     /// </summary>
-    [Collection("Devices")]
-    public class RouteReadingProgramTests : IDisposable
+    public abstract class RouteReadingRun : IDisposable
     {
-        private static readonly string[] Devices = { "IR Head@COM1", "ORION ME@COM7" };
-        private const string Stick = "/Hard Disk/";
-        private readonly DeviceStandIns devices;
-        private readonly string config = TestDirectory.Create();
+        protected const string Stick = "/Hard Disk/";
+        protected readonly DeviceStandIns devices;
+        protected readonly string config = TestDirectory.Create();
 
-        public RouteReadingProgramTests(DeviceStandIns devices)
+        protected RouteReadingRun(DeviceStandIns devices)
         {
             this.devices = devices;
             // The other RouteReading tests leave the process in a folder they removed.
@@ -51,7 +48,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Directory.Delete(Stick, true);
         }
 
-        private void Run(IEnumerable<string> rows, Action<ProgramRun> steps, params string[] args)
+        protected void Run(IEnumerable<string> rows, Action<ProgramRun> steps, params string[] args)
         {
             // Main adds its first-run route reading defaults under this name on every start.
             Settings.DefaultAssignments.Remove("Route Reading Setting");
@@ -60,15 +57,10 @@ namespace CalvaVo.FieldSoftware.Tests
             ProgramRun.Start("RouteReading.exe", devices.Directory, rows, steps, args);
         }
 
-        private RouteReadingSettings SavedSettings
-        {
-            get { return new RouteReadingSettings(new Settings(devices.Port("Settings.xml"))); }
-        }
-
         /// <summary>
         /// This handheld's stick (or another's), the sample files in its Load folder.
         /// </summary>
-        private static void Insert(string sample, string id = null)
+        protected static void Insert(string sample, string id = null)
         {
             Directory.CreateDirectory(Path.Combine(Stick, "Load"));
             Directory.CreateDirectory(Path.Combine(Stick, "Unload"));
@@ -76,6 +68,25 @@ namespace CalvaVo.FieldSoftware.Tests
             if (sample != null)
                 foreach (var file in new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", sample)).GetFiles())
                     file.CopyTo(Path.Combine(Stick, "Load", file.Name));
+        }
+    }
+
+    /// <summary>
+    /// RouteReading's main page and its settings, the IR head on COM1 and the ORION ME radio on
+    /// COM7; its route database and archives go under the test's configuration folder.
+    /// </summary>
+    [Collection("Devices")]
+    public class RouteReadingProgramTests : RouteReadingRun
+    {
+        private static readonly string[] Devices = { "IR Head@COM1", "ORION ME@COM7" };
+
+        public RouteReadingProgramTests(DeviceStandIns devices) : base(devices)
+        {
+        }
+
+        private RouteReadingSettings SavedSettings
+        {
+            get { return new RouteReadingSettings(new Settings(devices.Port("Settings.xml"))); }
         }
 
         /// <summary>
@@ -300,8 +311,8 @@ namespace CalvaVo.FieldSoftware.Tests
             Run(Devices, app =>
             {
                 var errors = new List<Error>();
-                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new ProgressCount(), errors);
-                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new ProgressCount(), errors);
+                new MemoryStickLoadStrategy(app.Container, new DirectoryInfo(Path.Combine(Stick, "Load"))).Execute(new Reporter(), errors);
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Reporter(), errors);
                 Assert.Empty(errors);
 
                 Go(app, "Route File Management");
@@ -399,13 +410,5 @@ namespace CalvaVo.FieldSoftware.Tests
         [System.Runtime.InteropServices.DllImport("libc")]
         private static extern int readlink(string path, byte[] buffer, int size);
 
-        private class ProgressCount : IProgressReporter
-        {
-            public string ProgressText { get; set; }
-            public ProgressStyle Style { get; set; }
-            public int MaxProgress { get; set; }
-            public int Progress { get; set; }
-            public bool Canceled { get; set; }
-        }
     }
 }

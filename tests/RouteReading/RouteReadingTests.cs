@@ -69,15 +69,6 @@ namespace CalvaVo.FieldSoftware.Tests
             }
         }
 
-        private class Reporter : IProgressReporter
-        {
-            public string ProgressText { get; set; }
-            public ProgressStyle Style { get; set; }
-            public int MaxProgress { get; set; }
-            public int Progress { get; set; }
-            public bool Canceled { get; set; }
-        }
-
         /// <summary>
         /// A memory stick that is this handheld's (or another's), the sample files in its Load folder.
         /// </summary>
@@ -325,5 +316,17 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(new[] { 1, 3 }, Database.GetServices().Select(item => item.Id));
             Assert.Equal(3, Database.GetServices().First().NextServiceId);
         }
+    }
+
+    /// <summary>
+    /// A progress window that shows nothing.
+    /// </summary>
+    internal class Reporter : IProgressReporter
+    {
+        public string ProgressText { get; set; }
+        public ProgressStyle Style { get; set; }
+        public int MaxProgress { get; set; }
+        public int Progress { get; set; }
+        public bool Canceled { get; set; }
     }
 }
