@@ -100,7 +100,7 @@ namespace CalvaVo.FieldSoftware
         /// The text of an enum value: the resource "Namespace_Type_Member" (the type's full name
         /// with '_' for '.'), else the member's name.
         /// </summary>
-        public static string GetEnumString(this ResourceManager resourceManager, Enum value, CultureInfo culture)
+        public static string GetEnumString<T>(this ResourceManager resourceManager, T value, CultureInfo culture)
         {
             var name = value.ToString();
             return resourceManager.GetString(value.GetType().FullName.Replace('.', '_') + "_" + name, culture) ?? name;

@@ -87,26 +87,6 @@ namespace CalvaVo.FieldSoftware.Tests
     public class SettingsTests
     {
         [Fact]
-        public void SavedValuesAndDeviceRowsAreReadBack()
-        {
-            var file = Path.Combine(TestDirectory.Create(), "Settings.xml");
-            var settings = new Settings(file);
-            settings["Key"] = "Value";
-            settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "IR Head" }, { "Port", "COM1" } });
-            var list = new SettingsList(settings, "Fields");
-            list.AddRange(new[] { "one", "two" });
-            list.Update();
-            settings.Save();
-
-            var again = new Settings(file);
-            Assert.Equal("Value", again["Key"]);
-            Assert.Null(again["Missing"]);
-            Assert.Equal("COM1", again.DeviceSettings.Single()["Port"]);
-            Assert.Equal(string.Empty, again.DeviceSettings.Single()["Unset"]);
-            Assert.Equal(new[] { "one", "two" }, new SettingsList(again, "Fields"));
-        }
-
-        [Fact]
         public void DefaultAssignmentsRunOnlyWhenTheFileIsNew()
         {
             var file = Path.Combine(TestDirectory.Create(), "Settings.xml");

@@ -69,7 +69,6 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             this.InitializeComponent();
             // Mono's DataGrid takes a data source only once its handle exists.
             this.CreateHandle();
-            IntPtr gridHandle = this.results.Handle;
             this.miClose.Text = Resources.Close;
             this.miSelect.Text = Resources.Select;
         }

@@ -17,7 +17,6 @@
 #include <sys/eventfd.h>
 #include <sys/file.h>
 #include <sys/inotify.h>
-#include <time.h>
 #include <unistd.h>
 
 #define ERROR_ALREADY_EXISTS 183
@@ -40,10 +39,6 @@ intptr_t CreateMutex(void *attributes, int initialOwner, const char *name)
 {
     char path[512];
     int fd, exists = 0;
-    if (name == NULL) {
-        errno = 0;
-        return (intptr_t)dup(0) + HANDLE_TAG;
-    }
     mutex_path(name, path, sizeof(path));
     fd = open(path, O_RDWR | O_CREAT | O_CLOEXEC, 0666);
     if (fd < 0)
@@ -363,12 +358,10 @@ int KernelIoControl(unsigned int code, void *in, unsigned int inSize, unsigned c
     return 1;
 }
 
-/* SystemIdleTimerReset: keeps the handheld from suspending; here the time of the last reset is
-   kept (a machine that does not suspend has nothing else to do). */
-static time_t last_idle_reset;
+/* SystemIdleTimerReset: keeps the handheld from suspending; a machine that does not suspend has
+   nothing to do. */
 void SystemIdleTimerReset(void)
 {
-    last_idle_reset = time(NULL);
 }
 
 /* Device power (the handheld's wireless adapter, which AutoWifiTransferStrategy powers for a

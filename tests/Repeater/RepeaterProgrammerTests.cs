@@ -6,9 +6,11 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.RepeaterProgrammer;
 using CalvaVo.FieldSoftware.RepeaterProgrammer.Model;
+using CalvaVo.FieldSoftware.Shell.Model;
 using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests
@@ -143,6 +145,30 @@ namespace CalvaVo.FieldSoftware.Tests
                         PumpFor(app, 100);
                 }, "-page", "ORION CE Repeater Transmit");
                 Assert.Contains("\"last_transmit\": {\n    \"serial\": 70004321,\n    \"channel\": 12,\n    \"delay\": 0,\n    \"time\": 30", File.ReadAllText(repeater.DataFile));
+            }
+        }
+
+        [Fact]
+        public void R7_SettingsAreSavedAndHardwareOptionsShowTheRadiosFirmwareVersion()
+        {
+            using (var devices = new DeviceStandIns())
+            {
+                ProgramRun.Start("RepeaterProgrammer.exe", devices.Directory, new[] { "ORION ME@COM7" }, app =>
+                {
+                    app.Shell.Navigate("Settings", true);
+                    app.Pump();
+                    var list = app.Find<ListBox>(box => box.Visible);
+                    app.Selections.Enqueue("Narrow Band");
+                    app.Open(list, 1);
+                    app.Selections.Enqueue(bool.TrueString);
+                    app.Open(list, 2);
+                    app.Open(list, 0);
+                    app.WaitFor(() => app.Shell.CurrentPage == "Hardware Options");
+                    app.WaitFor(() => app.Find<ListBox>(box => box.Visible).Items.Cast<DetailedMenuModel>().Single().Description == "H.12");
+                }, "-page", "Repeater Programmer Main");
+                var settings = new Settings(devices.Port("Settings.xml"));
+                Assert.Equal("Narrow Band", settings["Freq.Hopping or Narrow Band"]);
+                Assert.Equal(bool.TrueString, settings["Auto Listen"]);
             }
         }
 

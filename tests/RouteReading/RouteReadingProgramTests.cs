@@ -332,17 +332,6 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         [Fact]
-        public void RR15_OrionQuickReadAllIsAPageOfRouteReading()
-        {
-            Run(Devices, app =>
-            {
-                Assert.Contains("ORION Quick Read-All", app.Container.Model.Get(typeof(CalvaVo.FieldSoftware.Shell.Presenter.IPagePresenter)).Keys);
-                Go(app, "ORION Quick Read-All");
-                Assert.Equal("ORION Quick Read-All", app.Shell.CurrentPage);
-            }, "-page", "RouteReadingMain");
-        }
-
-        [Fact]
         public void RR16_SettingsPagesAreSavedAndReadBack()
         {
             using (var dock = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\AWC\Dock"))

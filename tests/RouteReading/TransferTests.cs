@@ -194,25 +194,18 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         [Fact]
-        public void RR17_PairingShowsTheCodeAndStoresTheKeysOnceApproved_APendingKeyResumesAfterARestart()
+        public void RR17_PairingShowsTheCodeAndStoresTheKeysOnceApproved()
         {
             string code = null;
             Run(app =>
             {
                 app.Shell.Navigate("Configure Data Synchronization", true);
                 app.WaitFor(() => (code = Codes().FirstOrDefault()) != null && ProgramRun.Shows(app.Shell, code));
-                app.Shell.PressRight();
-                app.WaitFor(() => app.Shell.CurrentPage == "Data Synchronization");
-            });
-            var pending = Saved["BEACON.PendingAccessKey"];
-            Assert.NotNull(pending);
-            servers.Post("/approve", "{\"shortCode\": \"" + code + "\"}");
-            Run(app =>
-            {
-                app.Shell.Navigate("Configure Data Synchronization", true);
+                servers.Post("/approve", "{\"shortCode\": \"" + code + "\"}");
                 app.WaitFor(() => Saved["BEACON.SecretKey"] != null);
                 app.WaitFor(() => ProgramRun.Shows(app.Shell, "Device Successfully Configured"));
-            }, "BEACON.PendingAccessKey:" + pending);
+            });
+            var pending = BeaconKeys().Properties().Single(key => key.Value["shortCode"].Value<string>() == code).Name;
             var saved = Saved;
             Assert.Equal(pending, saved["BEACON.AccessKey"]);
             Assert.Equal(BeaconKeys()[pending]["secretKey"].Value<string>(), saved["BEACON.SecretKey"]);

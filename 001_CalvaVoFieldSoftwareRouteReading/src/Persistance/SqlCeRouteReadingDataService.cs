@@ -346,13 +346,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
         private IList<Service> Complete(IList<Service> services, bool all)
         {
             var routes = GetRoutes().ToDictionary(item => item.Id);
-            var filter = all || services.Count != 1 ? string.Empty : " WHERE ServiceId = " + services[0].Id;
+            var filter = all || services.Count != 1 ? string.Empty : " WHERE ServiceId = @ServiceId";
+            var parameters = filter.Length == 0 ? new KeyValuePair<string, object>[0] : new[] { P("@ServiceId", services[0].Id) };
             var displayFields = Query("SELECT ServiceId, LabelId, Name, Value FROM DisplayField" + filter + " ORDER BY rowid",
-                r => new DisplayField { ServiceId = r.GetInt32(0), LabelId = r.GetInt32(1), Name = r.IsDBNull(2) ? null : r.GetString(2), Value = r.IsDBNull(3) ? null : r.GetString(3) })
+                r => new DisplayField { ServiceId = r.GetInt32(0), LabelId = r.GetInt32(1), Name = r.IsDBNull(2) ? null : r.GetString(2), Value = r.IsDBNull(3) ? null : r.GetString(3) }, parameters)
                 .ToLookup(item => item.ServiceId);
-            var workItems = ReadWorkItems(filter).ToLookup(item => item.ServiceId);
+            var workItems = ReadWorkItems(filter, parameters).ToLookup(item => item.ServiceId);
             var history = Query("SELECT ServiceId, BlockType, BlockNumber, Data FROM HistoricalData" + filter + " ORDER BY BlockNumber",
-                r => new KeyValuePair<int, HistoryBlock>(r.GetInt32(0), HistoryBlock.FromData((HistoryBlockType)r.GetInt32(1), r.GetInt32(2), r.IsDBNull(3) ? new byte[0] : (byte[])r.GetValue(3))))
+                r => new KeyValuePair<int, HistoryBlock>(r.GetInt32(0), HistoryBlock.FromData((HistoryBlockType)r.GetInt32(1), r.GetInt32(2), r.IsDBNull(3) ? new byte[0] : (byte[])r.GetValue(3))), parameters)
                 .ToLookup(item => item.Key, item => item.Value);
             foreach (var service in services)
             {

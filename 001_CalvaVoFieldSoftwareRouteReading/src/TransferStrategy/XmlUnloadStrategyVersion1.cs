@@ -102,7 +102,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                 .FormatHistoryBlocks(service.ExtendedStatus)
                 .SelectMany(item => item.Reads).ToList();
 
-            // Min and Max throw InvalidOperationException when no read is both valid and has a
+            // Min and Max are null when no read is both valid and has a
             // valid date. They run even when the version check below would skip their output.
             DateTime? startDateTime = profiles.Where(item => item.Valid && item.ReadingDate.IsValid())
                 .Select(item => item.ReadingDate).Min();

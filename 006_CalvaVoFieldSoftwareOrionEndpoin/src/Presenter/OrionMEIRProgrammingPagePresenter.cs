@@ -152,7 +152,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         {
             if (this.SetOperatingMode(OperatingMode.Standby))
             {
-                this.model.OperationalMode = Resources.ResourceManager.GetEnumString(OperatingMode.Standby, Resources.Culture);
+                this.model.OperationalMode = Resources.ResourceManager.GetEnumString<OperatingMode>(OperatingMode.Standby, Resources.Culture);
                 this.model.LogProgrammingEvent("Radio PAUSE", this.identity, this.settings);
                 this.model.Set<OperatingMode>("OperatingMode", OperatingMode.Standby);
             }
@@ -252,7 +252,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         {
             if (this.SetOperatingMode(OperatingMode.Normal))
             {
-                this.model.OperationalMode = Resources.ResourceManager.GetEnumString(OperatingMode.Normal, Resources.Culture);
+                this.model.OperationalMode = Resources.ResourceManager.GetEnumString<OperatingMode>(OperatingMode.Normal, Resources.Culture);
                 this.model.LogProgrammingEvent("Radio START", this.identity, this.settings);
                 this.model.Set<OperatingMode>("OperatingMode", OperatingMode.Normal);
             }
@@ -266,7 +266,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 if (this.SetOperatingMode(OperatingMode.Inactive))
                 {
-                    this.model.OperationalMode = Resources.ResourceManager.GetEnumString(OperatingMode.Inactive, Resources.Culture);
+                    this.model.OperationalMode = Resources.ResourceManager.GetEnumString<OperatingMode>(OperatingMode.Inactive, Resources.Culture);
                     this.model.LogProgrammingEvent("Radio STOP", this.identity, this.settings);
                     this.model.Set<OperatingMode>("OperatingMode", OperatingMode.Inactive);
                 }

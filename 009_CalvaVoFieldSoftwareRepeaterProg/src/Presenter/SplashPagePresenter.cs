@@ -92,8 +92,8 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
 
         void OnLeftSoftKeyPressed(LeftSoftKeyPressed msg)
         {
-            // Registers the model under its own type, unlike the Enter path, which registers it as
-            // IIdentity.
+            // Registers the model under its own type, as the Enter path does, which also registers it
+            // as IIdentity.
             container.Inject(model);
             mediator.Publish(new ChangePage("Repeater Programmer Main"));
         }

@@ -107,10 +107,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
                 // The token must be assigned before this call, since Cancel aborts the request the
                 // token holds.
                 var accessKey = api.GetAcessCode(serial, cancelationToken);
-                // Saved before approval so that leaving the page (or the program) and coming back
-                // can resume with the same key.
+                // Saved before approval so that leaving the page and coming back can resume with
+                // the same key.
                 this.settings["BEACON.PendingAccessKey"] = accessKey.Value;
-                this.settings.Save();
                 if (accessKey != null) {
                     this.model.Status = Resources.Configure_which_user_to_synchronize;
                     this.model.ShortCode = accessKey.ShortCode.ToString();
