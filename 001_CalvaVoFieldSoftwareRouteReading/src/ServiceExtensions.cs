@@ -24,12 +24,13 @@ namespace CalvaVo.FieldSoftware.RouteReading
         }
 
         /// <summary>
-        /// When the service is complete and every work item the route file assigned to it is done:
-        /// the latest of its capture times; null while anything is outstanding.
+        /// When the service is skipped, or read with every work item the route file assigned to it
+        /// done (as the route's completed count counts it): the latest of its capture times; null
+        /// while anything is outstanding.
         /// </summary>
         public static DateTime? IsCompleted(this Service service, IEnumerable<GasDriveCircle> gasDriveCircles, RouteReadingSettings settings)
         {
-            if (!service.IsCompleted() || service.WorkItems.Any(item => item.IsAssigned == true && !item.CompletedOn.HasValue))
+            if (service.IsSkipped != true && (!service.IsCompleted() || service.WorkItems.Any(item => item.IsAssigned == true && !item.CompletedOn.HasValue)))
                 return null;
             return new[] { service.ReadingCapturedOn }.Concat(service.WorkItems.Select(item => item.CompletedOn))
                 .Where(item => item.HasValue).Select(item => item.Value).DefaultIfEmpty(DateTime.MinValue).Max();

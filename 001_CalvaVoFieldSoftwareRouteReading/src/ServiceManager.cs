@@ -290,8 +290,8 @@ namespace CalvaVo.FieldSoftware.RouteReading
 
             // Read before the fields are cleared, because afterwards IsCompleted would see the
             // emptied service. Route counters are only taken back when the service had counted as
-            // completed.
-            var processed = service.IsCompleted();
+            // completed (read and its assigned work items done).
+            var processed = service.IsCompleted(_GasDriveCircles, _settings) != null;
 
             service.CapturedReading = null;
             service.CapturedReadTechnology = null;

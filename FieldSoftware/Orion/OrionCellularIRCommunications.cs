@@ -129,7 +129,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public DateTime GetCurrentTime() { return OrionMeTime.ToOrionMeTime(BitConverter.ToUInt32(Get(0x4B, 4), 0)); }
         public SetResponse SetCurrentTime(DateTime time) { return Set(0x4C, BitConverter.GetBytes((uint)(time.ToUniversalTime() - OrionMeTime.Epoch).TotalSeconds)); }
         public SetResponse SetCurrentReading(Unit unit, uint reading) { return Set(0x48, OrionIRExchange.Join(new[] { (byte)unit }, BitConverter.GetBytes(reading))); }
-        public SetResponse SetExtendedStatus(Status status, Unit unit) { return Set(0x47, OrionIRExchange.Join(new[] { (byte)unit, (byte)status.EndpointType }, status.ToArray())); }
+        public SetResponse SetExtendedStatus(Status status, Unit unit) { return Set(0x47, OrionIRExchange.Join(new[] { (byte)unit, (byte)status.EndpointType }, status.Data)); }
         public SetResponse SetNetworkRegistrationTimeout(ushort seconds) { return Set(0x6A, BitConverter.GetBytes(seconds)); }
         public SetResponse SetMeterMode(MeterMode mode) { return Set(0x6B, (byte)mode); }
         public SetResponse SetNetworkPowerStatus(ModemPowerStatus status) { return Set(0x6C, (byte)status); }

@@ -106,7 +106,7 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public SetResponse SetExtendedStatus(Status status, Unit unit)
         {
-            return Set(0x47, OrionIRExchange.Join(new[] { (byte)unit, (byte)status.EndpointType }, status.ToArray()));
+            return Set(0x47, OrionIRExchange.Join(new[] { (byte)unit, (byte)status.EndpointType }, status.Data));
         }
 
         public SetResponse SetCurrentReading(Unit unit, uint reading)
@@ -158,10 +158,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public FlowRateResults GetFlowRateStudy(Unit unit)
         {
             var data = Get(0x51, 1, (byte)unit);
-            var results = new FlowRateResults { SerialNumber = GetSerialNumber(unit), Captured = DateTime.UtcNow };
-            for (var i = 0; i < data[0] && 3 + i * 2 <= data.Length; i++)
-                results.Rates.Add(BitConverter.ToUInt16(data, 1 + i * 2));
-            return results;
+            return new FlowRateResults { SerialNumber = GetSerialNumber(unit), Captured = DateTime.UtcNow }.AddRates(data);
         }
 
         public SetResponse SetProfileInterval(byte minutes)

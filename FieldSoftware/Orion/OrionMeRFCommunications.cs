@@ -150,10 +150,7 @@ namespace CalvaVo.FieldSoftware.Orion
             var data = Request(serialNumber, 0x51, 1, (byte)Unit.A);
             if (data == null)
                 return null;
-            var results = new FlowRateResults { SerialNumber = serialNumber, Captured = DateTime.UtcNow };
-            for (var i = 0; i < data[0] && 3 + i * 2 <= data.Length; i++)
-                results.Rates.Add(BitConverter.ToUInt16(data, 1 + i * 2));
-            return results;
+            return new FlowRateResults { SerialNumber = serialNumber, Captured = DateTime.UtcNow }.AddRates(data);
         }
 
         public GPSCoordinates GetGPSCoordinates(uint serialNumber)

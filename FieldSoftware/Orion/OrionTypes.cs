@@ -80,7 +80,7 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// The results as one reply carries them (see RFSingleFlowRateResultParser).
+        /// The results as they are kept (see RFSingleFlowRateResultParser).
         /// </summary>
         public FlowRateResults(RFSingleFlowRateResultParser parser)
             : this()
@@ -106,6 +106,21 @@ namespace CalvaVo.FieldSoftware.Orion
         public ushort MinimumRead { get; set; }
         public ushort MaximumRead { get; set; }
         public ushort TotalRead { get; set; }
+
+        /// <summary>
+        /// Takes the rates of an endpoint's answer (count, then the uint16 rates): the intervals
+        /// are their count, the minimum, maximum and total theirs.
+        /// </summary>
+        public FlowRateResults AddRates(byte[] data)
+        {
+            for (var i = 0; i < data[0] && 3 + i * 2 <= data.Length; i++)
+                Rates.Add(BitConverter.ToUInt16(data, 1 + i * 2));
+            Intervals = (ushort)Rates.Count;
+            MinimumRead = Rates.Count == 0 ? (ushort)0 : Rates.Min();
+            MaximumRead = Rates.Count == 0 ? (ushort)0 : Rates.Max();
+            TotalRead = (ushort)Rates.Sum(item => item);
+            return this;
+        }
 
         public bool IsDone
         {

@@ -12,7 +12,7 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   0x46 extended status: endpoint type, status bytes
     ///   0x49 GPS: latitude, longitude (int32, millionths of a degree; 0x7FFFFFFF none)
     ///   0x50 flow rate study started: acknowledgement byte
-    ///   0x51 flow rate results: start (ORION ME time), intervals, minimum, maximum, total (uint16)
+    ///   0x51 flow rate results: count, the rates (uint16)
     ///   0x81 mobile configuration: see MobileConfiguration
     ///   0x5B / 0x82 interval / daily history block: block number (uint16), then the block's data
     ///        (see HistoryBlock.ReadAll)
@@ -31,7 +31,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 case 0x46: return data.Length >= 1 ? new ExtendedStatusReceivedPacket(packet, data) : packet;
                 case 0x49: return data.Length >= 8 ? new GPSCoordinatesReceivePacket(packet, data) : packet;
                 case 0x50: return data.Length >= 1 ? new CommandAcknowledgeReceivedPacket(packet, data) : packet;
-                case 0x51: return data.Length >= (int)FlowRatePacketSize.Single ? new FlowRateResultsReceivedPacket(packet, data) : packet;
+                case 0x51: return data.Length >= 1 ? new FlowRateResultsReceivedPacket(packet, data) : packet;
                 case 0x81: return data.Length >= 5 ? new MobileConfigurationReceivedPacket(packet, data) : packet;
                 case 0x5B: return data.Length >= 2 ? new IntervalHistoryReceivedPacket(packet, data) : packet;
                 case 0x82: return data.Length >= 2 ? new DailyHistoryReceivedPacket(packet, data) : packet;
@@ -64,7 +64,7 @@ namespace CalvaVo.FieldSoftware.Orion
     {
         public FlowRateResultsReceivedPacket(ParsedTransceiverReceivedPacket packet, byte[] data) : base(packet.PacketType, packet.Source, packet.Body)
         {
-            Results = new FlowRateResults(new RFSingleFlowRateResultParser(data));
+            Results = new FlowRateResults { Captured = DateTime.UtcNow }.AddRates(data);
         }
 
         public FlowRateResults Results { get; private set; }
@@ -117,7 +117,7 @@ namespace CalvaVo.FieldSoftware.Orion
     }
 
     /// <summary>
-    /// A flow rate study's results as one reply carries them: start (ORION ME time, uint32), then
+    /// A flow rate study's results as they are kept (FlowRateResults.ToArray): start (ORION ME time, uint32), then
     /// intervals, minimum, maximum and total (uint16), then end (ORION ME time, uint32; 0 while
     /// the study runs) when given.
     /// </summary>

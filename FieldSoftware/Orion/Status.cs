@@ -6,7 +6,7 @@ namespace CalvaVo.FieldSoftware.Orion
 {
     /// <summary>
     /// An endpoint's (extended) status as it sends it: the endpoint type, then the status bytes,
-    /// little-endian:
+    /// little-endian (kept, ToArray, as the first status byte, the endpoint type, the rest):
     ///   [0-7] indicator bits (StatusIndicator)  [8] dials  [9] flags (bit 0: dual)
     ///   gas   [10] drive circle index  [11-14] rollover  [15-16] counter numerator
     ///         [17-18] counter denominator  [19] meter direction
@@ -55,18 +55,18 @@ namespace CalvaVo.FieldSoftware.Orion
                 case EndpointType.AmhersAde:
                     return new ADEExtendedStatus(endpointType, data);
             }
-            return new Status(endpointType, data);
+            return new MeStatus(endpointType, data);
         }
 
         /// <summary>
-        /// A status kept as its bytes alone (the endpoint type not kept): one byte is an ORION CE
-        /// status, more a status of an unknown endpoint type (-1).
+        /// A status kept as ToArray gives it: one byte is an ORION CE status, more the first
+        /// status byte, the endpoint type and the rest.
         /// </summary>
         public static Status Parse(byte[] data)
         {
             if (data.Length == 1)
                 return new CeStatus(EndpointType.Ce, data);
-            return new Status((EndpointType)(-1), data);
+            return Create((EndpointType)data[1], new[] { data[0] }.Concat(data.Skip(2)).ToArray());
         }
 
         public virtual bool Tamper
@@ -115,7 +115,15 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public virtual byte[] ToArray()
         {
-            return (byte[])data.Clone();
+            return new[] { data[0], (byte)EndpointType }.Concat(data.Skip(1)).ToArray();
+        }
+
+        /// <summary>
+        /// The status bytes as the endpoint takes them (after its type).
+        /// </summary>
+        internal byte[] Data
+        {
+            get { return (byte[])data.Clone(); }
         }
 
         protected bool HasIndicator(StatusIndicator indicator)

@@ -82,6 +82,23 @@ namespace CalvaVo.FieldSoftware.Tests
             }
         }
 
+        /// <summary>
+        /// The service as the database holds it (GetService gives the one the program holds).
+        /// </summary>
+        private static Service Saved(ProgramRun app, int id)
+        {
+            return Data(app).GetServices().Single(item => item.Id == id);
+        }
+
+        /// <summary>
+        /// The service's work items taken away (from the database and the service the program holds).
+        /// </summary>
+        private static void WithoutWorkItems(ProgramRun app, int id)
+        {
+            Data(app).ExecuteNonQuery("delete WorkItem where ServiceId = @ServiceId", new KeyValuePair<string, object>("@ServiceId", id));
+            Data(app).GetService(id).WorkItems.Clear();
+        }
+
         private static IRouteReadingDataService Data(ProgramRun app)
         {
             var factory = app.Container.GetInstance<IRouteReadingDataServiceFactory>();
@@ -115,7 +132,7 @@ namespace CalvaVo.FieldSoftware.Tests
         {
             var kept = devices.Get("radio_endpoints");
             devices.Set("radio_endpoints", "[{\"kind\": \"ME\", \"serial\": 80030001, \"reading\": 1234, \"rssi\": -60, \"status\": {\"endpoint_type\": 2, \"indicators\": 584115552258, \"dials\": 7, \"dual\": false},"
-                + " \"firmware\": {\"type\": 1, \"major\": 3, \"minor\": 7}, \"profile_interval\": 60, \"interval_history\": [[1234, 0], [1230, 1], [1225, 0]], \"time_offset\": -3600},"
+                + " \"firmware\": {\"type\": 1, \"major\": 3, \"minor\": 7}, \"profile_interval\": 60, \"interval_history\": [[1234, 0], [1230, 1], [1225, 0]], \"time_offset\": -3600, \"flow_rate_study\": {\"started\": true, \"rates\": [5, 9, 7]}},"
                 + " {\"kind\": \"CE\", \"serial\": 80040001, \"endpoint_type\": 1, \"status\": [1, 0, 0, 0], \"reading\": 15, \"rssi\": -70}]");
             try
             {
@@ -136,7 +153,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Run("XmlV3", new[] { "ORION ME@COM7" }, app =>
                 {
                     // Without its work items the reading completes the service.
-                    Data(app).ExecuteNonQuery("delete WorkItem where ServiceId = @ServiceId", new KeyValuePair<string, object>("@ServiceId", 1));
+                    WithoutWorkItems(app, 1);
                     app.Answers.Enqueue("OK");
                     ReadRoute(app);
                     app.WaitFor(() => Data(app).GetService(1).CapturedReadTechnology == AmrTechnologyType.OrionMe);
@@ -146,6 +163,9 @@ namespace CalvaVo.FieldSoftware.Tests
                     Assert.Equal(new bool?[] { true, true }, new[] { service.HasLowBattery, service.HasTamper });
                     var route = Data(app).GetRoutes().Single(item => item.Name == "R300");
                     Assert.Equal(new[] { 1, 1, 1 }, new[] { route.CompelteServices, route.EndpointLowBatterys, route.TotalTampers });
+                    // Read back, its status keeps the ME endpoint's type: the low battery is listed.
+                    var readBack = Saved(app, 1).ReadingStatus;
+                    Assert.Equal(new[] { "EndpointLowBattery.png" }, new ReadingStatusModel(readBack).GetIconNames());
                 });
                 devices.Set("transceiver.model", "\"CE\"");
                 Run("XmlV3", new[] { "ORION CE@COM7" }, app =>
@@ -228,7 +248,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Answers.Enqueue("OK");
                 ReadRoute(app);
                 var button = app.Find<Button>(item => item.Text == "Work Items");
-                app.WaitFor(() => button.Enabled && Data(app).GetService(1).WorkItems.Count(item => item.CompletedOn.HasValue) == 3);
+                app.WaitFor(() => button.Enabled && Data(app).GetService(1).WorkItems.Count(item => item.CompletedOn.HasValue) == 4);
                 app.DialogSteps.Enqueue(On<IWorkItemsForm>(form =>
                 {
                     var list = Field<MenuListBox>(form, "workItemlistbox");
@@ -333,7 +353,9 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
 
                 var collected = Data(app).GetService(1);
-                Assert.Equal(new[] { 21, 22, 26, 28 }, collected.WorkItems.Where(item => item.CompletedOn.HasValue).Select(item => item.Id).OrderBy(id => id));
+                Assert.Equal(EndpointType.WWM, Saved(app, 1).ExtendedStatus.EndpointType);
+                Assert.Equal(1, Data(app).GetRoutes().Single(route => route.Name == "R300").CompelteServices);
+                Assert.Equal(new[] { 21, 22, 24, 26, 28 }, collected.WorkItems.Where(item => item.CompletedOn.HasValue).Select(item => item.Id).OrderBy(id => id));
                 Assert.True(collected.IsEndpointTimeSynchronized);
                 Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(devices.Get("radio_endpoints"), "\"time_offset\": (-?\\d+)").Groups[1].Value), -60, 60);
                 Assert.Equal(new[] { "60 Minutes", "3", "True", "False", "45.25 -93.5", "Manual 45.3 -93.6", "60" }, texts);
@@ -346,7 +368,7 @@ namespace CalvaVo.FieldSoftware.Tests
             }));
             var unload = File.ReadAllText(Path.Combine(Stick, "Unload", "RecUnload.xml"));
             foreach (var written in new[] { "<getExtendedStatus><completed", "<data><byte value=\"02\" />", "<getFirmwareVersion version=\"3.7\"><completed", "<getMobileConfiguration profileInterval=\"60\"",
-                "period=\"interval\"><completed", "value=\"1234\"><status reverseFlow=\"false\" tamper=\"false\"", "value=\"1230\"><status reverseFlow=\"false\" tamper=\"true\"", "value=\"1225\">" })
+                "period=\"interval\"><completed", "<results intervals=\"3\" maximum=\"9\" minimum=\"5\" total=\"21\"", "value=\"1234\"><status reverseFlow=\"false\" tamper=\"false\"", "value=\"1230\"><status reverseFlow=\"false\" tamper=\"true\"", "value=\"1225\">" })
                 Assert.Contains(written, unload);
         }
 
@@ -393,12 +415,13 @@ namespace CalvaVo.FieldSoftware.Tests
         {
             Run("XmlV1", new[] { "ORION ME@COM7" }, app =>
             {
+                WithoutWorkItems(app, 1);
                 app.Answers.Enqueue("OK");
                 ReadRoute(app);
                 // Above the high limit 1500: re-entry asked for (SetConfig's HighLowRekey), a
                 // different one refused, the same one saved.
                 Enter(app, "2000");
-                Assert.Null(Data(app).GetService(1).Reading);
+                Assert.Null(Saved(app, 1).Reading);
                 app.Answers.Enqueue("OK");
                 Enter(app, "1999");
                 app.WaitFor(() => app.Dialogs.Count == 2);
@@ -407,6 +430,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Enter(app, "2000");
                 app.WaitFor(() => Data(app).GetService(1).Reading == "2000");
                 Assert.Equal(AmrTechnologyType.Manual, Data(app).GetService(1).CapturedReadTechnology);
+                Assert.Equal(1, Data(app).GetRoutes().First().CompelteServices);
                 Assert.Equal("1234", Data(app).GetService(1).LoggedBy);
 
                 // On to the second service: the same as its previous reading, no usage.
@@ -483,13 +507,16 @@ namespace CalvaVo.FieldSoftware.Tests
                 service = Data(app).GetService(3);
                 Assert.Equal(new int?[] { 2, (int)MessageCodeType.Information }, new[] { service.SkippedCode, service.SkippedCodeType });
                 Assert.Contains(service.Codes, code => code.Type == MessageCodeType.Information && code.Id == 2);
+                // Nothing uncompleted is left: N N comes back to the account shown.
+                Key(app, 'n');
+                Assert.Same(Data(app).GetService(3), app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current);
 
                 // Back in the manual mode: the reading cleared from the host menu, the skip with the key.
                 Key(app, 'a');
                 Key(app, 'p');
                 app.Answers.Enqueue("Yes");
                 app.Shell.RunMenu("Clear Reading");
-                service = Data(app).GetService(2);
+                service = Saved(app, 2);
                 Assert.Equal(new object[] { null, null, null }, new object[] { service.Reading, service.HasNoUsage, service.CapturedReadTechnology });
                 Assert.Equal(new[] { 1, 0 }, new[] { r100().CompelteServices, r100().NoUsages });
                 Key(app, 'p');

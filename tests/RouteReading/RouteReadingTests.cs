@@ -174,7 +174,7 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal("RC-1", service.ReadCenterIdentifier);
             Assert.Equal(1500, service.RawReadingHighLimit);
             Assert.Equal("Name=C. Jones", service.DispayFields.Select(item => item.Name + "=" + item.Value).Single());
-            Assert.Equal(new[] { 28, 21 }, service.WorkItems.Select(item => item.Id));
+            Assert.Equal(new[] { 28, 21, 24 }, service.WorkItems.Select(item => item.Id));
             Assert.Equal("RCA-0001", Database.GetMetaData()["RCAFileIdentifier"]);
             Assert.Equal("4321", settings.Password);
             Assert.True(settings.AdvanceOnHighLow);

@@ -121,6 +121,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.CapturedPackets
         {
             var wasCompleted = service.IsCompleted(gasDriveCircles, settings);
             service.FlowRateResults = packet.Results;
+            service.FlowRateResults.StartTime = service.FlowRateStudyStartedOn ?? packet.Results.Captured;
             dataService.ExecuteUpdate("Service", service.Id, new KeyValuePair<string, object>("FlowRateResults", service.FlowRateResults.ToArray()));
             dataService.CompleteWorkItem(service, WorkItem.FlowRateStudyResultsId);
             CapturedStartFlowRateStudyPacket.Completed(service, dataService, wasCompleted, soundPlayer, gasDriveCircles, settings);

@@ -367,11 +367,22 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
             return services;
         }
 
+        /// <summary>
+        /// The service, one instance for as long as the data service is open (as its Route): the
+        /// callers compare services by reference and change the instance along with the database.
+        /// </summary>
         public Service GetService(int id)
         {
-            var services = SelectServices(ServiceColumns, "WHERE Id = @Id", P("@Id", id));
-            return Complete(services, false).FirstOrDefault();
+            lock (locker)
+            {
+                Service service;
+                if (!serviceInstances.TryGetValue(id, out service) && (service = Complete(SelectServices(ServiceColumns, "WHERE Id = @Id", P("@Id", id)), false).FirstOrDefault()) != null)
+                    serviceInstances[id] = service;
+                return service;
+            }
         }
+
+        private readonly Dictionary<int, Service> serviceInstances = new Dictionary<int, Service>();
 
         /// <summary>
         /// Every service, archived ones too, in the order they were loaded; a route's services share
@@ -430,6 +441,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Persistance
             var infos = ColumnInfos(ServiceColumns);
             Locked(() =>
             {
+                serviceInstances.Clear();
                 var resultSet = new SqlCeCommand("Service", connection) { CommandType = CommandType.TableDirect }.ExecuteResultSet(ResultSetOptions.Updatable);
                 var fatal = errorAggregator.Count(item => item.Type == ErrorType.Fatal);
                 foreach (var service in services)

@@ -434,9 +434,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             }
 
             // An empty IsRead means the service was not read before this entry. The route counters
-            // are updated and the sound plays only then. Correcting an existing reading does not
-            // count the service again.
-            if (String.IsNullOrEmpty(view.IsRead))
+            // are updated and the sound plays only then, once its assigned work items are done too
+            // (else the last of them counts it). Correcting an existing reading does not count the
+            // service again.
+            if (String.IsNullOrEmpty(view.IsRead) && model.CurrentService.IsCompleted(gasDriveCircles, settings) != null)
             {
                 serviceManager.DataService.UpdateRouteCounters(model.CurrentService, true);
                 soundPlayer.Play("ReadCaptured.wav");

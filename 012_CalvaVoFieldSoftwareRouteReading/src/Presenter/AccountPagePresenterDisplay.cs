@@ -44,7 +44,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         /// <summary>
         /// The icons of the service's reading status on the left; on the right its marks (bookmark,
-        /// skipped, high or low, codes and comments). IsRead holds the reading once there is one.
+        /// skipped, high or low, codes and comments). IsRead holds the reading once there is one
+        /// saved (not while an out-of-range entry waits to be confirmed).
         /// </summary>
         private void UpdateReadIcons(Service service)
         {
@@ -63,7 +64,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             if (!String.IsNullOrEmpty(service.ExtendedCommentToReader))
                 right.Add("ToReaderMessage.png");
             view.SetIcons(left, right);
-            view.IsRead = IsComplete(service) ? service.Reading : String.Empty;
+            if (!view.ProcessingManualException)
+                view.IsRead = IsComplete(service) ? service.Reading : String.Empty;
         }
 
         private bool IsComplete(Service service)
