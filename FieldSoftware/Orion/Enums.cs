@@ -147,9 +147,10 @@ namespace CalvaVo.FieldSoftware.Orion
     public enum StatusIndicator : ulong
     {
         Tamper = 1UL << 0,
+        // One indicator by two names; Mono names it by the one declared last.
+        BatteryLow = LowBattery,
         LowBattery = 1UL << 1,
         LowBattery2 = 1UL << 2,
-        BatteryLow = 1UL << 3,
         Leak = 1UL << 4,
         LeakDetected = 1UL << 5,
         Reverse = 1UL << 6,

@@ -37,7 +37,7 @@ namespace CalvaVo.FieldSoftware.Orion
     ///   [uint16], 0x1B counter denominator [uint16], 0x1C rollover [uint32],
     ///   0x1D set profile interval [uint16]     → each [SetResponse]
     ///   0x1E profile interval                  → uint16 minutes
-    ///   0x1F profiling ability                 → [0 / 1]
+    ///   0x21 profiling ability                 → [0 / 1]
     ///   0x20 profile reads [offset uint16]     → [count] count × (uint32 UTC time (OrionMeTime), uint32 reading)
     /// A write that the endpoint refuses throws.
     /// </summary>
@@ -133,7 +133,7 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public bool GetProfilingAbility()
         {
-            return OrionIRExchange.Request(communications, 0x1F, 1)[0] != 0;
+            return OrionIRExchange.Request(communications, 0x21, 1)[0] != 0;
         }
 
         /// <summary>

@@ -32,7 +32,25 @@ namespace CalvaVo.FieldSoftware.Orion
             MobilePowerLevel = data[9];
         }
 
-        public DateTime? EndpointPreviousDateTime { get; set; }
+        private DateTime? endpointPreviousDateTime;
+        private bool made;
+
+        /// <summary>
+        /// The endpoint's time. The first one given is the time the configuration was made with
+        /// (as read); one given after it is a time to set the endpoint's clock to (TimeSet).
+        /// </summary>
+        public DateTime? EndpointPreviousDateTime
+        {
+            get { return endpointPreviousDateTime; }
+            set
+            {
+                TimeSet = made;
+                made = true;
+                endpointPreviousDateTime = value;
+            }
+        }
+
+        internal bool TimeSet { get; private set; }
         public byte Interval { get; set; }
         public ushort MobileScheduleStart { get; set; }
         public byte MobileBackupTime { get; set; }
@@ -120,14 +138,14 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// Sets the endpoint's clock to the configuration's time (0x4C) when it has one, then the
-        /// profile interval; the endpoint's configuration read back after it took the changes,
-        /// null when it did not.
+        /// Sets the endpoint's clock to the configuration's time (0x4C) when one was set after it
+        /// was read, then the profile interval; the endpoint's configuration read back after it
+        /// took the changes, null when it did not.
         /// </summary>
         public MobileConfiguration SetMobileConfiguration(uint serialNumber, MobileConfiguration configuration)
         {
             var time = configuration.EndpointPreviousDateTime;
-            var data = time.HasValue ? Request(serialNumber, 0x4C, 1, BitConverter.GetBytes(OrionCellularTime.FormatOrionCellularTime(time.Value))) : new[] { (byte)SetResponse.Success };
+            var data = time.HasValue && configuration.TimeSet ? Request(serialNumber, 0x4C, 1, BitConverter.GetBytes(OrionCellularTime.FormatOrionCellularTime(time.Value))) : new[] { (byte)SetResponse.Success };
             if (data != null && (SetResponse)data[0] == SetResponse.Success)
                 data = Request(serialNumber, 0x56, 1, configuration.Interval);
             return data == null || (SetResponse)data[0] != SetResponse.Success ? null : GetMobileConfiguration(serialNumber);

@@ -317,11 +317,36 @@ namespace CalvaVo.FieldSoftware.View
                 // Enabled: that is not the model's to keep, so an Enabled binding is only read.
                 if (binding.PropertyName == "Enabled")
                     binding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
-                if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName))
+                // Mono's binding ignores the formattingEnabled the views give: with it, a value the
+                // model cannot take is left out (not thrown), and an emptied control hands a
+                // nullable property null, not DBNull.
+                binding.FormattingEnabled = true;
+                binding.DataSourceNullValue = null;
+                // A value the control already gives is not read back into it: a box typed into
+                // keeps what was typed when its model takes it.
+                if (binding.DataSource == source && (string.IsNullOrEmpty(propertyName) || binding.BindingMemberInfo.BindingField == propertyName) && !Gives(binding))
                     binding.ReadValue();
             }
             foreach (Control child in control.Controls)
                 ReadValues(child, source, propertyName);
+        }
+
+        /// <summary>
+        /// Whether the control's value, taken as the model's type, is the model's value.
+        /// </summary>
+        private static bool Gives(Binding binding)
+        {
+            try
+            {
+                var model = binding.BindingManagerBase == null ? null : binding.BindingManagerBase.Current;
+                var member = model == null ? null : TypeDescriptor.GetProperties(model)[binding.BindingMemberInfo.BindingField];
+                var shown = TypeDescriptor.GetProperties(binding.Control)[binding.PropertyName].GetValue(binding.Control);
+                return member != null && (Equals(member.GetValue(model), shown) || shown is string && Equals(member.GetValue(model), member.Converter.ConvertFrom(shown)));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 

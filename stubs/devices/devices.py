@@ -379,7 +379,7 @@ class IRHead:
         return bytes([0])
 
     def ce_endpoint(self, data, message_type, payload):
-        """ORION CE requests 0x10-0x20; reads that name the endpoint type (and serial) answer only its own."""
+        """ORION CE requests 0x10-0x21; reads that name the endpoint type (and serial) answer only its own."""
         endpoint = data['ce_endpoint']
         kind = endpoint['endpoint_type']
         if message_type == 0x10:
@@ -396,7 +396,7 @@ class IRHead:
             return bytes([0])
         if message_type == 0x1E:
             return u16(endpoint.get('profile_interval', 60))
-        if message_type == 0x1F:
+        if message_type == 0x21:
             return bytes([1 if endpoint.get('profiling') else 0])
         if message_type == 0x20:
             reads = interval_reads(endpoint.get('profile_reads', []), endpoint.get('profile_interval', 60),

@@ -25,6 +25,7 @@ namespace CalvaVo.FieldSoftware.Tests
     {
         private static readonly string[] Devices = { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" };
         private static readonly string QuickLog = "/Program Files/Northwind Field Applications/ORION Endpoint Utility/LogFiles/QK_LOG.csv";
+        private const string Gps = "{\"latitude\": 43.0389, \"longitude\": -87.9065}";
         private readonly DeviceStandIns devices;
 
         public OrionEndpointUtilityTests(DeviceStandIns devices)
@@ -39,11 +40,12 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("ce_endpoint.serial", "80005678");
             devices.Set("ce_endpoint.operating_mode", "1");
             devices.Set("me_endpoint.firmware", "{\"type\": 1, \"major\": 2, \"minor\": 12}");
-            devices.Set("me_endpoint.status.indicators", "0");
+            devices.Set("me_endpoint.status", "{\"endpoint_type\": 2, \"indicators\": 0, \"dials\": 7, \"dual\": false}");
             devices.Set("me_endpoint.profile_interval", "60");
             devices.Set("me_endpoint.interval_history", "[[1234567, 0], [1234550, 0], [1234531, 0], [1234531, 16384], [1234502, 0]]");
             devices.Set("me_endpoint.valve_attached", "true");
             devices.Set("cellular_v5_endpoint.serial", "65012345");
+            devices.Set("gps", Gps);
         }
 
         private void Run(IEnumerable<string> rows, Action<ProgramRun> steps, params string[] args)
@@ -77,6 +79,38 @@ namespace CalvaVo.FieldSoftware.Tests
             else
                 found.PerformClick();
             return true;
+        }
+
+        /// <summary>
+        /// Types over the box's text as the message loop hands on a user's keys: each goes to the
+        /// key handling of the box and its parents first, then to the box (a character as the
+        /// character typed, Backspace as the key pressed).
+        /// </summary>
+        private static bool Type(ProgramRun app, TextBox box, string keys)
+        {
+            var msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            var post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            box.Focus();
+            box.SelectAll();
+            foreach (var key in keys)
+            {
+                var message = Message.Create(box.Handle, char.IsControl(key) ? 0x100 : 0x102, (IntPtr)key, IntPtr.Zero);
+                if (!box.PreProcessMessage(ref message))
+                    post.Invoke(null, new object[] { message.HWnd, Enum.ToObject(msg, message.Msg), message.WParam, message.LParam });
+                app.Pump();
+            }
+            return true;
+        }
+
+        private static bool ProgramGps(Form gps)
+        {
+            gps.Menu.MenuItems.Cast<MenuItem>().First(item => item.Text == "Program").PerformClick();
+            return true;
+        }
+
+        private static string Location(Form advanced)
+        {
+            return ProgramRun.Find<Label>(advanced, label => label.Name == "lblGpsLocation").Text;
         }
 
         /// <summary>
@@ -214,6 +248,8 @@ namespace CalvaVo.FieldSoftware.Tests
         [Fact]
         public void O3_O4_ReadAnMeProgramItsReadingAndRunItsRadio()
         {
+            // A gas ME: its drive circle (2) rolls over at 10000, the endpoint at 8000, a pressure factor of 1.25.
+            devices.Set("me_endpoint.status", "{\"endpoint_type\": 3, \"indicators\": 0, \"dials\": 4, \"dual\": false, \"drive_circle\": 2, \"rollover\": 8000, \"numerator\": 1, \"denominator\": 100, \"direction\": 0}");
             Run(Devices, app =>
             {
                 LogIn(app, "4321");
@@ -221,9 +257,13 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal("70001234", model.SerialNumber);
                 Assert.Equal(1234567u, model.Reading);
 
-                model.Reading = 2000000;
+                var box = app.Find<TextBox>(item => item.Name == "txtReading" && !item.ReadOnly);
+                Type(app, box, "\b");
+                Assert.Null(model.Reading);
+                Type(app, box, "1000");
+                Assert.Equal("1000", box.Text);
                 Click(app, app.Shell, "Program");
-                app.WaitFor(() => devices.Get("me_endpoint.reading") == "2000000");
+                app.WaitFor(() => devices.Get("me_endpoint.reading") == "800");
                 app.WaitFor(() => File.ReadAllLines(QuickLog).Last().Contains("70001234,\"Reading Change\""));
                 Assert.Contains("\"4321\"", File.ReadAllLines(QuickLog).Last());
 
@@ -269,6 +309,7 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("me_endpoint.flow_rate_study", "{\"started\": false, \"rates\": [0, 12, 18]}");
             devices.Set("me_endpoint.time_offset", "-3600");
             devices.Set("me_endpoint.location", "null");
+            devices.Set("gps", "null");
             Run(Devices, app =>
             {
                 LogIn(app, "4321");
@@ -280,16 +321,34 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.DialogSteps.Enqueue(dialog => ProgramRun.Find<Button>(dialog, button => button.Text == "Save").Enabled && Answer(app, "OK") && Click(app, dialog, "Save"));
                 app.DialogSteps.Enqueue(dialog => app.Dialogs.Count == 2 && Click(app, dialog, "Set Date/Time"));
                 app.DialogSteps.Enqueue(dialog => Math.Abs(int.Parse(devices.Get("me_endpoint.time_offset"))) < 60 && Click(app, dialog, "Set GPS", later: true));
-                app.DialogSteps.Enqueue(gps => ProgramRun.Shows(gps, "Lock In GPS") && Click(app, gps, "Lock In GPS"));
+                // Typed while the GPS has no fix: a western longitude out of range is refused, then one in range programmed.
                 app.DialogSteps.Enqueue(gps =>
                 {
-                    gps.Menu.MenuItems.Cast<MenuItem>().First(item => item.Text == "Program").PerformClick();
-                    return true;
+                    if (!ProgramRun.Shows(gps, "Lock In GPS"))
+                        return false;
+                    ProgramRun.Find<CheckBox>(gps, box => box.Text == "Manual Entry").Checked = true;
+                    Type(app, ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLatitude"), "44.977753");
+                    Type(app, ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLongitude"), "-187.9");
+                    return Answer(app, "OK") && ProgramGps(gps);
                 });
+                app.DialogSteps.Enqueue(gps => app.Dialogs.Count == 3 && Type(app, ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLongitude"), "-93.265011") && ProgramGps(gps));
                 app.DialogSteps.Enqueue(dialog =>
                 {
-                    if (ProgramRun.Shows(dialog, "Lock In GPS"))
+                    if (ProgramRun.Shows(dialog, "Lock In GPS") || Location(dialog) == string.Empty)
                         return false;
+                    Assert.Contains("Invalid GPS Coordinates", app.Dialogs[2]);
+                    Assert.Equal("44.977753, -93.265011", Location(dialog));
+                    Assert.Equal("{\"latitude\": 44.977753, \"longitude\": -93.265011}", devices.Get("me_endpoint.location"));
+                    devices.Set("gps", Gps);
+                    return Click(app, dialog, "Set GPS", later: true);
+                });
+                app.DialogSteps.Enqueue(gps => ProgramRun.Shows(gps, "Lock In GPS") && Click(app, gps, "Lock In GPS"));
+                app.DialogSteps.Enqueue(ProgramGps);
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    if (ProgramRun.Shows(dialog, "Lock In GPS") || Location(dialog) == "44.977753, -93.265011")
+                        return false;
+                    Assert.Equal("43.038900, -87.906500", Location(dialog));
                     dialog.Close();
                     return true;
                 });
@@ -530,7 +589,7 @@ namespace CalvaVo.FieldSoftware.Tests
         {
             var studies = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ORION", "RecFlowStudy.xml");
             File.Delete(studies);
-            devices.Set("me_endpoint.status.indicators", "64");
+            devices.Set("me_endpoint.status.indicators", "66");
             Run(Devices, app =>
             {
                 LogIn(app, "4321");
@@ -547,7 +606,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 var header = saved[0].Split(',').Select(item => item.Trim()).ToList();
                 var row = saved.Single(line => line.StartsWith("70001234,")).Split(',');
                 Assert.True(row[header.IndexOf("Reverse Flow")] == "True", string.Join("\n", saved));
-                Assert.Equal("False", row[header.IndexOf("Low Battery")]);
+                Assert.Equal("True", row[header.IndexOf("Low Battery")]);
 
                 Click(app, app.Shell, "Paged");
                 while (all.DisplayedReading.SerialNumber != 70004444)
@@ -583,8 +642,6 @@ namespace CalvaVo.FieldSoftware.Tests
             foreach (var file in Directory.CreateDirectory(profiles).GetFiles())
                 file.Delete();
             var stick = "/Hard Disk/CONNECT/Profiles";
-            // No valve behind the endpoint to answer the CE requests tried first.
-            devices.Set("me_endpoint.valve_attached", "false");
             Run(Devices, app =>
             {
                 LogIn(app, "4321");
@@ -626,8 +683,10 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Answers.Enqueue("Yes");
                 app.Selections.Enqueue((int?)15);
                 app.Selections.Enqueue(circle);
+                devices.Set("me_endpoint.time_offset", "-7200");
                 Click(app, app.Shell, "Change Interval");
                 app.WaitFor(() => devices.Get("me_endpoint.profile_interval") == "15");
+                Assert.Equal("-7200", devices.Get("me_endpoint.time_offset"));
                 Assert.Equal("[]", devices.Get("me_endpoint.interval_history"));
                 // The page reads the endpoint again at its next mobile message, and is ready for its new profile.
                 app.WaitFor(() => app.Selections.Count == 0 && app.Shell.LeftText == "Get Profile" && app.Shell.LeftEnabled);

@@ -71,7 +71,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
 				return null;
 			}
 
-			return new GPSCoordinates(model.Longitude, model.Latitude);
+			return new GPSCoordinates(model.Latitude, model.Longitude);
 		}
 
 		#endregion
