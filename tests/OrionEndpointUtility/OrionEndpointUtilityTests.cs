@@ -326,7 +326,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 {
                     if (!ProgramRun.Shows(gps, "Lock In GPS"))
                         return false;
-                    ProgramRun.Find<CheckBox>(gps, box => box.Text == "Manual Entry").Checked = true;
+                    typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(ProgramRun.Find<CheckBox>(gps, box => box.Text == "Manual Entry"), new object[] { EventArgs.Empty });
+                    app.WaitFor(() => ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLatitude").Enabled);
                     Type(app, ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLatitude"), "44.977753");
                     Type(app, ProgramRun.Find<TextBox>(gps, box => box.Name == "txtLongitude"), "-187.9");
                     return Answer(app, "OK") && ProgramGps(gps);
