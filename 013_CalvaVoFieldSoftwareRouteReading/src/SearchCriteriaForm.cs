@@ -72,13 +72,15 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
                 SearchCriteriaControl row = null;
                 row = new SearchCriteriaControl(() => Focus(rows.IndexOf(row) + 1), () => Focus(rows.IndexOf(row) - 1), control => { });
                 row.DataContext = viewModel;
+                rows.Insert(Math.Min(index, rows.Count), row);
+                // Placed before its events are told: the text its binding puts in the box is no
+                // value typed (the presenter may add the row to its model only afterwards).
+                criteriaPanel.Controls.Add(row);
+                criteriaPanel.Controls.SetChildIndex(row, rows.IndexOf(row));
                 row.Delete += (sender, e) => Raise(delete, rows.IndexOf(row));
                 row.ExpandSearchBy += (sender, e) => Raise(expandSearchBy, rows.IndexOf(row));
                 row.ExpandSelection += (sender, e) => Raise(expandSelection, rows.IndexOf(row));
                 row.ValueTextChanged += (sender, e) => Raise(valueTextChanged, rows.IndexOf(row));
-                rows.Insert(Math.Min(index, rows.Count), row);
-                criteriaPanel.Controls.Add(row);
-                criteriaPanel.Controls.SetChildIndex(row, rows.IndexOf(row));
             });
         }
 

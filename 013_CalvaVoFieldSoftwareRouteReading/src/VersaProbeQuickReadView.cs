@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.RouteReading.Domain.Properties;
 using CalvaVo.FieldSoftware.View;
@@ -31,7 +32,16 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
 
         public object GridDataSource
         {
-            set { InvokeIfRequired(() => readings.DataSource = value); }
+            set
+            {
+                // Mono's grid edits its first cell when it gets the focus, and with no rows (a
+                // read-only grid has no new row) it fails unless the list offers no new row.
+                InvokeIfRequired(() =>
+                {
+                    ((DataTable)value).DefaultView.AllowNew = false;
+                    readings.DataSource = value;
+                });
+            }
         }
 
         public event EventHandler Save { add { btnSave.Click += value; } remove { btnSave.Click -= value; } }

@@ -3,9 +3,6 @@ using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using System;
-using System.IO;
-using System.IO.Ports;
-using System.Linq;
 
 namespace CalvaVo.FieldSoftware.Devices
 {
@@ -21,7 +18,7 @@ namespace CalvaVo.FieldSoftware.Devices
             For<IDeviceManager>().Add(context => new IRHeadDeviceManager(context.GetInstance<Settings>(), "IR Head") { Mediator = context.GetInstance<IMediator>() }).Named("IR Head").Singleton();
             For<IDeviceManager>().Add(context => new TransceiverDeviceManager(context.GetInstance<Settings>(), "ORION ME") { Mediator = context.GetInstance<IMediator>() }).Named("ORION ME").Singleton();
             For<IDeviceManager>().Add(context => new TransceiverDeviceManager(context.GetInstance<Settings>(), "ORION CE") { Mediator = context.GetInstance<IMediator>() }).Named("ORION CE").Singleton();
-            For<ISuspendedCommunications>().Use(context => ((IRHeadDeviceManager)context.GetInstance<IDeviceManager>("IR Head")).OpenAlone());
+            For<ISuspendedCommunications>().Use(context => ((SerialDeviceManager)context.GetInstance<IDeviceManager>("IR Head")).OpenAlone<ISuspendedCommunications>());
             For<IDeviceManager>().Add(context => new GpsDeviceManager(context.GetInstance<Settings>(), "GPS") { Mediator = context.GetInstance<IMediator>() }).Named("GPS").Singleton();
             // A route's radios by their technology's name: the device's protocol, opened afresh.
             For<ITransceiverProtocol>().Add(context => Reopen<ITransceiverProtocol>(context.GetInstance<IDeviceManager>("ORION ME"))).Named("OrionMe");
@@ -29,13 +26,8 @@ namespace CalvaVo.FieldSoftware.Devices
             // The GPS receiver of the "GPS" row, reading while it stays connected.
             For<IGpsCommunication>().Use(context => Reopen<IGpsCommunication>(context.GetInstance<IDeviceManager>("GPS")));
             // The VersaProbe on the Port of the "Touch" row.
-            For<IVersaProbeCommunications>().Use(context =>
-            {
-                var row = context.GetInstance<Settings>().DeviceSettings.FirstOrDefault(item => item.ContainsKey("Type") && item["Type"] == "Touch");
-                if (row == null || !row.ContainsKey("Port"))
-                    throw new IOException("No Touch device is set up in the hardware settings.");
-                return new VersaProbeCommunications(new SerialPortRawCommunications(new SerialPort(row["Port"], 9600, Parity.None, 8, StopBits.One)));
-            });
+            For<IDeviceManager>().Add(context => new VersaProbeDeviceManager(context.GetInstance<Settings>(), "Touch") { Mediator = context.GetInstance<IMediator>() }).Named("Touch").Singleton();
+            For<IVersaProbeCommunications>().Use(context => ((SerialDeviceManager)context.GetInstance<IDeviceManager>("Touch")).OpenAlone<IVersaProbeCommunications>());
         }
 
         private static T Reopen<T>(IDeviceManager device)

@@ -84,6 +84,21 @@ namespace CalvaVo.FieldSoftware.Devices
             return row == null || !row.ContainsKey("Port") || string.IsNullOrEmpty(row["Port"]) ? null : row["Port"];
         }
 
+        /// <summary>
+        /// The device's port for a job that holds it alone (the IR head's firmware upgrade, the
+        /// probe's quick read): the device lets the port go, and it is opened afresh for the caller,
+        /// who disposes it. A port that cannot be opened throws (IOException,
+        /// UnauthorizedAccessException).
+        /// </summary>
+        public T OpenAlone<T>()
+        {
+            Disconnect();
+            var port = PortName();
+            if (port == null)
+                throw new System.IO.IOException("No " + DeviceType + " is set up in the hardware settings.");
+            return (T)CreateCommunications(new SerialPortRawCommunications(CreatePort(port)));
+        }
+
         public void Disconnect()
         {
             bool connected;
@@ -147,20 +162,6 @@ namespace CalvaVo.FieldSoftware.Devices
         {
             return new SuspendedCommunications(raw);
         }
-
-        /// <summary>
-        /// The IR head's port for a job that holds it alone (the firmware upgrade): the device lets
-        /// the port go, and it is opened afresh for the caller, who disposes it. A port that cannot
-        /// be opened throws (IOException, UnauthorizedAccessException).
-        /// </summary>
-        public ISuspendedCommunications OpenAlone()
-        {
-            Disconnect();
-            var port = PortName();
-            if (port == null)
-                throw new System.IO.IOException("No " + DeviceType + " is set up in the hardware settings.");
-            return new SuspendedCommunications(new SerialPortRawCommunications(CreatePort(port)));
-        }
     }
 
     /// <summary>
@@ -181,6 +182,26 @@ namespace CalvaVo.FieldSoftware.Devices
         protected override object CreateCommunications(IRawCommunications raw)
         {
             return new TransceiverProtocol(raw);
+        }
+    }
+
+    /// <summary>
+    /// The VersaProbe ("Touch", 9600 8N1): commands get an IVersaProbeCommunications.
+    /// </summary>
+    public class VersaProbeDeviceManager : SerialDeviceManager
+    {
+        public VersaProbeDeviceManager(Settings settings, string deviceType) : base(settings, deviceType)
+        {
+        }
+
+        protected override SerialPort CreatePort(string portName)
+        {
+            return new SerialPort(portName, 9600, Parity.None, 8, StopBits.One);
+        }
+
+        protected override object CreateCommunications(IRawCommunications raw)
+        {
+            return new VersaProbeCommunications(raw);
         }
     }
 }

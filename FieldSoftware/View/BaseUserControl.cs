@@ -32,11 +32,15 @@ namespace CalvaVo.FieldSoftware.View
 
         /// <summary>
         /// A handler of typed characters: Control ones with the Ctrl key held, the others without;
-        /// it runs at the tapCount-th press of the same key in a row, each within a second.
+        /// it runs at the tapCount-th press of the same key in a row, each within a second. Digit
+        /// handlers are given by key code, as the pressed-key handlers are.
         /// </summary>
         public void Add(KeyHandlerType type, Action action, int tapCount, char[] keys)
         {
-            handlers.Add(new KeyHandler { Type = type, Action = action, TapCount = Math.Max(1, tapCount), Keys = keys });
+            if (type == KeyHandlerType.Digit)
+                Add(() => { action(); return true; }, keys);
+            else
+                handlers.Add(new KeyHandler { Type = type, Action = action, TapCount = Math.Max(1, tapCount), Keys = keys });
         }
 
         private class KeyHandler

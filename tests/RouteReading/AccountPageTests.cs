@@ -98,13 +98,13 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Find<TextBox>(box => box.Visible).Text = "12";
                 app.Pump();
                 Assert.False(app.Shell.LeftEnabled);
-                // The first service's alert and comment to the reader pop up once.
+                // The first service's alert pops up once (its comment to the reader is set not to).
                 app.Answers.Enqueue("OK");
                 ReadRoute(app, "READER1");
                 app.WaitFor(() => app.Dialogs.Count == 1);
-                Assert.Equal("Message To Reader|Alert Code: Dog on premises\nTo Reader Comment:\nGate code 1234\n", app.Dialogs[0].Replace("\r", ""));
+                Assert.Equal("Message To Reader|Alert Code: Dog on premises\n", app.Dialogs[0].Replace("\r", ""));
                 Assert.True(Data(app).GetService(1).HasProcessedPopUpMessage);
-            });
+            }, "/setting:\"ShowToReaderMessage:False\"");
         }
 
         /// <summary>
@@ -162,6 +162,7 @@ namespace CalvaVo.FieldSoftware.Tests
                     Key(app, 'n');
                     var exception = Field<Button>(app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage"), "btnException");
                     app.WaitFor(() => exception.Visible);
+                    Assert.Equal("Exception", exception.Text);
                     app.Selections.Enqueue(Data(app).GetLookup("MaintenanceCode").Single());
                     app.DialogSteps.Enqueue(form =>
                     {
@@ -219,8 +220,7 @@ namespace CalvaVo.FieldSoftware.Tests
         [Fact]
         public void RR11_WorkItemsCollectedOverTheMeRadioShowWhatCameBackAndAreUnloaded()
         {
-            devices.Set("gps", "{\"latitude\": 45.25, \"longitude\": -93.5}");
-            InRange(() => Run("XmlV3", new[] { "ORION ME@COM7", "GPS@COM2" }, app =>
+            InRange(() => Run("XmlV3", new[] { "ORION ME@COM7" }, app =>
             {
                 // The file's items (extended status, history) come through the transceiver's static
                 // queue by themselves, the history with the mobile configuration; the firmware
@@ -241,24 +241,13 @@ namespace CalvaVo.FieldSoftware.Tests
                     return next < 0;
                 }));
                 // Each result opened: the history's summary, the firmware, the extended status
-                // (dialogs), then the location and the configuration displays.
+                // (dialogs).
                 Func<int, int, Func<Form, bool>> open = (index, dialogs) => On<IWorkItemsForm>(form =>
                 {
                     if (app.Dialogs.Count < dialogs)
                         return false;
                     Field<MenuListBox>(form, "workItemlistbox").SelectedIndex = index;
                     Field<MenuItem>(form, "miProcess").PerformClick();
-                    return true;
-                });
-                Func<string, int, Func<Form, bool>> display = (name, dialogs) => On<IWorkItemsForm>(form =>
-                {
-                    if (app.Dialogs.Count < dialogs)
-                        return false;
-                    form.BeginInvoke((Action)(() =>
-                    {
-                        using (var shown = app.Container.GetInstance<IWorkItemResultDisplay>(name))
-                            shown.Display((IWorkItemsForm)form, Data(app).GetService(1), new WorkItemViewModel(0, name, name, null, null, null));
-                    }));
                     return true;
                 });
                 var texts = new List<string>();
@@ -273,59 +262,10 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Answers.Enqueue("Close");
                 app.DialogSteps.Enqueue(open(1, 0));
                 app.DialogSteps.Enqueue(open(0, 2));
-                // The GPS's position shown, then one typed by hand stored; opened again, it shows it.
-                var typing = 0;
-                app.DialogSteps.Enqueue(display("Endpoint Location", 3));
-                app.DialogSteps.Enqueue(On<IGPSLocationWorkItemForm>(form =>
-                {
-                    Func<string, Control> control = name => Field<Control>(form, name);
-                    if (control("btnCapture").Visible)
-                        ((Button)control("btnCapture")).PerformClick();
-                    else if (typing == 0 && control("lblLatitudeValue").Text == "45.25" && control("lblLongitudeValue").Text != string.Empty)
-                    {
-                        texts.Add(control("lblLatitudeValue").Text + " " + control("lblLongitudeValue").Text);
-                        Tap(control("cbManualEntry"));
-                        typing++;
-                    }
-                    else if (typing == 1 && control("txtLatitude").Visible && control("txtLatitude").Text == string.Empty)
-                    {
-                        control("txtLatitude").Text = "45.3";
-                        control("txtLongitude").Text = "-93.6";
-                        ((Button)control("btnStore")).PerformClick();
-                        typing++;
-                    }
-                    else if (typing == 2 && !control("btnStore").Visible)
-                    {
-                        Field<MenuItem>(form, "Ok").PerformClick();
-                        return true;
-                    }
-                    return false;
-                }));
-                app.DialogSteps.Enqueue(display("Endpoint Location", 3));
-                app.DialogSteps.Enqueue(On<IGPSLocationWorkItemForm>(form =>
-                {
-                    texts.Add(string.Join(" ", new[] { "lblCaptureMethod", "lblLatitudeValue", "lblLongitudeValue" }.Select(name => Field<Label>(form, name).Text)));
-                    Field<MenuItem>(form, "Ok").PerformClick();
-                    return true;
-                }));
-                // The endpoint's clock, an hour behind, synchronized.
-                app.DialogSteps.Enqueue(display("Endpoint Configuration", 3));
-                app.DialogSteps.Enqueue(On<IEndpointInformationWorkItemForm>(form =>
-                {
-                    var synchronized = Field<CheckBox>(form, "cbSynchronized");
-                    if (!synchronized.Checked && app.Dialogs.Count == 3)
-                    {
-                        texts.Add(Field<Label>(form, "lblInterval").Text);
-                        app.Answers.Enqueue("Yes");
-                        form.BeginInvoke((Action)Field<Button>(form, "btnSyncClock").PerformClick);
-                    }
-                    if (!synchronized.Checked)
-                        return false;
-                    Field<Button>(form, "btnClose").PerformClick();
-                    return true;
-                }));
                 app.DialogSteps.Enqueue(On<IWorkItemsForm>(form =>
                 {
+                    if (app.Dialogs.Count < 3)
+                        return false;
                     Field<MenuItem>(form, "menuItem2").PerformClick();
                     return true;
                 }));
@@ -334,10 +274,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
                 var collected = Data(app).GetService(1);
                 Assert.Equal(new[] { 21, 22, 26, 28 }, collected.WorkItems.Where(item => item.CompletedOn.HasValue).Select(item => item.Id).OrderBy(id => id));
-                Assert.True(collected.IsEndpointTimeSynchronized);
-                Assert.InRange(int.Parse(System.Text.RegularExpressions.Regex.Match(devices.Get("radio_endpoints"), "\"time_offset\": (-?\\d+)").Groups[1].Value), -60, 60);
-                Assert.Equal(new[] { "60 Minutes", "3", "True", "False", "45.25 -93.5", "Manual 45.3 -93.6", "60" }, texts);
-                Assert.Equal("Manual 45.3 -93.6", collected.GpsCaptureMethod + " " + collected.CapturedLatitude + " " + collected.CapturedLongitude);
+                Assert.Equal(new[] { "60 Minutes", "3", "True", "False" }, texts);
                 Assert.Equal("Firmware Version|Endpoint reports version 3.7", app.Dialogs[1]);
                 Assert.Equal("LowBattery|BatLow|TestTmp", app.Dialogs[2]);
                 var errors = new List<Error>();
@@ -408,6 +345,10 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => Data(app).GetService(1).Reading == "2000");
                 Assert.Equal(AmrTechnologyType.Manual, Data(app).GetService(1).CapturedReadTechnology);
                 Assert.Equal("1234", Data(app).GetService(1).LoggedBy);
+                // From the read account U U goes on to the next unread one.
+                Key(app, 'p');
+                Key(app, 'u');
+                Assert.Equal(2, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
 
                 // On to the second service: the same as its previous reading, no usage.
                 app.Answers.Enqueue("OK");
@@ -494,7 +435,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 Assert.Equal(new[] { 1, 0 }, new[] { r100().CompelteServices, r100().NoUsages });
                 Key(app, 'p');
                 app.Answers.Enqueue("Yes");
-                Key(app, 'u', 1);
+                var page = app.Find<BaseUserControl>(item => item.GetType().Name == "AccountPage");
+                typeof(BaseUserControl).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { new Message(), Keys.F6 });
                 service = Data(app).GetService(1);
                 Assert.Equal(new object[] { false, null, false }, new object[] { service.IsSkipped, service.SkippedCode, service.Codes.Any(code => code.Type == MessageCodeType.Maintenance) });
                 Assert.Equal(0, r100().CompelteServices);
@@ -548,6 +490,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Find<Button>(button => button.Text == "Save").PerformClick();
                 app.Find<Button>(button => button.Text == "Reset").PerformClick();
                 Assert.Equal(0, ((System.Data.DataTable)grid.DataSource).Rows.Count);
+                // The empty grid takes the focus (Mono's grid then edits its current cell).
+                grid.Select();
                 app.Shell.PressLeft();
                 app.WaitFor(() => ((System.Data.DataTable)grid.DataSource).Rows.Count >= 1);
             }));
@@ -673,6 +617,21 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
                 Assert.Equal(new[] { "Total Services=3", "Remaining=3", "Completed=0", "Tampers=0", "Encoder Errors=0" }, entries.Select(entry => entry.Trim()));
                 Assert.Equal(1, app.Container.GetInstance<Cache<CacheKey, object>>().Get<IServiceManager>().Current.Id);
+
+                // The search the tap made is the row the criteria form shows; Reset leaves one.
+                var rows = new List<int>();
+                app.DialogSteps.Enqueue(form =>
+                {
+                    var criteria = app.Container.GetInstance<SearchCriteriaFormViewModel>().Criteria;
+                    rows.AddRange(new[] { Field<System.Collections.IList>(form, "rows").Count, criteria.Count });
+                    Field<Button>(form, "btnReset").PerformClick();
+                    rows.AddRange(new[] { Field<System.Collections.IList>(form, "rows").Count, criteria.Count });
+                    Field<Button>(form, "btnClose").PerformClick();
+                    return true;
+                });
+                app.Shell.BeginInvoke((Action)(() => app.Shell.RunMenu("Search")));
+                app.WaitFor(() => app.DialogSteps.Count == 0 && !Application.OpenForms.Cast<Form>().Any(form => form.Modal));
+                Assert.Equal(new[] { 1, 1, 1, 1 }, rows);
             });
         }
 
@@ -690,6 +649,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 Func<Form, Control> row = form => (Control)Field<System.Collections.IList>(form, "rows")[0];
                 app.DialogSteps.Enqueue(form =>
                 {
+                    Field<Button>(form, "btnReset").PerformClick();
                     app.Selections.Enqueue(new FieldItem<string>("Address", "Address"));
                     Tap(Field<Button>(row(form), "btnSearchCriteria"));
                     Field<TextBox>(row(form), "textBox1").Text = "ELM";

@@ -159,7 +159,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Shell.RunMenu("View License");
                 app.Shell.RunMenu("View Trademarks");
                 app.WaitFor(() => app.Dialogs.Count == 2);
-                Assert.StartsWith("License|", app.Dialogs[0]);
+                Assert.Equal("License|License Text", app.Dialogs[0]);
                 Assert.StartsWith("Trademarks|", app.Dialogs[1]);
                 Assert.DoesNotContain(app.Dialogs, item => item.Contains("Memory Stick"));
                 app.Shell.PressRight();
@@ -307,7 +307,7 @@ namespace CalvaVo.FieldSoftware.Tests
         [Fact]
         public void RR7_RouteFileManagementClearsTheDataAndUnarchivesThePreviousUnload()
         {
-            Insert("XmlV1");
+            Insert("Udc");
             Run(Devices, app =>
             {
                 var errors = new List<Error>();
@@ -328,6 +328,11 @@ namespace CalvaVo.FieldSoftware.Tests
                 Choose(app, 0);
                 app.WaitFor(() => app.Shell.CurrentPage == "RouteReadingMain");
                 Assert.Contains("0 of 3 Completed", Menu(app)[0].Description);
+                // Unloaded again: the UDC unload reads the header of the file loaded.
+                new DirectoryInfo(Path.Combine(Stick, "Unload")).GetFiles().ToList().ForEach(file => file.Delete());
+                app.Container.GetInstance<MemoryStickUnloadStrategy>().Execute(new Reporter(), errors);
+                Assert.Empty(errors);
+                Assert.True(File.Exists(Path.Combine(Stick, "Unload", "udc.dat")));
             }, "-page", "RouteReadingMain");
         }
 
@@ -349,6 +354,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 dock.DeleteValue("DockAppName", false);
             Run(Devices, app =>
             {
+                // Hardware Options' Add offers the registered device managers' names.
+                Assert.Contains("Touch", app.Container.Model.Get(typeof(IDeviceManager)).Keys);
                 Assert.Equal(new[] { "Enable BEACON AMA Functionality", "Hardware Options", "Route Reading Options", "Route Processing Options", "Data Transfer Options", "Select Language" }, Menu(app).Select(item => item.Title));
 
                 Go(app, "Route Reading Options");

@@ -258,6 +258,7 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(new[] { "RecUnload.xml" }, Directory.GetFiles(received).Select(Path.GetFileName));
             Assert.Contains("accountId", File.ReadAllText(Path.Combine(received, "RecUnload.xml")));
             Assert.StartsWith("Synched ", Saved["LastTranferEvent"]);
+            Assert.EndsWith("Services: 3", File.ReadAllLines(Directory.GetFiles(config, "*.meta", SearchOption.AllDirectories).Single())[1]);
             Assert.Empty(Directory.GetFiles(Path.Combine(servers.Beacon, "Routes")));
         }
 

@@ -59,6 +59,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         public bool PartialLoadUnload { get { return Flag("PartialLoadUnload"); } set { SetFlag("PartialLoadUnload", value); } }
         public bool ProfileUseOldCsvFormat { get { return Flag("ProfileUseOldCsvFormat"); } set { SetFlag("ProfileUseOldCsvFormat", value); } }
         public bool ShowAlertCode { get { return Flag("ShowAlertCode"); } set { SetFlag("ShowAlertCode", value); } }
+        public bool ShowToReaderMessage { get { return Flag("ShowToReaderMessage", true); } set { SetFlag("ShowToReaderMessage", value); } }
         public bool ShowHighLowValues { get { return Flag("ShowHighLowValues"); } set { SetFlag("ShowHighLowValues", value); } }
         public bool ShowIndexReadingForGas { get { return Flag("ShowIndexReadingForGas"); } set { SetFlag("ShowIndexReadingForGas", value); } }
         public bool ShowNoUsage { get { return Flag("ShowNoUsage"); } set { SetFlag("ShowNoUsage", value); } }

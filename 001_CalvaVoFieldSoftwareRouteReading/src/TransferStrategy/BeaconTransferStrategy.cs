@@ -75,6 +75,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             if (directory.Exists)
                 directory.GetFiles().ForEach(item => item.Delete());
             directory.Create();
+            // Exists was read before the folder was made; the unload reads it again.
+            directory.Refresh();
         }
 
         public void CleanUp()

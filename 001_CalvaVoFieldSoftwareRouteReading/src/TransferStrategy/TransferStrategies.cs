@@ -163,8 +163,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 
     /// <summary>
     /// The archives of unloads: in the folder Archive beside the database, each a zip holding the
-    /// database as it was unloaded, and a .meta file of three lines (the time, what was unloaded,
-    /// the routes) that names it in the list.
+    /// database as it was unloaded with the files it was loaded from, and a .meta file of three
+    /// lines (the time, what was unloaded, the routes) that names it in the list.
     /// </summary>
     public class ArchiveManager
     {
@@ -204,9 +204,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             location.Create();
             var now = DateTime.Now;
             var name = Path.Combine(location.FullName, now.ToString("yyyyMMddHHmmss"));
+            // With the files the route was loaded from, which Clear Collected Data deletes (a UDC
+            // unload reads its header there).
+            var loaded = new DirectoryInfo(Path.Combine(database.DirectoryName, "Load File Source"));
             using (var zip = new ZipFile())
             {
                 zip.AddFile(database.FullName, string.Empty);
+                if (loaded.Exists)
+                    zip.AddDirectory(loaded.FullName, loaded.Name);
                 zip.Save(name + ".zip");
             }
             File.WriteAllLines(name + ".meta", new[] { now.ToString("g"), description, string.Join(", ", routes.ToArray()) });
@@ -214,7 +219,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         }
 
         /// <summary>
-        /// Replaces the database with the one kept in the archive of that name.
+        /// Replaces the database (and the files it was loaded from) with those kept in the archive
+        /// of that name.
         /// </summary>
         public void Unarchive(string zipName)
         {
@@ -227,6 +233,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                 Directory.CreateDirectory(database.DirectoryName);
                 using (var output = File.Create(database.FullName))
                     entry.Extract(output);
+                foreach (var loaded in zip.Entries.Where(item => item.FileName.StartsWith("Load File Source/") && !item.IsDirectory))
+                    loaded.Extract(database.DirectoryName, ExtractExistingFileAction.OverwriteSilently);
             }
         }
     }

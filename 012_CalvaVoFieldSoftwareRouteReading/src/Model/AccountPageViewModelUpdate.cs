@@ -18,6 +18,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
             ThresholdHigh = service.RawReadingHighLimit.HasValue ? service.RawReadingHighLimit.Value.ToString() : string.Empty;
             ThresholdLow = service.RawReadingLowLimit.HasValue ? service.RawReadingLowLimit.Value.ToString() : string.Empty;
             ThresholdPrevious = service.PreviousRead.HasValue ? service.PreviousRead.Value.ToString() : string.Empty;
+            ViewExceptionText = Domain.Properties.Resources.ResourceManager.GetString("Exception", Domain.Properties.Resources.Culture);
             ViewExceptionVisable = service.HasTamperException() || service.HasEncoderErrorException();
             ViewWorkItemsVisible = service.WorkItems != null && service.WorkItems.Any();
         }

@@ -858,13 +858,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             StringBuilder message = new StringBuilder();
             // Each alert code is joined to the AlertCode lookup. A code with no lookup entry is
             // shown as its numeric id.
-            IEnumerable<string> alerts = service.Codes.Where(item => item.Type == MessageCodeType.Alert).GroupJoin(serviceManager.DataService.GetLookup("AlertCode"), outer => outer.Id, inner => inner.Id, (code, lookups) => lookups.Select(item => item.Value).FirstOrDefault() ?? code.Id.ToString());
+            IEnumerable<string> alerts = service.Codes.Where(item => item.Type == MessageCodeType.Alert && settings.ShowAlertCode).GroupJoin(serviceManager.DataService.GetLookup("AlertCode"), outer => outer.Id, inner => inner.Id, (code, lookups) => lookups.Select(item => item.Value).FirstOrDefault() ?? code.Id.ToString());
             foreach (string alert in alerts)
             {
                 message.Append(Resources.Alert_Code);
                 message.AppendLine(alert);
             }
-            if (!String.IsNullOrEmpty(service.ExtendedCommentToReader))
+            if (settings.ShowToReaderMessage && !String.IsNullOrEmpty(service.ExtendedCommentToReader))
             {
                 message.AppendLine(Resources.To_reader_Comment);
                 message.AppendLine(service.ExtendedCommentToReader);

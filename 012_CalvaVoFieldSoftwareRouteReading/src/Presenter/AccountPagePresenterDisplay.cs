@@ -10,7 +10,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
         /// <summary>
         /// Shows the service: the model, its display fields and icons, the entry direction of its
         /// service type; a manual entry can be taken back to what the service held before it.
-        /// The alerts and the comment to the reader pop up once (ShowAlerts setting).
+        /// The alerts and the comment to the reader pop up once (ShowAlertCode, ShowToReaderMessage).
         /// </summary>
         private void UpdateViewModel(Service service)
         {
@@ -35,8 +35,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             view.SetTextEntryDirection = settings.TextEntryDirections[service.ServiceTypeId.GetValueOrDefault()] ?? "Left To Right";
             UpdateReadIcons(service);
 
-            if (!model.IsDisplayingPopup && rawSettings["ShowAlerts"] == bool.TrueString && service.HasProcessedPopUpMessage != true
-                && (service.Codes.Any(item => item.Type == MessageCodeType.Alert) || !String.IsNullOrEmpty(service.ExtendedCommentToReader)))
+            if (!model.IsDisplayingPopup && service.HasProcessedPopUpMessage != true
+                && ((settings.ShowAlertCode && service.Codes.Any(item => item.Type == MessageCodeType.Alert)) || (settings.ShowToReaderMessage && !String.IsNullOrEmpty(service.ExtendedCommentToReader))))
             {
                 ShowAlerts(service);
             }

@@ -279,7 +279,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 model.SelectedDisplayText = GetResourceString(model.SelectedDisplay);
             }
 
-            if (model.IsNew)
+            if (model.IsNew && model.Criteria.Count == 0)
             {
                 if (settings.SearchByCounts.Any())
                 {
@@ -310,8 +310,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             }
             else
             {
-                // A reopened form rebuilds the view rows from the kept model, passing each row's
-                // index.
+                // A reopened form (or one whose model a Progress row filled) rebuilds the view
+                // rows from the kept model, passing each row's index.
                 for (var cindex = 0; cindex < model.Criteria.Count; cindex++)
                 {
                     view.AddCriteria(model.Criteria[cindex], cindex);
