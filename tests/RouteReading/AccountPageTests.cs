@@ -467,6 +467,17 @@ namespace CalvaVo.FieldSoftware.Tests
                 service = Data(app).GetService(1);
                 Assert.Equal(new object[] { false, null, false }, new object[] { service.IsSkipped, service.SkippedCode, service.Codes.Any(code => code.Type == MessageCodeType.Maintenance) });
                 Assert.Equal(0, r100().CompelteServices);
+
+                // A skipped account read by hand (M M) counts once; one whose work items remain
+                // (20 and 28 on the first) no longer counts until they are done.
+                foreach (var expected in new[] { 0, 1 })
+                {
+                    app.Selections.Enqueue(Data(app).GetLookup("InformationCode").First());
+                    Key(app, 'z');
+                    Key(app, 'm');
+                    Enter(app, "1300");
+                    Assert.Equal(expected, r100().CompelteServices);
+                }
             }, "/setting:\"ShowNoUsage:True\"");
         }
 

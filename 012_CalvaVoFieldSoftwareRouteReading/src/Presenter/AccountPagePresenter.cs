@@ -363,7 +363,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             List<KeyValuePair<string, object>> routePairs = new List<KeyValuePair<string, object>>();
 
             // ClearSkipped adds its column changes to pairs, so the skip is cleared in the same
-            // update as the reading.
+            // update as the reading. A skipped service already counts in its route.
+            bool wasSkipped = model.CurrentService.IsSkipped == true;
             serviceManager.DataService.ClearSkipped(model.CurrentService, pairs);
             if (settings.ShowNoUsage)
             {
@@ -435,12 +436,18 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
             // An empty IsRead means the service was not read before this entry. The route counters
             // are updated and the sound plays only then, once its assigned work items are done too
-            // (else the last of them counts it). Correcting an existing reading does not count the
-            // service again.
-            if (String.IsNullOrEmpty(view.IsRead) && model.CurrentService.IsCompleted(gasDriveCircles, settings) != null)
+            // (else the last of them counts it), and unless its skip counted it already. A skip
+            // this reading replaces while work items remain is taken back, for the last of them to
+            // count it. Correcting an existing reading does not count the service again.
+            bool completed = model.CurrentService.IsCompleted(gasDriveCircles, settings) != null;
+            if (String.IsNullOrEmpty(view.IsRead) && completed && !wasSkipped)
             {
                 serviceManager.DataService.UpdateRouteCounters(model.CurrentService, true);
                 soundPlayer.Play("ReadCaptured.wav");
+            }
+            else if (wasSkipped && !completed)
+            {
+                serviceManager.DataService.UpdateRouteCounters(model.CurrentService, false);
             }
 
             if (settings.NavigationMode == NavigationMode.Manual)
