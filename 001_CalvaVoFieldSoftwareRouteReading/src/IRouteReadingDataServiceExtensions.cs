@@ -390,11 +390,11 @@ namespace CalvaVo.FieldSoftware.RouteReading
                     service.Codes.Remove(skippedCode);
                     // A skipped maintenance code lives in slot 1, so clearing it empties
                     // MaintenanceCodeId1.
-                    if (skippedCode.Type == MessageCodeType.Maintenance)
+                    if (skippedCode != null && skippedCode.Type == MessageCodeType.Maintenance)
                     {
                         changes.Add(new KeyValuePair<string, object>("MaintenanceCodeId1", DBNull.Value));
                     }
-                    else if (skippedCode.Type == MessageCodeType.Information)
+                    else if (skippedCode != null && skippedCode.Type == MessageCodeType.Information)
                     {
                         // The remaining information codes are packed back into slots 1 to 3 in
                         // list order, and any unused slot is set to null. For example, with
@@ -433,7 +433,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
         {
             // The third argument is true when the dictionary already holds a non-empty value for
             // the key.
-            dataService.AddMetaData(key, value, !string.IsNullOrEmpty(metaData[key]));
+            dataService.AddMetaData(key, value, metaData.ContainsKey(key) && !string.IsNullOrEmpty(metaData[key]));
         }
     }
 }
