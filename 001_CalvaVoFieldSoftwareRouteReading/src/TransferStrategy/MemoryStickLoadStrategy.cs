@@ -41,6 +41,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         private ILoadStrategy CreateStrategy()
         {
             ILoadStrategy result = null;
+            hardDiskDirectory.Refresh();
             if (hardDiskDirectory.Exists)
             {
                 try
@@ -59,6 +60,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                     }
                     else
                     {
+                        loadDirectory.Refresh();
                         if (loadDirectory.Exists)
                         {
                             Func<ILoadStrategy> creationMethod = identifier.DetermineLoadStrategy(loadDirectory);
