@@ -186,6 +186,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             {
               throw new ApplicationException(string.Format("Duplicate route {0} found", route.Name));
             }
+
+            uniqueRoutes.Add(route.Name, route);
           }
           else if (string.Equals(routeSubTree.Name, "LoadDateTime"))
           {
@@ -452,6 +454,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         // Settings are saved only when SetConfig.xml exists; otherwise current settings are left
         // untouched.
         settings.Save();
+        settingsFile.Delete();
       }
 
       // Clear the original directory of all the files
