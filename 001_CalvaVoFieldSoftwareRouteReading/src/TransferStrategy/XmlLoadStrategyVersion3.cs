@@ -130,7 +130,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 			);
 			serviceMapActions.Add("extendedComments", (reader, service) =>
 			{
-				service.ExtendedCommentToReader = reader.ReadElementString();
+				using (var commentSubTree = reader.ReadSubtree())
+				{
+					commentSubTree.MoveToContent();
+					service.ExtendedCommentToReader = commentSubTree.ReadElementString();
+				}
 			}
 			);
 			// Unknown work item names are ignored through a no-op fallback.
@@ -264,7 +268,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 		private void ReadSettings(XmlReader reader)
 		{
 			var subTree = reader.ReadSubtree();
-			while (subTree.Read())
+			subTree.Read();
+			while (!subTree.EOF)
 			{
 				if (subTree.NodeType == XmlNodeType.Element)
 				{
@@ -302,6 +307,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
 					{
 						settings.HighLowInclusive = subTree.ReadElementBoolean() ?? false;
 					}
+					else
+					{
+						subTree.Read();
+					}
+				}
+				else
+				{
+					subTree.Read();
 				}
 			}
 		}
