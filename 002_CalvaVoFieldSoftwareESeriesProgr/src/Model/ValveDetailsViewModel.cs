@@ -188,7 +188,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Model
 
             set
             {
-                this.Set(ref this.batteryLevelText, value, "BatteryLevel");
+                this.Set(ref this.batteryLevelText, value, "BatteryLevelText");
             }
         }
 
