@@ -56,10 +56,12 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
                 if (value > 75)
                 {
                     labelBatteryPercentage.BackColor = System.Drawing.SystemColors.ActiveCaption;
+                    labelBatteryPercentage.Visible = true;
                 }
                 if (value < 25)
                 {
                     labelBatteryPercentage.BackColor = System.Drawing.SystemColors.Highlight;
+                    labelBatteryPercentage.Visible = true;
                 }
                 if (value < 75 && value > 25)
                 {
