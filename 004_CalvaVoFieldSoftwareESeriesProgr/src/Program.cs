@@ -84,7 +84,7 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer
                 {
                     settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
                 }
-                else
+                else if (version != null)
                 {
                     // Firmware major version 'H' or 'h' maps to ORION ME and 'C' or 'c' to ORION
                     // CE; any other letter adds no radio entry.

@@ -93,10 +93,10 @@ namespace CalvaVo.FieldSoftware.Tests
             Run(null, app => { });
             Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" }, SavedRows());
 
-            // A version reply that fails its checksum is no version.
+            // A version reply that fails its checksum is no version: a Ranger 3 gets no radio row.
             devices.Set("transceiver.corrupt_checksum", "true");
             Run(null, app => { });
-            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION CE@COM7" }, SavedRows());
+            Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2" }, SavedRows());
 
             // Not a Ranger 3 (a setting of the coredll stand-in): no GPS row.
             devices.Set("transceiver.model", "\"CE\"");
