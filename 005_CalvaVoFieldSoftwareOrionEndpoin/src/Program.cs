@@ -82,7 +82,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 				// to ORION CE.
 				if (version == null && !SafeNativeMethods.IsRanger3())
 				    settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
-                else
+                else if (version != null)
 				{
 				    // Only these four major versions pick a model; any other version adds no ORION
 				    // setting at all.
