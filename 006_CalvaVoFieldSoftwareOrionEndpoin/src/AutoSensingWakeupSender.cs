@@ -44,12 +44,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility {
 
         var readTotal = 0;
         int read;
-        // This loop only exits once all bytes have arrived; a read of 0 or -1 is retried without
-        // limit.
+        // This loop only exits once all bytes have arrived; a read of 0 or -1 is treated as end of
+        // stream.
         while (readTotal != dataLength) {
           read = communications.Read(data, readTotal, dataLength - readTotal);
           if (read > 0) {
             readTotal += read;
+          } else {
+            throw new ApplicationException("Unexpected serial port end of stream while reading data");
           }
         }
         // Valid Crc
