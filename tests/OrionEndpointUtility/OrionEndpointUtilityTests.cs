@@ -249,7 +249,8 @@ namespace CalvaVo.FieldSoftware.Tests
         public void O3_O4_ReadAnMeProgramItsReadingAndRunItsRadio()
         {
             // A gas ME: its drive circle (2) rolls over at 10000, the endpoint at 8000, a pressure factor of 1.25.
-            devices.Set("me_endpoint.status", "{\"endpoint_type\": 3, \"indicators\": 0, \"dials\": 4, \"dual\": false, \"drive_circle\": 2, \"rollover\": 8000, \"numerator\": 1, \"denominator\": 100, \"direction\": 0}");
+            // It reports a leak (indicator bit 4).
+            devices.Set("me_endpoint.status", "{\"endpoint_type\": 3, \"indicators\": 16, \"dials\": 4, \"dual\": false, \"drive_circle\": 2, \"rollover\": 8000, \"numerator\": 1, \"denominator\": 100, \"direction\": 0}");
             Run(Devices, app =>
             {
                 LogIn(app, "4321");
@@ -266,6 +267,8 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.WaitFor(() => devices.Get("me_endpoint.reading") == "800");
                 app.WaitFor(() => File.ReadAllLines(QuickLog).Last().Contains("70001234,\"Reading Change\""));
                 Assert.Contains("\"4321\"", File.ReadAllLines(QuickLog).Last());
+                // Tamper, Leak, Reverse Flow and Stuck Meter, each under its header.
+                Assert.Contains(",0,1,0,0,\"", File.ReadAllLines(QuickLog).Last());
 
                 Click(app, app.Shell, "Pause");
                 app.WaitFor(() => devices.Get("me_endpoint.operating_mode") == "2");

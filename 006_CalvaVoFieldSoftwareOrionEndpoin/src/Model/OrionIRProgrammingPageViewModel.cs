@@ -385,14 +385,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
                     writer.Write(",");
                     writer.Write(statusIndicators.Contains(StatusIndicator.Tamper) ? "1" : "0");
                     writer.Write(",");
-                    // The LowBattery flag fills the column the header names Leak. From here the
-                    // Leak and Reverse Flow flags each sit one column to the right of their header
-                    // names, and the Stuck Meter column is never written by name.
-                    writer.Write(statusIndicators.Contains(StatusIndicator.LowBattery) ? "1" : "0");
-                    writer.Write(",");
+                    // The Leak, Reverse Flow and Stuck Meter flags follow in the order of their
+                    // header names; a meter that registers no usage counts as stuck.
                     writer.Write(statusIndicators.Contains(StatusIndicator.Leak) ? "1" : "0");
                     writer.Write(",");
                     writer.Write(statusIndicators.Contains(StatusIndicator.ReverseFlow) ? "1" : "0");
+                    writer.Write(",");
+                    writer.Write(statusIndicators.Contains(StatusIndicator.NoUsage) ? "1" : "0");
                     writer.Write(",\"");
                     writer.Write(FormatRadioStatusForLog(Get<OperatingMode>("OperatingMode")));
                     writer.Write("\",");
