@@ -26,8 +26,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             this.InitializeComponent();
             this.batteryTitleBar.DataBindings.Add("Text", this.bsDataContext, "Title", true, DataSourceUpdateMode.Never);
 
-            // The model does not announce FlowRateResultsVisible, so the result text itself is
-            // empty while there is no study to show.
+            // The result text itself is empty while there is no study to show.
             Binding flowStudyResult = new Binding("Text", this.bsDataContext, "FlowStudyResult", true, DataSourceUpdateMode.Never);
             flowStudyResult.Format += OrionRfAdvancedDialog.FormatFlowRateResults;
             this.lblFlowStudyResult.DataBindings.Add(flowStudyResult);

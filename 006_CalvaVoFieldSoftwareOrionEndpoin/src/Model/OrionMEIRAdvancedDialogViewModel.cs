@@ -92,6 +92,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
             set
             {
                 this.Set(ref this.flowStudyResult, value, "FlowStudyResult");
+                OnPropertyChanged("FlowRateResultsVisible");
             }
         }
 
@@ -111,7 +112,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
         }
 
         /// <summary>
-        /// Computed from FlowStudyResult, and not raised when that result changes.
+        /// Computed from FlowStudyResult, and raised when that result changes.
         /// </summary>
         public bool FlowRateResultsVisible
         {
