@@ -81,6 +81,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
 
             // Calculated Data
             isGas = other.isGas;
+            isDual = other.isDual;
+            unit = other.unit;
         }
 
         private string GetMeterTypePrefix(MobileMessageReceivedPacket packet)
