@@ -7,6 +7,7 @@ using CalvaVo.FieldSoftware.Shell.Presenter;
 using CalvaVo.FieldSoftware.View;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Security.Principal;
 
@@ -99,7 +100,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
                     // F6 gives six decimals; the slash keeps latitude and longitude in one column
                     // since a comma would split the CSV field.
-                    file.Write(installerModel.IsGpsLocationValid ? string.Format("{0:F6}/{1:F6}", installerModel.Latitude.Value, installerModel.Longitude.Value)
+                    file.Write(installerModel.IsGpsLocationValid ? string.Format(CultureInfo.InvariantCulture, "{0:F6}/{1:F6}", installerModel.Latitude.Value, installerModel.Longitude.Value)
                                                                  : "Not Set");
                     file.Write(",");
 
