@@ -239,7 +239,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 }
                 setColor(Color.Green);
                 // Restarts the 35 second one-shot countdown from zero for each packet.
-                this.timer.Change(35000, -1);
+                Timer timer = this.timer;
+                if (timer != null)
+                    timer.Change(35000, -1);
             }
 
             private object threadLock = new object();
