@@ -320,6 +320,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 model.StopVisible = true;
                 lastPacketReceived = null;
                 // Ticks every second after a one-second delay, advancing DeltaTime and Durration.
+                heartBeatTimer.SafeDispose();
                 heartBeatTimer = new Timer(OnCountUpTimerTick, null, 1000, 1000);
             }
             else
