@@ -134,7 +134,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                 errors.Add(new Error(ErrorType.Error, Resources.Unable_to_communicate_with_endpoint_Align_IR_head_with_end_point_LED_andretry));
             }
 
-            return !errors.Any(item => item.Type == ErrorType.Error) && !Canceled;
+            bool discovered = !errors.Any(item => item.Type == ErrorType.Error) && !Canceled;
+            if (!discovered && communications != null)
+                communications.SafeDispose();
+
+            return discovered;
         }
 
         private bool ExecuteUpdate(FirmwareUpdateState state, IProgressReporter reporter, IList<Error> errors)
