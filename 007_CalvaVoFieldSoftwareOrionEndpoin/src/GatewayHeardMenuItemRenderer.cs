@@ -29,9 +29,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View {
 			using (SolidBrush brush = new SolidBrush(viewModel.Color))
 				g.FillRectangle(brush, new Rectangle(0, verticalOffSet, width, height));
 
-			// The text brush is cached under one key, so it keeps the colour computed for the
-			// first item drawn.
-			g.DrawString(viewModel.Text, font, components.Get("TextBrush", () => new SolidBrush(viewModel.Color.ComputeTextColor())),
+			// The text brush is cached under a key that includes its colour, so each contrast
+			// colour gets its own brush.
+			Color textColor = viewModel.Color.ComputeTextColor();
+			g.DrawString(viewModel.Text, font, components.Get("TextBrush" + textColor.ToArgb(), () => new SolidBrush(textColor)),
 				placementOffset, placementOffset + verticalOffSet);
 		}
 		#endregion
