@@ -488,7 +488,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // btnReadResolution
             //
             resources.ApplyResources(this.btnReadResolution, "btnReadResolution");
-            this.btnReadResolution.DataBindings.Add(new Binding("Enabled", this.bsDataContext, "ReadResolutionVisible", true));
+            this.btnReadResolution.DataBindings.Add(new Binding("Enabled", this.bsDataContext, "ActionsEnabled", true, DataSourceUpdateMode.OnPropertyChanged));
             this.btnReadResolution.Name = "btnReadResolution";
             //
             // pProgress
