@@ -70,10 +70,10 @@ namespace RepeaterProgrammer.Handheld
                 if(version == null && !SafeNativeMethods.IsRanger3()) {
                     settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
                 }
-                else if(version.MajorVersion == 72 || version.MajorVersion == 104) {
+                else if(version != null && (version.MajorVersion == 72 || version.MajorVersion == 104)) {
                     settings.DeviceSettings.Add(CreateDeviceSetting("ORION ME", "COM7"));
                 }
-                else if(version.MajorVersion == 67 || version.MajorVersion == 99) {
+                else if(version != null && (version.MajorVersion == 67 || version.MajorVersion == 99)) {
                     settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
                 }
             }
