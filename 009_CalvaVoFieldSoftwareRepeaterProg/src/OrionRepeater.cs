@@ -118,9 +118,8 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
                 if (i == 11) break;
 
                 // If we are not on the last serial number, read the next line start hex.
-                coms.Read(bytes, 0, bytes.Length);
-                // A single Read is used here, so a short read leaves stale bytes and may fail this
-                // check.
+                SerialPortExtensions.ReadByteArrayFromIRawCommunications(bytes, coms);
+                // The whole three-byte reply is read before this check.
                 if (bytes[0] != (byte)'P') throw new ApplicationException("Repeater Programming Error");
             }
 
@@ -209,9 +208,15 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
                 }
                 catch (Exception e)
                 {
-                    // Other errors are ignored and listening goes on with a fresh marker byte.
+                    // Errors while handling a packet are ignored and listening goes on with a fresh marker byte.
                     e.ToString();
                     // received bad data (or some other failure...
+                    if (!b.HasValue)
+                    {
+                        // Reading the marker byte itself failed, so the port cannot be read; end the listen.
+                        this.packetAction(new OrionRepeaterPacketListenComplete(new byte[] { 0x04 }));
+                        stillListening = false;
+                    }
                 }
                 b = null;
             }
