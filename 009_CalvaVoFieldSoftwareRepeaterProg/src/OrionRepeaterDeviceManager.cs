@@ -48,7 +48,12 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
             List<Error> errors = new List<Error>();
             try
             {
-                this.Connect();
+                IList<Error> connectErrors = this.Connect();
+                if (connectErrors != null)
+                {
+                    errors.AddRange(connectErrors);
+                    return errors;
+                }
                 // The repeater is passed to the executor keyed by type, so commands can ask for an
                 // IOrionRepeater.
                 this.executor.ExecuteCommand(command, new KeyValuePair<Type, object>(typeof(IOrionRepeater), this.communications));
