@@ -29,7 +29,13 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         {
             byte[] bytes = new byte[16];
             // A single Read may return fewer than 16 bytes.
-            stream.Read(bytes, 0, bytes.Length);
+            int offset = 0;
+            while (offset < bytes.Length)
+            {
+                int n = stream.Read(bytes, offset, bytes.Length - offset);
+                if (n <= 0) break;
+                offset += n;
+            }
             Value = new Orion.OrionSerialRepeaterListenPacket(bytes);
         }
 
@@ -45,7 +51,13 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         public OrionRepeaterPacketListenTime(System.IO.Stream stream)
         {
             byte[] bytes = new byte[2];
-            stream.Read(bytes, 0, bytes.Length);
+            int offset = 0;
+            while (offset < bytes.Length)
+            {
+                int n = stream.Read(bytes, offset, bytes.Length - offset);
+                if (n <= 0) break;
+                offset += n;
+            }
             Value = new Orion.OrionSerialRepeaterListenKeepAlivePacket(bytes);
         }
 
