@@ -47,8 +47,8 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
 
         void OnPinKeyPressed(object sender, EventArgs e)
         {
-            // The Enter path needs at least three characters; no upper limit is checked here.
-            if (PinCompelete)
+            // The Enter path needs three to seven characters, the same rule as the left soft key.
+            if (PinCompelete && this.model.PIN.Length <= 7)
             {
                 // The model is registered as IIdentity, so the PIN it holds becomes the identity's
                 // Name for later pages.
