@@ -96,14 +96,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
         }
 
         /// <summary>
-        /// The property is TitleText, but the change notice is raised under the name
-        /// "TitleBarText".
+        /// The property is TitleText, and the change notice is raised under the name
+        /// "TitleText".
         /// </summary>
         private string titleBarText;
         public string TitleText
         {
             get { return titleBarText; }
-            set { Set(ref titleBarText, value, "TitleBarText"); }
+            set { Set(ref titleBarText, value, "TitleText"); }
         }
     }
 }
