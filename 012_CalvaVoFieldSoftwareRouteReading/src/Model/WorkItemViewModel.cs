@@ -165,9 +165,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
             {
                 if (idleTime < 16000 || ProcessSuspended)
                 {
-                    // Re-arms the timer once: every 1 s while suspended, otherwise after idleTime
-                    // ms. With 11000 idle it fires again 11000 ms later and checks again.
-                    WaitTimer.Change(ProcessSuspended ? 1000 : idleTime, -1);
+                    // Re-arms the timer once: every 1 s while suspended, otherwise after the
+                    // remaining 16000 - idleTime ms. With 11000 idle it fires again 5000 ms later and checks again.
+                    WaitTimer.Change(ProcessSuspended ? 1000 : 16000 - idleTime, -1);
                 }
                 else
                 {
