@@ -31,6 +31,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
         private IMenuHost host;
         private BeaconPairingPageModel model;
         private WebRequestCancelationToken cancelationToken;
+        private volatile bool cancelRequested;
 
         public BeaconPairingPagePresenter(IBeaconPairingPage view, IMediator mediator, Settings settings, ITextDialogDisplayer textDialogDisplayer) {
             this.view = view;
@@ -117,21 +118,21 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
 
                     // Polls every 2 seconds until the user approves or Cancel is pressed; no
                     // attempt limit, so it only ends by approval or cancellation.
-                    while (secretKey == null && !cancelationToken.Canceled) {
+                    while (secretKey == null && !this.cancelRequested) {
                         secretKey = api.GetSecretKey(accessKey.Value, cancelationToken);
                         if (secretKey == null)
                             Thread.Sleep(2000);
                     }
 
                     // On cancel, secretKey is still null, so Complete must not run.
-                    if (!cancelationToken.Canceled) {
+                    if (!this.cancelRequested) {
                         Complete(accessKey.Value, secretKey);
                     }
                     else {
                         this.mediator.Publish<BackPage>(new BackPage());
                     }
                 }
-                else if (cancelationToken.Canceled) {
+                else if (this.cancelRequested) {
                     this.mediator.Publish<BackPage>(new BackPage());
                 }
                 else {
@@ -141,7 +142,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
                 }
             }
             catch (WebException) {
-                if (cancelationToken.Canceled) {
+                if (this.cancelRequested) {
                     this.mediator.Publish<BackPage>(new BackPage());
                 }
                 else {
@@ -175,11 +176,15 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
 
         /// <summary>
         /// Right key is Cancel: disabling it stops a second press, and msg.Cancel keeps the host
-        /// from its default handling while the worker thread sees the canceled token and goes back.
+        /// from its default handling while the worker thread sees the cancel request and goes back.
         /// </summary>
         private void OnRightSoftKeyPressed(RightSoftKeyPressed msg) {
             this.host.RightEnabled = false;
-            cancelationToken.Cancel();
+            this.cancelRequested = true;
+            var token = this.cancelationToken;
+            if (token != null) {
+                token.Cancel();
+            }
             msg.Cancel = true;
         }
 
