@@ -90,11 +90,15 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
         void OnDelete(object sender, FieldSoftware.EventArgs<int> e)
         {
             this.codeList = this.model.FromReaderViewModels;
+            if (this.codeList.Count <= e.Value)
+            {
+                return;
+            }
+
             if (this.textDialogDisplayer.ShowOn(view, string.Format(Domain.Properties.Resources.Are_you_sure_you_want_to_delete, this.codeList[e.Value].CodeType.GetText(dataService), this.codeList[e.Value].Value), Domain.Properties.Resources.Confirm_Deletetion, TextDialogButtons.YesNo) == TextDialogResult.Yes)
             {
-                // The match is by text, so with duplicate texts the first match is taken, which
-                // need not be the row at e.Value.
-                MessageCodeViewModel code = this.codeList.Select(item => item).Where(item => item.Value == this.codeList[e.Value].Value).FirstOrDefault();
+                // The row at e.Value is taken directly, so rows with duplicate texts stay distinct.
+                MessageCodeViewModel code = this.codeList[e.Value];
                 this.codeList.RemoveAt(e.Value);
                 // A row with no code type and Id -1 is the extended comment row built in
                 // UpdateServiceCodes, so it is cleared from the service's comment field rather
