@@ -141,14 +141,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 		{
 			if (!completed)
 			{
-				// Cancelling waits for the current step to finish through Join, then disposes any
-				// manager the worker already cached.
+				// Cancelling stops the worker after the current step without waiting for it, then
+				// disposes any manager the worker already cached.
 				if (executingThread != null && executing)
 				{
 					executing = false;
-					// Joining blocks the caller until the worker returns, so the cleanup below
-					// sees the manager if it was cached.
-					executingThread.Join();
+					// The worker disposes a manager it has not cached yet when it sees the cancel.
+					cursorChanger.Change("Default");
 					if (cache.ContainsEntry<IServiceManager>())
 					{
 						cache.Get<IServiceManager>().SafeDispose();
@@ -204,11 +203,12 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 																			});
 			                             			return;
 			                             		}
+			                             		IServiceManager manager = null;
 			                             		try
 			                             		{
 			                             			executing = true;
 			                             			IEnumerable<DeviceConfiguration> configurations = settings.GetDeviceConfigurations();
-			                             			IServiceManager manager = container.GetInstance<IServiceManager>();
+			                             			manager = container.GetInstance<IServiceManager>();
 			                             			// Initialize returns the ordered steps; the view is
 			                             			// bound to the same list so each Invalidate redraws
 			                             			// their updated state.
@@ -221,9 +221,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 			                             				steps[i].Execute();
 			                             				view.Invalidate();
 			                             			}
-			                             			// The manager is cached even when steps failed or
-			                             			// were cancelled, so later cleanup finds and
-			                             			// disposes it.
+			                             			// The manager is cached even when steps failed, so
+			                             			// later cleanup finds and disposes it.
+			                             			if (!executing) { manager.SafeDispose(); return; }
 			                             			cache.Set(manager);
 			                             			view.Invoke(() =>
 			                             			            	{
@@ -279,8 +279,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 			                             			// exception text and returns to the previous page.
 			                             			textDialogDisplayer.Show(ex.ToString(), Resources.Error, TextDialogButtons.OK);
 			                             			this.host.LeftEnabled = false;
-			                             			cache.Get<IServiceManager>().SafeDispose();
-			                             			cache.Remove<IServiceManager>();
+			                             			if (cache.ContainsEntry<IServiceManager>()) cache.Remove<IServiceManager>();
+			                             			if (manager != null) manager.SafeDispose();
 			                             			mediator.Publish<BackPage>(new BackPage());
 			                             		}
 			                             		executing = false;
