@@ -379,12 +379,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
          // anywhere makes the details separator appear.
          if (this.model.SelectedRoute == null)
          {
-            return (this.model.AllRoutes.Sum(item => item.EndpointTampers) != 0) ||
+            return (this.model.AllRoutes.Sum(item => item.CoverRemovals) != 0) ||
+               (this.model.AllRoutes.Sum(item => item.EndpointTampers) != 0) ||
                (this.model.AllRoutes.Sum(item => item.EndpointLowBatterys) != 0) ||
                (this.model.AllRoutes.Sum(item => item.EncoderRemovals) != 0) ||
                (this.model.AllRoutes.Sum(item => item.EncoderTemperatures) != 0) ||
                (this.model.AllRoutes.Sum(item => item.EseriesLowTemps) != 0) ||
-               (this.model.AllRoutes.Sum(item => item.EndpointLowBatterys) != 0) ||
+               (this.model.AllRoutes.Sum(item => item.EncoderEndOfLifes) != 0) ||
                (this.model.AllRoutes.Sum(item => item.NoUsages) != 0) ||
                (this.model.AllRoutes.Sum(item => item.ReverseFlows) != 0) ||
                (this.model.AllRoutes.Sum(item => item.Leaks) != 0) ||
@@ -396,12 +397,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
          }
          else
          {
-            return (this.model.SelectedRoute.EndpointTampers != 0) ||
+            return (this.model.SelectedRoute.CoverRemovals != 0) ||
+               (this.model.SelectedRoute.EndpointTampers != 0) ||
                (this.model.SelectedRoute.EndpointLowBatterys != 0) ||
                (this.model.SelectedRoute.EncoderRemovals != 0) ||
                (this.model.SelectedRoute.EncoderTemperatures != 0) ||
                (this.model.SelectedRoute.EseriesLowTemps != 0) ||
-               (this.model.SelectedRoute.EndpointLowBatterys != 0) ||
+               (this.model.SelectedRoute.EncoderEndOfLifes != 0) ||
                (this.model.SelectedRoute.NoUsages != 0) ||
                (this.model.SelectedRoute.ReverseFlows != 0) ||
                (this.model.SelectedRoute.Leaks != 0) ||
