@@ -40,7 +40,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // Language Selector
             var availableCultures = CultureInfoExtensions.GetAvailableCultures().Select(item => new CultureInfoViewModel(item)).ToList();
             // Null when the current UI culture is not among the available cultures; the getter
-            // below then dereferences it.
+            // below then returns no selection.
             var current = availableCultures.FirstOrDefault(item => string.Equals(item.Value.Name, GlobalResources.Culture.Name));
 
             // The beacon item goes before the option menus when unconfigured and after the
@@ -66,6 +66,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 {
                     // Always returns the entry matching the current culture, ignoring the stored
                     // value.
+                    if (current == null)
+                    {
+                        return null;
+                    }
                     return availableCultures.FirstOrDefault(item => item.Value.EnglishName == current.Value.EnglishName);
                 },
                 value =>
