@@ -127,7 +127,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 // Display field labels are added only if they are non-empty and not already a key,
                 // because Dictionary.Add throws on a duplicate, including a label that matches a
                 // built-in option such as "Route".
-                if (!string.IsNullOrEmpty(item.Value) && !searchByUpdaters.ContainsKey(item.Value))
+                if (!string.IsNullOrEmpty(item.Value) && !searchByUpdaters.ContainsKey(item.Value)
+                    && item.Value != "Bookmarked" && item.Value != "Skipped" && item.Value != "Unread" && item.Value != "Exception")
                 {
                     // Copies the loop variable so each lambda captures its own display field and
                     // not a shared iteration variable.
@@ -266,7 +267,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             criteria.TextColor = System.Drawing.SystemColors.ControlLight;
 
             searchByUpdaters[searchBy](criteria);
-            view.AddCriteria(criteria, model.Criteria.Count);
+            view.AddCriteria(criteria, model.Criteria.Count - 1);
         }
 
         public void Display()
@@ -410,7 +411,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 model.Criteria.RemoveAt(0);
             }
 
-            if (settings.SearchByCounts.Any())
+            if (settings.SearchByCounts.Any()
+                && searchByUpdaters.ContainsKey(settings.SearchByCounts.OrderByDescending(item => item.Value).First().Key))
             {
                 var search = settings.SearchByCounts.OrderByDescending(item => item.Value).First();
 
