@@ -79,7 +79,12 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnSelectionChanged(object sender, System.EventArgs e)
         {
-            // Indexes without checking for -1.
+            // -1 means no row is selected; the action buttons are left as they are.
+            if (model.SelectedIndex == -1)
+            {
+                return;
+            }
+
             var selectedRoute = model.RouteDataSource[model.SelectedIndex];
 
             model.UpdateActionButtons(selectedRoute);
