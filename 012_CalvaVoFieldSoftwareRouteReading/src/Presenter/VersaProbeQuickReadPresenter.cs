@@ -35,6 +35,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
         /// </summary>
         private IVersaProbeCommunications coms;
 
+        /// <summary>
+        /// Serializes connection work items so only one of them opens or resets coms at a time.
+        /// </summary>
+        private readonly object comsLock = new object();
+
         private IMediator mediator;
 
         private ITextDialogDisplayer textDialogDisplayer;
@@ -114,51 +119,74 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // Opening the probe can block, so it runs on a pool thread to keep the UI responsive.
             ThreadPool.QueueUserWorkItem(state =>
             {
-                try
+                lock (this.comsLock)
                 {
-                    if (this.coms == null)
+                    var view = this.view;
+                    if (view == null)
                     {
-                        this.view.WaitCursor = true;
-                        this.coms = this.comsFacory();
-                        this.coms.PacketReceived += this.PacketReceived;
+                        return;
                     }
-                    else 
-                    {
-                        // Unsubscribing before disposal stops late packets from the old connection
-                        // from reaching the grid.
-                        this.coms.PacketReceived -= this.PacketReceived;
-                        this.coms.SafeDispose();
-                        this.coms = null;
-                        // Calls itself again with coms now null, so a fresh connection is queued
-                        // in a new work item.
-                        this.StartComs();
-                    }
-                }
-                catch (global::System.IO.IOException)
-                {
-                    this.textDialogDisplayer.Show(
-                        Resources.Unable_to_connect_to_Versa_Probe_Ensure_that_connection_is_established,
-                        Resources.Versa_Probe_Connection_Error,
-                        TextDialogButtons.OK);
-                }
-                catch (TimeoutException)
-                {
-                    this.textDialogDisplayer.Show(
-                        Resources.Unable_to_connect_to_Versa_Probe_Ensure_that_connection_is_established,
-                        Resources.Versa_Probe_Connection_Error,
-                        TextDialogButtons.OK);
-                }
-                catch (Exception ex)
-                {
-                    this.textDialogDisplayer.Show(
-                        ex.Message,
-                        Resources.Versa_Probe_Connection_Error,
-                        TextDialogButtons.OK);
-                }
 
-                // This runs after every attempt, including failed ones, so the wait cursor never
-                // stays on.
-                this.view.WaitCursor = false;
+                    try
+                    {
+                        if (this.coms == null)
+                        {
+                            view.WaitCursor = true;
+                            this.coms = this.comsFacory();
+                            this.coms.PacketReceived += this.PacketReceived;
+
+                            // The page may have been disposed while the connection was opening.
+                            if (this.view == null)
+                            {
+                                var orphan = Interlocked.Exchange(ref this.coms, null);
+                                if (orphan != null)
+                                {
+                                    orphan.PacketReceived -= this.PacketReceived;
+                                    orphan.SafeDispose();
+                                }
+                            }
+                        }
+                        else 
+                        {
+                            // Unsubscribing before disposal stops late packets from the old connection
+                            // from reaching the grid.
+                            this.coms.PacketReceived -= this.PacketReceived;
+                            this.coms.SafeDispose();
+                            this.coms = null;
+                            // Calls itself again with coms now null, so a fresh connection is queued
+                            // in a new work item.
+                            this.StartComs();
+                        }
+                    }
+                    catch (global::System.IO.IOException)
+                    {
+                        this.textDialogDisplayer.Show(
+                            Resources.Unable_to_connect_to_Versa_Probe_Ensure_that_connection_is_established,
+                            Resources.Versa_Probe_Connection_Error,
+                            TextDialogButtons.OK);
+                    }
+                    catch (TimeoutException)
+                    {
+                        this.textDialogDisplayer.Show(
+                            Resources.Unable_to_connect_to_Versa_Probe_Ensure_that_connection_is_established,
+                            Resources.Versa_Probe_Connection_Error,
+                            TextDialogButtons.OK);
+                    }
+                    catch (Exception ex)
+                    {
+                        this.textDialogDisplayer.Show(
+                            ex.Message,
+                            Resources.Versa_Probe_Connection_Error,
+                            TextDialogButtons.OK);
+                    }
+
+                    // This runs after every attempt, including failed ones, so the wait cursor never
+                    // stays on.
+                    if (this.view != null)
+                    {
+                        view.WaitCursor = false;
+                    }
+                }
             });
         }
 
@@ -197,11 +225,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
             // Unsubscribed before disposal so no packet callback can reach a view that is already
             // gone.
-            if (this.coms != null) 
+            var liveComs = Interlocked.Exchange(ref this.coms, null);
+            if (liveComs != null) 
             {
-                this.coms.PacketReceived -= this.PacketReceived;
-                this.coms.SafeDispose();
-                this.coms = null;
+                liveComs.PacketReceived -= this.PacketReceived;
+                liveComs.SafeDispose();
             }
 
             if (this.mediator != null) 
