@@ -226,6 +226,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     }
 
                     // If the dialog was cancelled gasDriveCircle is still null here.
+                    if (gasDriveCircle == null)
+                    {
+                        viewModel.StopProcessing();
+                        return;
+                    }
                     model.CurrentService.ResolutionId = gasDriveCircle.ID;
                 }
             }
@@ -273,6 +278,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     else
                     {
                         viewModel.StopProcessing();
+                        return;
                     }
                 }
             }
