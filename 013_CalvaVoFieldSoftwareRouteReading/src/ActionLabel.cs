@@ -90,19 +90,24 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             switch ( this.m_textAlignment )
             {
                 case ContentAlignment.TopCenter:
-                    // Only TopCenter, TopLeft and TopRight draw anything; every other
-                    // ContentAlignment value leaves the text undrawn. All three centre the text
-                    // vertically: Height 30 with a 16-pixel text height gives y = 7.
+                case ContentAlignment.MiddleCenter:
+                case ContentAlignment.BottomCenter:
+                    // Each ContentAlignment value is drawn by its horizontal part. All of them
+                    // centre the text vertically: Height 30 with a 16-pixel text height gives y = 7.
                     g.DrawString( this.Label, f, b, ( Width - sizeText.Width ) / 2, ( Height - sizeText.Height ) / 2 );
                     break;
 
                 case ContentAlignment.TopLeft:
+                case ContentAlignment.MiddleLeft:
+                case ContentAlignment.BottomLeft:
                     // The 2-pixel inset keeps left text clear of the border line; TopRight uses
                     // the same inset on the right edge.
                     g.DrawString( this.Label, f, b, 2, ( Height - sizeText.Height ) / 2 );
                     break;
 
                 case ContentAlignment.TopRight:
+                case ContentAlignment.MiddleRight:
+                case ContentAlignment.BottomRight:
                     g.DrawString( this.Label, f, b, Width - sizeText.Width - 2, ( Height - sizeText.Height ) / 2 );
                     break;
             }
