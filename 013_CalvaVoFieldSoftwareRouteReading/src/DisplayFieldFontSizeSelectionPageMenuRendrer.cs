@@ -71,21 +71,26 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             var dto = item as DisplayFieldFontSizeSelectionPageModel;
 
             // The description is drawn at the size it describes, so FontTypeId must be a valid
-            // positive point size. A new font is made on every call and is not disposed here.
+            // positive point size. A new font is made on every call and the previous one is disposed.
+            var previousDescriptionFont = this.FontTypeDescriptionFont;
             this.FontTypeDescriptionFont = new Font("Tahoma", dto.FontTypeId, FontStyle.Regular);
+            if (previousDescriptionFont != null)
+            {
+                previousDescriptionFont.Dispose();
+            }
 
             this.scalledPadding = g.Scale(3);
 
-            // Width and height come from the bold number font, not the description font, so a
-            // large description size can overflow the row.
+            // Width and height come from the bold number font; the description height is measured
+            // separately below.
             this.scalledServiceTypeWidth = (int)g.MeasureString(dto.FontTypeId.ToString(), this.FontTypeIdFont).Width;
             this.scalledServiceTypeHeight = (int)g.MeasureString(dto.FontTypeId.ToString(), this.FontTypeIdFont).Height;
 
-            g.MeasureString(dto.FontTypeDescription, this.FontTypeDescriptionFont);
+            var descriptionHeight = (int)g.MeasureString(dto.FontTypeDescription, this.FontTypeDescriptionFont).Height;
            
-            // The row height is three paddings plus the number text height. For example, a padding
-            // of 3 and a text height of 15 give 3*3 + 15 = 24.
-            return this.itemHeight = (this.scalledPadding * 3) + this.scalledServiceTypeHeight;
+            // The row height is three paddings plus the taller of the number and description text
+            // heights. For example, a padding of 3 and a text height of 15 give 3*3 + 15 = 24.
+            return this.itemHeight = (this.scalledPadding * 3) + Math.Max(this.scalledServiceTypeHeight, descriptionHeight);
         }
 
         /// <summary>
