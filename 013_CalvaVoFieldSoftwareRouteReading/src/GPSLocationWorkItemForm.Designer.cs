@@ -125,7 +125,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             // txtLatitude
             // 
             this.txtLatitude.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "Latitude", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-            this.txtLatitude.DataBindings.Add(new System.Windows.Forms.Binding("BackColor", this.bsDataContext, "LongitudeColor", true, System.Windows.Forms.DataSourceUpdateMode.Never));
+            this.txtLatitude.DataBindings.Add(new System.Windows.Forms.Binding("BackColor", this.bsDataContext, "LatitudeColor", true, System.Windows.Forms.DataSourceUpdateMode.Never));
             resources.ApplyResources(this.txtLatitude, "txtLatitude");
             this.txtLatitude.Name = "txtLatitude";
             // 
