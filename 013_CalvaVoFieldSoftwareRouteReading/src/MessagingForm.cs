@@ -172,10 +172,9 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             {
                 if (panel1.Controls.Contains(panel2))
                 {
-                    // A hidden panel is removed and disposed, so it cannot be added back; showing
-                    // it again later would add a disposed control.
+                    // A hidden panel is removed but kept, so it can be added back when shown again;
+                    // it is disposed with the form.
                     panel1.Controls.Remove(panel2);
-                    panel2.Dispose();
                 }
             }
 
@@ -192,7 +191,6 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
                 if (panel1.Controls.Contains(panel3))
                 {
                     panel1.Controls.Remove(panel3);
-                    panel3.Dispose();
                 }
             }
 
@@ -211,6 +209,16 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
                 if (this.components != null)
                 {
                     this.components.Dispose();
+                }
+
+                if (!panel1.Controls.Contains(panel2))
+                {
+                    panel2.Dispose();
+                }
+
+                if (!panel1.Controls.Contains(panel3))
+                {
+                    panel3.Dispose();
                 }
             }
 
