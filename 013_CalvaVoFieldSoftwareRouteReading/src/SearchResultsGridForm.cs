@@ -296,8 +296,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
         /// <param name="e">The event notification.</param>
         private void OnSelectClick(object sender, EventArgs e)
         {
-            // CurrentCell is read without checking for an empty grid. The sender passed on is the
+            // CurrentCell is read only when the grid has rows. The sender passed on is the
             // menu item or the grid, not the form.
+            if (this.bsDataContext.Count == 0)
+            {
+                return;
+            }
+
             this.Events.CallEvent(selectedServiceEventKey, sender, new EventArgs<int>(this.results.CurrentCell.RowNumber));
         }
 
