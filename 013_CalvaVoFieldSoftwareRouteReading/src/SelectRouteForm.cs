@@ -114,7 +114,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             // Unhandled keys are passed to the base handler.
             if (e.Handled == false)
             {
-                base.OnKeyUp(e);
+                base.OnKeyDown(e);
             }
         }
 
