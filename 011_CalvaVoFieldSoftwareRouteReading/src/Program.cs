@@ -134,9 +134,9 @@ namespace CalvaVo.FieldSoftware.RouteReading
 				var versionPacket = versionCmd.GetVersion();
 				if(versionPacket == null && !SafeNativeMethods.IsRanger3())
 					settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
-				else if (versionPacket.MajorVersion == (byte)'H' || versionPacket.MajorVersion == (byte)'h')
+				else if (versionPacket != null && (versionPacket.MajorVersion == (byte)'H' || versionPacket.MajorVersion == (byte)'h'))
 					settings.DeviceSettings.Add(CreateDeviceSetting("ORION ME", "COM7"));
-				else if (versionPacket.MajorVersion == (byte)'C' || versionPacket.MajorVersion == (byte)'c')
+				else if (versionPacket != null && (versionPacket.MajorVersion == (byte)'C' || versionPacket.MajorVersion == (byte)'c'))
 					settings.DeviceSettings.Add(CreateDeviceSetting("ORION CE", "COM7"));
 			}
 			catch (Exception)
