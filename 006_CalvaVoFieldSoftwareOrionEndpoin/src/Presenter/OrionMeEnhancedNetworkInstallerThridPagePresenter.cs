@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Media;
@@ -104,7 +105,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
 							fileStream.Write(",");
 							// Coordinates go out as latitude/longitude with six decimals and a
 							// slash, keeping the comma column split intact.
-							fileStream.Write(model.IsGpsLocationValid ? string.Format("{0:F6}/{1:F6}", model.Latitude.Value, model.Longitude.Value) : Resources.Not_Set);
+							fileStream.Write(model.IsGpsLocationValid ? string.Format(CultureInfo.InvariantCulture, "{0:F6}/{1:F6}", model.Latitude.Value, model.Longitude.Value) : Resources.Not_Set);
 							fileStream.Write(",");
 							fileStream.Write(ping.IsBroadcast);
 							fileStream.Write(",");
