@@ -188,6 +188,25 @@ namespace CalvaVo.FieldSoftware.Tests
         }
 
         [Fact]
+        public void XmlLoads_WrittenWithoutWhitespace_KeepEverySettingAndAccountElement()
+        {
+            Insert("XmlV1");
+            var setConfig = Path.Combine(LoadFolder.FullName, "SetConfig.xml");
+            XDocument.Load(setConfig).Save(setConfig, SaveOptions.DisableFormatting);
+            Assert.Empty(Run(new MemoryStickLoadStrategy(container, LoadFolder)));
+            Assert.True(settings.HighLowInclusive);
+
+            factory.Delete(factory.DefaultDatabaseLocation().FullName);
+            Insert("XmlV3");
+            var rcaLoad = Path.Combine(LoadFolder.FullName, "RcaLoad01.xml");
+            XDocument.Load(rcaLoad).Save(rcaLoad, SaveOptions.DisableFormatting);
+            Assert.Empty(Run(new MemoryStickLoadStrategy(container, LoadFolder)));
+            Assert.True(settings.AdvanceOnHighLow);
+            // The work items that follow the first account's comment.
+            Assert.Equal(new[] { 28, 21, 24 }, Database.GetServices().First().WorkItems.Select(item => item.Id));
+        }
+
+        [Fact]
         public void Udc_LoadsCodesCommentsAndSettings_ReadingIsUnloadedAfterTheLoadedHeader()
         {
             Insert("Udc");

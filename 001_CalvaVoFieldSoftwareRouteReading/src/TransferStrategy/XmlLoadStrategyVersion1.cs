@@ -407,7 +407,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         using (var settingsXmlStream = new FileStream(settingsFile.FullName, FileMode.Open))
         using (var reader = XmlReader.Create(settingsXmlStream))
         {
-          while (reader.Read())
+          reader.Read();
+          while (!reader.EOF)
           {
             if (reader.NodeType == XmlNodeType.Element)
             {
@@ -444,6 +445,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
               {
                 settings.HighLowInclusive = reader.ReadElementBoolean().GetValueOrDefault();
               }
+              else
+              {
+                reader.Read();
+              }
+            }
+            else
+            {
+              reader.Read();
             }
           }
 
