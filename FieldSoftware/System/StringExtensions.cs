@@ -65,11 +65,6 @@ namespace System
 
     public static class DateTimeExtensions
     {
-        public static DateTime? ToLocalTime(this DateTime? value)
-        {
-            return value.HasValue ? value.Value.ToLocalTime() : (DateTime?)null;
-        }
-
         /// <summary>
         /// Whether the time is set: not null, nor the smallest or largest DateTime.
         /// </summary>
