@@ -49,7 +49,7 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Same(consumer.Shared, consumer.Factory());
             Assert.Equal("A1", consumer.Pages("A").Name);
             Assert.IsType<PageB>(consumer.Page);
-            Assert.Equal(new[] { "A", "B" }, ((LazyDictionary<string, IInstanceBuilder>)container.Model.Get(typeof(IPage))).Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "A", "B" }, container.Model.Get(typeof(IPage)).Keys.OrderBy(k => k));
         }
 
         [Fact]

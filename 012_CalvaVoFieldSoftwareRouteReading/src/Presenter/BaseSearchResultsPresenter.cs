@@ -29,7 +29,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
         private void GoToNextView()
         {
             // Registered view names come in dictionary key order; that order decides the cycle.
-            var searchResultViews = ((LazyDictionary<string, IInstanceBuilder>)container.Model.Get(typeof(ISearchResultsDisplay))).Keys.ToList();
+            var searchResultViews = container.Model.Get(typeof(ISearchResultsDisplay)).Keys.ToList();
             // A name not in the list gives IndexOf -1, so the cycle starts at the first view.
             var nextIndex = searchResultViews.IndexOf(ViewName) + 1;
             // Past the last view wraps back to the first.

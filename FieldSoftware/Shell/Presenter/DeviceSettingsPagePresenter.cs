@@ -163,7 +163,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             this.mediator = mediator;
             this.settings = settings;
             this.selectionDialogDisplayer = selectionDialogDisplayer;
-            types = ((LazyDictionary<string, IInstanceBuilder>)container.Model.Get(typeof(IDeviceManager))).Keys.OrderBy(item => item).ToList();
+            types = container.Model.Get(typeof(IDeviceManager)).Keys.OrderBy(item => item).ToList();
 
             device = new LazyDictionary<string, string>(key => string.Empty);
             if (cache.ContainsEntry<DeviceMenuModel>())
