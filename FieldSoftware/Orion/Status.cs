@@ -377,8 +377,8 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public override bool Tamper
         {
-            get { return (this[0] & 0x01) != 0; }
-            set { this[0] = (byte)(value ? this[0] | 0x01 : this[0] & ~0x01); }
+            get { return (this[0] & (byte)EndpointTypeCE01Status.Orion_CE_80000001_Tamper) != 0; }
+            set { this[0] = (byte)(value ? this[0] | (byte)EndpointTypeCE01Status.Orion_CE_80000001_Tamper : this[0] & ~(byte)EndpointTypeCE01Status.Orion_CE_80000001_Tamper); }
         }
 
         /// <summary>
