@@ -18,7 +18,7 @@ namespace CalvaVo.FieldSoftware.Tests
             Script("start.sh");
         }
 
-        public string Port(string name)
+        public string PathOf(string name)
         {
             return Path.Combine(Directory, name);
         }
@@ -38,7 +38,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private string Python(string code, params string[] args)
         {
-            var arguments = "-c \"import json,sys; f=sys.argv[1]\n" + code.Replace("\"", "\\\"") + "\" \"" + Port("devices.json") + "\" " + string.Join(" ", args.Select(a => "'" + a + "'"));
+            var arguments = "-c \"import json,sys; f=sys.argv[1]\n" + code.Replace("\"", "\\\"") + "\" \"" + PathOf("devices.json") + "\" " + string.Join(" ", args.Select(a => "'" + a + "'"));
             return Run("python3", arguments);
         }
 

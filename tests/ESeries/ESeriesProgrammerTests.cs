@@ -41,7 +41,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private string[] SavedRows()
         {
-            return new Settings(devices.Port("Settings.xml")).DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]).ToArray();
+            return new Settings(devices.PathOf("Settings.xml")).DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]).ToArray();
         }
 
         [Fact]
@@ -226,9 +226,9 @@ namespace CalvaVo.FieldSoftware.Tests
         [Fact]
         public void IRFramingErrors_ComeBackAsFailures()
         {
-            var settings = new Settings(devices.Port(Guid.NewGuid().ToString("N") + ".xml"));
+            var settings = new Settings(devices.PathOf(Guid.NewGuid().ToString("N") + ".xml"));
             settings.DeviceSettings.Clear();
-            settings.DeviceSettings.Add(new LazyDictionary<string, string>(key => string.Empty) { { "Type", "IR Head" }, { "Port", devices.Port("COM1") } });
+            settings.DeviceSettings.Add(new LazyDictionary<string, string>(key => string.Empty) { { "Type", "IR Head" }, { "Port", devices.PathOf("COM1") } });
             var manager = new IRHeadDeviceManager(settings, "IR Head");
             var woke = new List<bool>();
             var read = new IRCommand(coms =>

@@ -120,8 +120,8 @@ namespace CalvaVo.FieldSoftware.Tests
         private Devices.IRHeadDeviceManager IRHead()
         {
             Settings.DefaultAssignments.Remove("Hardware Setting");
-            var settings = new Settings(devices.Port(Guid.NewGuid().ToString("N") + ".xml"));
-            settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "IR Head" }, { "Port", devices.Port("COM1") } });
+            var settings = new Settings(devices.PathOf(Guid.NewGuid().ToString("N") + ".xml"));
+            settings.DeviceSettings.Add(new Dictionary<string, string> { { "Type", "IR Head" }, { "Port", devices.PathOf("COM1") } });
             return new Devices.IRHeadDeviceManager(settings, "IR Head");
         }
 
@@ -239,7 +239,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Open(app.Find<ListBox>(list => true), 2);
                 Assert.Contains("2 Cubic Feet, 4 Dials x100", app.Find<ListBox>(list => true).Items.Cast<DetailedMenuModel>().Select(item => item.Description));
             });
-            var settings = new Settings(devices.Port("Settings.xml"));
+            var settings = new Settings(devices.PathOf("Settings.xml"));
             Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "ORION ME@COM7" }, settings.DeviceSettings.Select(row => row["Type"] + "@" + row["Port"]));
             Assert.Equal(bool.TrueString, settings["UseIRProgrammingFileHeader"]);
             Assert.Equal("3", settings["DefaultGasDriveCircleId"]);
@@ -812,7 +812,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 new OrionProfileRead { Valid = true, ReadingDate = new DateTime(2026, 3, 2, 0, 0, 0), FullReading = 999990 },
                 new OrionProfileRead { Valid = false, ReadingDate = new DateTime(2026, 3, 1, 0, 0, 0) }
             };
-            var directory = devices.Port("profiles");
+            var directory = devices.PathOf("profiles");
             foreach (var oldFormat in new[] { false, true })
             {
                 var file = new LegacyCSVProfileOutputer

@@ -166,7 +166,7 @@ namespace CalvaVo.FieldSoftware.Tests
                     app.WaitFor(() => app.Shell.CurrentPage == "Hardware Options");
                     app.WaitFor(() => app.Find<ListBox>(box => box.Visible).Items.Cast<DetailedMenuModel>().Single().Description == "H.12");
                 }, "-page", "Repeater Programmer Main");
-                var settings = new Settings(devices.Port("Settings.xml"));
+                var settings = new Settings(devices.PathOf("Settings.xml"));
                 Assert.Equal("Narrow Band", settings["Freq.Hopping or Narrow Band"]);
                 Assert.Equal(bool.TrueString, settings["Auto Listen"]);
             }

@@ -86,7 +86,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private RouteReadingSettings SavedSettings
         {
-            get { return new RouteReadingSettings(new Settings(devices.Port("Settings.xml"))); }
+            get { return new RouteReadingSettings(new Settings(devices.PathOf("Settings.xml"))); }
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 app.Shell.PressRight();
                 Assert.True(app.Exited);
             });
-            var settings = new Settings(devices.Port("Settings.xml"));
+            var settings = new Settings(devices.PathOf("Settings.xml"));
             // The radio's row is the type its version answer names within the probe's 2 s (ESeries' E2
             // checks the same probe); on a loaded machine the answer may come too late for it.
             Assert.Equal(new[] { "IR Head@COM1", "GPS@COM2", "COM7" }, settings.DeviceSettings.Select(row => row["Type"].StartsWith("ORION ") ? row["Port"] : row["Type"] + "@" + row["Port"]));
@@ -397,7 +397,7 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal("Truck 7", saved.DeviceName);
             Assert.Equal(10, saved.DisplayFieldFontSize);
             Assert.Equal("Right To Left", saved.TextEntryDirections[2]);
-            var settings = new Settings(devices.Port("Settings.xml"));
+            var settings = new Settings(devices.PathOf("Settings.xml"));
             Assert.True(new TestCircleLoader(settings).Loaded.First().Active);
             using (var dock = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\AWC\Dock"))
                 Assert.Equal(@"\Program Files\Fabrikam\StartCommMode.exe", dock.GetValue("DockAppName"));

@@ -102,7 +102,7 @@ namespace CalvaVo.FieldSoftware.Tests
 
         private Settings Saved
         {
-            get { return new Settings(devices.Port("Settings.xml")); }
+            get { return new Settings(devices.PathOf("Settings.xml")); }
         }
 
         private static void Put(string sample, string folder)
