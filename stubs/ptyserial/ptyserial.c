@@ -2,7 +2,7 @@
  * Stand-in for a real serial port's modem lines (see README, "Stand-ins").
  * Mono's SerialPort sets DTR/RTS through TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC; a pty answers
  * those with ENOTTY and the port fails to open. Loaded with LD_PRELOAD, this library answers
- * the modem-line ioctls on a pty with success (lines reported as DSR|CTS|CD up) and hands every
+ * the modem-line ioctls on a pty with success (lines reported as DSR|CTS|CD|DTR|RTS up) and hands every
  * other ioctl on.
  */
 #define _GNU_SOURCE
