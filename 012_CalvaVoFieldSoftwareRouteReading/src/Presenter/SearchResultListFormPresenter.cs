@@ -70,7 +70,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 				);
 			}
 			//We can only display a certain number of items in the form before we start having performance problems.
-			//Limiting the number of items displayed is better than simply refusing to display the list at all. See jira ticket TD-3077 for details.
+			//Limiting the number of items displayed is better than simply refusing to display the list at all.
 			Results = list.Take(100).ToList();
 
 
