@@ -92,7 +92,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
                                                             // Items with Id 21 sort after all others because
                                                             // false orders before true, so they populate the
                                                             // entry last.
-                                                            foreach (var wi in item.WorkItems.OrderBy(x => x.Id == 21))
+                                                            foreach (var wi in item.WorkItems.OrderBy(x => x.Id == WorkItem.IntervalHistoryId))
                                                             {
                                                                 wi.Populate(se);
                                                             }

@@ -73,7 +73,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.CapturedPackets
                 dataService.ExecuteUpdate("Service", service.Id, data.ToArray());
 
                 dataService.UpdateRouteStatusCounters(previousTampered, service.ExtendedStatus, service.Route, statusIndicators);
-                dataService.CompleteWorkItem(service, 28);
+                dataService.CompleteWorkItem(service, WorkItem.ExtendedStatusId);
                 // Route counters advance and the sound plays only on a not-complete to complete
                 // transition; a service that was already complete is not counted again.
                 if (service.IsCompleted(this.gasDriveCircles, this.settings) != null && wasComplete == null)

@@ -46,7 +46,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.CapturedPackets
       // The version is persisted as an array copy.
       dataService.ExecuteUpdate("Service", service.Id, new KeyValuePair<string, object>("FirmwareVersion", service.FirmwareVersion.ToArray()));
 
-      dataService.CompleteWorkItem(service, 26);
+      dataService.CompleteWorkItem(service, WorkItem.FirmwareVersionId);
 
       // Update Calculated Counters
       if (service.IsCompleted(this.gasDriveCircles, this.settings) != null && wasCompleted == null)

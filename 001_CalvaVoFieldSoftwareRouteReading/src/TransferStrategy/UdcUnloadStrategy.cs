@@ -72,7 +72,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             // Work item Ids without a registered processor resolve to a no-op action, so unknown
             // work items are silently ignored.
             this.workItemProcessors = new LazyDictionary<int, Action<WorkItem, Service>>(key => (wi, srv) => { });
-            this.workItemProcessors.Add(21, WriteIntervalHistoryFile);
+            this.workItemProcessors.Add(WorkItem.IntervalHistoryId, WriteIntervalHistoryFile);
         }
 
         /// <summary>

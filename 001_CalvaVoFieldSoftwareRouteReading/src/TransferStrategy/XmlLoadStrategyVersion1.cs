@@ -92,10 +92,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
       // Registration order matters for TxNumber: these work items capture service.AmrSerialNumber
       // when the ID is read, so TxNumber must appear before WorkItems in the account record or the
       // serial will be whatever was set so far.
-      workItemProcessors.Add(21, (reader, service) => { AddPeriodWorkItem(reader, service, new HistoricalIntervalDataWorkItem(service.AmrSerialNumber, true)); });
-      workItemProcessors.Add(26, (reader, service) => { service.WorkItems.Add(new FirmwareVersionWorkItem(service.AmrSerialNumber, true)); });
-      workItemProcessors.Add(27, (reader, service) => { AddPeriodWorkItem(reader, service, new HistoricalDailyDataWorkItem(service.AmrSerialNumber, true)); });
-      workItemProcessors.Add(28, (reader, service) => { service.WorkItems.Add(new ExtendedStatusWorkItem(service.AmrSerialNumber, true)); });
+      workItemProcessors.Add(WorkItem.IntervalHistoryId, (reader, service) => { AddPeriodWorkItem(reader, service, new HistoricalIntervalDataWorkItem(service.AmrSerialNumber, true)); });
+      workItemProcessors.Add(WorkItem.FirmwareVersionId, (reader, service) => { service.WorkItems.Add(new FirmwareVersionWorkItem(service.AmrSerialNumber, true)); });
+      workItemProcessors.Add(WorkItem.DailyHistoryId, (reader, service) => { AddPeriodWorkItem(reader, service, new HistoricalDailyDataWorkItem(service.AmrSerialNumber, true)); });
+      workItemProcessors.Add(WorkItem.ExtendedStatusId, (reader, service) => { service.WorkItems.Add(new ExtendedStatusWorkItem(service.AmrSerialNumber, true)); });
     }
     
     private void AddDisplayFields(XmlReader reader, Service service)

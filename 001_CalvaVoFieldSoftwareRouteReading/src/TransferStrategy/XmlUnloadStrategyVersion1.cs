@@ -25,7 +25,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             // The key factory returns a no-op action, so work items with no registered processor
             // are skipped instead of failing. Only id 21 writes interval history.
             workItemProcessors = new LazyDictionary<int, Action<WorkItem, Service>>(key => (wi, srv) => { });
-            workItemProcessors.Add(21, WriteIntervalHistory);
+            workItemProcessors.Add(WorkItem.IntervalHistoryId, WriteIntervalHistory);
 
             // The default transformer hex-encodes every status byte, separated by spaces. For
             // example, bytes 0x0A,0xFF become "0A FF".

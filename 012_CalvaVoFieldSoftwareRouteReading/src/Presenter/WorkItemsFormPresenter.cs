@@ -73,11 +73,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             this.testCircles = testCircles;
 
             this.workItems = new Dictionary<int, WorkItemViewModel>();
-            this.workItems.Add(28, new WorkItemViewModel(28, "Extended Status", Resources.Extended_Status, Resources.Capture_the_detailed_status_from_the_endpoint, "0.0", CaptureExtendedStatus));
-            this.workItems.Add(26, new WorkItemViewModel(26, "Firmware Version", Resources.Firmware_Version, Resources.Capture_the_firmware_version_of_the_endpoint, "0.0", CaptureFirmawareVersion));
+            this.workItems.Add(WorkItem.ExtendedStatusId, new WorkItemViewModel(WorkItem.ExtendedStatusId, "Extended Status", Resources.Extended_Status, Resources.Capture_the_detailed_status_from_the_endpoint, "0.0", CaptureExtendedStatus));
+            this.workItems.Add(WorkItem.FirmwareVersionId, new WorkItemViewModel(WorkItem.FirmwareVersionId, "Firmware Version", Resources.Firmware_Version, Resources.Capture_the_firmware_version_of_the_endpoint, "0.0", CaptureFirmawareVersion));
             // The history item goes through a multi-step chain that may prompt the user, so it is
             // bound to the Interval block type here rather than receiving it from the view model.
-            this.workItems.Add(21, new WorkItemViewModel(21, "Historical Interval Data", Resources.Historical_Interval_Data, Resources.Capture_historical_interval_data_from_the_endpoint, "0.0", (viewModel) => CaptureHistoricalDataStep1(viewModel, HistoryBlockType.Interval)));
+            this.workItems.Add(WorkItem.IntervalHistoryId, new WorkItemViewModel(WorkItem.IntervalHistoryId, "Historical Interval Data", Resources.Historical_Interval_Data, Resources.Capture_historical_interval_data_from_the_endpoint, "0.0", (viewModel) => CaptureHistoricalDataStep1(viewModel, HistoryBlockType.Interval)));
 
             view.Process += OnProcess;
             view.SelectionChanged += OnSelectionChanged;
@@ -401,7 +401,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             this.serviceManager = serviceManager;
             serviceManager.ServiceUpdated += OnServiceUpdated;
 
-            if (serviceManager.ActiveDevices.Any(item => (int)item.CommunicationTechnology == 128))
+            if (serviceManager.ActiveDevices.Any(item => item.CommunicationTechnology == AmrTechnologyType.OrionMe))
             {
                 this.communications = this.communicationsConnector();
             }
@@ -421,10 +421,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 return viewModel;
             }).ToList();
 
-            intervalViewModel = this.model.WorkItems.FirstOrDefault(item => item.WorkItemId == 21);
+            intervalViewModel = this.model.WorkItems.FirstOrDefault(item => item.WorkItemId == WorkItem.IntervalHistoryId);
             // Only an assigned, not yet completed period item resumes progress display from the
             // blocks already stored.
-            intervalWorkItem = service.WorkItems.FirstOrDefault(item => item.Id == 21 && item.IsAssigned == true && item.CompletedOn.HasValue == false) as PeriodWrokItem;
+            intervalWorkItem = service.WorkItems.FirstOrDefault(item => item.Id == WorkItem.IntervalHistoryId && item.IsAssigned == true && item.CompletedOn.HasValue == false) as PeriodWrokItem;
             if (intervalWorkItem != null && intervalViewModel != null)
             {
                 intervalViewModel.MaxProgress = intervalWorkItem.ExpectedBlocks;
@@ -439,8 +439,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 }
             }
 
-            dailyViewModel = this.model.WorkItems.FirstOrDefault(item => item.WorkItemId == 27);
-            dailyWorkItem = service.WorkItems.FirstOrDefault(item => item.Id == 27 && item.IsAssigned == true && item.CompletedOn.HasValue == false) as PeriodWrokItem;
+            dailyViewModel = this.model.WorkItems.FirstOrDefault(item => item.WorkItemId == WorkItem.DailyHistoryId);
+            dailyWorkItem = service.WorkItems.FirstOrDefault(item => item.Id == WorkItem.DailyHistoryId && item.IsAssigned == true && item.CompletedOn.HasValue == false) as PeriodWrokItem;
             if (dailyWorkItem != null && dailyViewModel != null)
             {
                 dailyViewModel.MaxProgress = dailyWorkItem.ExpectedBlocks;
