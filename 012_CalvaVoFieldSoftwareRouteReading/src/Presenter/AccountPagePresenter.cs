@@ -154,7 +154,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // UpdateViewModel creates the model, so the synchronizer and DataContext can only be
             // set after this call.
             UpdateViewModel(serviceManager.Current);
-            model.Synchronizer = view as ISynchronizer;
+            model.Synchronizer = view;
             view.DataContext = model;
             // The reverse indicator is shown when Direction is false, meaning reading in reverse.
             view.ReverseDirectionalIndicatorVisible = !serviceManager.Direction;
@@ -257,7 +257,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void OnChangeReadingDirection()
         {
-            if (textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Are_you_sure_you_want_to_switch_your_reading_direction, Resources.Switch_Reading_Direction, TextDialogButtons.YesNo) == TextDialogResult.Yes)
+            if (textDialogDisplayer.ShowOn(view, Resources.Are_you_sure_you_want_to_switch_your_reading_direction, Resources.Switch_Reading_Direction, TextDialogButtons.YesNo) == TextDialogResult.Yes)
             {
                 serviceManager.Direction = !serviceManager.Direction;
                 view.ReverseDirectionalIndicatorVisible = !serviceManager.Direction;
@@ -281,7 +281,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 // is neither, only the entry box is emptied.
                 if (model.CurrentService.CapturedReadTechnology != null || model.CurrentService.IsSkipped == true)
                 {
-                    bool confirmed = textDialogDisplayer.ShowOn(view as ISynchronizer, string.Format(Resources.Are_you_sure_Want_to_Clear_Readings, model.CurrentService.AccountId), Resources.Clear_Reading_, TextDialogButtons.YesNo) == TextDialogResult.Yes;
+                    bool confirmed = textDialogDisplayer.ShowOn(view, string.Format(Resources.Are_you_sure_Want_to_Clear_Readings, model.CurrentService.AccountId), Resources.Clear_Reading_, TextDialogButtons.YesNo) == TextDialogResult.Yes;
                     if (confirmed)
                     {
                         // Clearing the reading also resets the displayed-exception flag, so the
@@ -322,7 +322,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // and nothing is saved.
             if (view.ProcessingManualException && settings.ManualEntryExceptionProcessing == ManualEntryExceptionProcessing.RequiresRetryEntry && !String.Equals(previousReading, model.Read))
             {
-                textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.The_reentry_of_the_reading_does_not_match, Resources.Reentry_Mismatch);
+                textDialogDisplayer.ShowOn(view, Resources.The_reentry_of_the_reading_does_not_match, Resources.Reentry_Mismatch);
                 view.ProcessingManualException = false;
                 model.ThresholdsVisible = false;
                 model.RevertManualEntryData();
@@ -390,7 +390,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
                 if (model.CurrentService.HasNoUsage == true)
                 {
-                    textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.The_entered_value_is_the_same_as_the_previous_reading, Resources.No_Usage);
+                    textDialogDisplayer.ShowOn(view, Resources.The_entered_value_is_the_same_as_the_previous_reading, Resources.No_Usage);
                 }
             }
 
@@ -417,7 +417,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
                 if (model.CurrentService.HasReverseFlow == true)
                 {
-                    textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.The_entered_value_is_smaller, Resources.Reverse_Flow);
+                    textDialogDisplayer.ShowOn(view, Resources.The_entered_value_is_smaller, Resources.Reverse_Flow);
                 }
             }
 
@@ -470,7 +470,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
 
         private void ToggleCursor(string cursor)
         {
-            (view as ISynchronizer).Invoke(() => cursorChanger.Change(cursor));
+            view.Invoke(() => cursorChanger.Change(cursor));
         }
 
         private void OnNext(object sender, EventArgs e)
@@ -617,7 +617,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 // Cancel is true only when the reader picks Current. Picking Last lets the wrap to
                 // the other end of the route go ahead.
-                e.Cancel = textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Backwards_Wrapping_Confirmation_Message, Resources.Backwards_Wrapping_Confirmation_Caption, dialog =>
+                e.Cancel = textDialogDisplayer.ShowOn(view, Resources.Backwards_Wrapping_Confirmation_Message, Resources.Backwards_Wrapping_Confirmation_Caption, dialog =>
                 {
                     dialog.AddMenu(Resources.Last, () => dialog.DialogResult = TextDialogResult.Yes);
                     dialog.AddMenu(Resources.Current, () => dialog.DialogResult = TextDialogResult.No);
@@ -627,7 +627,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 // The same applies forward: choosing First wraps to the start, and choosing
                 // Current cancels the move.
-                e.Cancel = textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Forwards_Wrapping_Confirmation_Message, Resources.Forwards_Wrapping_Confirmation_Caption, dialog =>
+                e.Cancel = textDialogDisplayer.ShowOn(view, Resources.Forwards_Wrapping_Confirmation_Message, Resources.Forwards_Wrapping_Confirmation_Caption, dialog =>
                 {
                     dialog.AddMenu(Resources.First, () => dialog.DialogResult = TextDialogResult.Yes);
                     dialog.AddMenu(Resources.Current, () => dialog.DialogResult = TextDialogResult.No);
@@ -638,7 +638,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 // A mid-route boundary is only an alert. It never cancels the move.
                 if (settings.ShowRouteBoundaryAlert)
                 {
-                    textDialogDisplayer.ShowOn(view as ISynchronizer, String.Format(Resources.Route_Boundary_Alert_Message, serviceManager.Current.Route.Name), Resources.Route_Boundary_Alert_Caption, TextDialogButtons.Ok);
+                    textDialogDisplayer.ShowOn(view, String.Format(Resources.Route_Boundary_Alert_Message, serviceManager.Current.Route.Name), Resources.Route_Boundary_Alert_Caption, TextDialogButtons.Ok);
                 }
             }
         }
@@ -652,7 +652,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             {
                 CapturedVersaProbePacket versaProbePacket = packet as CapturedVersaProbePacket;
                 model.IsDisplayingPopup = true;
-                textDialogDisplayer.ShowOn(view as ISynchronizer, string.Format(Resources.No_Service_Found_with_AMRSerialnumber, versaProbePacket.SerialNumber), Resources.Unknown_Touch_Reading_Received);
+                textDialogDisplayer.ShowOn(view, string.Format(Resources.No_Service_Found_with_AMRSerialnumber, versaProbePacket.SerialNumber), Resources.Unknown_Touch_Reading_Received);
                 model.IsDisplayingPopup = false;
             }
         }
@@ -663,7 +663,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // first.
             if (!String.IsNullOrEmpty(model.CurrentService.Reading))
             {
-                textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Unable_to_skip_account, Resources.Cannot_Skip_Account);
+                textDialogDisplayer.ShowOn(view, Resources.Unable_to_skip_account, Resources.Cannot_Skip_Account);
             }
             else
             {
@@ -671,7 +671,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 List<KeyValuePair<string, object>> pairs = new List<KeyValuePair<string, object>>();
                 if (model.CurrentService.IsSkipped == true)
                 {
-                    bool confirmed = textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Are_you_sure_you_want_to_remove_skip, Resources.Confirm_Skipped_Removal, TextDialogButtons.YesNo) == TextDialogResult.Yes;
+                    bool confirmed = textDialogDisplayer.ShowOn(view, Resources.Are_you_sure_you_want_to_remove_skip, Resources.Confirm_Skipped_Removal, TextDialogButtons.YesNo) == TextDialogResult.Yes;
                     if (confirmed)
                     {
                         serviceManager.DataService.ClearSkipped(service, pairs);
@@ -687,7 +687,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                     {
                         if (settings.SkippedMode == SkippedMode.ReaderCode)
                         {
-                            LookupItem code = selectionDialogDisplayer.Select(view as ISynchronizer, Resources.Select_Reader_Codes, serviceManager.DataService.GetLookup("InformationCode"), null);
+                            LookupItem code = selectionDialogDisplayer.Select(view, Resources.Select_Reader_Codes, serviceManager.DataService.GetLookup("InformationCode"), null);
                             if (code != null)
                             {
                                 service.SkippedCode = code.Id;
@@ -731,7 +731,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                         }
                         else if (settings.SkippedMode == SkippedMode.TroubleCode)
                         {
-                            LookupItem trouble = selectionDialogDisplayer.Select(view as ISynchronizer, Resources.Select_Trouble_Codes, serviceManager.DataService.GetLookup("MaintenanceCode"), null);
+                            LookupItem trouble = selectionDialogDisplayer.Select(view, Resources.Select_Trouble_Codes, serviceManager.DataService.GetLookup("MaintenanceCode"), null);
                             if (trouble != null)
                             {
                                 // Only one trouble code is kept. An existing one is replaced, and
@@ -796,7 +796,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             }
             else
             {
-                textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.To_view_all_display_fields_requires_BEACON_functionality, Resources.BEACON_Functionality_Required);
+                textDialogDisplayer.ShowOn(view, Resources.To_view_all_display_fields_requires_BEACON_functionality, Resources.BEACON_Functionality_Required);
             }
         }
 
@@ -838,7 +838,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             }
             else
             {
-                textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Display_of_the_high_and_low_values, Resources.High_Low_Display_Disabled);
+                textDialogDisplayer.ShowOn(view, Resources.Display_of_the_high_and_low_values, Resources.High_Low_Display_Disabled);
             }
         }
 
@@ -880,7 +880,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // The popup is marked as processed and saved before the dialog is shown.
             service.HasProcessedPopUpMessage = true;
             serviceManager.DataService.ExecuteUpdate("Service", service.Id, new[] { new KeyValuePair<string, object>("HasProcessedPopUpMessage", service.HasProcessedPopUpMessage) });
-            textDialogDisplayer.ShowOn(view as ISynchronizer, message.ToString(), Resources.Message_To_Reader);
+            textDialogDisplayer.ShowOn(view, message.ToString(), Resources.Message_To_Reader);
             model.IsDisplayingPopup = false;
         }
 
@@ -935,7 +935,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             // entry box, or whenever exception processing is pending, even for read-only readings.
             if (!model.IsReadingReadOnly && !String.IsNullOrEmpty(model.Read.NullableTrim()) || view.ProcessingManualException)
             {
-                bool confirmed = textDialogDisplayer.ShowOn(view as ISynchronizer, Resources.Discard_Manual_Reading_Confmration_Message, Resources.Discard_Manual_Reading_Confmration_Caption, TextDialogButtons.YesNo) == TextDialogResult.Yes;
+                bool confirmed = textDialogDisplayer.ShowOn(view, Resources.Discard_Manual_Reading_Confmration_Message, Resources.Discard_Manual_Reading_Confmration_Caption, TextDialogButtons.YesNo) == TextDialogResult.Yes;
                 if (confirmed)
                 {
                     tasks();

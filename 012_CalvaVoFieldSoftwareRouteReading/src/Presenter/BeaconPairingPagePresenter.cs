@@ -40,7 +40,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
             this.textDialogDisplayer = textDialogDisplayer;
 
             this.model = new BeaconPairingPageModel();
-            this.model.Synchronizer = (ISynchronizer)this.view;
+            this.model.Synchronizer = this.view;
             this.view.DataContext = this.model;
 
             this.mediator.Subscribe<RightSoftKeyPressed>(OnRightSoftKeyPressed);
@@ -152,7 +152,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter {
                 }
             }
             catch (Exception ex) {
-                this.textDialogDisplayer.ShowOn((ISynchronizer)this.view, 
+                this.textDialogDisplayer.ShowOn(this.view, 
                     string.Format(Resources.An_unexpected_error_was_encountered_loading_servicess, Environment.NewLine, ex.Message, ex.StackTrace),
                     Resources.Unexpected_Error_Encountered);
                 this.mediator.Publish<BackPage>(new BackPage());

@@ -355,7 +355,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
             var routeMenu = (from item in this.model.AllRoutes select Resources.Route + item.Name).ToList();
             routeMenu.Insert(0, Resources.All_Routes);
             this.view.SetRouteMenu(routeMenu);
-            this.model.Synchronizer = (ISynchronizer)view;
+            this.model.Synchronizer = view;
             this.view.DataContext = model;
 
             // The fields are filled before the data source is bound and the view is shown. This

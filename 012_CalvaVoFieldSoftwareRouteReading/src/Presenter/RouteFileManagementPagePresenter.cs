@@ -55,22 +55,22 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
                 view.Invalidate();
             }, Resources.Clear_Collected_Data, Resources.Delete_currently_loaded_reading_assignments, databaseLocation.Exists);
 
-            string unarchivePreviousUnloadText = (string)Resources.Load_previously_unloaded_routes;
+            string unarchivePreviousUnloadText = Resources.Load_previously_unloaded_routes;
 
             // Beacon wording replaces the unload wording, but a missing archive overrides both
             // below.
             if (rrSettings.IsBeaconEnabled())
-                unarchivePreviousUnloadText = (string)Resources.Load_previously_synchronized_data;
+                unarchivePreviousUnloadText = Resources.Load_previously_synchronized_data;
 
             bool isUnarchivePreviousUnloadEnabled = true;
             // With no archives the item is still shown, disabled, with text explaining why.
             if (!archiveManager.HasArchives)
             {
-                unarchivePreviousUnloadText = (string)Resources.No_archive_available;
+                unarchivePreviousUnloadText = Resources.No_archive_available;
                 isUnarchivePreviousUnloadEnabled = false;
             }
 
-            string unarchivePreviousMenuText = (string)(rrSettings.IsBeaconEnabled() ? Resources.Unarchive_Previous_Sync : Resources.Unarchive_Previous_Unload);
+            string unarchivePreviousMenuText = rrSettings.IsBeaconEnabled() ? Resources.Unarchive_Previous_Sync : Resources.Unarchive_Previous_Unload;
             // The archive item is added before the clear item, which fixes their order on the
             // page.
             AddMenu(unarchivePreviousMenuText, unarchivePreviousUnloadText, isUnarchivePreviousUnloadEnabled, () => mediator.Publish(new ChangePage("Unarchive Previous Unload")));
