@@ -402,20 +402,20 @@ namespace CalvaVo.FieldSoftware.RouteReading
                         // InformationCodeId2=B and InformationCodeId3=DBNull. With more than three
                         // codes, only the first three are kept.
                         var skippedInformationCodes = service.Codes.Where(item => item.Type == MessageCodeType.Information).ToList();
-                        var x = 0;
-                        var y = 0;
-                        for (; x < skippedInformationCodes.Count; x++)
+                        var codeIndex = 0;
+                        var slot = 0;
+                        for (; codeIndex < skippedInformationCodes.Count; codeIndex++)
                         {
-                            if (y >= 3) { break; }
-                            var skippedInfo = skippedInformationCodes[x];
+                            if (slot >= 3) { break; }
+                            var skippedInfo = skippedInformationCodes[codeIndex];
                             
                             // The prefix increment makes the column names 1-based:
                             // InformationCodeId1 to InformationCodeId3.
-                            changes.Add(new KeyValuePair<string, object>("InformationCodeId" + ++y, skippedInfo.Id));
+                            changes.Add(new KeyValuePair<string, object>("InformationCodeId" + ++slot, skippedInfo.Id));
                         }
-                        for (; y < 3; )
+                        for (; slot < 3; )
                         {
-                            changes.Add(new KeyValuePair<string, object>("InformationCodeId" + ++y, DBNull.Value));
+                            changes.Add(new KeyValuePair<string, object>("InformationCodeId" + ++slot, DBNull.Value));
                         }
                     }
                 }

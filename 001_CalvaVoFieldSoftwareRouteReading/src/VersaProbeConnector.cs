@@ -94,10 +94,10 @@ namespace CalvaVo.FieldSoftware.RouteReading
 			var packet = new CapturedVersaProbePacket(e.Value, this.identity, this.soundPlayer);
 			// The delegate is copied so an unsubscribe on another thread cannot empty it between
 			// the check and the call.
-			var tmp = this.readingReceived;
-			if (tmp != null)
+			var handler = this.readingReceived;
+			if (handler != null)
 			{
-				tmp(this, new EventArgs<CapturedPacket>(packet));
+				handler(this, new EventArgs<CapturedPacket>(packet));
 			}
 		}
 
@@ -163,10 +163,10 @@ namespace CalvaVo.FieldSoftware.RouteReading
 
 		void OnStateChagned()
 		{
-			var tmp = this.stateChanged;
-			if (tmp != null)
+			var handler = this.stateChanged;
+			if (handler != null)
 			{
-				tmp(this, new EventArgs<DeviceConfiguration>(this.configuration));
+				handler(this, new EventArgs<DeviceConfiguration>(this.configuration));
 			}
 		}
 

@@ -92,8 +92,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View {
                 }
                 if (listEntry.Value != null) {
                     graphics.DrawString(listEntry.Value, valueFont, brush, nextElementsXPosition, scalledPadding + verticalOffSet);
-                    SizeF isValue = graphics.MeasureString(listEntry.Value, valueFont);
-                    nextElementsXPosition += Convert.ToInt32(scalledPadding + isValue.Width);
+                    SizeF valueSize = graphics.MeasureString(listEntry.Value, valueFont);
+                    nextElementsXPosition += Convert.ToInt32(scalledPadding + valueSize.Width);
                 }
                 if (listEntry.Percent != null) {
                     graphics.DrawString(string.Format(" - {0}", listEntry.Percent), valueFont, brush, nextElementsXPosition, scalledPadding + verticalOffSet);

@@ -194,13 +194,13 @@ namespace CalvaVo.FieldSoftware.RouteReading.CommunicationConnectors
 
 			// Lookup uses the exact runtime type, so a subclass of a mapped packet type is not
 			// matched.
-			var tmp = packetTransformers[packet.GetType()](packet);
-			if (tmp != null)
+			var capturedPacket = packetTransformers[packet.GetType()](packet);
+			if (capturedPacket != null)
 			{
-				var tmp2 = readingReceived;
-				if (tmp2 != null)
+				var handler = readingReceived;
+				if (handler != null)
 				{
-					tmp2(this, new EventArgs<CapturedPacket>(tmp));
+					handler(this, new EventArgs<CapturedPacket>(capturedPacket));
 				}
 			}
 		}
@@ -287,10 +287,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.CommunicationConnectors
 
 		void OnStateChanged()
 		{
-			var tmp = this.stateChanged;
-			if (tmp != null)
+			var handler = this.stateChanged;
+			if (handler != null)
 			{
-				tmp(this, new EventArgs<DeviceConfiguration>(this.configuration));
+				handler(this, new EventArgs<DeviceConfiguration>(this.configuration));
 			}
 		}
 

@@ -39,11 +39,11 @@ namespace CalvaVo.FieldSoftware.RouteReading.Presenter
       // still counts as unchanged.
       bool infoDataMatch = model.OriginalCodes.Where(item => item.Type == MessageCodeType.Information).Select(item => item.Id).OrderBy(item => item)
         .SequenceEqual(view.SelectedInformationCodes.Select(item => model.InformationCodes[item].Id).OrderBy(item => item));
-      bool menDataMatch = model.OriginalCodes.Where(item => item.Type == MessageCodeType.Maintenance).Select(item => item.Id).OrderBy(item => item)
+      bool maintenanceDataMatch = model.OriginalCodes.Where(item => item.Type == MessageCodeType.Maintenance).Select(item => item.Id).OrderBy(item => item)
         .SequenceEqual(view.SelectedMaintenanceCodes.Select(item => model.MaintenanceCodes[item].Id).OrderBy(item => item));
       // The dialog is skipped only when both code sets and the comment are unchanged;
       // string.Equals treats two nulls as equal.
-      if (infoDataMatch && menDataMatch
+      if (infoDataMatch && maintenanceDataMatch
         && string.Equals(model.OriginalExtendedCommentFromReader, model.ExtendedCommentFromReader))
       {
         view.Close(true);
