@@ -133,7 +133,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 						connectedComs.SetOperatingMode(OperatingMode.RadioModeOn);
 						errors.Add(new Error(ErrorType.Status, Resources.Endpoint_radio_started_and_clock_synchronized));
 
-						// OFFER 446:O56, O56.5, I210+ also needs to be reprogrammed when out of sync
+						// O56, O56.5, I210+ also needs to be reprogrammed when out of sync
 						if (state.ExtendedStatus.EndpointType == EndpointType.PlatformEncoder ||
 							state.ExtendedStatus.EndpointType == EndpointType.Colligo ||
 							state.ExtendedStatus.EndpointType == EndpointType.ORIONMe ||
@@ -275,7 +275,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 						connectedComs.SetCurrentReading(Unit.Unit2, state.Unit2StartingReading);
 					}
 
-					// OFFER 446:O56, O56.5, I210+ also needs to be reprogrammed when out of sync
+					// O56, O56.5, I210+ also needs to be reprogrammed when out of sync
 					if (state.ExtendedStatus.EndpointType == EndpointType.PlatformEncoder ||
 						state.ExtendedStatus.EndpointType == EndpointType.Colligo ||
 						state.ExtendedStatus.EndpointType == EndpointType.ORIONMe ||
