@@ -416,7 +416,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                         vm.Set("GasDriveCircle", gasDriveCircle);
                         vm.DriveCircle = gasDriveCircle.Description;
                         vm.ReadingSubCounts = gasDriveCircle.SubcountDigitsQuantity;
-                        vm.ReadingDigits = (int)gasDriveCircle.DialsQuantity;
+                        vm.ReadingDigits = gasDriveCircle.DialsQuantity;
                         vm.ClearDriveCircleChanges();
                         // The pressure factor is the known circle's rollover divided by the
                         // endpoint's rollover, in float. For example, 2000 / 1000 gives 2.0, and
@@ -496,7 +496,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                         vm.Set("GasDriveCircle", gasDriveCircle);
                         vm.DriveCircle = gasDriveCircle.Description;
                         vm.ReadingSubCounts = gasDriveCircle.SubcountDigitsQuantity;
-                        vm.ReadingDigits = (int)gasDriveCircle.DialsQuantity;
+                        vm.ReadingDigits = gasDriveCircle.DialsQuantity;
                         vm.ClearDriveCircleChanges();
                         vm.PressureFactor = (float)gasDriveCircle.Rollover / (float)gasStatus.Rollover;
                     }

@@ -18,8 +18,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             viewModel.Set( "GasDriveCircle", result.Selected );
             viewModel.DriveCircle = result.Selected.Description;
             viewModel.ReadingSubCounts = result.Selected.SubcountDigitsQuantity;
-            // The dial count is cast to int, so it must fit in the int range.
-            viewModel.ReadingDigits = (int)result.Selected.DialsQuantity;
+            viewModel.ReadingDigits = result.Selected.DialsQuantity;
             viewModel.PressureFactor = result.PressureFactor;
         }
     }

@@ -92,7 +92,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
             // are going to be sending.
             byte freq = (byte)(frequencyHopping ? 'C' : 'N');
             // The slot count of 12 is a raw byte, not the character '1' or '2'.
-            bytes = new byte[] { (byte)'P', (byte)freq, 12, (byte)'\r', (byte)'\n' };
+            bytes = new byte[] { (byte)'P', freq, 12, (byte)'\r', (byte)'\n' };
 
             coms.Write(bytes);
             bytes = new byte[4];

@@ -208,7 +208,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
           var gasDriveCircle = model.Get<GasDriveCircle>("GasDriveCircle");
           coms.SetReadingRatioDenominator(gasDriveCircle.MeterPulsesPerIndexIncrement);
           coms.SetReadingRatioNumerator(gasDriveCircle.IndexIncrementCounts);
-          coms.SetReadingRollover((uint)(gasDriveCircle.Rollover / (float)model.PressureFactor));
+          coms.SetReadingRollover((uint)(gasDriveCircle.Rollover / model.PressureFactor));
         }
         model.LogProgrammingEvent("Reading Change", identity, settings);
         // Re-reads the endpoint on the same IR session so the page shows the values just written.

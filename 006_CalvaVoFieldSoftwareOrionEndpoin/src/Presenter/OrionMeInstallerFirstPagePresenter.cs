@@ -177,7 +177,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     if (data.DriveCircleValue != null)
                     {
                         data.DriveCircle = data.DriveCircleValue.ToString();
-                        data.ReadingDigits = (int)data.DriveCircleValue.DialsQuantity;
+                        data.ReadingDigits = data.DriveCircleValue.DialsQuantity;
                         data.ReadingSubcountDigits = data.DriveCircleValue.SubcountDigitsQuantity;
                         // Ratio of the drive circle's rollover to the endpoint's rollover. For
                         // example, 10000 / 1000 gives 10.

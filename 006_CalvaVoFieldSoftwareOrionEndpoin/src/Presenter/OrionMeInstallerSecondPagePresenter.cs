@@ -169,7 +169,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                {
                   _model.EndpointData.DriveCircleValue = result.Selected;
                   _model.EndpointData.ReadingSubcountDigits = result.Selected.SubcountDigitsQuantity;
-                  _model.EndpointData.ReadingDigits = (int)result.Selected.DialsQuantity;
+                  _model.EndpointData.ReadingDigits = result.Selected.DialsQuantity;
                   _model.EndpointData.PressureFactor = result.PressureFactor;
                   _model.EndpointData.MeterDirection = result.MeterDirection.Value;
                }
@@ -226,7 +226,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                                  _model.EndpointData.DriveCircleValue = item;
                                  _model.EndpointData.ReadingSubcountDigits =
                                     item.SubcountDigitsQuantity;
-                                 _model.EndpointData.ReadingDigits = (int)item.DialsQuantity;
+                                 _model.EndpointData.ReadingDigits = item.DialsQuantity;
                                  // Inverse of the write in ProgramEndpointData: drive circle
                                  // rollover 10000 over endpoint rollover 5000 gives a pressure
                                  // factor of 2.0.
@@ -309,7 +309,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                var result = parent.Display(null, 1, CalvaVo.FieldSoftware.Orion.MeterDirection.Forward, false);
                _model.EndpointData.DriveCircleValue = result.Selected;
                _model.EndpointData.ReadingSubcountDigits = result.Selected.SubcountDigitsQuantity;
-               _model.EndpointData.ReadingDigits = (int)result.Selected.DialsQuantity;
+               _model.EndpointData.ReadingDigits = result.Selected.DialsQuantity;
                _model.EndpointData.PressureFactor = result.PressureFactor;
                _model.EndpointData.MeterDirection = result.MeterDirection.Value;
             }

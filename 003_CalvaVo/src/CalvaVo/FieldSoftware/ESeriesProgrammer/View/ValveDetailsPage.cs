@@ -93,9 +93,9 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.View
         {
             set
             {
-                this.InvokeIfRequired((System.Action)(() => btnOpen.Enabled = value));
-                this.InvokeIfRequired((System.Action)(() => btnPartial.Enabled = value));
-                this.InvokeIfRequired((System.Action)(() => btnClose.Enabled = value));
+                this.InvokeIfRequired(() => btnOpen.Enabled = value);
+                this.InvokeIfRequired(() => btnPartial.Enabled = value);
+                this.InvokeIfRequired(() => btnClose.Enabled = value);
             }
         }
 
