@@ -44,17 +44,17 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
 
             byte[] bytes = new byte[10];
             SerialPortExtensions.ReadByteArrayFromIRawCommunications(bytes, coms);
-            OrionSerialRepeaterLogInResponse l = new OrionSerialRepeaterLogInResponse(bytes);
+            OrionSerialRepeaterLogInResponse loginResponse = new OrionSerialRepeaterLogInResponse(bytes);
             coms.Write(new OrionSerialRepeaterSingleCharReply('G').ByteCommand);
             bytes = new byte[123];
             SerialPortExtensions.ReadByteArrayFromIRawCommunications(bytes, coms);
-            OrionSerialRepeaterGetResponsePacket r = new OrionSerialRepeaterGetResponsePacket(bytes);
+            OrionSerialRepeaterGetResponsePacket getResponse = new OrionSerialRepeaterGetResponsePacket(bytes);
             // Each version byte is shown as a character, so bytes '1', '0', '3' read as "1.0.3".
             return new RepeaterDataModel(
-                string.Format("{0}.{1}.{2}", (char)l.MajorVersion, (char)l.MinorVersion, (char)l.FirmwareBuild),
-                l.SerialNumber.ToString(),
-                r.Entries,
-                r.FrequencyHopping);
+                string.Format("{0}.{1}.{2}", (char)loginResponse.MajorVersion, (char)loginResponse.MinorVersion, (char)loginResponse.FirmwareBuild),
+                loginResponse.SerialNumber.ToString(),
+                getResponse.Entries,
+                getResponse.FrequencyHopping);
 
         }
 
@@ -85,7 +85,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
             byte[] bytes = new byte[10];
             SerialPortExtensions.ReadByteArrayFromIRawCommunications(bytes, coms);
 
-            OrionSerialRepeaterLogInResponse l = new OrionSerialRepeaterLogInResponse(bytes);
+            OrionSerialRepeaterLogInResponse loginResponse = new OrionSerialRepeaterLogInResponse(bytes);
 
             // we have entered the correct language mode
             // Send the command to the repeater along with the desired frequency and the total number of slots that we
@@ -97,10 +97,10 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
             coms.Write(bytes);
             bytes = new byte[4];
             SerialPortExtensions.ReadByteArrayFromIRawCommunications(bytes, coms);
-            OrionSerialRepeaterPutResponsePacket r = new OrionSerialRepeaterPutResponsePacket(bytes);
+            OrionSerialRepeaterPutResponsePacket putResponse = new OrionSerialRepeaterPutResponsePacket(bytes);
             // The device echoes the mode and slot count; any mismatch stops programming before
             // serial numbers are written.
-            if (r.FrequencyHopping != frequencyHopping || r.SlotsUsed != 12) throw new ApplicationException("Repeater Programming Error");
+            if (putResponse.FrequencyHopping != frequencyHopping || putResponse.SlotsUsed != 12) throw new ApplicationException("Repeater Programming Error");
 
             // We are ready to send the serial numbers to the repeater now.
 
@@ -158,17 +158,17 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
 
             coms.Write(command);
 
-            int? b = null;
+            int? marker = null;
 
             bool stillListening = true;
             while (stillListening)
             {
                 try
                 {
-                    // b already holds a value only when a bad listen packet's last byte is retried
+                    // marker already holds a value only when a bad listen packet's last byte is retried
                     // as the next marker.
-                    if (!b.HasValue) b = coms.ReadByte();
-                    switch (b.GetValueOrDefault())
+                    if (!marker.HasValue) marker = coms.ReadByte();
+                    switch (marker.GetValueOrDefault())
                     {
                         case 0x01:
                             bytes = new byte[2];
@@ -184,7 +184,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
                             {
                                 // The last byte is used as the next packet marker, on the guess
                                 // that the frame was misaligned.
-                                b = bytes[15];
+                                marker = bytes[15];
                                 continue;
                             }
                             this.packetAction(new OrionRepeaterPacketListen(bytes));
@@ -211,14 +211,14 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
                     // Errors while handling a packet are ignored and listening goes on with a fresh marker byte.
                     e.ToString();
                     // received bad data (or some other failure...
-                    if (!b.HasValue)
+                    if (!marker.HasValue)
                     {
                         // Reading the marker byte itself failed, so the port cannot be read; end the listen.
                         this.packetAction(new OrionRepeaterPacketListenComplete(new byte[] { 0x04 }));
                         stillListening = false;
                     }
                 }
-                b = null;
+                marker = null;
             }
         }
 

@@ -249,12 +249,12 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                         }
                         else
                         {
-                            var t = (int) (DateTime.Now - time).TotalSeconds;
-                            // Example: 12 s to listen and 5 s elapsed gives 7; at 12 s elapsed tl
+                            var elapsedSeconds = (int) (DateTime.Now - time).TotalSeconds;
+                            // Example: 12 s to listen and 5 s elapsed gives 7; at 12 s elapsed secondsLeft
                             // is 0 and listening ends.
-                            var tl = timeToListen - t;
+                            var secondsLeft = timeToListen - elapsedSeconds;
 
-                            if (tl < 1)
+                            if (secondsLeft < 1)
                             {
                                 timer.SafeDispose();
                                 System.Threading.Thread.Sleep(512);
@@ -264,9 +264,9 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                             {
                                 // TimeRemaining is only written when the whole second changes,
                                 // which avoids redundant UI updates.
-                                if (timeLeft != tl)
+                                if (timeLeft != secondsLeft)
                                 {
-                                    model.TimeRemaining = tl.ToString();
+                                    model.TimeRemaining = secondsLeft.ToString();
                                 }
                             }
                         }
@@ -279,21 +279,21 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer.Presenter
                                 (view as ISynchronizer).Invoke(() =>
                                 {
                                     view.SuspendListboxLayout();
-                                    var temp = new List<OrionSerialRepeaterTransmitterListDataModel>(tempList.Values);
+                                    var newTransmitters = new List<OrionSerialRepeaterTransmitterListDataModel>(tempList.Values);
                                     // Rows already shown get their counts updated in place; only
                                     // serial numbers not yet shown are appended.
                                     for (int i = 0; i < model.Transmitters.Count; i++)
                                     {
-                                        var index = model.Transmitters[i].SerialNumber;
-                                        if (tempList.ContainsKey(index))
+                                        var serialNumber = model.Transmitters[i].SerialNumber;
+                                        if (tempList.ContainsKey(serialNumber))
                                         {
-                                            model.Transmitters[i].Count = tempList[index].Count;
-                                            temp.Remove(tempList[index]);
+                                            model.Transmitters[i].Count = tempList[serialNumber].Count;
+                                            newTransmitters.Remove(tempList[serialNumber]);
                                         }
                                     }
-                                    foreach (var it in temp)
+                                    foreach (var transmitter in newTransmitters)
                                     {
-                                        model.Transmitters.Add(it);
+                                        model.Transmitters.Add(transmitter);
                                     }
                                     view.ResumeListboxLayout();
                                 });
