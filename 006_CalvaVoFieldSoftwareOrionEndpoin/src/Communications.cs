@@ -26,8 +26,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 		public OrionCellularEnsureSerialNumberCommand(string serialNumber, Unit unit, ITextDialogDisplayer textDialogDisplayer, ISynchronizer synchronizer, Action<IOrionCellularIRCommunications> successAction )
 			: base(irComs => {
 				var serialError = false;
-				var virtualSerial = irComs.GetSerialNumber(unit);
-				if (serialNumber == virtualSerial) {
+				var serialNumberFromIRDevice = irComs.GetSerialNumber(unit);
+				if (serialNumber == serialNumberFromIRDevice) {
 					successAction(irComs);
 				} else {
 					serialError = true;

@@ -15,7 +15,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
         public OrionCEEnsureSerialNumberIRCommand(uint serialNumber, ITextDialogDisplayer textDialogDisplayer, ISynchronizer synchronizer, Action<IOrionCeIRCommunications> successAction) :
             base (irComs =>
         {
-            var doTest = false;
+            var serialMismatch = false;
             var status = irComs.GetStatus();               
             // The serial number is read according to the endpoint type, so the status read has to
             // come first.
@@ -27,10 +27,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             }
             else
             {
-                doTest = true;
+                serialMismatch = true;
             }
 
-            if (doTest)
+            if (serialMismatch)
             {
                 textDialogDisplayer.ShowOn(synchronizer, Resources.Serial_number_does_not_match_initial_reading, Resources.Serial_Number_Mismatch, TextDialogButtons.Ok);
             }

@@ -87,9 +87,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                 // the file's revision, after dropping any "v" or "V". For example, "v2.1.14" gives
                 // 14, so a file revision of 14 or lower means no update. A missing or non-numeric
                 // last segment counts as 0, so any positive revision is applied.
-                var minContext = state.FirmwareFile.Revision;
-                var localContext = state.FirmwareVersionText.Replace("v", string.Empty).Replace("V", string.Empty).Split('.');
-                if (minContext <= localContext.Select(verSeg => (verSeg.ToInt32())).LastOrDefault().GetValueOrDefault())
+                var packageRevision = state.FirmwareFile.Revision;
+                var versionSegments = state.FirmwareVersionText.Replace("v", string.Empty).Replace("V", string.Empty).Split('.');
+                if (packageRevision <= versionSegments.Select(verSeg => (verSeg.ToInt32())).LastOrDefault().GetValueOrDefault())
                 {
                     errors.Add(new Error(ErrorType.Info, $"{Resources.No_update_required_Endpoint_already_has_version} {state.FirmwareFile.Get<string>("FirmwareVersion")}"));
                     // Returning false when no update is needed stops the remaining steps, although
@@ -136,8 +136,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                 {
                     try
                     {
-                        var state2 = communications.GetNetworkPowerStatus();
-                        initializing = state2 == ModemPowerStatus.Initializng;
+                        var powerStatus = communications.GetNetworkPowerStatus();
+                        initializing = powerStatus == ModemPowerStatus.Initializng;
                     }
                     catch (TimeoutException)
                     {

@@ -77,20 +77,20 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 // returned no receiver.
                 StringStatusReceiver receiver = communications.ForceNetworkTransmit() ?? communications.ForceNetworkTransmit();
                 this.view.ClearText();
-                bool flag = false;
+                bool errorEncountered = false;
                 if (receiver != null)
                 {
                     // The loop ends on cancel (executing cleared by the left key), after 60 s, on
                     // the success line or on the error line. Receive errors are ignored and the
                     // loop keeps polling until one of those happens.
-                    while (this.executing && ((this.timer.ElapsedMilliseconds < 60000L) && (!this.isFinished && !flag)))
+                    while (this.executing && ((this.timer.ElapsedMilliseconds < 60000L) && (!this.isFinished && !errorEncountered)))
                     {
                         try
                         {
-                            string str = receiver.Receive();
-                            this.view.WriteLine(str);
-                            this.isFinished = str.Equals(Resources.Success);
-                            flag = str.Equals(Resources.Error_Encountered);
+                            string line = receiver.Receive();
+                            this.view.WriteLine(line);
+                            this.isFinished = line.Equals(Resources.Success);
+                            errorEncountered = line.Equals(Resources.Error_Encountered);
                         }
                         catch
                         {

@@ -174,17 +174,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 extendedStatus.Clear();
                 if (extendedStatus.EndpointType.IsGas())
                 {
-                    GasExtendedStatus status2 = extendedStatus as GasExtendedStatus;
+                    GasExtendedStatus gasExtendedStatus = extendedStatus as GasExtendedStatus;
                     // Assumes a drive circle has been chosen for gas endpoints; unlike
                     // OnViewExtendedStatus, a null is not checked here.
                     GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle");
-                    status2.DriveCircleIndex = (byte) circle.ID;
+                    gasExtendedStatus.DriveCircleIndex = (byte) circle.ID;
                     // The stored rollover is the circle's rollover divided by the pressure factor
                     // and truncated: a rollover of 10000 with a factor of 2.0 stores 5000.
-                    status2.Rollover = (uint) (circle.Rollover / this.model.PressureFactor);
-                    status2.CounterNumerator = circle.IndexIncrementCounts;
-                    status2.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
-                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
+                    gasExtendedStatus.Rollover = (uint) (circle.Rollover / this.model.PressureFactor);
+                    gasExtendedStatus.CounterNumerator = circle.IndexIncrementCounts;
+                    gasExtendedStatus.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
+                    gasExtendedStatus.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
                 }
                 // These endpoint types take a forced meter read rather than an extended status
                 // write. The wait gives the endpoint time to finish before the read-back: 10 s for
@@ -283,16 +283,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 Status status = this.model.Get<Status>("ExtendedStatus");
                 if (status.EndpointType.IsGas())
                 {
-                    GasExtendedStatus status2 = status as GasExtendedStatus;
+                    GasExtendedStatus gasExtendedStatus = status as GasExtendedStatus;
                     GasDriveCircle circle = this.model.Get<GasDriveCircle>("GasDriveCircle");
                     if (circle != null)
                     {
-                        status2.DriveCircleIndex = (byte) circle.ID;
-                        status2.Rollover = (uint) (circle.Rollover / this.model.PressureFactor);
-                        status2.CounterNumerator = circle.IndexIncrementCounts;
-                        status2.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
+                        gasExtendedStatus.DriveCircleIndex = (byte) circle.ID;
+                        gasExtendedStatus.Rollover = (uint) (circle.Rollover / this.model.PressureFactor);
+                        gasExtendedStatus.CounterNumerator = circle.IndexIncrementCounts;
+                        gasExtendedStatus.CounterDenominator = circle.MeterPulsesPerIndexIncrement;
                     }
-                    status2.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
+                    gasExtendedStatus.MeterDirection = this.model.Get<MeterDirection>("MeterDirection");
                 }
                 pres.Editor(this.model.Get<uint>("SerialNumber"), this.model.Get<Status>("ExtendedStatus"), delegate (ISpecificExtendedStatusDisplay state) {
                     bool success = false;

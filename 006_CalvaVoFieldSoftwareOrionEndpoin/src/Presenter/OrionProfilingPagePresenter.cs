@@ -715,11 +715,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
       // The serial number setter raises SerialNumber property changes. This flag stops
       // OnPropertyChanged from resetting the whole RF screen while the unit is only being toggled.
       this.unitToggling = true;
-      var toA = this.model.Unit == Unit.A;
-      this.model.Unit = toA ? Unit.B : Unit.A;
+      var wasUnitA = this.model.Unit == Unit.A;
+      this.model.Unit = wasUnitA ? Unit.B : Unit.A;
 
       // Adjust serial number
-      if (toA)
+      if (wasUnitA)
       {
         this.model.SerialNumber += 1;
       }
@@ -897,7 +897,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
       {
         // The resolution code and description come from the gas drive circle for gas endpoints and
         // from the test circle for all others, so the matching one has to be set before saving.
-        var stream = new LegacyCSVProfileOutputer()
+        var profileOutputer = new LegacyCSVProfileOutputer()
           {
             CapturedOn = DateTime.UtcNow,
             Interval = this.model.Interval.ToString(),
@@ -917,7 +917,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 					"CalvaVo",
 					"Profiles"
 				};
-				var file = stream.Save(this.settings.ProfileUseOldCsvFormat, csvDirectory);
+				var file = profileOutputer.Save(this.settings.ProfileUseOldCsvFormat, csvDirectory);
         this.cursorChanger.Change("Default");
         this.textDialogDisplayer.ShowOn(this.view, string.Format(CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Your_profile_interval_data_has_been_saved_to_the_file, file.FullName), Properties.Resources.Interval_Data_Saved, TextDialogButtons.Ok);
         // After a successful save the screen is reset for the next endpoint. RF mode waits for a

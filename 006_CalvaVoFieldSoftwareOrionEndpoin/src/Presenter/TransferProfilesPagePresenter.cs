@@ -121,10 +121,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             // currently hidden.
             if (view.ShowArchiveText == Resources.Show_Archived)
             {
-                var directory_1 = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles", "Archive");
+                var archiveDirectory = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles", "Archive");
                 // Archived rows are appended after the live ones, so existing selection indexes
                 // stay valid.
-                GetProfileFileDetails(directory_1, true);
+                GetProfileFileDetails(archiveDirectory, true);
                 view.ShowArchiveText = Resources.Un_Archived;
             }
             else
@@ -136,8 +136,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 host.LeftEnabled = false;
                 this.fileViewModels.Clear();
                
-                var directory_2 = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles");
-                GetProfileFileDetails(directory_2, false);
+                var profilesDirectory = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles");
+                GetProfileFileDetails(profilesDirectory, false);
             }
 
             view.NumberOfSelectedItem = String.Format("{0} of {1}", view.SelectedFiles.Count.ToString(),
@@ -161,17 +161,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     Resources.No_Memory_Stick_Detected, TextDialogButtons.OK);
                 return;
             }
-            var profilesDir_1 = DirectoryInfoExtensions.EnsureDirectoryLocation("Hard Disk", "CONNECT", "Profiles");
+            var stickProfilesDirectory = DirectoryInfoExtensions.EnsureDirectoryLocation("Hard Disk", "CONNECT", "Profiles");
 
             // This is where each transferred live file ends up, under its own name.
-            var profilesDir_2 =
+            var archiveDirectory =
                 DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles", "Archive");
 
             foreach (var fileViewModel in selectedProfiles)
             {
                 FileInfo fileInfo = fileViewModel.FileInfo;
-                FileInfo destinationFile = new FileInfo(Path.Combine(profilesDir_1.FullName, fileInfo.Name));
-                FileInfo sourceFile = new FileInfo(Path.Combine(profilesDir_2.FullName, fileInfo.Name));
+                FileInfo destinationFile = new FileInfo(Path.Combine(stickProfilesDirectory.FullName, fileInfo.Name));
+                FileInfo archivedFile = new FileInfo(Path.Combine(archiveDirectory.FullName, fileInfo.Name));
 
                 // An existing copy on the stick is kept unless the user answers Yes; No skips that
                 // file entirely, including its archiving.
@@ -192,12 +192,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     // replacing any archived file with the same name.
                     if (!fileViewModel.IsArchive)
                     {
-                        if (sourceFile.Exists)
+                        if (archivedFile.Exists)
                         {
-                            sourceFile.Delete();
+                            archivedFile.Delete();
                         }
 
-                        fileInfo.MoveTo(sourceFile.FullName);
+                        fileInfo.MoveTo(archivedFile.FullName);
                     }
                 }
             }
@@ -213,15 +213,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             view.EnableSelectAll = true;
             this.fileViewModels.Clear();
 
-            var directory_1 = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles");
-            GetProfileFileDetails(directory_1, false);
+            var profilesDirectory = DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles");
+            GetProfileFileDetails(profilesDirectory, false);
 
             // The archive view stays open after a transfer if it was open before.
             if (view.ShowArchiveText == Resources.Un_Archived)
             {
-                var directory_2 =
+                var archiveDirectory =
                     DirectoryInfoExtensions.EnsureDirectoryLocation(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "CalvaVo", "Profiles", "Archive");
-                GetProfileFileDetails(directory_2, true);
+                GetProfileFileDetails(archiveDirectory, true);
             }
 
             view.NumberOfSelectedItem = string.Format(Resources._of_, view.SelectedFiles.Count, fileViewModels.Count);
