@@ -147,9 +147,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             {
                 // The unscaled reading is captured before the factor changes so the display can be
                 // recomputed from it; reading it afterwards would divide by the new factor.
-                decimal? rr = this.AccurateRawReading;
+                decimal? rawReading = this.AccurateRawReading;
                 this.pressureFactor = value;
-                this.UpdateDisplay(rr);
+                this.UpdateDisplay(rawReading);
             }
         }
 
@@ -262,9 +262,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             {
                 // The reading is captured before MaxLength changes, because the split between
                 // reading and sub-count digits depends on it.
-                decimal? rr = this.AccurateRawReading;
+                decimal? rawReading = this.AccurateRawReading;
                 this.txtSubCounts.MaxLength = value;
-                this.UpdateDisplay(rr);
+                this.UpdateDisplay(rawReading);
             }
         }
         #endregion
@@ -291,8 +291,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // recompute computedRead or raise RawReadingChanged.
             this.txtReading.TextChanged -= new EventHandler(this.OnTextChanged);
             this.txtSubCounts.TextChanged -= new EventHandler(this.OnTextChanged);
-            string r = string.Empty;
-            string sc = string.Empty;
+            string readingText = string.Empty;
+            string subCountsText = string.Empty;
             this.txtSubCounts.Visible = this.SubCountDigits > 0;
 
             if (rawValue.HasValue)
@@ -308,16 +308,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
                     uint factor = (uint)Math.Pow(10, this.SubCountDigits);
                     // Sub-counts are zero-padded to their full width, so 5 with two digits shows
                     // as 05.
-                    sc = (roundedRead % factor).ToString().PadLeft(this.SubCountDigits, '0');
+                    subCountsText = (roundedRead % factor).ToString().PadLeft(this.SubCountDigits, '0');
                     roundedRead /= factor;
                 }
 
-                r = roundedRead.ToString();
+                readingText = roundedRead.ToString();
             }
 
             // A null value leaves both boxes empty and keeps the previous computedRead.
-            this.txtReading.Text = r;
-            this.txtSubCounts.Text = sc;
+            this.txtReading.Text = readingText;
+            this.txtSubCounts.Text = subCountsText;
             this.txtReading.TextChanged += new EventHandler(this.OnTextChanged);
             this.txtSubCounts.TextChanged += new EventHandler(this.OnTextChanged);
         }
@@ -346,18 +346,18 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         /// <param name="e">Contains the event data.</param>
         private void OnTextChanged(object sender, EventArgs e)
         {
-            uint? rr = this.txtReading.Text.ToUInt32();
-            uint? srr = this.txtSubCounts.Text.ToUInt32();
+            uint? reading = this.txtReading.Text.ToUInt32();
+            uint? subCounts = this.txtSubCounts.Text.ToUInt32();
 
             if (this.SubCountDigits != 0)
             {
                 // The reading is shifted left by the sub-count width before the sub-counts are
                 // added, so 123 and 45 with two digits combine to 12345.
-                rr = rr * (uint)Math.Pow(10, this.SubCountDigits);
+                reading = reading * (uint)Math.Pow(10, this.SubCountDigits);
             }
 
             // An empty box counts as zero here, so computedRead is zero when both boxes are blank.
-            this.computedRead = rr.GetValueOrDefault() + srr.GetValueOrDefault();
+            this.computedRead = reading.GetValueOrDefault() + subCounts.GetValueOrDefault();
             this.Events.CallEvent(OrionReadingControl.rawReadingChangedKey, sender, e);
         }
         #endregion
