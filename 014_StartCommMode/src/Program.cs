@@ -85,18 +85,18 @@ namespace StartCommMode
 
         public static bool IsInstanceRunning(string applicaitonName)
         {
-            var newInstanceIsRunning = false;
+            var instanceIsRunning = false;
             var mutexHandle = NativeMethods.CreateMutex(IntPtr.Zero, false, applicaitonName);
 
             // CreateMutex still returns a handle when the named mutex already exists, so only the
             // last Win32 error distinguishes "created" from "opened existing".
-            newInstanceIsRunning = Marshal.GetLastWin32Error() == ErrorAlreadyExists;
+            instanceIsRunning = Marshal.GetLastWin32Error() == ErrorAlreadyExists;
 
             // The handle is closed straight away, so this check never keeps the name held; only
             // the running application's own mutex keeps it alive.
             NativeMethods.CloseHandle(mutexHandle);
 
-            return newInstanceIsRunning;
+            return instanceIsRunning;
         }
     }
 }
