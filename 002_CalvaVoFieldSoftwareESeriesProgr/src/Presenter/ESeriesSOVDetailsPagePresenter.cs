@@ -91,19 +91,16 @@ namespace CalvaVo.FieldSoftware.ESeriesProgrammer.Presenter
 
         public void OnButtonOpenClick(object sender, EventArgs e)
         {
-            var position = model.PositionValue;
             ActuationCommand(0, Resources.Open);
         }
 
         public void OnButtonPartialClick(object sender, EventArgs e)
         {
-            var position = model.PositionValue;
             ActuationCommand(72, Resources.Partial);
         }
 
         public void OnButtonCloseClick(object sender, EventArgs e)
         {
-            var position = model.PositionValue;
             ActuationCommand(78, Resources.Close);
         }
 
