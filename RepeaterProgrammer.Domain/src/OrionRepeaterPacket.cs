@@ -17,6 +17,23 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
             get;
             protected set;
         }
+
+        /// <summary>
+        /// A single Read may return fewer bytes than asked, so this reads until count bytes have
+        /// come or the stream ends; bytes that never came stay 0.
+        /// </summary>
+        protected static byte[] ReadBytes(Stream stream, int count)
+        {
+            byte[] bytes = new byte[count];
+            int offset = 0;
+            while (offset < bytes.Length)
+            {
+                int n = stream.Read(bytes, offset, bytes.Length - offset);
+                if (n <= 0) break;
+                offset += n;
+            }
+            return bytes;
+        }
     }
 
     public class OrionRepeaterPacketListen : OrionRepeaterPacket
@@ -27,16 +44,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
         }
         public OrionRepeaterPacketListen(Stream stream)
         {
-            byte[] bytes = new byte[16];
-            // A single Read may return fewer than 16 bytes.
-            int offset = 0;
-            while (offset < bytes.Length)
-            {
-                int n = stream.Read(bytes, offset, bytes.Length - offset);
-                if (n <= 0) break;
-                offset += n;
-            }
-            Value = new Orion.OrionSerialRepeaterListenPacket(bytes);
+            Value = new Orion.OrionSerialRepeaterListenPacket(ReadBytes(stream, 16));
         }
 
         public Orion.OrionSerialRepeaterListenPacket Value
@@ -50,15 +58,7 @@ namespace CalvaVo.FieldSoftware.RepeaterProgrammer
     {
         public OrionRepeaterPacketListenTime(System.IO.Stream stream)
         {
-            byte[] bytes = new byte[2];
-            int offset = 0;
-            while (offset < bytes.Length)
-            {
-                int n = stream.Read(bytes, offset, bytes.Length - offset);
-                if (n <= 0) break;
-                offset += n;
-            }
-            Value = new Orion.OrionSerialRepeaterListenKeepAlivePacket(bytes);
+            Value = new Orion.OrionSerialRepeaterListenKeepAlivePacket(ReadBytes(stream, 2));
         }
 
         public OrionRepeaterPacketListenTime(byte[] bytes)
