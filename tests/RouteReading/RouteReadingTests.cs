@@ -49,7 +49,8 @@ namespace CalvaVo.FieldSoftware.Tests
         public void Dispose()
         {
             factory.ReleaseDataService(factory.DefaultDatabaseLocation().FullName);
-            Directory.Delete(Stick, true);
+            if (Directory.Exists(Stick))
+                Directory.Delete(Stick, true);
             Directory.Delete(work, true);
         }
 
@@ -225,6 +226,9 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal("5678", settings.Password);
 
             Read("U1001", "465");
+            // A reader's comment on a service whose service type is not set.
+            Database.ExecuteUpdate("Service", Database.GetServices().Last().Id, new KeyValuePair<string, object>("ServiceTypeId", null),
+                new KeyValuePair<string, object>("ExtendedCommentFromReader", "Dog in yard"), new KeyValuePair<string, object>("ExtendedCommentFromReaderDateTime", new DateTime(2024, 5, 2)));
             Assert.Empty(Unload());
 
             var unload = File.ReadAllBytes(Path.Combine(UnloadFolder, "udc.dat"));
@@ -232,6 +236,29 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Equal(364 + 3 * 440, unload.Length);
             Assert.Equal(465, BitConverter.ToDouble(unload, 364 + 402));
             Assert.True(new[] { "comment.txt", "RASETUP.TXT", "trcode.txt", "rdcode.txt", "cmtcode.txt" }.All(name => File.Exists(Path.Combine(UnloadFolder, name))));
+            Assert.Contains("Dog in yard", File.ReadAllText(Path.Combine(UnloadFolder, "comment.txt"), System.Text.Encoding.Unicode));
+        }
+
+        /// <summary>
+        /// A file of numbered routes with split route names ("12.." in the header): each route is
+        /// named by the record's sequence and its number, and unloaded as that number.
+        /// </summary>
+        [Fact]
+        public void Udc_SplitNumericRouteNames_AreUnloadedAsTheNumberLoaded()
+        {
+            Insert("Udc");
+            var file = Path.Combine(LoadFolder.FullName, "udc.dat");
+            var loaded = File.ReadAllBytes(file);
+            var udc = new List<byte>(new byte[] { 0, 0 }.Concat(loaded.Skip(2).Take(320)).Concat(System.Text.Encoding.Unicode.GetBytes("12..      ")).Concat(loaded.Skip(342).Take(22)));
+            // Each record: sequence "0012", its 8-character route name replaced by the number 7.
+            for (var record = 364; record < loaded.Length; record += 442)
+                udc.AddRange(System.Text.Encoding.Unicode.GetBytes("0012").Concat(loaded.Skip(record + 8).Take(282)).Concat(BitConverter.GetBytes((ushort)7)).Concat(loaded.Skip(record + 306).Take(136)));
+            File.WriteAllBytes(file, udc.ToArray());
+            Assert.Empty(Run(new MemoryStickLoadStrategy(container, LoadFolder)));
+            Assert.Equal("00120007", Database.GetRoutes().Single().Name);
+
+            Assert.Empty(Unload());
+            Assert.Equal(7, BitConverter.ToUInt16(File.ReadAllBytes(Path.Combine(UnloadFolder, "udc.dat")), 364 + 290));
         }
 
         [Fact]
@@ -268,6 +295,42 @@ namespace CalvaVo.FieldSoftware.Tests
             Assert.Null(services[1].NextServiceId);
             Assert.Equal("3", Database.GetMetaData()["LastServiceId"]);
             Assert.Equal(1, Database.GetRoutes().First().ArchiveServices);
+            // The first route's one unfinished service is the first of the chain.
+            Assert.Equal(1, Database.GetRoutes().First().LastService);
+        }
+
+        /// <summary>
+        /// An earlier unload's history file is not replaced without the overwrite question, and one
+        /// the user would not overwrite stays through the clean-up the page runs after the refusal.
+        /// </summary>
+        [Fact]
+        public void XmlVersion1_Unload_AsksBeforeReplacingAnEarlierHistoryFile_ARefusedOneIsKept()
+        {
+            Assert.Empty(Load("XmlV1"));
+            var history = Path.Combine(UnloadFolder, "RecHistory.xml");
+            File.WriteAllText(history, "<HistoryRecords />");
+            dialogs.Answers.Enqueue(TextDialogResult.No);
+            Assert.Throws<ApplicationException>(() => Unload());
+            container.GetInstance<MemoryStickUnloadStrategy>().CleanUp();
+            Assert.True(File.Exists(history));
+
+            dialogs.Answers.Enqueue(TextDialogResult.Yes);
+            Assert.Empty(Unload());
+            Assert.Equal(new[] { "Overwrite Unload Files", "Overwrite Unload Files" }, dialogs.Shown);
+            Assert.False(File.Exists(history));
+            Assert.True(File.Exists(Path.Combine(UnloadFolder, "RecUnload.xml")));
+        }
+
+        /// <summary>
+        /// A captured gas reading shows at its pressure factor.
+        /// </summary>
+        [Fact]
+        public void Rules_AGasReadingIsShownAtItsPressureFactor()
+        {
+            var circles = container.GetInstance<IEnumerable<CalvaVo.FieldSoftware.Model.GasDriveCircle>>();
+            var service = new Service { Reading = "1000", CapturedReadTechnology = AmrTechnologyType.OrionMe, ResolutionId = circles.First().ID, GasPressureFactor = 1.5 };
+            settings.ShowIndexReadingForGas = false;
+            Assert.Equal("1500", service.FormatReading(circles, settings));
         }
 
         [Fact]

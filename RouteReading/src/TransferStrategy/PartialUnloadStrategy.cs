@@ -88,7 +88,6 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                             // this one. This service's own PreviousServiceId is written when the
                             // next unfinished service arrives, or by the final update after the
                             // loop.
-                            lastServiceId = service.Route.LastService = service.Id;
                             // If this service was also just archived, those values are redirected
                             // to lastService; that cannot happen, because this branch runs only
                             // for services that are not complete.
@@ -110,6 +109,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                             service.Route.FirstService = service.Id;
                         }
 
+                        lastServiceId = service.Route.LastService = service.Id;
                         lastService = service;
                     }
 

@@ -122,7 +122,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             using (var stream = new FileStream(tempCommentFile.FullName, FileMode.Append))
             {
                 stream.WriteString(service.AccountId, 20, ' ', null, Encoding.Unicode);
-                stream.WriteByte((byte)service.ServiceTypeId);
+                stream.WriteByte((byte)(service.ServiceTypeId ?? 0));
                 stream.WriteByte(0);
                 stream.WriteString(
                     string.Format(
@@ -342,10 +342,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                     }
                     else
                     {
-                        // For a split numeric route, the last 5 characters are parsed as the route
-                        // number, e.g. "1230045" gives "30045". A value that does not parse to a
+                        // For a split numeric route, the last 4 characters are parsed as the route
+                        // number, e.g. "1230045" gives "0045". A value that does not parse to a
                         // UInt16 is written as 0.
-                        var routeValue = (HasSplitRouteName && service.Route.Name.Length > 4) ? service.Route.Name.Substring(service.Route.Name.Length - 5) : service.Route.Name;
+                        var routeValue = (HasSplitRouteName && service.Route.Name.Length > 4) ? service.Route.Name.Substring(service.Route.Name.Length - 4) : service.Route.Name;
                         tempOutput.WriteLittleEndian(routeValue.ToUInt16() ?? 0);
                     }
 

@@ -257,8 +257,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             if (tempRecHistoryFile != null && tempRecHistoryFile.Exists)
                 tempRecHistoryFile.Delete();
             // This deletes every file in the output directory, including any previously completed
-            // export.
-            if (directory.Exists)
+            // export, unless the user declined to overwrite it.
+            if (directory.Exists && existingFileDeleted)
                 directory.GetFiles().ForEach(item => item.Delete());
         }
 
@@ -278,7 +278,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             // Reset for every run. WriteIntervalHistory sets this, and it decides whether the
             // history file is kept or discarded.
             recHistoryFileHasData = false;
-            if (fullRecUnloadFile.Exists)
+            existingFileDeleted = true;
+            // A history file left without its unload file is overwritten only after the same
+            // question.
+            if (fullRecUnloadFile.Exists || fullRecHistoryFile.Exists)
             {
                 if (textDialogDisplayer.Show(
                     Resources.Are_you_sure_you_want_to_overwrite_the_existing_unload_files,
@@ -293,6 +296,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
                 {
                     // Declining aborts before anything is opened or written, so existing files are
                     // left untouched.
+                    existingFileDeleted = false;
                     throw new ApplicationException(Resources.Existing_unload_file_detected_Please_relocate_the_files_to_avoid_data_loss);
                 }
             }
@@ -360,7 +364,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
             // Overwrite real unload files
             reporter.ProgressText = Resources.Writing_Temporary_File_to_Output;
             // MoveTo throws if the target file exists. The confirmation step above is what clears
-            // it.
+            // both.
             tempRecUnloadFile.MoveTo(fullRecUnloadFile.FullName);
             // A history file with no records is deleted rather than published.
             if (recHistoryFileHasData)
@@ -415,6 +419,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy
         IDictionary<string, string> metaData;
         XmlTextWriter recHistoryWriter;
         bool recHistoryFileHasData;
+        bool existingFileDeleted;
         FileInfo tempRecUnloadFile;
         FileInfo tempRecHistoryFile;
         LazyDictionary<int, Action<WorkItem, Service>> workItemProcessors;

@@ -27,6 +27,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy {
         private FileInfo databaseFile;
         private RouteReadingSettings settings;
         private FileInfo tempUnloadFile;
+        private bool existingFileDeleted;
 
         private LazyDictionary<Type, Action<XmlWriter, Service, WorkItem>> workItemWriters;
 
@@ -265,7 +266,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy {
                 tempUnloadFile.Delete();
             }
 
-            if (this.directory.Exists) {
+            // Skipped when the user declined to overwrite the existing unload.
+            if (this.directory.Exists && existingFileDeleted) {
                 this.directory.GetFiles().ForEach(item => item.Delete());
             }
         }
@@ -278,12 +280,14 @@ namespace CalvaVo.FieldSoftware.RouteReading.TransferStrategy {
 
             // On Yes, every file in the unload file's directory is deleted, not just the old
             // unload. On No, the export aborts with an exception so the existing files are kept.
+            existingFileDeleted = true;
             if (unloadFile.Exists) {
                 TextDialogResult result = this.textDialogDisplayer.Show(Resources.Are_you_sure_you_want_to_overwrite_the_existing_unload_files, Resources.Overwrite_Unload_Files, TextDialogButtons.YesNo);
 
                 if (result == TextDialogResult.Yes) {
                     unloadFile.Directory.GetFiles().ForEach(item => item.Delete());
                 } else {
+                    existingFileDeleted = false;
                     throw new ApplicationException(Resources.Existing_unload_file_detected_Please_relocate_the_files_to_avoid_data_loss);
                 }
             }
