@@ -13,7 +13,7 @@ namespace CalvaVo.FieldSoftware.RouteReading
             // Any already returns false on an empty list; the Count check only skips it.
             if (service.Codes.Count > 0)
             {
-                return service.Codes.Any(item => item.Type == MessageCodeType.Maintenance);
+                return service.Codes.Any(item => item.Type == MessageCodeType.Alert);
             }
             return false;
         }
@@ -62,7 +62,10 @@ namespace CalvaVo.FieldSoftware.RouteReading
                 // The reading must parse as an unsigned integer here, or Value throws.
                 uint reading1 = reading.ToUInt32().Value;
                 if(service.GasPressureFactor != null && service.GasPressureFactor != 1.0)
+                {
                     reading1 = (uint)((reading.ToDouble() * service.GasPressureFactor));
+                    reading = reading1.ToString();
+                }
                 if (settings.ShowIndexReadingForGas && gasCircle.SubcountDigitsQuantity > 0)
                 {
                     // With 3 subcount digits the divisor is 1000, so 18005 becomes "18-005": the

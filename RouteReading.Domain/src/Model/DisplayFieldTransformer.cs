@@ -64,11 +64,10 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
             // GetRoutes is called twice, once for each sum. The numerator is cast to double so the
             // division is not integer division.
             transformers.Add("Overall Progress", srv => new DisplayField { Name = Resources.Progress, Value = ((double)dataService.GetRoutes().Sum(item => item.CompelteServices) / dataService.GetRoutes().Sum(item => item.TotalServices)).ToString("P0") });
-            // The key and the label are both the localized resource text, so a saved selection of
-            // "Account Id" or "Location Id" finds this entry only when the culture yields that
-            // exact text. Otherwise the lookup falls back to the service's own fields.
+            // The key is the fixed selection key "Account Id" or "Location Id"; the label is the
+            // localized resource text.
             string accountIdName = settings.IsBeaconEnabled() ? Resources.Location_Id : Resources.Account_Id;
-            transformers.Add(accountIdName, srv => new DisplayField { Name = accountIdName, Value = srv.AccountId });
+            transformers.Add(settings.IsBeaconEnabled() ? "Location Id" : "Account Id", srv => new DisplayField { Name = accountIdName, Value = srv.AccountId });
             transformers.Add("Reading Location", srv => new DisplayField
             {
                 Name = Resources.Reading_Location,

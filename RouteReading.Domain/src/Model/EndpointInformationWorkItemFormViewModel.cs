@@ -57,10 +57,6 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
             }
         }
 
-        /// <summary>
-        /// The property keeps the spelling ProfileInteval, but raises its change notification as
-        /// "ProfileInterval", so bindings must use that spelling.
-        /// </summary>
         public string ProfileInteval
         {
             get
@@ -70,7 +66,7 @@ namespace CalvaVo.FieldSoftware.RouteReading.Model
 
             set
             {
-                this.Set(ref this.profileInteval, value, "ProfileInterval");
+                this.Set(ref this.profileInteval, value, "ProfileInteval");
             }
         }
 
