@@ -433,6 +433,28 @@ namespace CalvaVo.FieldSoftware.Tests
                 var alarms = app.Find<ListBox>(list => true).Items.Cast<StatusRetrievalViewModel>().ToList();
                 Assert.Equal(new[] { "Leak", "LowBattery" }, alarms.Select(row => row.IndicatorName));
                 Assert.All(alarms, row => Assert.StartsWith("Start Time: ", row.DateTimeDescription));
+                // The history comes newest first: an alarm stops no earlier than it starts.
+                Assert.All(alarms.Select(row => row.DateTimeDescription.Substring(12).Split(new[] { " -Stop Time: " }, StringSplitOptions.None).Select(DateTime.Parse).ToList()), times => Assert.True(times[0] <= times[1]));
+                // A history whose reads all show a leak: each re-run lists it again.
+                var history = devices.Get("cellular_endpoint.interval_history");
+                devices.Set("cellular_endpoint.interval_history", "[[456789, 16], [456770, 16]]");
+                // The run done (its worker ended) before the next is started.
+                var progress = app.Find<Panel>(panel => panel.Name == "pProgress");
+                app.WaitFor(() => !progress.Visible);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Re-Run" && !progress.Visible);
+                // Re-run, Pause, and Continue before the page being read is done: it stays paused
+                // (one run at a time) until Continue is pressed again.
+                app.Shell.PressLeft();
+                app.Shell.PressLeft();
+                app.Shell.PressLeft();
+                var stopped = DateTime.Now.AddSeconds(2);
+                app.WaitFor(() => DateTime.Now > stopped);
+                Assert.Equal("Continue", app.Shell.LeftText);
+                app.Shell.PressLeft();
+                app.WaitFor(() => app.Shell.LeftText == "Re-Run" && !progress.Visible);
+                devices.Set("cellular_endpoint.interval_history", history);
+                Assert.Equal(new[] { "Leak" }, app.Find<ListBox>(list => true).Items.Cast<StatusRetrievalViewModel>().Select(row => row.IndicatorName));
 
                 app.Shell.PressRight();
                 Click(app, app.Shell, "Ping");
@@ -453,6 +475,9 @@ namespace CalvaVo.FieldSoftware.Tests
             devices.Set("cellular_v5_endpoint.time_offset", "-7200");
             devices.Set("cellular_v5_endpoint.meter_mode", "1");
             devices.Set("cellular_v5_endpoint.network_test.error", "null");
+            // A V5 basic endpoint: its register type is RTR.
+            devices.Set("cellular_v5_endpoint.status.endpoint_type", "62");
+            var rtr = false;
             Run(Devices, app =>
             {
                 LogIn(app, "emode");
@@ -480,7 +505,11 @@ namespace CalvaVo.FieldSoftware.Tests
                 Click(app, app.Shell, "Stop");
                 app.WaitFor(() => devices.Get("cellular_v5_endpoint.operating_mode") == "7");
 
-                app.DialogSteps.Enqueue(dialog => Click(app, dialog, "Set Date"));
+                app.DialogSteps.Enqueue(dialog =>
+                {
+                    rtr = ProgramRun.Find<RadioButton>(dialog, button => button.Text == "RTR").Checked;
+                    return Click(app, dialog, "Set Date");
+                });
                 app.DialogSteps.Enqueue(dialog =>
                 {
                     if (Math.Abs(int.Parse(devices.Get("cellular_v5_endpoint.time_offset"))) > 60)
@@ -497,6 +526,7 @@ namespace CalvaVo.FieldSoftware.Tests
                 });
                 Click(app, app.Shell, "Advanced");
             }, "/setting:VerifyActivationThroughIR:True");
+            Assert.True(rtr);
             Assert.Equal("69", devices.Get("cellular_v5_endpoint.status.endpoint_type"));
         }
 

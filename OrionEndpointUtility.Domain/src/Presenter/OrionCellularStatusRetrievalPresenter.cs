@@ -67,16 +67,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 				{
                     model.StatusDownLoadModels[indicator] = new StatusRetrievalViewModel(indicator.ToString(), "Detected");
 					model.StatusIndicators.Add(model.StatusDownLoadModels[indicator]);
-					// Set once from the read that first shows the alarm; the row's text is filled
-					// in only when a later read lacks it.
+					// Set once from the read that first shows the alarm, the latest one since the
+					// history comes newest first; the row's text is filled in only when a later
+					// read lacks it.
 					model.StatusDownLoadModels[indicator].StopDateTime = read.ReadingDate.Value;
 				}
 				else if (model.StatusDownLoadModels[indicator] != null && !read.Statuses.Contains(indicator))
 				{
-                    // The start time is the last read that still showed the alarm and the stop
-                    // time is the first read without it, so it depends on previousRead being set
-                    // at the end of every call.
-                    model.StatusDownLoadModels[indicator].DateTimeDescription = string.Format("Start Time: {0} -Stop Time: {1}", previousRead.ReadingDate, read.ReadingDate);
+                    // The start time is the last (earliest) read that still showed the alarm and
+                    // the stop time the first (latest) one, so it depends on previousRead being
+                    // set at the end of every call.
+                    model.StatusDownLoadModels[indicator].DateTimeDescription = string.Format("Start Time: {0} -Stop Time: {1}", previousRead.ReadingDate, model.StatusDownLoadModels[indicator].StopDateTime);
 				    model.StatusDownLoadModels[indicator] = null;
 				}
 			}
@@ -87,12 +88,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 		void OnLeftSoftKeyPressed(LeftSoftKeyPressed msg)
 		{
 			// A second press while extracting pauses: the loop sees Canceled and stops after its
-			// current page, leaving readIndex for resume.
+			// current page, leaving readIndex for resume. The worker clears extracting when it
+			// ends, so a press before then pauses again instead of starting a second worker.
 			if (extracting)
 			{
 				model.Canceled = true;
 				host.LeftText = Resources.Continue;
-				extracting = false;
 				return;
 			}
 
@@ -113,6 +114,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			                                        {
 			                                            //start download from beginning of eeprom
 			                                            statusIndicators.Clear();
+			                                            foreach (StatusIndicator indicator in new List<StatusIndicator>(model.StatusDownLoadModels.Keys))
+			                                                model.StatusDownLoadModels[indicator] = null;
 			                                            model.Progress = 0;
 			                                            totalReadCount = command.Count(Unit.Gal);
 			                                            //pages

@@ -43,9 +43,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.model.FirmwareVersion = model.Get<string>("FirmwareVersion");
             this.model.DateTimeValue = model.Get<DateTime>("CurrentTime");
             Status extStatus = model.Get<Status>("ExtendedStatus");
-            // Only a BASIC endpoint type counts as RTR. Every other type, including the V3 and V5
-            // basic types, leaves this false.
-            this.model.RegisterTypeIsRtr = (extStatus.EndpointType == EndpointType.BASIC);
+            // A BASIC or V5 basic endpoint type counts as RTR. Every other type, including the V3
+            // basic type, leaves this false.
+            this.model.RegisterTypeIsRtr = (extStatus.EndpointType == EndpointType.BASIC || extStatus.EndpointType == EndpointType.BASIC_V5);
             this.model.Title = String.Format(Resources.ORION_LTE_ADV_IR_SN, model.SerialNumber);
             this.model.ActionsEnabled = true;
             // The register type control is shown only in engineering mode. The value above is
