@@ -150,9 +150,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                                                         host.LeftText = Resources.Re_Run;
                                                         model.ProgressVisible = false;
                                                     }
-
-			                                        extracting = false;
 			                                    }));
+			                                    // Cleared once the command is over, run or refused.
+			                                    extracting = false;
 			                                });
 		}
 
